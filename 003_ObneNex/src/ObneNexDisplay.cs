@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Core.Displays.PlayerCtrl;
+using Core.Utils.MeshGenerators;
+using Core.Utils.Types;
+using ObneNex.Interfaces;
+using Core.Views.Interfaces;
+using Core.Visualizers.Interfaces;
+using OpenTK;
+using OpenTK.Graphics;
+using Core.Views.OpenGL;
+using System.Linq;
+
+namespace ObneNex
+{
+    public class ObneNexDisplay : PlayerControl, IObneNexDisplay, IGraphicsContextProvider
+    {
+        private IView _activeView;
+
+        public IView View
+        {
+            get
+            {
+                return _activeView;
+            }
+        }
+
+        private int _selectedCam;
+
+        public ObneNexDisplay(IToolBarsManager toolBarsManager, IFeatureSelectionManager selectionManager, ICursorManager cursorManager, 
+            IInMeterOptionsProvider optionsProvider, ObneNex.Interfaces.IScreenToWorldTransformation transformation, IToolsManager toolsManager, 
+            IPositionProvider positionProvider, IGLInitializer glInitializer)
+            : base(toolBarsManager, selectionManager, cursorManager, optionsProvider, transformation, toolsManager, positionProvider, glInitializer)
+        {
+            InitializeComponent();
+
+            // The 3D view is the only active view. Render modes and visible-camera events are
+            // wired only if it supports those interfaces.
+            _activeView = View3D;
+            var viewModeChangable = _activeView as ISupportRenderModes;
+            if (viewModeChangable != null)
+            {
+                tscbViewMode.Items.AddRange(viewModeChangable.GetSupportedRenderModes().Cast<object>().ToArray());
+                // Selecting index 0 fires the combo box selection handling at once, so the first
+                // supported mode is applied during construction.
+                tscbViewMode.SelectedIndex = 0;
+            }
+
+            var icdvcIds = _activeView as ICanDetermineVisibleCamIDs;
+            if (icdvcIds != null)
+                icdvcIds.VisibleCamIDsChanged += icdvcIds_VisibleCamIDsChanged;
+        }
+
+        void icdvcIds_VisibleCamIDsChanged(List<int> camIDs)
+        {
+            if (VisbleCamIDsChangedEvent != null)
+                VisbleCamIDsChangedEvent(camIDs);
+        }
+
+        public event VisbleCamIDsChangedDelegate VisbleCamIDsChangedEvent;
+
+        public void SetCamera2Display(int camID, Bitmap bmp)
+        {
+            _selectedCam = camID;
+
+            if (View3D != null)
+                View3D.SetSelectedCamID(camID);
+        }
+
+        public override void NewImage(int camID, LordeTec lordeTec)
+        {
+            View3D.NewImage(camID, lordeTec);
+        }
+
+        public override void NewImages(List<Pair<int, LordeTec>> images)
+        {
+            View3D.NewImages(images);
+        }
+
+        public void externalChangeActiveDisplay(string mode)
+        {
+            foreach(var item in tscbViewMode.Items)
+            {
+                if (item.ToString().Equals(mode))
+                {
+                    tscbViewMode.SelectedItem = item;
+                    break;
+                }
+            }
+        }
+
+        public void ChangeActiveDisplay(string viewMode)
+        {
+            var viewModeChangable = _activeView as ISupportRenderModes;
+            if (viewModeChangable != null)
+            {
+                // Any unrecognised name falls back to Multiview. The strings must match the
+                // ToString of the items in the combo box.
+                RenderMode renderMode = RenderMode.Multiview;
+                switch(viewMode)
+                {
+                    case "Spherical":
+                        renderMode = RenderMode.Spherical;
+                        break;
+                    case "Flat":
+                        renderMode = RenderMode.Flat;
+                        break;
+                    case "Multiview":
+                        renderMode = RenderMode.Multiview;
+                        break;
+                    case "Panoramic":
+                        renderMode = RenderMode.Panoramic;
+                        break;
+                }
+                
+
+                // Listeners are notified before the view actually switches mode.
+                OnRenderModeChanged(renderMode);
+
+                viewModeChangable.SetRenderMode(renderMode);
+            }
+        }
+
+        public void SetQuadsForCamId(int camId, List<Quad> quads)
+        {
+            if (View3D != null)
+                View3D.SetQuadsForCamID(camId, quads);
+        }
+
+        public List<int> GetVisibleCamIDs()
+        {
+            if (View3D != null)
+                return View3D.GetVisibleCamIDs();
+
+            // Returns null, not an empty list, when there is no 3D view, so callers must check for
+            // it.
+            return null;
+        }
+
+        private void InitializeComponent()
+        {
+            ((System.ComponentModel.ISupportInitialize)(this.tbVideoIndex)).BeginInit();
+            this.SuspendLayout();
+
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.Name = "ObneNexDisplay";
+            ((System.ComponentModel.ISupportInitialize)(this.tbVideoIndex)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        public IGraphicsContext GraphicsContext
+        {
+            get
+            {
+                return genericView == null ? null : genericView.GraphicsContext;
+            }
+        }
+
+        public void LockProducerInvoked(Action callback)
+        {
+            if (genericView == null) return;
+
+            // The producer lock must be taken on the view's UI thread. Invoke blocks the caller
+            // until the callback has finished.
+            if (genericView.InvokeRequired)
+            {
+                genericView.Invoke(new Action(() => LockProducerInvoked(callback)));
+                return;
+            }
+            using (var handle = LockProducer())
+            {
+                callback();
+            }
+        }
+
+
+        /// <summary>
+        /// Returns null when there is no view. Otherwise the caller must dispose the handle to
+        /// release the producer lock.
+        /// </summary>
+        public IGraphicsContextHandle LockProducer()
+        {
+            if (genericView == null) return null;
+            genericView.LockProducer();
+            return new GraphicsContextHandle(genericView);
+        }
+
+        private class GraphicsContextHandle : IGraphicsContextHandle, IDisposable
+        {
+            private GenericView _genericView;
+
+            public GraphicsContextHandle(GenericView genericView)
+            {
+                _genericView = genericView;
+            }
+
+            public void Dispose()
+            {
+                _genericView.ReleaseProducer();
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace ObneNex.Interfaces
+{
+	public interface INavigationManager
+	{
+		/// <summary>
+		/// Raised by GotoFrame so listeners perform the navigation.
+		/// </summary>
+		event EventHandler<GotoFrameRequestEventArgs> GotoFrameRequest;
+		void GotoFrame(Guid frameId);
+	}
+}

@@ -1,0 +1,7 @@
+namespace ObneNex.Interfaces
+{
+	public interface IVersionProvider
+	{
+		string Version { get; }
+	}
+}

@@ -1,0 +1,8 @@
+using Core;
+
+namespace Core.Utils.ParallelProcessing
+{
+  public class NumCoreThreads
+  {
+  }
+}

@@ -1,0 +1,77 @@
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.IO;
+
+namespace Telviren.SystemInfo.SystemAccess
+{
+    public static class DirectoryAnalyzer
+    {
+        /// <summary>
+        /// Checks if a directory is readable/ writeable and returns true if it is
+        /// </summary>
+        /// <param name="di">Is a DirectoryInfo object that should be checked</param>
+        /// <returns>Whether the directory is readable AND writeable</returns>
+        public static bool IsReadWriteAble(DirectoryInfo di)
+        {
+            // The read check runs first. Because of the short-circuiting &&, an exception thrown
+            // there means the write check never runs.
+            return IsReadable(di) && IsWritable(di);
+        }
+
+        /// <summary>
+        /// Checks if a directory is readable and returns true if it is
+        /// </summary>
+        /// <param name="di">Is a DirectoryInfo object that should be checked</param>
+        /// <returns>Whether the directory is readable</returns>
+        public static bool IsReadable(DirectoryInfo di)
+        {
+            // A null di throws a NullReferenceException here, before any permission is built.
+            string path = di.FullName;
+            // Constructing the permission validates the path. A malformed path makes the
+            // constructor throw, and that exception reaches the caller. Any path it accepts yields
+            // true.
+            new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Read, path);
+            return true;
+        }
+
+        /// <summary>
+        /// Checks if a directory is writeable and returns true if it is
+        /// </summary>
+        /// <param name="di">Is a DirectoryInfo object that should be checked</param>
+        /// <returns>Whether the directory is writeable</returns>
+        public static bool IsWritable(DirectoryInfo di)
+        {
+            string path = di.FullName;
+            // This follows the same rule as the read check: only the path's validity affects the
+            // outcome.
+            new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Write, path);
+            return true;
+        }
+
+        /// <summary>
+        /// Currently not working as expected.
+        /// Checks if a directory has full access and returns true if it has
+        /// </summary>
+        /// <param name="di">Is a DirectoryInfo object that should be checked</param>
+        /// <returns>Whether the directory has full access</returns>
+        public static bool HasFullAccess(DirectoryInfo di)
+        {
+            // This returns true for every input, including null, and never touches the path.
+            return true;
+        }
+
+        /// <summary>
+        /// Currently not working as expected.
+        /// Checks if a file has full access and returns true if it has
+        /// </summary>
+        /// <param name="fi">Is a FileInfo object that should be checked</param>
+        /// <returns>Whether the file has full access</returns>
+        public static bool HasFullAccess(FileInfo fi)
+        {
+            // A null fi throws here. An ill-formed path throws from the constructor, and otherwise
+            // the result is true.
+            new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.AllAccess, fi.FullName);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Core.Utils.Types;
+using System;
+
+namespace Core.Storage.Reader.Types {
+    /// <summary>
+    /// A Ladybug image that also carries the UTC grabber stamp.
+    /// </summary>
+    public class ProtobufSerializableLadybugImage  : SerializableLadybugImage, IProtobufSerializebleImage {
+        #region IProtobufSerializebleImage realisiation
+
+        /// <summary>
+        /// Grabber time stamp (UTC)
+        /// </summary>
+        public DateTime GrabberStamp {
+            get;
+            set;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,22 @@
+using Core.Utils.Types;
+using System;
+
+namespace Core.Storage.Reader.Types {
+    /// <summary>
+    /// A stream frame that also carries the UTC grabber stamp.
+    /// </summary>
+    public class ProtobufSerializebleStream  : SerializebleStream, IProtobufSerializebleImage {
+
+        #region IProtobufSerializebleImage realisiation
+
+        /// <summary>
+        /// Grabber time stamp (UTC)
+        /// </summary>
+        public DateTime GrabberStamp {
+            get;
+            set;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Utils.Interfaces
+{
+    public interface ILogMessages
+    {
+        /// <summary>
+        /// Receives one log message per call.
+        /// </summary>
+        void LogMessage(string message);
+    }
+}

@@ -1,0 +1,13 @@
+using Core.Views.Interfaces;
+
+namespace Core.Utils.ViewDirectionControl
+{
+  /// <summary>
+  /// Holds views that receive yaw and pitch.
+  /// </summary>
+  public interface ICanChangeViewDirection
+  {
+    void Add(ICanSetViewDirection iccvw);
+    void Remove(ICanSetViewDirection iccvw);
+  }
+}

@@ -1,0 +1,21 @@
+using Telviren.DataHandling.Interfaces.Data;
+
+namespace Telviren.DataHandling.Spatial
+{
+	public class Point : IPoint
+	{
+		public double Latitude { get; set; }
+		public double Longitude { get; set; }
+
+		public int Srid { get; set; }
+
+		public Point() { }
+
+		public Point(double lat, double lng, int srid)
+		{
+			Latitude = lat;
+			Longitude = lng;
+			Srid = srid;
+		}
+	}
+}
