@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Drawing.Imaging;
 using Core.Utils.Types;
+using PixelFormat = System.Drawing.Imaging.PixelFormat;
 
 namespace Core.Utils.JPEG
 {
@@ -170,7 +171,7 @@ namespace Core.Utils.JPEG
                 // Mono with one byte per channel means one byte per pixel, so a row is exactly
                 // width bytes.
                 retVal.Stride = width;
-                retVal.Format = LordeTecFormat.MONO;
+                retVal.Format = LordeTecFormat.Gray;
                 retVal.BytesPerChannel = 1;
                 retVal.Data = bmpdata;
             }

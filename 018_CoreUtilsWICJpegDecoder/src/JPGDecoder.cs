@@ -104,7 +104,7 @@ namespace Core.Utils.WICJpegDecoder
                 him.Height = _pixelHeight;
                 him.Stride = _stride;
                 him.BytesPerChannel = _bytesPerPixel / 3;
-                him.Format = LordeTecFormat.GPGL_RGB;
+                him.Format = LordeTecFormat.Rgb;
 
                 try
                 {
@@ -125,7 +125,7 @@ namespace Core.Utils.WICJpegDecoder
 
                     Console.WriteLine("{0} :: {1}", bitmapData.Stride, _stride);
 
-                    int rowBytes = Math.Min(_stride, Math.Abs(bitmapData.Stride));
+                    int rowBytes = System.Math.Min(_stride, System.Math.Abs(bitmapData.Stride));
 
                     for (int y = 0; y < _pixelHeight; y++)
                     {

@@ -1,7 +1,6 @@
 using System.Globalization;
 namespace Telviren.DataHandling.SQLite
 {
-    using System.Data;
     using SQL.Metadata;
     using SQL.Queries;
 

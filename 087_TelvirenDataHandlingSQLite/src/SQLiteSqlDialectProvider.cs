@@ -5,7 +5,6 @@ using Telviren.DataHandling.SQL.Metadata;
 namespace Telviren.DataHandling.SQLite
 {
     using System;
-    using System.Data;
     using System.Linq;
     using System.Text;
     using Interfaces.Data;

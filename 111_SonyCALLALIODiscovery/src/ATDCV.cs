@@ -30,7 +30,7 @@ namespace Sony.CALLALIO.Discovery
 
             uint ver = 0;
             Sony.CALLALIO.CommonDef.CALLALIO_ERROR err = Sony.CALLALIO.CommonDef.helper.MapErrCode(Proxy.sncdGetLibraryVersion(ref ver));
-            if (err != Sony.CALLALIO.CommonDef.CALLALIO_ERROR.CALLALIO_ERROR_NONE)
+            if (err != Sony.CALLALIO.CommonDef.CALLALIO_ERROR.CALLALIO_OK)
             {
                 return err;
             }
@@ -52,7 +52,7 @@ namespace Sony.CALLALIO.Discovery
             IntPtr profile_list = IntPtr.Zero;
             uint profile_count = 0;
             CALLALIO_ERROR err = Sony.CALLALIO.CommonDef.helper.MapErrCode(Proxy.sncdGetAdapterProfileList(ref profile_list, ref profile_count));
-            if (err != CALLALIO_ERROR.CALLALIO_ERROR_NONE)
+            if (err != CALLALIO_ERROR.CALLALIO_OK)
             {
                 return err;
             }
@@ -74,7 +74,7 @@ namespace Sony.CALLALIO.Discovery
             // from the native buffer. If marshalling throws, this line is skipped and the buffer
             // is not released.
             Proxy.sncdReleaseAdapterProfileList(profile_list);
-            return CALLALIO_ERROR.CALLALIO_ERROR_NONE;
+            return CALLALIO_ERROR.CALLALIO_OK;
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace Sony.CALLALIO.Discovery
             IntPtr profile_list = IntPtr.Zero;
             uint profile_count = 0;
             CALLALIO_ERROR err = Sony.CALLALIO.CommonDef.helper.MapErrCode(Proxy.sncdAsyncDiscoverList(ref profile_list, ref profile_count));
-            if (err != CALLALIO_ERROR.CALLALIO_ERROR_NONE)
+            if (err != CALLALIO_ERROR.CALLALIO_OK)
             {
                 return err;
             }
@@ -179,7 +179,7 @@ namespace Sony.CALLALIO.Discovery
             // Releases the native buffer only after every entry has been copied into managed
             // memory.
             Proxy.sncdReleaseAsyncDiscoverList(profile_list);
-            return CALLALIO_ERROR.CALLALIO_ERROR_NONE;
+            return CALLALIO_ERROR.CALLALIO_OK;
         }
 
         public static CALLALIO_ERROR SetNetworkInformation(IpAddress adapter_ip, SetNetworkInfoRequest request)
@@ -194,7 +194,7 @@ namespace Sony.CALLALIO.Discovery
                 // oversized array is passed to marshalling unchanged.
                 if (request.request_.auto_dns_ == false && 5/*IP_ADDRESS_DNS_MAX_COUNT*/ < request.request_.dns_.Length)
                 {
-                    return CALLALIO_ERROR.CALLALIO_ERR_INVALID_ARG;
+                    return CALLALIO_ERROR.CALLALIO_ERR_PARAM;
                 }
                 if (request.request_.dns_.Length < 5/*IP_ADDRESS_DNS_MAX_COUNT*/)
                 {
@@ -215,7 +215,7 @@ namespace Sony.CALLALIO.Discovery
             {
                 if (request.request_.v6_auto_dns_ == false && 5/*IP_ADDRESS_DNS_MAX_COUNT*/ < request.request_.v6_dns_.Length)
                 {
-                    return CALLALIO_ERROR.CALLALIO_ERR_INVALID_ARG;
+                    return CALLALIO_ERROR.CALLALIO_ERR_PARAM;
                 }
                 if (request.request_.v6_dns_.Length < 5/*IP_ADDRESS_DNS_MAX_COUNT*/)
                 {

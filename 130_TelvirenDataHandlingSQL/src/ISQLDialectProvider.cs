@@ -1,8 +1,9 @@
-using Telviren.DataHandling.Interfaces.Data;
 using Telviren.DataHandling.SQL.Metadata;
 
 namespace Telviren.DataHandling.SQL
 {
+	using Telviren.DataHandling.Interfaces.Data;
+
 	/// <summary>
 	/// Supplies the SQL that differs between database engines.
 	/// </summary>

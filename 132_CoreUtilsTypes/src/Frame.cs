@@ -6,7 +6,6 @@ using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using System.Xml.Serialization;
 
-using Telviren.Shared.Data;
 
 namespace Core.Utils.Types
 {

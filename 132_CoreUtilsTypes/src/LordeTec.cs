@@ -1,5 +1,4 @@
 using System;
-using Telviren.Shared.Data;
 
 namespace Core.Utils.Types
 {

@@ -1,10 +1,11 @@
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using Telviren.DataHandling.Interfaces.Data;
 
 namespace Telviren.DataHandling.Spatial
 {
+	using Telviren.DataHandling.Interfaces.Data;
+
 	public static class GeometryHelper
 	{
 		/// <summary>

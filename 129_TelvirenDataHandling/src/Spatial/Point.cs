@@ -1,7 +1,7 @@
-using Telviren.DataHandling.Interfaces.Data;
-
 namespace Telviren.DataHandling.Spatial
 {
+	using Telviren.DataHandling.Interfaces.Data;
+
 	public class Point : IPoint
 	{
 		public double Latitude { get; set; }

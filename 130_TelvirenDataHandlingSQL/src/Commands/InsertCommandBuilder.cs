@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
-using Telviren.DataHandling.Interfaces.Data;
 using Telviren.DataHandling.Metadata;
 using Telviren.DataHandling.SQL.Metadata;
 using Telviren.DataHandling.SQL.Serialization;
@@ -15,6 +14,8 @@ using Telviren.DataHandling.SQL.Serialization;
 
 namespace Telviren.DataHandling.SQL.Commands
 {
+    using Telviren.DataHandling.Interfaces.Data;
+
     /// <summary>
     /// Builds a single-row INSERT for a type, leaving out primary-key columns so the database can
     /// assign them. TDialectProvider renders values that cannot travel as plain parameters.
@@ -102,12 +103,12 @@ namespace Telviren.DataHandling.SQL.Commands
             {
                 IDbDataParameter parameter = cmd.CreateParameter();
                 parameter.ParameterName = "@" + column.ColumnName;
-                parameter.DbType = column.Type;
+                parameter.DbType = (System.Data.DbType)column.Type;
 
                 Func<object, byte[]> serializer;
                 // A registered serializer is used only when the column is Binary; other members
                 // are passed through unchanged.
-                if (parameter.DbType == DbType.Binary &&
+                if (column.Type == DbType.Binary &&
                     binarySerializers.TryGetSerializerFor(memberDescriptor.MemberType, out serializer))
                 {
                     parameter.Value = serializer(memberDescriptor.GetValue(entity));

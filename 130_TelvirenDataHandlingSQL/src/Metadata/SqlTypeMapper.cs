@@ -33,7 +33,7 @@ namespace Telviren.DataHandling.SQL.Metadata
 
             if (TypeHelper.IsSpatialType(type))
             {
-                return DbType.Geometry;
+                return DbType.Spatial;
             }
 
             return TypeMap[type];

@@ -69,7 +69,7 @@ namespace Telviren.DataHandling.SQL.Queries
 		/// </summary>
 		protected virtual string FormatSelectedColumn(ColumnDefinition column)
 		{
-			return column.Type == DbType.Geometry 
+			return column.Type == DbType.Spatial 
 				? string.Format(CultureInfo.InvariantCulture, "AsText({0}) as {0}", column.ColumnName)
 				: column.ColumnName;
 		}
