@@ -64,6 +64,8 @@ namespace WorkFlow.DataStructures
 
 		public void AddEdge(IVertex vertex, int idx)
 		{
+			// Edges removed through Edges() leave _collection here, so they do not come back.
+			_collection.RemoveAll(x => !_edges.Contains(x.Second));
 			_collection.Add(new Pair<int, IVertex>(idx, vertex));
 			this.Sort();
 		}
@@ -71,8 +73,7 @@ namespace WorkFlow.DataStructures
 		private void Sort()
 		{			
 			_collection.Sort(new VertexOrderSortDesc());
-			// _edges is rebuilt on each sort. Removing an item through Edges() does not remove it
-			// from _collection, so the removed edge comes back on the next AddEdge.
+			// _edges is rebuilt on each sort.
 			_edges = _collection.Select(x => x.Second).ToList();
 		}
 

@@ -8,7 +8,6 @@ using WorkFlow.DataStructures;
 
 using WorkFlow.Interfaces;
 using log4net.Repository.Hierarchy;
-using WorkFlow.Interfaces.Factories;
 
 namespace WorkFlow.WorkFlows
 {

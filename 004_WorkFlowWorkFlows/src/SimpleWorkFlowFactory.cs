@@ -7,7 +7,6 @@ using WorkFlow.Operators.GraphOperators;
 using WorkFlow.Schedulers;
 using WorkFlow.Workers;
 
-using WorkFlow.Interfaces.Factories;
 
 namespace WorkFlow.WorkFlows
 {
@@ -31,7 +30,7 @@ namespace WorkFlow.WorkFlows
             IWorkFlow wf = new SimpleFlow<VertexOperator, Edge<VertexOperator>>(graph, _serviceProvider);
 
             // Creates a parallel worker with a size argument of 10.
-            IWorker worker =  WorkerFactory.CreateWorker(WorkerFactory.TYPE.PARALLEL, 10);
+            IWorker worker =  WorkerFactory.CreateWorker(WorkerFactory.TYPE.MULTI_THREAD_POOL_WORKER, 10);
             IScheduler scheduler = SchedulerFactory.CreateScheduler();
             IMediator mediator = MediatorFactory.CreateMediator();
             // The mediator gets its scheduler and worker before being attached to the workflow.

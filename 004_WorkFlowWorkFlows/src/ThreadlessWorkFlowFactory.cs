@@ -2,7 +2,6 @@ using WorkFlow.DataStructures;
 using WorkFlow.Operators.GraphOperators;
 using WorkFlow.Interfaces;
 
-using WorkFlow.Interfaces.Factories;
 
 namespace WorkFlow.WorkFlows
 {

@@ -24,7 +24,7 @@ namespace WorkFlow.Operators.BasicStates
         {
             // True for any packet whose data type is not "NULL"; the answer comes from the type
             // tag only, not from the data itself.
-            return new Packet(!"NULL".Equals(_p.DataType()), Packet.DISPOSE_TYPE.HARD, "bool");
+            return new Packet(!"NULL".Equals(_p.DataType()), Packet.DISPOSE_TYPE.DISPOSABLE, "bool");
         }
     }
 }

@@ -24,7 +24,7 @@ namespace WorkFlow.Operators.BasicStates
         {
             // True only when the data type tag is exactly "NULL"; the data itself is not
             // inspected.
-            return new Packet("NULL".Equals(_p.DataType()), Packet.DISPOSE_TYPE.HARD, "bool");
+            return new Packet("NULL".Equals(_p.DataType()), Packet.DISPOSE_TYPE.DISPOSABLE, "bool");
         }
     }
 }

@@ -30,7 +30,7 @@ namespace WorkFlow.Operators.BasicStates
         public override IPacket Result()
         {
             // Example: an input of true gives a new "bool" packet holding false.
-            return new Packet(!_condition, Packet.DISPOSE_TYPE.HARD, "bool");
+            return new Packet(!_condition, Packet.DISPOSE_TYPE.DISPOSABLE, "bool");
         }
     }
 }

@@ -38,7 +38,7 @@ namespace WorkFlow.Operators.BasicStates
         }
         public override IPacket Result()
         {
-            Packet p = new Packet(_list, Packet.DISPOSE_TYPE.HARD, "HashSet<int>");
+            Packet p = new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "HashSet<int>");
             p.AddHistory(Id);
             return p;
         }

@@ -47,7 +47,7 @@ namespace WorkFlow.Operators.Set
 
         public override IPacket Result()
         {
-            var result = new Packet(_result, Packet.DISPOSE_TYPE.LOCAL, "HashSet<int>");
+            var result = new Packet(_result, Packet.DISPOSE_TYPE.DISPOSABLE, "HashSet<int>");
             result.AddHistory(Id);
             return result;
         }

@@ -46,7 +46,7 @@ namespace WorkFlow.Operators.Set
 
         public override IPacket Result()
         {
-            var result = new Packet(_list, Packet.DISPOSE_TYPE.LOCAL, "HashSet<int>");
+            var result = new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "HashSet<int>");
             result.AddHistory(Id);
             return result;
         }

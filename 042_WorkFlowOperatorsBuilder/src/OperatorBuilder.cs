@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -79,9 +80,9 @@ namespace WorkFlow.Operators.Builder
                         assemblyobj = Assembly.LoadFile(fi.FullName);
 
                         //扫描接口类型并记录
-                        foreach (Type ct in assemblyobj.GetTypes())
+                        foreach (Type ct in LoadableTypes(assemblyobj))
                         {
-                            if (typeof(IBaseOperator).IsAssignableFrom(ct))
+                            if (IsOperator(ct))
                             {
                                 // Type names are collected from every scanned library, so a full
                                 // name seen twice makes Add throw; the catch then drops the rest
@@ -101,6 +102,34 @@ namespace WorkFlow.Operators.Builder
 
             //判断当前节点存在不
             return this._operatortypes.ContainsKey(operatorName) ? this.CreateOperator(this._operatortypes[operatorName]) : null;
+        }
+
+        /// <summary>
+        /// A type that can't be loaded (a field or base from a library missing on this platform,
+        /// such as WIC under Mono) is no operator, and no longer ends the scan of its library.
+        /// </summary>
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null);
+            }
+        }
+
+        private static bool IsOperator(Type type)
+        {
+            try
+            {
+                return typeof(IBaseOperator).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         private IBaseOperator CreateOperator(Type operatorType)

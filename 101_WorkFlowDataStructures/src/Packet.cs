@@ -74,9 +74,8 @@ namespace WorkFlow.DataStructures
             {
                 switch (this._disposeType)
                 {
-                    // DISPOSABLE requires the data to implement IDisposable, or this cast throws.
                     case DISPOSE_TYPE.DISPOSABLE:
-                        ((IDisposable)_data).Dispose();
+                        (_data as IDisposable)?.Dispose();
                         break;
                     case DISPOSE_TYPE.SKIP:
                         break;

@@ -11,7 +11,7 @@ namespace WorkFlow.Utils.WorkFlowModifier {
         /// <param name="obj">The object.</param>
         /// <typeparam name="T1">Operator base type</typeparam>
         /// <typeparam name="T2">Object Type</typeparam>
-        public static void SetOperatorBy<T1, T2>(IWorkFlow wf, T2 obj) where T1 : IOperatorModifiable {
+        public static void SetOperatorBy<T1, T2>(this IWorkFlow wf, T2 obj) where T1 : IOperatorModifiable {
             // Every operator exposing T1 receives the same object; if none match, nothing is set
             // and no error is raised.
             var opr = wf.GetOperatorsByInterface<T1>();
@@ -49,7 +49,7 @@ namespace WorkFlow.Utils.WorkFlowModifier {
         /// <typeparam name="T1">Operator base type</typeparam>
         /// <typeparam name="T2">Object Type</typeparam>
         /// <returns></returns>
-        public static bool SetOperatorBy<T1, T2>(IWorkFlow wf, T2 obj, string ID) where T1 : IOperatorModifiable {
+        public static bool SetOperatorBy<T1, T2>(this IWorkFlow wf, T2 obj, string ID) where T1 : IOperatorModifiable {
             // The cast runs on whatever GetOperatorBy returns, so a null workflow, no match or
             // more than one match all give null and end in false without calling Set.
             var opr = (T1) GetOperatorBy<T1>(wf, ID);
@@ -66,7 +66,7 @@ namespace WorkFlow.Utils.WorkFlowModifier {
         /// <returns>
         ///   <c>true</c> if the workflow has the specified configuration; otherwise, <c>false</c>.
         /// </returns>
-        public static bool HasConfiguration(IWorkFlow wf, string xmlConfig) {
+        public static bool HasConfiguration(this IWorkFlow wf, string xmlConfig) {
             // A missing workflow counts as not having the configuration rather than throwing.
             if (wf == null) return false;
             return wf.HasGraph(xmlConfig);
@@ -90,7 +90,7 @@ namespace WorkFlow.Utils.WorkFlowModifier {
         /// </summary>
         /// <param name="wf">The wf.</param>
         /// <param name="xmlFile">The XML file.</param>
-        public static void MergeWorkFlow(IWorkFlow wf, string xmlFile) {
+        public static void MergeWorkFlow(this IWorkFlow wf, string xmlFile) {
             // Appends only when the file exists, so a missing path is silently skipped.
             if (File.Exists(xmlFile)) {
                 wf.AppendGraph(xmlFile);
@@ -102,7 +102,7 @@ namespace WorkFlow.Utils.WorkFlowModifier {
         /// </summary>
         /// <param name="wf">The workflow to modify.</param>
         /// <param name="xmlFile">The XML file.</param>
-        public static void RemoveWorkFlow(IWorkFlow wf, string xmlFile) {
+        public static void RemoveWorkFlow(this IWorkFlow wf, string xmlFile) {
             if (File.Exists(xmlFile)) {
                 wf.RemoveGraph(xmlFile);
             }

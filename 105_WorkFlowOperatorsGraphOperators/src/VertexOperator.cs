@@ -97,7 +97,7 @@ namespace WorkFlow.Operators.GraphOperators
             }
 
             _object.Init(packet);
-            if (_object.MachineState() == MACHINE_STATE.READY)
+            if (_object.MachineState() == MACHINE_STATE.MACHINE_TYPE_READY)
             {
                 _scheduler.Insert(this);
             }

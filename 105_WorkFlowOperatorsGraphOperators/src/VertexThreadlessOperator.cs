@@ -73,7 +73,7 @@ namespace WorkFlow.Operators.GraphOperators
             }
             
             _operator.Init(packet);
-            if (_operator.MachineState() == MACHINE_STATE.READY)
+            if (_operator.MachineState() == MACHINE_STATE.MACHINE_TYPE_READY)
             {
                 // Work and forwarding run inside this synchronized call, so a long chain of nodes
                 // runs to its end before Init returns.

@@ -6,6 +6,8 @@ namespace WorkFlow.Operators.Basic
     // No Operation - does nothing with the data
     class NOP : BaseOperator
     {
+        private IPacket _p;
+
         public override void Init(IPacket p)
         {
             // A null packet is ignored: _p stays unchanged and Ready is never signalled.
