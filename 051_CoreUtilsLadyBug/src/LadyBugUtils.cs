@@ -13,7 +13,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Telviren.SDK.Extension;
 
 namespace Core.Utils.LadyBug
 {

@@ -155,15 +155,15 @@ namespace Core.Utils.MeshGenerators
 
                     // Panorama x is mapped linearly to yaw in -pi..pi. For a width of 4000, x =
                     // 3000 gives pi/2.
-                    var phi = Math.PI * (x - _panoramaSize.Width / 2.0) / (_panoramaSize.Width / 2.0); // from -pi to pi
+                    var phi = System.Math.PI * (x - _panoramaSize.Width / 2.0) / (_panoramaSize.Width / 2.0); // from -pi to pi
                     // Panorama y is mapped to pitch, from pi/2 at the top row (y = 0) down to
                     // -pi/2 at y = height.
-                    var theta = -Math.PI / 2 * (y - _panoramaSize.Height / 2.0) / (_panoramaSize.Height / 2.0);
+                    var theta = -System.Math.PI / 2 * (y - _panoramaSize.Height / 2.0) / (_panoramaSize.Height / 2.0);
 
                     // because z is depth.. and theta is 0 if it is on the horizontal plane
-                    var px = 10f * (float)(Math.Cos(theta) * Math.Cos(phi));
-                    var py = 10f * (float)Math.Sin(theta);
-                    var pz = 10f * (float)(Math.Cos(theta) * Math.Sin(phi));
+                    var px = 10f * (float)(System.Math.Cos(theta) * System.Math.Cos(phi));
+                    var py = 10f * (float)System.Math.Sin(theta);
+                    var pz = 10f * (float)(System.Math.Cos(theta) * System.Math.Sin(phi));
 
                     // Texture coordinates come from the original image position, not the projected
                     // one, so the image stays attached to its own pixels.

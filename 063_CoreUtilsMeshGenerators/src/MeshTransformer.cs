@@ -80,7 +80,7 @@ namespace Core.Utils.MeshGenerators
             {
                 // A horizontal edge that spans more than half the circle is taken to wrap around
                 // the seam rather than cross the view.
-                return Math.Abs(TopLeft.Coord.X - TopRight.Coord.X) > 180 || Math.Abs(BottomLeft.Coord.X - BottomRight.Coord.X) > 180;
+                return System.Math.Abs(TopLeft.Coord.X - TopRight.Coord.X) > 180 || System.Math.Abs(BottomLeft.Coord.X - BottomRight.Coord.X) > 180;
             }
 
             public bool PitchOverflowDetected()
@@ -172,7 +172,7 @@ namespace Core.Utils.MeshGenerators
 
             // Left-edge vertices more than 180 apart are moved onto the same side of the seam by
             // adding 360 to the smaller one.
-            if (Math.Abs(transformedquad.TopLeft.Coord.X - transformedquad.BottomLeft.Coord.X) > 180)
+            if (System.Math.Abs(transformedquad.TopLeft.Coord.X - transformedquad.BottomLeft.Coord.X) > 180)
             {
                 if (transformedquad.TopLeft.Coord.X > transformedquad.BottomLeft.Coord.X)
                 {
@@ -185,7 +185,7 @@ namespace Core.Utils.MeshGenerators
 
             }
             // The same alignment is applied to the right edge.
-            if (Math.Abs(transformedquad.TopRight.Coord.X - transformedquad.BottomRight.Coord.X) > 180)
+            if (System.Math.Abs(transformedquad.TopRight.Coord.X - transformedquad.BottomRight.Coord.X) > 180)
             {
                 if (transformedquad.TopRight.Coord.X > transformedquad.BottomRight.Coord.X)
                 {
@@ -292,10 +292,10 @@ namespace Core.Utils.MeshGenerators
             returnValue.U = mv.U;
             returnValue.V = mv.V;
 
-            double yawR = yawOffset - (Math.Atan2(mv.Coord.Z, mv.Coord.X) * 180.0 / Math.PI);
+            double yawR = yawOffset - (System.Math.Atan2(mv.Coord.Z, mv.Coord.X) * 180.0 / System.Math.PI);
 
-            double lenP = Math.Sqrt(mv.Coord.X * mv.Coord.X + mv.Coord.Z * mv.Coord.Z);
-            double pitchR = pitchOffset + Math.Atan2(mv.Coord.Y, lenP) * 180 / Math.PI;
+            double lenP = System.Math.Sqrt(mv.Coord.X * mv.Coord.X + mv.Coord.Z * mv.Coord.Z);
+            double pitchR = pitchOffset + System.Math.Atan2(mv.Coord.Y, lenP) * 180 / System.Math.PI;
             returnValue.Coord.X = yawR;
             returnValue.Coord.Y = pitchR;
             returnValue.Coord.Z = 0;

@@ -45,14 +45,14 @@ namespace Core.Utils.MeshGenerators
                 // X = 1 lands at 45 degrees.
                 var HorizontalAngle = horizontal_range * point.X;
                 var VerticalAngle = vertical_range * point.Y;
-                double xorz = ((HorizontalAngle) * Math.PI / (180.0));
-                double y = ((VerticalAngle) * Math.PI / (180.0));
+                double xorz = ((HorizontalAngle) * System.Math.PI / (180.0));
+                double y = ((VerticalAngle) * System.Math.PI / (180.0));
                 var m = new Vertex();
                 // Spherical to Cartesian with Z forward: the grid centre (0,0) maps to (0, 0,
                 // sphereRadius).
-                m.X = (float)(sphereRadius * Math.Sin(xorz) * Math.Cos(y));
-                m.Y = (float)(sphereRadius * Math.Sin(y));
-                m.Z = (float)(sphereRadius * Math.Cos(xorz) * Math.Cos(y));
+                m.X = (float)(sphereRadius * System.Math.Sin(xorz) * System.Math.Cos(y));
+                m.Y = (float)(sphereRadius * System.Math.Sin(y));
+                m.Z = (float)(sphereRadius * System.Math.Cos(xorz) * System.Math.Cos(y));
                 m.S = point.S;
                 m.T = point.T;
 
@@ -61,7 +61,7 @@ namespace Core.Utils.MeshGenerators
 
             //rotate points (z axis)
 
-            double _roll = roll * Math.PI / 180.0;
+            double _roll = roll * System.Math.PI / 180.0;
 
             // Roll comes first so it turns the patch about its own view axis before yaw and pitch
             // aim it.
@@ -83,7 +83,7 @@ namespace Core.Utils.MeshGenerators
 
             //rotate points (y axis)
 
-            double _yaw = yaw * Math.PI / 180.0;
+            double _yaw = yaw * System.Math.PI / 180.0;
             var my = OpenTK.Matrix4d.CreateRotationY(_yaw);
             for (int i = 0; i < mappedGrid.Count; i++)
             {
@@ -98,10 +98,10 @@ namespace Core.Utils.MeshGenerators
 
             //rotate points (x axis)
 
-            double _pitch = pitch * Math.PI / 180.0;
+            double _pitch = pitch * System.Math.PI / 180.0;
             // The pitch axis is the X axis already turned by the yaw, so pitch tilts about the
             // patch's own horizontal axis rather than the world X axis.
-            var v1 = new OpenTK.Vector3d(Math.Cos(_yaw), 0, -Math.Sin(_yaw));
+            var v1 = new OpenTK.Vector3d(System.Math.Cos(_yaw), 0, -System.Math.Sin(_yaw));
             var mx = OpenTK.Matrix4d.CreateFromAxisAngle(v1, _pitch);
             for (int i = 0; i < mappedGrid.Count; i++)
             {
@@ -126,7 +126,7 @@ namespace Core.Utils.MeshGenerators
             {
                 // Distortion factor is 1 + k1*r^2 + k2*r^4. With k1 = 0.1, k2 = 0 a corner at r =
                 // sqrt(2) moves outward by 20 percent.
-                var r = Math.Sqrt(point.X * point.X + point.Y * point.Y);
+                var r = System.Math.Sqrt(point.X * point.X + point.Y * point.Y);
                 var distort = 1.0 + k1 * r * r + k2 * r * r * r * r;
                 var p = new Vertex();
                 p.X = (float)(point.X * distort);
@@ -167,7 +167,7 @@ namespace Core.Utils.MeshGenerators
             foreach (var point in grid)
             {
                 var r_squared = point.X * point.X + point.Y * point.Y;
-                var r = Math.Sqrt(r_squared);
+                var r = System.Math.Sqrt(r_squared);
                 // Polynomial in r with terms r^4, r^3, r^2 and r; with all four coefficients at
                 // zero the grid is unchanged.
                 var distort = 1.0 + a * r_squared * r_squared + b * r_squared * r + c * r_squared + d * r;

@@ -38,19 +38,19 @@ namespace Core.Utils.MeshGenerators
         {
             var mappedGrid = new List<Vertex>();
             // Assume grid is calculated at -1, 1 then scaled by sphereRadius
-            double fosh = Math.PI * horizontal_fov / 180;
-            double fosv = Math.PI * vertical_fov / 180;
+            double fosh = System.Math.PI * horizontal_fov / 180;
+            double fosv = System.Math.PI * vertical_fov / 180;
             // Half-width of the plane at distance 1 is tan(fov/2); a 90 degree fov gives 1, so the
             // grid edge meets the fov edge at distance sphereRadius. At 180 degrees the tangent
             // grows without limit.
-            double abstanzh = Math.Tan(fosh / 2.0);
-            double abstanzv = Math.Tan(fosv / 2.0);
-            double _roll = Math.PI * roll / 180;
-            double _yaw = Math.PI * yaw / 180;
-            double _pitch = Math.PI * pitch / 180;
+            double abstanzh = System.Math.Tan(fosh / 2.0);
+            double abstanzv = System.Math.Tan(fosv / 2.0);
+            double _roll = System.Math.PI * roll / 180;
+            double _yaw = System.Math.PI * yaw / 180;
+            double _pitch = System.Math.PI * pitch / 180;
 
             // in order of operation to avoid confusion w/ Gram-Schmidt iVectors.
-            var v1 = new OpenTK.Vector3d(Math.Cos(_yaw), 0, -Math.Sin(_yaw));
+            var v1 = new OpenTK.Vector3d(System.Math.Cos(_yaw), 0, -System.Math.Sin(_yaw));
 
             // OpenTK multiplies row vectors, so the product is applied left to right: scale, then
             // push out along Z, then roll, yaw and pitch. Changing the order moves the patch.
@@ -90,13 +90,13 @@ namespace Core.Utils.MeshGenerators
             {
                 var HorizontalAngle = horizontal_range * point.X;
                 var VerticalAngle = vertical_range * point.Y;
-                double xorz = ((HorizontalAngle) * Math.PI / (180.0));
-                double y = ((VerticalAngle) * Math.PI / (180.0));
+                double xorz = ((HorizontalAngle) * System.Math.PI / (180.0));
+                double y = ((VerticalAngle) * System.Math.PI / (180.0));
                 var m = new Vertex();
                 // Grid centre maps to (0, 0, sphereRadius); X and Y scale half the fov in degrees.
-                m.X = (float)(sphereRadius * Math.Sin(xorz) * Math.Cos(y));
-                m.Y = (float)(sphereRadius * Math.Sin(y));
-                m.Z = (float)(sphereRadius * Math.Cos(xorz) * Math.Cos(y));
+                m.X = (float)(sphereRadius * System.Math.Sin(xorz) * System.Math.Cos(y));
+                m.Y = (float)(sphereRadius * System.Math.Sin(y));
+                m.Z = (float)(sphereRadius * System.Math.Cos(xorz) * System.Math.Cos(y));
                 m.S = point.S;
                 m.T = point.T;
 
@@ -105,7 +105,7 @@ namespace Core.Utils.MeshGenerators
 
             //rotate points (z axis)
 
-            double _roll = roll * Math.PI / 180.0;
+            double _roll = roll * System.Math.PI / 180.0;
 
             var mz = OpenTK.Matrix4d.CreateRotationZ(_roll);
             for (int i = 0; i < mappedGrid.Count; i++)
@@ -122,7 +122,7 @@ namespace Core.Utils.MeshGenerators
 
             //rotate points (y axis)
 
-            double _yaw = yaw * Math.PI / 180.0;
+            double _yaw = yaw * System.Math.PI / 180.0;
             var my = OpenTK.Matrix4d.CreateRotationY(_yaw);
             for (int i = 0; i < mappedGrid.Count; i++)
             {
@@ -137,10 +137,10 @@ namespace Core.Utils.MeshGenerators
 
             //rotate points (x axis)
 
-            double _pitch = pitch * Math.PI / 180.0;
+            double _pitch = pitch * System.Math.PI / 180.0;
             // Pitch turns about the X axis after yaw, using the same yaw angle as the Y rotation
             // above.
-            var v1 = new OpenTK.Vector3d(Math.Cos(_yaw), 0, -Math.Sin(_yaw));
+            var v1 = new OpenTK.Vector3d(System.Math.Cos(_yaw), 0, -System.Math.Sin(_yaw));
             var mx = OpenTK.Matrix4d.CreateFromAxisAngle(v1, _pitch);
             for (int i = 0; i < mappedGrid.Count; i++)
             {
@@ -163,7 +163,7 @@ namespace Core.Utils.MeshGenerators
             var deformed = new List<Vertex>();
             foreach (var point in grid)
             {
-                var r = Math.Sqrt(point.X * point.X + point.Y * point.Y);
+                var r = System.Math.Sqrt(point.X * point.X + point.Y * point.Y);
                 // Factor 1 + k1*r^2 + k2*r^4 changes positions only; S and T below still come from
                 // the undistorted point.
                 var distort = 1.0 + k1 * r * r + k2 * r * r * r * r;
@@ -205,7 +205,7 @@ namespace Core.Utils.MeshGenerators
             foreach (var point in grid)
             {
                 var r_squared = point.X * point.X + point.Y * point.Y;
-                var r = Math.Sqrt(r_squared);
+                var r = System.Math.Sqrt(r_squared);
                 // Four-term polynomial in r; all coefficients at zero leaves points unchanged.
                 var distort = 1.0 + a * r_squared * r_squared + b * r_squared * r + c * r_squared + d * r;
                 var p = new Vertex();

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Core.Models.Types;
 using Core.Utils.Types;
+using GeneralMatrix = Telviren.SDK.Data.Types.GeneralMatrix;
 
 namespace Telviren.Vision.UserControls
 {

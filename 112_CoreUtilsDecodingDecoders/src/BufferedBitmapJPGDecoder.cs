@@ -7,6 +7,7 @@ using System.IO;
 using Core.Utils.Decoding.Caching;
 using Core.Utils.JPEG;
 using Core.Utils.Types;
+using PixelFormat = System.Drawing.Imaging.PixelFormat;
 
 namespace Core.Utils.Decoding.Decoders
 {

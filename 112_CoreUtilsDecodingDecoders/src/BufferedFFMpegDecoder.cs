@@ -89,7 +89,7 @@ namespace Core.Utils.Decoding.Decoders
                         // BGR with one byte per channel gives 3 bytes per pixel, e.g. width 640
                         // gives stride 1920.
                         hs.Stride = hs.Width * 3;
-                        hs.Format = LordeTecFormat.BGR;
+                        hs.Format = LordeTecFormat.Bgr;
                         hs.BytesPerChannel = 1;
 
                         _buffer[s] = hs;

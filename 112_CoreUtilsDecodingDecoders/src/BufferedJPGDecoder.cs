@@ -16,12 +16,12 @@ namespace Core.Utils.Decoding.Decoders
         private BufferCache<Size, LordeTec>   _buffer;
         private LordeTec      _last;
         private Size            _initialSize = Size.Empty;
-        private JPEG            _decoder;
+        private JPEG.JPEG       _decoder;
 
         public BufferedJPGDecoder()
         {
             _buffer = new BufferCache<Size, LordeTec>();
-            _decoder = new JPEG();
+            _decoder = new JPEG.JPEG();
         }
 
         public void Decode(Size s, bool compress, int level, SerializebleImage si)

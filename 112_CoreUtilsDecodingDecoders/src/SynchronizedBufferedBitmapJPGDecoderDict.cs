@@ -203,7 +203,7 @@ namespace Core.Utils.Decoding.Decoders
 
             // For example, 1920x1080 at level 8: 1920 is a multiple of 32, so the result is
             // 240x135, with the height rounded up.
-            return new Pair<int, Size>(level, new Size(s.Width / level, (int)Math.Ceiling((double)s.Height / level)));
+            return new Pair<int, Size>(level, new Size(s.Width / level, (int)System.Math.Ceiling((double)s.Height / level)));
 
         }
 

@@ -334,7 +334,7 @@ namespace Core.Utils.Decoding.Decoders
 
             // The width divides exactly, while the height is rounded up. For example, 1080/4 gives
             // 270, and 1081/4 gives 271.
-            return new Pair<int, Size>(level, new Size(initialSize.Width / level, (int) Math.Ceiling((double) initialSize.Height / level)));
+            return new Pair<int, Size>(level, new Size(initialSize.Width / level, (int) System.Math.Ceiling((double) initialSize.Height / level)));
         }
 
         public void Info()

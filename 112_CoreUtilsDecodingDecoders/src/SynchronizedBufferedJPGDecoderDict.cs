@@ -251,7 +251,7 @@ namespace Core.Utils.Decoding.Decoders
             level /= 2;
             }
 
-            return new Pair<int, Size>(level, new Size(initialSize.Width / level, (int) Math.Ceiling((double) initialSize.Height / level)));
+            return new Pair<int, Size>(level, new Size(initialSize.Width / level, (int) System.Math.Ceiling((double) initialSize.Height / level)));
         }
         
         public void Info()

@@ -1,7 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Telviren.ManagementLayer.Camera;
-using Telviren.ManagementLayer.Platform;
 using Core.Utils.Types;
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -1,8 +1,6 @@
 using Core.Models.Interfaces;
 using Core.Models.Types;
 using Core.Utils.Types;
-using Core.Models.Editor;
-using Telviren.Scene;
 using OpenTK;
 using System.Drawing.Imaging;
 using System.Xml.Serialization;

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Drawing;
 using System.IO;
+using GeneralMatrix = Telviren.SDK.Data.Types.GeneralMatrix;
 
 namespace Core.Models.Types
 {
