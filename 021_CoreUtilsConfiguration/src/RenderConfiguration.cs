@@ -62,7 +62,7 @@ namespace Core.Utils.Configuration
 			{
 				// Clamped to 0..1 before scaling, so an intensity of 1.4 gives 255 and -0.2 gives
 				// 0.
-				maskFieldIntensity = Math.Min(Math.Max(cw.MaskIntensity.Value, 0.0), 1.0)*255.0;
+				maskFieldIntensity = System.Math.Min(System.Math.Max(cw.MaskIntensity.Value, 0.0), 1.0)*255.0;
 			}
 			// Every pass starts from the flat field intensity, so crop and blend values from an
 			// earlier pass never carry over into a reused mask.

@@ -367,7 +367,7 @@ namespace Core.Layers.Interfaces
     /// </summary>
     public class FeatureCollection
     {
-        public GeoAPI.Geometries.Envelope Extent { get; set; }
+        public Envelope Extent { get; set; }
 
         public List<Feature> Features { get; set; }
 

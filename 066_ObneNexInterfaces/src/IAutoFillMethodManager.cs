@@ -8,7 +8,7 @@ namespace ObneNex.Interfaces
 	public interface IAutoFillMethodManager
 	{
 		IEnumerable<AutoFillMethod> RegisteredMethods { get; }
-		void RegisterAutoFillMethod(string name, AutoFillMethodDelegate method, bool newOnly);
+		void RegisterAutoFillMethod(string name, AutoFillMethodDelegate method, bool newOnly = false);
 		void RegisterAutoFillMethod(AutoFillMethod method);
 	}
 }

@@ -533,9 +533,8 @@ namespace Core.Utils.OpenGL
 
                 var gm = GraphicsMode.Default;
 
-                var flags = GraphicsContextFlags.Offscreen;
-
-                gm.OffScreenSize = size;
+                // OpenTK 2.0 has no pbuffer flag or size: the context is made on the window.
+                var flags = GraphicsContextFlags.Default;
 
                 this._pbuffer = new GraphicsContext(gm, this.CoreContext._windowInfo, 2, 1, flags);
                 this._pbuffer.ErrorChecking = false;

@@ -6,6 +6,7 @@ using OpenTK.Graphics.OpenGL;
 using System.Drawing;
 using Glu = OpenTK.Graphics.Glu;
 using Core.Utils.Types;
+using PixelFormat = OpenTK.Graphics.OpenGL.PixelFormat;
 
 namespace Core.Utils.OpenGL
 {
@@ -45,12 +46,12 @@ namespace Core.Utils.OpenGL
             // Spherical to Cartesian: X = sin(yaw)cos(pitch), Z = cos(yaw)cos(pitch), so yaw 90,
             // pitch 0 gives (1, 0, 0) and the length is always 1 before float rounding.
             Vector3 res;
-            double yawr = yaw * Math.PI / 180.0;
-            double pitchr = pitch * Math.PI / 180.0;
-            double cy = Math.Cos(yawr);
-            double sy = Math.Sin(yawr);
-            double cp = Math.Cos(pitchr);
-            double sp = Math.Sin(pitchr);
+            double yawr = yaw * System.Math.PI / 180.0;
+            double pitchr = pitch * System.Math.PI / 180.0;
+            double cy = System.Math.Cos(yawr);
+            double sy = System.Math.Sin(yawr);
+            double cp = System.Math.Cos(pitchr);
+            double sp = System.Math.Sin(pitchr);
             res.X = (float)(sy * cp);
             // Positive pitch yields negative Y, so pitch 90 gives (0, -1, 0); callers depend on
             // this sign, so flipping it inverts vertical looking everywhere.
@@ -69,12 +70,12 @@ namespace Core.Utils.OpenGL
         public static Vector3d CreateVectord(float yaw, float pitch)
         {
             Vector3d res;
-            double yawr = yaw * Math.PI / 180.0;
-            double pitchr = pitch * Math.PI / 180.0;
-            double cy = Math.Cos(yawr);
-            double sy = Math.Sin(yawr);
-            double cp = Math.Cos(pitchr);
-            double sp = Math.Sin(pitchr);
+            double yawr = yaw * System.Math.PI / 180.0;
+            double pitchr = pitch * System.Math.PI / 180.0;
+            double cy = System.Math.Cos(yawr);
+            double sy = System.Math.Sin(yawr);
+            double cp = System.Math.Cos(pitchr);
+            double sp = System.Math.Sin(pitchr);
             // The components are rounded through float even though the result is double, so this
             // matches CreateVector to float precision only.
             res.X = (float)(sy * cp);
@@ -108,7 +109,7 @@ namespace Core.Utils.OpenGL
         public static Matrix4d CreateRotationMatrixDegrees(double rollDeg, double pitchDeg, double yawDeg)
         {
             // Degrees to radians for each angle; e.g. 180 degrees becomes PI.
-            return CreateRotationMatrixRad(((rollDeg * Math.PI) / 180.0), ((pitchDeg * Math.PI) / 180.0), ((yawDeg * Math.PI) / 180.0));
+            return CreateRotationMatrixRad(((rollDeg * System.Math.PI) / 180.0), ((pitchDeg * System.Math.PI) / 180.0), ((yawDeg * System.Math.PI) / 180.0));
             
         }
 
@@ -123,12 +124,12 @@ namespace Core.Utils.OpenGL
             // Only the upper 3x3 holds rotation; the last row and column stay as identity so
             // positions are not translated.
             Matrix4d res = Matrix4d.Identity;
-            double cosp = Math.Cos(pitchRad);
-            double sinp = Math.Sin(pitchRad);
-            double cosy = Math.Cos(yawRad);
-            double siny = Math.Sin(yawRad);
-            double cosr = Math.Cos(rollRad);
-            double sinr = Math.Sin(rollRad);
+            double cosp = System.Math.Cos(pitchRad);
+            double sinp = System.Math.Sin(pitchRad);
+            double cosy = System.Math.Cos(yawRad);
+            double siny = System.Math.Sin(yawRad);
+            double cosr = System.Math.Cos(rollRad);
+            double sinr = System.Math.Sin(rollRad);
 
             res.M11 = cosy * cosr;
             res.M12 = cosp * sinr + sinp * siny * cosr;
@@ -209,7 +210,7 @@ namespace Core.Utils.OpenGL
             float AspectRatio = (size.Width) / ((float)size.Height);
             // The near and far planes are 1e-5 and 1e7, a ratio of 1e12, so depth precision is
             // very coarse; depth testing is disabled in GLInit.
-            Matrix4 perspective = Matrix4.CreatePerspectiveFieldOfView((verticalFov * (float)Math.PI / 180), AspectRatio, 0.00001f, 10000000f);
+            Matrix4 perspective = Matrix4.CreatePerspectiveFieldOfView((verticalFov * (float)System.Math.PI / 180), AspectRatio, 0.00001f, 10000000f);
             GL.MatrixMode(MatrixMode.Projection);
             GL.LoadMatrix(ref perspective);
         }
@@ -222,7 +223,7 @@ namespace Core.Utils.OpenGL
         {
             LordeTec res = new LordeTec();
             res.BytesPerChannel = 1;
-            res.Format = LordeTecFormat.BGR24;
+            res.Format = LordeTecFormat.Bgr;
             res.Width = width;
             res.Height = height;
 

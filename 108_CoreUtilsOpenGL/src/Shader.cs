@@ -35,7 +35,9 @@ namespace Core.Utils.OpenGL
             {
                 return false;
             }
-            GL.ShaderSource(_shaderId, _shaderSource);
+            // The sources mix float and int literals, which GLSL 1.20 converts implicitly and the
+            // 1.10 default of a source without a version refuses.
+            GL.ShaderSource(_shaderId, _shaderSource.Contains("#version") ? _shaderSource : "#version 120\n" + _shaderSource);
             GL.CompileShader(_shaderId);
             int shaderInfo;
             GL.GetShader(_shaderId, ShaderParameter.CompileStatus, out shaderInfo);

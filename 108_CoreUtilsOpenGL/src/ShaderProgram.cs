@@ -151,7 +151,7 @@ namespace Core.Utils.OpenGL
                         // Lookup textures always use unit 2, which leaves units 0 and 1 free for
                         // other textures.
                         GL.ActiveTexture(TextureUnit.Texture2);
-                        GL.BindTexture(TextureTarget.Texture2D, ((ColorLookUpTexture)parameter.Value).TextureID);
+                        GL.BindTexture(TextureTarget.Texture1D, ((ColorLookUpTexture)parameter.Value).TextureID);
                         SetTexture(parameter.Key, TextureUnit.Texture2);
 
 

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Text;
 using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 
 namespace Core.Utils.OpenGL
 {

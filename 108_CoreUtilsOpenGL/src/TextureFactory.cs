@@ -9,7 +9,7 @@ namespace Core.Utils.OpenGL
         {
             // Only BGR_OPENGL images wrap an existing GL texture; every other format builds a new
             // one.
-            if (lordeTec.Format != LordeTecFormat.BGR_OPENGL)
+            if (lordeTec.Format != LordeTecFormat.OpenGLTexture)
             {
                 return new Texture(lordeTec);
             }

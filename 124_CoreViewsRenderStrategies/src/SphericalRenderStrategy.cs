@@ -13,6 +13,7 @@ using Core.Utils.OpenGL;
 using Core.Utils.Types;
 using Core.Views.Interfaces;
 using Core.Layers.Interfaces;
+using Core.Layers.Interfaces.Rendering;
 using Emgu.CV;
 using Emgu.CV.Structure;
 
@@ -599,7 +600,7 @@ namespace Core.Views.RenderStrategies
             foreach (var camId in _camIdMesh.Keys)
             {
                 // Start feedback mode
-                GL.FeedbackBuffer(feedBackBuffer.Length, FeedbackType.Position3Color4, feedBackBuffer);
+                GL.FeedbackBuffer(feedBackBuffer.Length, FeedbackType.Gl3DColor, feedBackBuffer);
                 GL.RenderMode(RenderingMode.Feedback);
 
                 // Reload projection, modelview matrix

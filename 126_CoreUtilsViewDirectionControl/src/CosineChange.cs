@@ -72,10 +72,10 @@ namespace Core.Utils.ViewDirectionControl
       _tick ++;
       // Yaw period is 2π/0.001 ≈ 6283 ticks; at 100 ms per tick that is about 10.5 minutes per
       // full sweep between +360 and -360 degrees.
-      double temp = Math.Cos(_tick*_stepY);
+      double temp = System.Math.Cos(_tick*_stepY);
       _yaw = temp * DeltaYawInDegrees;
       // Pitch period is about 628 ticks, roughly 63 seconds, swinging between +30 and -30 degrees.
-      temp = Math.Cos(_tick*_stepP);
+      temp = System.Math.Cos(_tick*_stepP);
       _pitch = temp * DeltaPitchDegrees;
     }
 

@@ -257,7 +257,7 @@ namespace Core.Views.BaseViews
         protected ILockHandle Lock()
         {
             System.Threading.Monitor.Enter(_lockObject);
-            return new LockHandle(_lockObject);
+            return new LockHandle(() => System.Threading.Monitor.Exit(_lockObject));
         }
 
         // Controls access to GLThead
@@ -466,7 +466,18 @@ namespace Core.Views.BaseViews
             public WinGLControl(GraphicsMode mode, Control control)
             {
                 this.mode = mode;
-                window_info = Utilities.CreateWindowsWindowInfo(control.Handle);
+                window_info = OpenTK.Configuration.RunningOnWindows ? Utilities.CreateWindowsWindowInfo(control.Handle) : CreateX11WindowInfo(control.Handle);
+            }
+
+            /// <summary>
+            /// Under Mono the window belongs to its X11 driver, whose display, screen and root
+            /// window the info needs.
+            /// </summary>
+            static IWindowInfo CreateX11WindowInfo(IntPtr handle)
+            {
+                Type x11 = Type.GetType("System.Windows.Forms.XplatUIX11, System.Windows.Forms");
+                Func<string, object> field = name => x11.GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+                return Utilities.CreateX11WindowInfo((IntPtr)field("DisplayHandle"), (int)field("ScreenNo"), handle, (IntPtr)field("RootWindow"), IntPtr.Zero);
             }
 
             public IGraphicsContext CreateContext(int major, int minor, GraphicsContextFlags flags)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 
@@ -44,6 +45,7 @@ namespace Core.Utils.Types
             SnapshotFileNameFormat = other.SnapshotFileNameFormat;
             SnapshotFileNameColumn = other.SnapshotFileNameColumn;
             SnapShotType = other.SnapShotType;
+            Category = other.Category;
         }
 
         public string DisplayName { get; set; }
@@ -101,6 +103,11 @@ namespace Core.Utils.Types
         /// </summary>
         public string SnapshotFileNameColumn { get; set; }
 
+        /// <summary>
+        /// The tab of the attribute form the attribute is shown on; empty for the default tab.
+        /// </summary>
+        public string Category { get; set; }
+
         [Browsable(false)]
         [System.Xml.Serialization.XmlIgnore]
         public bool Dirty { get; set; }
@@ -110,10 +117,38 @@ namespace Core.Utils.Types
         public bool CancelUpdate { get; set; }
 
         /// <summary>
+        /// Handler for the check box beside the attribute in the attribute form: an unchecked box
+        /// cancels the update of this attribute.
+        /// </summary>
+        public void CancelUpdateEvent(object sender, EventArgs e)
+        {
+            var checkBox = sender as System.Windows.Forms.CheckBox;
+            if (checkBox != null)
+            {
+                CancelUpdate = !checkBox.Checked;
+            }
+        }
+
+        /// <summary>
         /// The value converted to the type the attribute has: long for Int, double for Float,
         /// DateTime for Date, bool for CheckBox, else the text. An empty or unreadable value gives
         /// null.
         /// </summary>
+        /// <summary>
+        /// Which .NET type holds the values of which attribute type.
+        /// </summary>
+        public IEnumerable<KeyValuePair<Type, AttributeType>> Mapping()
+        {
+            return new Dictionary<Type, AttributeType>
+            {
+                { typeof(string), AttributeType.String },
+                { typeof(long), AttributeType.Int },
+                { typeof(double), AttributeType.Float },
+                { typeof(DateTime), AttributeType.Date },
+                { typeof(bool), AttributeType.CheckBox }
+            };
+        }
+
         [Browsable(false)]
         [System.Xml.Serialization.XmlIgnore]
         public object TypedValue

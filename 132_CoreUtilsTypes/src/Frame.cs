@@ -128,7 +128,7 @@ namespace Core.Utils.Types
             {
                 if (this.Feature.Geometry == null)
                 {
-                    this.Feature.Geometry = new NetTopologySuite.Geometries.Point(value, this.Latitude, this.Altitude);
+                    this.Feature.Geometry = new global::NetTopologySuite.Geometries.Point(value, this.Latitude, this.Altitude);
                     this.Feature.Geometry.SRID = 4326;
                 }
                 else { ((IPoint)this.Feature.Geometry).X = value; }

@@ -29,7 +29,12 @@ namespace Core.Utils.Types
         Paused,
         Force,
         Forced,
-        Unknown
+        Unknown,
+        LiveStream,
+        Playback,
+        SaveHighDef,
+        Error,
+        WaitingForRecording
     }
 
     public enum SnapShotType
@@ -93,7 +98,9 @@ namespace Core.Utils.Types
         SkipFrames = 4,
         IndexedFrame = 5,
         CurrentFrame = 6,
-        GuidFrame = 7
+        GuidFrame = 7,
+        GotoNextFrameWithObject = 8,
+        GotoPrevFrameWithObject = 9
     }
     
     /// <summary>

@@ -237,7 +237,7 @@ namespace Core.Utils.UserControls
 
 				// With tabs, the preferred height follows the tallest category and not the sum of
 				// all of them.
-				maxHeight = Math.Max(maxHeight, currentY);
+				maxHeight = System.Math.Max(maxHeight, currentY);
 			}
 
 			if (PreferredSizeChanged != null)
@@ -358,7 +358,7 @@ namespace Core.Utils.UserControls
 		{
 			switch (ad.Type)
 			{
-				case AttributeType.FreeText:
+				case AttributeType.Text:
 					var textbox1 = ctrl as MyTextBox;
 					if (textbox1 != null)
 					{
@@ -367,7 +367,7 @@ namespace Core.Utils.UserControls
 						break;
 					}
 					break;
-				case AttributeType.Numeric:
+				case AttributeType.Int:
 					var numericBox = ctrl as NumericUpDown;
 					if (numericBox != null)
 					{
@@ -377,7 +377,7 @@ namespace Core.Utils.UserControls
 						break;
 					}
 					break;
-				case AttributeType.ComboBox:
+				case AttributeType.Enum:
 					var comboBox = ctrl as ComboBox;
 					if (comboBox != null)
 					{
@@ -387,7 +387,7 @@ namespace Core.Utils.UserControls
 						break;
 					}
 					break;
-				case AttributeType.Multimedia:
+				case AttributeType.Attachments:
 					var attachmentControl = ctrl as AttachmentControl;
 					if (attachmentControl != null)
 					{
@@ -397,7 +397,7 @@ namespace Core.Utils.UserControls
 						break;
 					}
 					break;
-				case AttributeType.SnapShot:
+				case AttributeType.Snapshot:
 					var snapShotControl = ctrl as SnapshotControl;
 					if (snapShotControl != null)
 					{
@@ -405,7 +405,7 @@ namespace Core.Utils.UserControls
 						break;
 					}
 					break;
-				case AttributeType.Link:
+				case AttributeType.Hyperlink:
 					var linkControl = ctrl as HyperlinkControl;
 					if (linkControl != null)
 					{
@@ -413,7 +413,7 @@ namespace Core.Utils.UserControls
 						break;
 					}
 					break;
-				case AttributeType.BooleanCheckBox:
+				case AttributeType.CheckBox:
 					var booleanControl = ctrl as CheckBox;
 					if (booleanControl != null)
 					{
@@ -421,7 +421,7 @@ namespace Core.Utils.UserControls
 						break;
 					}
 					break;
-				case AttributeType.DateTimePicker:
+				case AttributeType.Date:
 					var dateTimePicker = ctrl as DateTimePicker;
 					if (dateTimePicker != null)
 					{
@@ -461,7 +461,7 @@ namespace Core.Utils.UserControls
 
 			switch (attributeDescription.Type)
 			{
-				case AttributeType.FreeText:
+				case AttributeType.Text:
 					var textbox = new MyTextBox();
 					textbox.Text = attributeDescription.Value ?? attributeDescription.DefaultValue;
 					textbox.Height = 100;
@@ -477,7 +477,7 @@ namespace Core.Utils.UserControls
 					}
 					ctrl = textbox;
 					break;
-				case AttributeType.ComboBox:
+				case AttributeType.Enum:
 					var combobox = new ComboBox();
 					combobox.DropDownStyle = ComboBoxStyle.DropDownList;
 					// The choices come from this attribute together with all the other attributes
@@ -506,7 +506,7 @@ namespace Core.Utils.UserControls
 					combobox.Enabled = !attributeDescription.ReadOnly;
 					ctrl = combobox;
 					break;
-				case AttributeType.Multimedia:
+				case AttributeType.Attachments:
 					var ac = new AttachmentControl();
 					ac.CurrentRecordingPathRequested += CurrentRecordingPathRequested;
 					ac.SetAttachments(attributeDescription.Value != null ? attributeDescription.Value.Split('|').ToList() : new List<string>());
@@ -514,7 +514,7 @@ namespace Core.Utils.UserControls
 					ac.Enabled = !attributeDescription.ReadOnly;
 					ctrl = ac;
 					break;
-				case AttributeType.SnapShot:
+				case AttributeType.Snapshot:
 					var sc = new SnapshotControl();
 
 					// The auto-number button is offered only when neither a file name format nor a
@@ -528,21 +528,21 @@ namespace Core.Utils.UserControls
 					sc.Enabled = !attributeDescription.ReadOnly;
 					ctrl = sc;
 					break;
-				case AttributeType.Link:
+				case AttributeType.Hyperlink:
 					var hyperlink = new HyperlinkControl();
 					hyperlink.Value = attributeDescription.Value;
 					hyperlink.ValueChanged += hyperlinkControl_ValueChanged;
 					hyperlink.Enabled = !attributeDescription.ReadOnly;
 					ctrl = hyperlink;
 					break;
-				case AttributeType.BooleanCheckBox:
+				case AttributeType.CheckBox:
 					var cb = new CheckBox();
 					cb.Checked = ParseBool(attributeDescription.Value);
 					cb.Enabled = !attributeDescription.ReadOnly;
 					cb.CheckedChanged += checkBox_CheckedChanged;
 					ctrl = cb;
 					break;
-				case AttributeType.Numeric:
+				case AttributeType.Int:
 					// The bounds are opened to the full decimal range so that any parsed Int32 can
 					// be assigned without going out of range.
 					var numeric = new NumericUpDown()
@@ -555,7 +555,7 @@ namespace Core.Utils.UserControls
 					numeric.ValueChanged += numericControl_ValueChanged;
 					ctrl = numeric;
 					break;
-				case AttributeType.DateTimePicker:
+				case AttributeType.Date:
 					var picker = CreateDateTimePicker();
 					picker.Enabled = !attributeDescription.ReadOnly;
 					var dateTime = ParseDate(attributeDescription.Value);
@@ -570,9 +570,9 @@ namespace Core.Utils.UserControls
 
 					ctrl = picker;
 					break;
-				case AttributeType.Distance:
-				case AttributeType.Area:
-				case AttributeType.Perimeter:
+				case AttributeType.LengthMeasurement:
+				case AttributeType.AreaMeasurement:
+				case AttributeType.HeightMeasurement:
 					var mc = new MeasurementControl(attributeDescription.Type);
 					mc.Enabled = !attributeDescription.ReadOnly;
 					mc.Value = ParseDouble(attributeDescription.Value);
@@ -654,7 +654,7 @@ namespace Core.Utils.UserControls
 		private void measurementControl_MeasurementCancelled(object sender, EventArgs e)
 		{
 			if (MeasurementRequestedEvent != null)
-				MeasurementRequestedEvent(sender, new MeasurementRequestedEventArgs(AttributeType.Distance) { Cancelled = true });
+				MeasurementRequestedEvent(sender, new MeasurementRequestedEventArgs(AttributeType.LengthMeasurement) { Cancelled = true });
 
 		}
 

@@ -174,7 +174,7 @@ namespace Core.Utils.UserControls
             // Caps the height at 50 pixels under the screen height. On a 768-pixel screen the
             // maximum is 718, so content 900 high gives 718, not 1000, and the panel scrolls
             // instead.
-            Height = Math.Min(screen.Bounds.Height - 50, newHeight);
+            Height = System.Math.Min(screen.Bounds.Height - 50, newHeight);
         }
 
         private void configurableGUIControl1_AutoCompleteValuesRequested(object sender,

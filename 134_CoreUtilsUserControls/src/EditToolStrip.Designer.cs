@@ -28,7 +28,7 @@ namespace Core.Utils.UserControls
 		/// </summary>
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EditToolStrip));
+			System.ComponentModel.ComponentResourceManager resources = new PlaceholderResourceManager(typeof(EditToolStrip));
 			this.toolStripContainer1 = new System.Windows.Forms.ToolStripContainer();
 			this.toolStrip1 = new System.Windows.Forms.ToolStrip();
 			this.selectToolButton = new System.Windows.Forms.ToolStripButton();

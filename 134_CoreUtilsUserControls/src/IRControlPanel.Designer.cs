@@ -143,10 +143,10 @@ namespace Core.Utils.UserControls
             this.rangeControlBar.InnerColor = System.Drawing.Color.LightGreen;
             this.rangeControlBar.Location = new System.Drawing.Point(3, 9);
             this.rangeControlBar.Name = "rangeControlBar";
-            this.rangeControlBar.Orientation = RangeControlBar.RangeBarOrientation.horizontal;
+            this.rangeControlBar.Orientation = RangeControlBar.RangeBarOrientation.Horizontal;
             this.rangeControlBar.RangeMaximum = 1000;
             this.rangeControlBar.RangeMinimum = 1;
-            this.rangeControlBar.ScaleOrientation = RangeControlBar.TopBottomOrientation.both;
+            this.rangeControlBar.ScaleOrientation = RangeControlBar.TopBottomOrientation.Both;
             this.rangeControlBar.Size = new System.Drawing.Size(280, 40);
             this.rangeControlBar.TabIndex = 0;
             this.rangeControlBar.TotalMaximum = 1;

@@ -203,7 +203,7 @@ namespace Core.Utils.UserControls
                 return;
             chart1.ChartAreas[0].AxisX.Minimum = ConvertUnits(min);
             chart1.ChartAreas[0].AxisX.Maximum = ConvertUnits(max);
-            chart1.ChartAreas[0].AxisX.Interval = Math.Max(0, (max- min) / 10.0);
+            chart1.ChartAreas[0].AxisX.Interval = System.Math.Max(0, (max- min) / 10.0);
         }
         public void SetHistogramYAxisLimits(int min, int max)
         {
@@ -215,14 +215,14 @@ namespace Core.Utils.UserControls
             {
                 chart1.ChartAreas[0].AxisY.Minimum = min/1000.0;
                 chart1.ChartAreas[0].AxisY.Maximum = max/1000.0;
-                chart1.ChartAreas[0].AxisY.Interval = Math.Max(0, (max / 4000.0));
+                chart1.ChartAreas[0].AxisY.Interval = System.Math.Max(0, (max / 4000.0));
                 chart1.ChartAreas[0].AxisY.LabelStyle.Format = "0k";
             }
             else
             {
                 chart1.ChartAreas[0].AxisY.Minimum = min;
                 chart1.ChartAreas[0].AxisY.Maximum = max;
-                chart1.ChartAreas[0].AxisY.Interval = Math.Max(0, (max / 4.0));
+                chart1.ChartAreas[0].AxisY.Interval = System.Math.Max(0, (max / 4.0));
                 chart1.ChartAreas[0].AxisY.LabelStyle.Format = "0";
             }
         }
@@ -290,7 +290,7 @@ namespace Core.Utils.UserControls
                 return;
             chart2.ChartAreas[0].AxisX.Minimum = min;
             chart2.ChartAreas[0].AxisX.Maximum = max;
-            chart2.ChartAreas[0].AxisX.Interval = Math.Max(0, (max - min) / 10.0);
+            chart2.ChartAreas[0].AxisX.Interval = System.Math.Max(0, (max - min) / 10.0);
         }
 
         public void SetMeasurementYAxisLimits(int min, int max)
@@ -300,7 +300,7 @@ namespace Core.Utils.UserControls
             chart2.ChartAreas[0].AxisY.Minimum = ConvertUnits(min);
             chart2.ChartAreas[0].AxisY.Maximum = ConvertUnits(max);
             // The tick step is a quarter of the span in display units.
-            chart2.ChartAreas[0].AxisY.Interval = Math.Max(0, (ConvertUnits(max) - ConvertUnits(min))/ 4.0);
+            chart2.ChartAreas[0].AxisY.Interval = System.Math.Max(0, (ConvertUnits(max) - ConvertUnits(min))/ 4.0);
         }
 
         public void SetMeasurementData(ref ushort[] data)
@@ -435,7 +435,7 @@ namespace Core.Utils.UserControls
         {
             // Brightness weights red, green and blue at 0.299, 0.587 and 0.114. White gives 255,
             // which takes black text. Pure blue gives about 86, which takes light text.
-            double perceivedBrightness = ((int)Math.Sqrt(c.R * c.R * .299 + c.G * c.G * .587 + c.B * c.B * .114));
+            double perceivedBrightness = ((int)System.Math.Sqrt(c.R * c.R * .299 + c.G * c.G * .587 + c.B * c.B * .114));
 
             if (perceivedBrightness >= 130)
             {

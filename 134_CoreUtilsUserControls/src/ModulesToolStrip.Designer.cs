@@ -28,7 +28,7 @@ namespace Core.Utils.UserControls
         /// </summary>
         private void InitializeComponent()
         {
-            var resources = new System.ComponentModel.ComponentResourceManager(typeof(ModulesToolStrip));
+            var resources = new PlaceholderResourceManager(typeof(ModulesToolStrip));
             this.toolStripContainer1 = new System.Windows.Forms.ToolStripContainer();
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.toolStripButtonLayerManager = new System.Windows.Forms.ToolStripButton();

@@ -9,6 +9,7 @@ using Feature = NetTopologySuite.Features.Feature;
 using IAttributesTable = NetTopologySuite.Features.IAttributesTable;
 using AttributesTable = NetTopologySuite.Features.AttributesTable;
 using NetTopologySuite.Geometries;
+using NetTopologySuite.Features;
 using GeoAPI.Geometries;
 using WW.Cad.Drawing;
 using System.Drawing;
@@ -28,11 +29,11 @@ namespace Core.Utils.Gis
         }
         public override void CreateDot(DxfEntity entity, Wireframe drawContext, ArgbColor color, bool forText, Vector4D position)
         {
-            Features.Add(new Feature(new NetTopologySuite.Geometries.Point(position.X, position.Y, position.Z), CreateAttributes(entity, drawContext)));
+            Features.Add(new Feature(new global::NetTopologySuite.Geometries.Point(position.X, position.Y, position.Z), CreateAttributes(entity, drawContext)));
         }
         public override void CreateLine(DxfEntity entity, Wireframe drawContext, ArgbColor color, bool forText, Vector4D start, Vector4D end)
         {
-            var geometry = new LineString(new Coordinate[] { new Coordinate(start.X, start.Y, start.Z), new Coordinate(end.X, end.Y, end.Z) });
+            var geometry = new LineString(new Coordinate[] { new CoordinateZ(start.X, start.Y, start.Z), new CoordinateZ(end.X, end.Y, end.Z) });
             Features.Add(new Feature(geometry, CreateAttributes(entity, drawContext)));
         }
         public override void CreatePath(DxfEntity entity, Wireframe drawContext, ArgbColor color, bool forText, IList<Polyline4D> polylines, bool fill)
@@ -73,11 +74,11 @@ namespace Core.Utils.Gis
             for (int i = 0; i < polyline3d.Vertices.Count; i++)
             {
                 DxfVertex3D vertex = polyline3d.Vertices[i];
-                coordinates.Add(new Coordinate(vertex.X, vertex.Y, vertex.Z));
+                coordinates.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
             }
             // LinearRing requires the last coordinate to equal the first: three vertices become
             // four coordinates.
-            coordinates.Add(new Coordinate(coordinates[0]));
+            coordinates.Add(coordinates[0].Copy());
             var linearRing = new LinearRing(coordinates.ToArray());
             var polygon = new Polygon(linearRing);
             return polygon;
@@ -94,7 +95,7 @@ namespace Core.Utils.Gis
             if (polyline4D.Count < 3)
                 return null;
             var coordinates = CreateCoordinates(polyline4D);
-            coordinates.Add(new Coordinate(coordinates[0]));
+            coordinates.Add(coordinates[0].Copy());
             var linearRing = new LinearRing(coordinates.ToArray());
             var polygon = new Polygon(linearRing);
             return polygon;
@@ -107,7 +108,7 @@ namespace Core.Utils.Gis
             var coordinates = new List<Coordinate>();
             foreach (var v in vertices)
             {
-                coordinates.Add(new Coordinate(v.X, v.Y, v.Z));
+                coordinates.Add(new CoordinateZ(v.X, v.Y, v.Z));
             }
             return coordinates;
         }
@@ -146,7 +147,7 @@ namespace Core.Utils.Gis
                 return null;
             var coordinates = CreateCoordinates(vertices);
             if(close)
-                coordinates.Add(new Coordinate(coordinates[0])); //closed
+                coordinates.Add(coordinates[0].Copy()); //closed
             return new LineString(coordinates.ToArray());
         }
         /// <summary>

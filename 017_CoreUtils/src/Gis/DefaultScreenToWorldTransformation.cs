@@ -38,11 +38,11 @@ namespace Core.Utils.Gis
             return null;
         }
 
-        private GeoAPI.Geometries.Coordinate Transform(Calculations.GisPoint result)
+        private Coordinate Transform(Calculations.GisPoint result)
         {
             // Longitude maps to X and latitude to Y, the same order used by the RD/WGS84
             // conversion.
-            return new GeoAPI.Geometries.Coordinate()
+            return new global::NetTopologySuite.Geometries.CoordinateZ()
             {
                 X = result.Lon,
                 Y = result.Lat,

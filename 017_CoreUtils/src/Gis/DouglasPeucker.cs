@@ -60,13 +60,13 @@ namespace Core.Utils.Gis
                 int iStartIndex = pointIndexsToKeep[i];
                 int iEndIndex = pointIndexsToKeep[i + 1];
 
-                var point1 = (NetTopologySuite.Geometries.Point)pointlist[iStartIndex].Geometry;
-                var point2 = (NetTopologySuite.Geometries.Point)pointlist[iEndIndex].Geometry;
-                GeoAPI.Geometries.Coordinate[] outCoords = { point1.Coordinate, point2.Coordinate };
+                var point1 = (global::NetTopologySuite.Geometries.Point)pointlist[iStartIndex].Geometry;
+                var point2 = (global::NetTopologySuite.Geometries.Point)pointlist[iEndIndex].Geometry;
+                Coordinate[] outCoords = { point1.Coordinate, point2.Coordinate };
                 // Each segment takes the attributes of the feature halfway between its ends, e.g.
                 // indexes 4 and 9 use feature 6.
                 var attributeStore = pointlist[(iStartIndex+iEndIndex) / 2];
-                Feature feature = new Feature(new NetTopologySuite.Geometries.LineString(outCoords),attributeStore.Attributes);
+                Feature feature = new Feature(new global::NetTopologySuite.Geometries.LineString(outCoords),attributeStore.Attributes);
                 retList.Add(feature);
             }
 
@@ -91,9 +91,9 @@ namespace Core.Utils.Gis
             for (int index = firstPoint; index < lastPoint; index++)
             {
                 double distance = PerpendicularDistance(
-                    (NetTopologySuite.Geometries.Point)pointlist[index].Geometry,
-                    (NetTopologySuite.Geometries.Point)pointlist[firstPoint].Geometry,
-                    (NetTopologySuite.Geometries.Point)pointlist[lastPoint].Geometry
+                    (global::NetTopologySuite.Geometries.Point)pointlist[index].Geometry,
+                    (global::NetTopologySuite.Geometries.Point)pointlist[firstPoint].Geometry,
+                    (global::NetTopologySuite.Geometries.Point)pointlist[lastPoint].Geometry
                     );
                 if (distance > maxDistance)
                 {
@@ -122,7 +122,7 @@ namespace Core.Utils.Gis
         /// <param name="linepoint1"></param>
         /// <param name="linepoint2"></param>
         /// <returns>Distance of point to line in meter. If distance is 0 the point is on the line</returns>
-        private static double PerpendicularDistance(NetTopologySuite.Geometries.Point point, NetTopologySuite.Geometries.Point linepoint1, NetTopologySuite.Geometries.Point linepoint2)
+        private static double PerpendicularDistance(global::NetTopologySuite.Geometries.Point point, global::NetTopologySuite.Geometries.Point linepoint1, global::NetTopologySuite.Geometries.Point linepoint2)
         {
             if (log.IsDebugEnabled)
             {

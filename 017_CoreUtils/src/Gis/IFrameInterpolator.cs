@@ -3,6 +3,7 @@ using Core.Utils.Types;
 
 namespace Core.Utils.Gis
 {
+    using Frame = Core.Utils.Types.Frame;
     /// <summary>
     /// Frame interpolation contract. Set both flags on an instance before calling Interpolate.
     /// </summary>

@@ -44,16 +44,16 @@ namespace Core.Utils.Gis
         {
             // Scales longitude by the cosine of latitude so east-west and north-south distances
             // share one unit; e.g. at 60 degrees the factor is 0.5.
-            _xfactor = Math.Cos(centerLat * Math.PI / 180.0);
+            _xfactor = System.Math.Cos(centerLat * System.Math.PI / 180.0);
         }
         private static double toRadians(double degrees)
         {
-            return (degrees * Math.PI) / 180.0; ;
+            return (degrees * System.Math.PI) / 180.0; ;
         }
 
         private static double toDegrees(double radians)
         {
-            return (radians * 180.0) / Math.PI;
+            return (radians * 180.0) / System.Math.PI;
         }
 
         /// <summary>
@@ -85,9 +85,9 @@ namespace Core.Utils.Gis
                 double y = toRadians(point.Lat);
                 // Turns a compass azimuth, clockwise from north, into a math angle,
                 // counterclockwise from east.
-                double viewangleRadians = Math.PI / 2.0 - toRadians(point.Azimuth);
-                double vya = Math.Sin(viewangleRadians);
-                double vxa = Math.Cos(viewangleRadians);
+                double viewangleRadians = System.Math.PI / 2.0 - toRadians(point.Azimuth);
+                double vya = System.Math.Sin(viewangleRadians);
+                double vxa = System.Math.Cos(viewangleRadians);
                 aa_a = aa_a + vya * vya;
                 aa_b = aa_b - vya * vxa;
                 aa_c = aa_c + vxa * vxa;
@@ -99,7 +99,7 @@ namespace Core.Utils.Gis
             double d = (aa_a * aa_c) - (aa_b * aa_b);
             // A determinant near zero means the bearings are parallel or nearly so, with no unique
             // intersection.
-            if (Math.Abs(d) < 1.0e-7)
+            if (System.Math.Abs(d) < 1.0e-7)
             {
                 return null;
             }
@@ -114,9 +114,9 @@ namespace Core.Utils.Gis
             {
                 double x = _xfactor * toRadians(point.Lon);
                 double y = toRadians(point.Lat);
-                double viewangleRadians = Math.PI / 2.0 - toRadians(point.Azimuth);
-                double vya = Math.Sin(viewangleRadians);
-                double vxa = Math.Cos(viewangleRadians);
+                double viewangleRadians = System.Math.PI / 2.0 - toRadians(point.Azimuth);
+                double vya = System.Math.Sin(viewangleRadians);
+                double vxa = System.Math.Cos(viewangleRadians);
                 double deltax = lat - x;
                 double deltay = lon - y;
                 double var_len = (vxa * deltax) + (vya * deltay);
@@ -126,7 +126,7 @@ namespace Core.Utils.Gis
 
             // Root mean squared residual in radians times the mean earth radius gives a spread in
             // meters.
-            double variance = (EARTH_MEAN_RADIUS_IN_METER) * Math.Sqrt(var_result / index);
+            double variance = (EARTH_MEAN_RADIUS_IN_METER) * System.Math.Sqrt(var_result / index);
 
             result.Variance = variance;
 

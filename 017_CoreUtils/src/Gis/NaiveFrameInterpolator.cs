@@ -4,6 +4,7 @@ using System.Linq;
 
 namespace Core.Utils.Gis
 {
+    using Frame = Core.Utils.Types.Frame;
     public class NaiveFrameInterpolator : IFrameInterpolator
     {
         public bool RemoveNotMoving { get; set; }

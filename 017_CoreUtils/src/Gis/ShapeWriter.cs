@@ -8,6 +8,9 @@ using GeoAPI.Geometries;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
+using NetTopologySuite.IO.Esri;
+using NetTopologySuite.IO.Esri.Dbf.Fields;
+using NetTopologySuite.IO.Esri.Shapefiles.Writers;
 
 namespace Core.Utils.Gis
 {
@@ -267,26 +270,25 @@ namespace Core.Utils.Gis
                 }
             }
 
-            var header = ShapefileDataWriter.GetHeader(template, mappedFeatures.Count);
+            var header = GetHeader(template);
 
 
             // GetHeader follows the template's attribute order, which comes from dictionary
             // enumeration. The columns are rebuilt here in schema Index order instead.
-            var orderedHeaders = new DbaseFileHeader(header.Encoding);
-            orderedHeaders.NumRecords = mappedFeatures.Count;
+            var orderedHeaders = new List<DbfField>();
             foreach (var entry in schema.Values.OrderBy(x => x.Index))
             {
                 // Each shape name is found, because the template was built from the same schema.
-                var field = header.Fields.Where(x => x.Name.Equals(entry.ShapeName)).First();
-                orderedHeaders.AddColumn(field.Name, field.DbaseType, field.Length, field.DecimalCount);
+                var field = header.Where(x => x.Name.Equals(entry.ShapeName)).First();
+                orderedHeaders.Add(field);
             }
 
 
-            GeometryFactory gf = new GeometryFactory();
             // Writes the .shp, .shx and .dbf files under the same base name as the .prj file.
-            ShapefileDataWriter writer = new ShapefileDataWriter(basename, gf);
-            writer.Header = orderedHeaders;
-            writer.Write(mappedFeatures);
+            using (var writer = Shapefile.OpenWrite(basename, new ShapefileWriterOptions(Shapefile.GetShapeType(template.Geometry), orderedHeaders.ToArray())))
+            {
+                writer.Write(mappedFeatures);
+            }
 
         }
 
@@ -472,11 +474,21 @@ namespace Core.Utils.Gis
             // The header comes from the first feature alone, with unsupported types turned into
             // text columns.
             Feature f0 = SupportedFeature(features[0]);
-            DbaseFileHeader header = ShapefileDataWriter.GetHeader(f0, features.Count);
-            GeometryFactory gf = new GeometryFactory();
-            var writer = new ShapefileDataWriter(basename, gf);
-            writer.Header = header;
-            writer.Write(features);
+            using (var writer = Shapefile.OpenWrite(basename, new ShapefileWriterOptions(Shapefile.GetShapeType(f0.Geometry), GetHeader(f0))))
+            {
+                writer.Write(features);
+            }
+        }
+
+        /// <summary>
+        /// One dBASE column per attribute of the feature, typed after its value; a null value
+        /// gives a text column.
+        /// </summary>
+        static DbfField[] GetHeader(Feature feature)
+        {
+            return feature.Attributes.GetNames()
+                .Select(name => DbfField.Create(name, feature.Attributes[name]?.GetType() ?? typeof(string)))
+                .ToArray();
         }
 
 

@@ -1,6 +1,7 @@
 using GeoAPI.CoordinateSystems.Transformations;
 using GeoAPI.Geometries;
 using Core.Layers.Interfaces;
+using NetTopologySuite.Geometries;
 
 namespace Core.Utils.Gis
 {
@@ -12,8 +13,8 @@ namespace Core.Utils.Gis
             foreach (var coordinate in result.Coordinates)
             {
                 // A NaN Z is set to 0 on the input coordinate itself, so the conversion gets a
-                // number.
-                if (double.IsNaN(coordinate.Z))
+                // number; a 2D coordinate has no Z to set.
+                if (double.IsNaN(coordinate.Z) && coordinate is CoordinateZ)
                 {
                     coordinate.Z = 0;
                 }
@@ -28,11 +29,11 @@ namespace Core.Utils.Gis
         {
             double Lat = 0, Lon = 0, Alt = 0;
             //convert RD to WGS84 (ETRS89)
-            RDNAP2LatLonAlt.rdnap2etrs(c.X, c.Y, c.Z, ref Lat, ref Lon, ref Alt);
+            RDNAP2LatLonAlt.rdnap2etrs(c.X, c.Y, c.Z, out Lat, out Lon, out Alt);
             // The output is X = longitude and Y = latitude.
             c.X = Lon;
             c.Y = Lat;
-            c.Z = Alt;
+            if (c is CoordinateZ) c.Z = Alt;
         }
     }
 }

@@ -37,5 +37,15 @@ namespace Core.Layers.Interfaces.IO
         /// Key for the file name template used when OneFilePerFeature is turned on.
         /// </summary>
         public static string OneFilePerFeatureOutputFilenameTemplate = "OutputFilenameTemplate";
+
+        /// <summary>
+        /// Keys of the Excel template export: the template workbook, the first data row and
+        /// column, whether each attribute row is a layer ("True"), and first column headers.
+        /// </summary>
+        public static string ExcelExportTemplateContent = "ExcelExportTemplateContent";
+        public static string ExcelExportDataFirstRow = "ExcelExportDataFirstRow";
+        public static string ExcelExportDataFirstColumn = "ExcelExportDataFirstColumn";
+        public static string RowsAreLayers = "RowsAreLayers";
+        public static string ExcelFirstColumnHeaderValues = "ExcelFirstColumnHeaderValues";
     }
 }

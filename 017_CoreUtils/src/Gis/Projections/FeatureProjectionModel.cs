@@ -32,7 +32,7 @@ namespace Core.Utils.Gis.Projections
         public Coordinate Reference
         {
             // Read from row 0, since the ENU reference was transposed to a row.
-            get { return new Coordinate(_enuReference.GetElement(0, 0), _enuReference.GetElement(0, 1), _enuReference.GetElement(0, 2)); }
+            get { return new CoordinateZ(_enuReference.GetElement(0, 0), _enuReference.GetElement(0, 1), _enuReference.GetElement(0, 2)); }
         }
 
         public GeneralMatrix MatrixReference
@@ -82,7 +82,7 @@ namespace Core.Utils.Gis.Projections
             List<Coordinate> result = new List<Coordinate>();
             for (int i = 0; i != data.RowDimension; i++)
             {
-                result.Add(new Coordinate(data.GetElement(i, 0), data.GetElement(i, 1), data.GetElement(i, 2)));
+                result.Add(new CoordinateZ(data.GetElement(i, 0), data.GetElement(i, 1), data.GetElement(i, 2)));
             }
             return result;
         }
@@ -139,8 +139,8 @@ namespace Core.Utils.Gis.Projections
             switch (layout)
             {
                 case Layout.LONLAT:
-                    coors = coors.Select(x => new Coordinate(x.Y, x.X, x.Z)).ToList();
-                    center = new Coordinate(center.Y, center.X, center.Z);
+                    coors = coors.Select(x => new CoordinateZ(x.Y, x.X, x.Z)).ToList();
+                    center = new CoordinateZ(center.Y, center.X, center.Z);
                     break;
                 default: break;
             }
@@ -153,7 +153,7 @@ namespace Core.Utils.Gis.Projections
             switch (layout)
             {
                 case Layout.LONLAT:
-                    return result.Select(x => new Coordinate(x.Y, x.X, x.Z)).ToList();
+                    return result.Select(x => (Coordinate)new CoordinateZ(x.Y, x.X, x.Z)).ToList();
                 default: return result;
             }
         }

@@ -132,7 +132,7 @@ namespace Core.Utils.Gis.Projections
                 IGeometry geom = feats[i].Geometry;
                 geom.Coordinate.X = newTarget.A[i][1];
                 geom.Coordinate.Y = newTarget.A[i][0];
-                geom.Coordinate.Z = newTarget.A[i][2];
+                if (geom.Coordinate is global::NetTopologySuite.Geometries.CoordinateZ) geom.Coordinate.Z = newTarget.A[i][2];
             }
             return feats;
         }

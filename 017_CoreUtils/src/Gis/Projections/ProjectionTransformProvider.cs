@@ -39,10 +39,10 @@ namespace Core.Utils.Gis.Projections
             return transforms;
         }
 
-        public EPSG Get(System.Collections.Generic.IEnumerable<NetTopologySuite.Features.Feature> features)
+        public EPSG Get(System.Collections.Generic.IEnumerable<global::NetTopologySuite.Features.Feature> features)
         {
             var someFeature = features.FirstOrDefault(x => x.Geometry != null);
-            if (someFeature == null) return EPSG.UNDEFINED;
+            if (someFeature == null) return EPSG.UNKOWN;
             // The first feature with a geometry decides the EPSG of the whole set.
             return EPSG_LIST.Entry[someFeature.Geometry.SRID];
         }

@@ -46,7 +46,7 @@ namespace Core.Utils.Gis.Projections
 
             foreach (Feature f in list)
             {
-                f.Attributes.AddAttribute(ProjectionConstants.SHADOW_ATTRIBUTE, f.Geometry.Clone());
+                f.Attributes.AddAttribute(ProjectionConstants.SHADOW_ATTRIBUTE, f.Geometry.Copy());
             }
 
             return list;
@@ -72,7 +72,7 @@ namespace Core.Utils.Gis.Projections
                     {
                         // The shadow is cloned again so that the stored copy stays intact for
                         // later resets.
-                        f.Geometry = (IGeometry) geom.Clone();
+                        f.Geometry = (IGeometry) geom.Copy();
                     }
                 }
             }

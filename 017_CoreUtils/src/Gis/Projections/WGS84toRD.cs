@@ -8,7 +8,7 @@ namespace Core.Utils.Gis.Projections
 	{
         int _srid = EPSG_LIST.Entry[EPSG.RD];
 
-        public override IEnumerable<NetTopologySuite.Features.Feature> Transform(IEnumerable<NetTopologySuite.Features.Feature> features)
+        public override IEnumerable<global::NetTopologySuite.Features.Feature> Transform(IEnumerable<global::NetTopologySuite.Features.Feature> features)
         {
             // Features already in RD are skipped, including those restored by ShadowProjection.
             foreach (var f in features.Where(x=> !(x.Geometry.SRID == _srid)))
@@ -18,7 +18,7 @@ namespace Core.Utils.Gis.Projections
             return features;
         }
 
-        private GeoAPI.Geometries.IGeometry Transform(GeoAPI.Geometries.IGeometry geometry)
+        private IGeometry Transform(IGeometry geometry)
         {
             foreach (var coor in geometry.Coordinates)
             {
@@ -26,7 +26,7 @@ namespace Core.Utils.Gis.Projections
                 WGS84ToRDNAP(coor.X, coor.Y, coor.Z, ref x, ref y, ref z);
                 coor.X = x;
                 coor.Y = y;
-                coor.Z = z;
+                if (coor is global::NetTopologySuite.Geometries.CoordinateZ) coor.Z = z;
             }
 
             // The SRID is set and the geometry's cached envelope is invalidated after the
@@ -41,7 +41,7 @@ namespace Core.Utils.Gis.Projections
             //convert elipsaid height to NAP ( Geoide HEight ).
             z = double.IsNaN(z) ? 0 : z;
             // Called with Y first, as latitude, and then X, as longitude.
-            RDNAP2LatLonAlt.etrs2rdnap(y, x, z, ref xout, ref yout, ref zout);
+            RDNAP2LatLonAlt.etrs2rdnap(y, x, z, out xout, out yout, out zout);
         }
 	}
 }
