@@ -12,14 +12,9 @@ using Core.Models.Types;
 
 using System.Data;
 using Core.Models;
-using Core.Models.Functions.PersistentStorage;
 
 namespace Core.Storage
 {
-	public delegate void HandleNewImageEvent(SerializebleImage img);
-	public delegate void HandleGrabberCommandEvent(GrabberCommand cmd);
-	public delegate void HandleNewGPSEvent(SerializebleGPSRMC rmc);
-
 	public class StorageServerClient : StorageClient, IDisposable, IStorageServerClient, IStorageClient, IDataHandlerParent
 	{
 		/// <summary>
@@ -289,7 +284,7 @@ namespace Core.Storage
         public override void SetSkippedFrames(int framesToSkip)
         {
             // Skip count travels as the GotoFrame index.
-            GotoFrame msg = new GotoFrame(GotoFrameModes.Skip, framesToSkip);
+            GotoFrame msg = new GotoFrame(GotoFrameModes.SkipFrames, framesToSkip);
             SendMessage(msg);
         }
 
@@ -451,7 +446,7 @@ namespace Core.Storage
         public override void StartPlaying(bool normalPlay)
 		{
 			SetPlayMode msg = new SetPlayMode();
-			msg.mode =  PlayMode.StartPlayback;
+			msg.mode =  PlayMode.Start;
 			msg.normalPlay = normalPlay;
 			SendMessage(msg);
         }
@@ -459,14 +454,14 @@ namespace Core.Storage
         public override void StopPlaying()
 		{
 			SetPlayMode msg = new SetPlayMode();
-			msg.mode =  PlayMode.StopPlayback;
+			msg.mode =  PlayMode.Stop;
 			SendMessage(msg);
 		}
 
         public override void PausePlaying()
 		{
 			SetPlayMode msg = new SetPlayMode();
-			msg.mode =  PlayMode.PausePlayback;
+			msg.mode =  PlayMode.Pause;
 			SendMessage(msg);
         }
 
@@ -665,11 +660,11 @@ namespace Core.Storage
 		#region ConstructorAndDestructor
 
         /// <summary>
-        /// Connects to the server on the local machine.
+        /// Connects to the server named by the StorageServerAddress setting.
         /// </summary>
         public StorageServerClient()
         {
-            SetupStorageClient("127.0.0.1");
+            SetupStorageClient(Properties.Settings.Default.StorageServerAddress);
         }
 
         public StorageServerClient(string storageHostName)
@@ -707,8 +702,8 @@ namespace Core.Storage
 		/// <summary>
 		/// Dispatch order matters. Frames, images, grabber commands, RMC fixes, initialization, and
 		/// recording and play mode changes are consumed here and return early. They never reach the
-		/// registered handlers or SignalWaiter. msg is dereferenced before the null check further
-		/// down, so a non-Message object throws here.
+		/// registered handlers; only initialization also releases a waiting OpenRecording. msg is
+		/// dereferenced before the null check further down, so a non-Message object throws here.
 		/// </summary>
 		public void HandleMessage(object obj)
 		{
@@ -739,6 +734,7 @@ namespace Core.Storage
             if (msg.MessageData is StorageHasFinishedInitialization)
 			{
 				HandleHasFinishedInitialization();
+				SignalWaiter(typeof(StorageHasFinishedInitialization));
 				return;
 			}
             if (msg.MessageData is SetRecordingMode)
@@ -841,6 +837,19 @@ namespace Core.Storage
         {
             if (handler != null)
                 handler.SendData(o);
+        }
+
+        /// <summary>
+        /// Commands and data go over the same connection as every other message.
+        /// </summary>
+        public override void SendMessageToServer(object e, int type)
+        {
+            SendMessage(e);
+        }
+
+        public override void SendCommandToServer(object e)
+        {
+            SendMessage(e);
         }
 
         public override void RegisterViewer()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Utils.Interpolation;
 using Core.Utils.Types;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -343,7 +342,7 @@ namespace Core.Utils.ZenneVik
                 FileStream fs = null;
                 if (File.Exists(System.IO.Path.Combine(_basePath, devNames[i])))
                 {
-                    fs = new FileStream(_basePath + "\\" + devNames[i], FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                    fs = new FileStream(System.IO.Path.Combine(_basePath, devNames[i]), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 }
                 if (fs == null)
                 {
@@ -1216,9 +1215,9 @@ namespace Core.Utils.ZenneVik
                     timeContainer.Sort();
                     
                     //not more precise than seconds (thus 1 sec period max)
-                    samplePeriod = (long)Math.Max(1, (Math.Floor((timeContainer.ElementAt<Double>(timeContainer.Count / 2 + 1)) / 1000)));
+                    samplePeriod = (long)System.Math.Max(1, (System.Math.Floor((timeContainer.ElementAt<Double>(timeContainer.Count / 2 + 1)) / 1000)));
 
-                    sampleInterval = Math.Max((long)(Math.Round(1000 / timeContainer.ElementAt<Double>(timeContainer.Count / 2 + 1))), 1);
+                    sampleInterval = System.Math.Max((long)(System.Math.Round(1000 / timeContainer.ElementAt<Double>(timeContainer.Count / 2 + 1))), 1);
 
                     ret.Add(device, new Fraction(samplePeriod, sampleInterval));
                 }

@@ -45,7 +45,7 @@ namespace Core.Utils.ZenneVik
             var frameRate = frameNumber.Average();
 
             _frameRateDouble = (double)frameRate / (double)_ppsSignal.Count;
-            _frameRateInt = (int)Math.Round(_frameRateDouble);
+            _frameRateInt = (int)System.Math.Round(_frameRateDouble);
             
         }
 

@@ -31,7 +31,7 @@ namespace Core.Utils.ZenneVik
 
             // Frequencies are rounded before comparing, so 99.6 Hz and 100.4 Hz both count as 100
             // Hz and pass the check.
-            var freq = signals.Select(x => (int)Math.Round(x.Frequency)).Distinct();
+            var freq = signals.Select(x => (int)System.Math.Round(x.Frequency)).Distinct();
             if (freq.Count() != 1)
                 throw new NotImplementedException("Cannot intersect signals with different frequencies");
 

@@ -96,7 +96,7 @@ namespace Core.Utils.ZenneVik
 
             try
             {
-                var freq = Math.Round(indexed.Frequency);
+                var freq = System.Math.Round(indexed.Frequency);
                 var fsec = 1.0 * 1.0 / 100;
 
                 var timeList = GpsTime<SerializebleGPSInfo>(sig.Value, reader);
@@ -111,7 +111,7 @@ namespace Core.Utils.ZenneVik
 
                     if (diff > freq * fsec * 1.2)
                     {
-                        var missingNr = Math.Round((diff - 1.0 / 10.0) / (1.0 / 10.0)); 
+                        var missingNr = System.Math.Round((diff - 1.0 / 10.0) / (1.0 / 10.0)); 
                         differenceList.Add(i + "," + missingNr + "," + timeList[i].First + "," + timeList[i + 1].First);
                     }
                 }

@@ -110,7 +110,7 @@ namespace Core.Utils.ZenneVik
                     {
                         // The match tolerance is one period at the rounded event frequency. For
                         // example, 9.8 Hz rounds to 10, giving 100 ms.
-                        sampledSignals = SignalSampler.MatchUpSignals((ITelvirenSignal<SerializebleIndexEntry>)notGGA.First().Value.Indexed, eventSignal, TimeSpan.FromSeconds(1.0 / Math.Round(((ITelvirenSignal)eventSignal).Frequency)));
+                        sampledSignals = SignalSampler.MatchUpSignals((ITelvirenSignal<SerializebleIndexEntry>)notGGA.First().Value.Indexed, eventSignal, TimeSpan.FromSeconds(1.0 / System.Math.Round(((ITelvirenSignal)eventSignal).Frequency)));
                     }
                     if (sampledSignals == null) {return null;}
                 }
@@ -154,7 +154,7 @@ namespace Core.Utils.ZenneVik
                 // signal's first stamp starts growing, so index ends on the nearest sample. For
                 // example, offsets of 30, 10, 5 and 20 ms give index 2, and two samples are
                 // skipped.
-                var currentOffset = Math.Abs((point.stamp - leadingSignal.First().stamp).TotalMilliseconds);
+                var currentOffset = System.Math.Abs((point.stamp - leadingSignal.First().stamp).TotalMilliseconds);
                 if (currentOffset > offsetMilliseconds)
                     break;
                 offsetMilliseconds = currentOffset;

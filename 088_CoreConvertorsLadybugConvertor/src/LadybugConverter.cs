@@ -11,6 +11,7 @@ using Core.Storage;
 using Core.Utils.LadyBug;
 using Core.Utils.Types;
 using ObneNex.Interfaces;
+using LadybugDataFormat = Core.Utils.LadyBug.LadybugDataFormat;
 
 namespace Core.Convertors.LadybugConvertor
 {
@@ -80,7 +81,7 @@ namespace Core.Convertors.LadybugConvertor
 		{
 			GraphicsContextProvider = graphicsContextProvider;
 			_contextProvider = contextProvider;
-			init("127.0.0.1", contextProvider);
+			init(Core.Storage.Properties.Settings.Default.StorageServerAddress, contextProvider);
 		}
 
 		public LadybugConverter(bool connectToStorage, ILadybugContextProvider contextProvider, IGraphicsContextProvider graphicsContextProvider)
@@ -89,7 +90,7 @@ namespace Core.Convertors.LadybugConvertor
 			_contextProvider = contextProvider;
 			if (connectToStorage)
 			{
-				init("127.0.0.1", contextProvider);
+				init(Core.Storage.Properties.Settings.Default.StorageServerAddress, contextProvider);
 			}
 			else
 			{
@@ -106,7 +107,7 @@ namespace Core.Convertors.LadybugConvertor
 
 		public void Stop()
 		{
-			storageClient.CloseServerConnection();
+			storageClient.Close();
 		}
 
 		private void init(string address, ILadybugContextProvider contextProvider)
@@ -136,11 +137,11 @@ namespace Core.Convertors.LadybugConvertor
 			// width and height used when wrapping textures.
 			if (compress)
 			{
-				_colorProc = LadybugColorProcessingMethod.LadybugDownSample4;
+				_colorProc = LadybugColorProcessingMethod.LADYBUG_DOWNSAMPLE4;
 			}
 			else
 			{
-				_colorProc = LadybugColorProcessingMethod.LadybugEdgeSensingHQLinear;
+				_colorProc = LadybugColorProcessingMethod.LADYBUG_HQLINEAR;
 			}
 
 			// The context is locked so the processing method is not changed while another user
@@ -181,7 +182,7 @@ namespace Core.Convertors.LadybugConvertor
 			{
 				// Setup always starts in DownSample4 mode, consistent with _compress starting as
 				// true.
-				LadybugColorProcessingMethod colorProc = LadybugColorProcessingMethod.LadybugDownSample4;
+				LadybugColorProcessingMethod colorProc = LadybugColorProcessingMethod.LADYBUG_DOWNSAMPLE4;
 				LadybugError error = Ladybug.SetColorProcessingMethod(contextHandle.Context, colorProc);
 				LadyBugUtils.handleError(error);
 
@@ -224,10 +225,10 @@ namespace Core.Convertors.LadybugConvertor
 			bool sharpening = false;
 			bool falseColorRemoval = false;
 
-			if (Ladybug.GetAdjustmentParameters(context, ref LADP) == LadybugError.LadybugError_Success &&
-				Ladybug.GetToneMappingParams(context, ref toneMappingParams) == LadybugError.LadybugError_Success &&
-				Ladybug.GetSharpening(context, ref sharpening) == LadybugError.LadybugError_Success &&
-				Ladybug.GetFalseColorRemoval(context, ref falseColorRemoval) == LadybugError.LadybugError_Success)
+			if (Ladybug.GetAdjustmentParameters(context, ref LADP) == LadybugError.LADYBUG_OK &&
+				Ladybug.GetToneMappingParams(context, ref toneMappingParams) == LadybugError.LADYBUG_OK &&
+				Ladybug.GetSharpening(context, ref sharpening) == LadybugError.LADYBUG_OK &&
+				Ladybug.GetFalseColorRemoval(context, ref falseColorRemoval) == LadybugError.LADYBUG_OK)
 			{
 				// Enable gamma adjustment
 				LADP.gammaAdjustmentType = true;
@@ -236,7 +237,7 @@ namespace Core.Convertors.LadybugConvertor
 				LADP.gammaManualValue = 1.8f;
 
 				//Enable white balance adjustment
-				LADP.whiteBalanceAdjustmentType = LadybugAdjustmentType.LadybugAdjustmentType_AUTO;
+				LADP.whiteBalanceAdjustmentType = LadybugAdjustmentType.AUTOMATIC;
 
 				//Enable smear correction
 				LADP.smearAlgo = LadybugSmearCorrectionType.LadybugSmearCorrectionType_DynamicConstantTransform;
@@ -281,9 +282,9 @@ namespace Core.Convertors.LadybugConvertor
 				}
 
 				// Set the new Ladybub adjustment parameters in the Ladybug context
-				if (Ladybug.SetAdjustmentParameters(context, ref LADP) == LadybugError.LadybugError_Success &&
-					Ladybug.SetToneMappingParams(context, ref toneMappingParams) == LadybugError.LadybugError_Success &&
-					Ladybug.SetSharpening(context, sharpening) == LadybugError.LadybugError_Success)
+				if (Ladybug.SetAdjustmentParameters(context, ref LADP) == LadybugError.LADYBUG_OK &&
+					Ladybug.SetToneMappingParams(context, ref toneMappingParams) == LadybugError.LADYBUG_OK &&
+					Ladybug.SetSharpening(context, sharpening) == LadybugError.LADYBUG_OK)
 				{
 					// The setters are chained, so a failure stops the later ones and false colour
 					// removal is set only if all three earlier setters succeed.
@@ -321,7 +322,7 @@ namespace Core.Convertors.LadybugConvertor
 			convertedImage.bStippled = serializedImage.bStippled;
 			// A negative stippledFormat is treated as unset and falls back to RRGGBB.
 			convertedImage.stippledFormat = (LadybugStippledFormat)(serializedImage.stippledFormat > -1 ? serializedImage.stippledFormat : (int)LadybugStippledFormat.LadybugStippledFormatRRGGBB);
-			convertedImage.dataFormat = serializedImage.dataFormat;
+			convertedImage.dataFormat = (LadybugDataFormat)serializedImage.dataFormat;
 
 			if(serializedImage.ImageBorder != null)
 			{
@@ -349,9 +350,8 @@ namespace Core.Convertors.LadybugConvertor
 
 			// These formats force software adjustment. The header is a struct field, so this holds
 			// even when the serialized header was null.
-			if(convertedImage.dataFormat == LadybugDataFormat.HALF_HEIGHT_YUV422 ||
-					convertedImage.dataFormat == LadybugDataFormat.RAW16 ||
-					convertedImage.dataFormat == LadybugDataFormat.HALF_HEIGHT_RAW16)
+			if(convertedImage.dataFormat == LadybugDataFormat.LADYBUG_DATAFORMAT_RAW16 ||
+					convertedImage.dataFormat == LadybugDataFormat.LADYBUG_DATAFORMAT_HALF_HEIGHT_RAW16)
 			{
 				convertedImage.imageHeader.needSoftwareAdjustment = true;
 			}
@@ -525,7 +525,7 @@ namespace Core.Convertors.LadybugConvertor
 					// DataPtr points into SDK-owned texture memory, so it is valid only until the
 					// next UpdateTextures call.
 					img.DataPtr = (IntPtr)intptr;
-					img.Format = LordeTecFormat.PixelFormatRGB_8bit;
+					img.Format = LordeTecFormat.Bgra;
 
 
 					img.BytesPerChannel = highBitDepth? 2 : 1;

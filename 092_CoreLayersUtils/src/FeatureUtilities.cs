@@ -43,7 +43,7 @@ namespace Core.Layers.Utils
         {
             // The geometry is cloned before New so the new feature never shares coordinates with
             // the source; a null geometry throws here.
-            var geo = (IGeometry) feature.Geometry.Clone();
+            var geo = feature.Geometry.Copy();
 
 
             var cloned = editLayer.New(geo);
@@ -105,7 +105,7 @@ namespace Core.Layers.Utils
         {
             var attr = CloneAttributes(feature.Attributes);
             // Unlike the edit layer overload, a null geometry is allowed here and kept as null.
-            var g = feature.Geometry != null ? (IGeometry) feature.Geometry.Clone() : null;
+            var g = feature.Geometry != null ? feature.Geometry.Copy() : null;
             var f = new Feature(g, attr);
             return f;
         }

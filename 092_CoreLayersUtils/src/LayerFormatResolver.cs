@@ -25,17 +25,17 @@ namespace Core.Layers.Utils
                 {
                     return format;
                 }
-                // Any provider value starting with "OSGeo." is routed to the OGR provider.
+                // Any provider value starting with "OSGeo." is routed to the FDO provider.
                 if (value.StartsWith("OSGeo.", StringComparison.OrdinalIgnoreCase))
                 {
-                    return LayerDataProviderFormat.OGRProvider;
+                    return LayerDataProviderFormat.FDO;
                 }
                 if (value.EndsWith("TelvirenProject.kml", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return LayerDataProviderFormat.KMLtracksProvider;
+                    return LayerDataProviderFormat.HORUSPROJECT;
                 }
                 if (value.Equals("sketch", StringComparison.CurrentCultureIgnoreCase))
-                    return LayerDataProviderFormat.Sketch;
+                    return LayerDataProviderFormat.SKETCH;
             }
             // Without a usable provider option the file extension decides.
             try
@@ -58,27 +58,27 @@ namespace Core.Layers.Utils
 
         public static LayerDataProviderFormat ResolveExtension(string extension)
         {
-            // Unknown extensions, and an empty one, fall back to the NetTopologySuite provider.
+            // Unknown extensions, and an empty one, give UNKNOWN.
             switch (extension.ToLower())
             {
                 case ".shp":
-                    return LayerDataProviderFormat.ShapeProvider;
+                    return LayerDataProviderFormat.SHP;
                 case ".sqlite":
-                    return LayerDataProviderFormat.SqliteProvider;
+                    return LayerDataProviderFormat.SPATIALITE;
                 case ".kml":
-                    return LayerDataProviderFormat.KMLProvider;
+                    return LayerDataProviderFormat.KML;
                 case ".las":
-                    return LayerDataProviderFormat.LasProvider;
+                    return LayerDataProviderFormat.LAS;
                 case ".dwg":
-                    return LayerDataProviderFormat.DwgProvider;
+                    return LayerDataProviderFormat.DWG;
                 case ".dxf":
-                    return LayerDataProviderFormat.DxfProvider;
+                    return LayerDataProviderFormat.DXF;
                 case ".csv":
-                    return LayerDataProviderFormat.CSVProvider;
+                    return LayerDataProviderFormat.CSV;
                 case ".dat":
-                    return LayerDataProviderFormat.Benthos;
+                    return LayerDataProviderFormat.HORUSDATAFILE;
                 default:
-                    return LayerDataProviderFormat.NetTopologySuiteProvider;
+                    return LayerDataProviderFormat.UNKNOWN;
             }
         }
 
@@ -90,9 +90,9 @@ namespace Core.Layers.Utils
             tempConn = tempConn.Substring(0, tempConn.LastIndexOf('.')); //remove extension
             switch (format)
             {
-                case LayerDataProviderFormat.ShapeProvider:
+                case LayerDataProviderFormat.SHP:
                     return tempConn + ".shp";
-                case LayerDataProviderFormat.SqliteProvider:
+                case LayerDataProviderFormat.SPATIALITE:
                     return tempConn + ".sqlite";
                 default:
                     // Other formats return the path with no extension at all.

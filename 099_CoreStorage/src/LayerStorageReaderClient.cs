@@ -94,22 +94,22 @@ namespace Core.Storage
             {
                 switch (gfm)
                 {
-                    case GotoFrameModes.StepForward:
+                    case GotoFrameModes.NextFrame:
                         _index++;
-                        goto case GotoFrameModes.GotoLastFrame;
+                        goto case GotoFrameModes.LastFrame;
 
-                    case GotoFrameModes.StepBackwards:
+                    case GotoFrameModes.PreviousFrame:
                         _index--;
-                        goto case GotoFrameModes.GotoLastFrame;
+                        goto case GotoFrameModes.LastFrame;
                     case GotoFrameModes.GotoNextFrameWithObject:
                         break;
                     case GotoFrameModes.GotoPrevFrameWithObject:
                         break;
-                    case GotoFrameModes.GotoFirstFrame:
+                    case GotoFrameModes.FirstFrame:
                         break;
-                    case GotoFrameModes.GotoTimePos:
+                    case GotoFrameModes.SkipFrames:
                         break;
-                    case GotoFrameModes.GotoLastFrame:
+                    case GotoFrameModes.LastFrame:
                         if (_index < 0)
                             _index = 0;
                         else
@@ -132,7 +132,7 @@ namespace Core.Storage
 
         public override void GotoFrame(GotoFrameModes gfm, int index)
         {
-            this.GotoFrame(GotoFrameModes.GotoLastFrame);
+            this.GotoFrame(GotoFrameModes.LastFrame);
             _index = index;
         }
 

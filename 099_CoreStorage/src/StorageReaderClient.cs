@@ -249,7 +249,7 @@ namespace Core.Storage
 
         public override void SetSkippedFrames(int framesToSkip)
         {
-            _reader.GotoFrame(new GotoFrame(GotoFrameModes.GotoTimePos, framesToSkip));
+            _reader.GotoFrame(new GotoFrame(GotoFrameModes.SkipFrames, framesToSkip));
         }
 
         public void SetSpeed(double speed)
@@ -274,7 +274,7 @@ namespace Core.Storage
 
         protected virtual bool TryLoadCameraServerConfiguration(out CameraServerConfiguration config)
         {
-            string file = _currentRecording + "\\" + _currentSetupFile;
+            string file = Path.Combine(_currentRecording, _currentSetupFile);
             config = null;
             if (File.Exists(file))
             {

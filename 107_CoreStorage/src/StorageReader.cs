@@ -56,7 +56,7 @@ namespace Core.Storage
             PlaybackTimeBased = false;
             _fileReader = new FileReader();
             _entryList = new List<SerializebleIndexEntry>();
-            SetPlayMode(PlayMode.stopped);
+            SetPlayMode(PlayMode.Stopped);
             SendStorageReady = true;
         }
 
@@ -98,11 +98,11 @@ namespace Core.Storage
 
             if (IsPlaying)
             {
-                SetPlayMode((_normalPlay) ? PlayMode.playNormal : PlayMode.playReversed);
+                SetPlayMode((_normalPlay) ? PlayMode.Forward : PlayMode.Reverse);
             }
             else
             {
-                SetPlayMode(PlayMode.paused);
+                SetPlayMode(PlayMode.Paused);
             }
 
             // make sure the thread has completed its initialization before giving control back to the main thread.
@@ -138,21 +138,21 @@ namespace Core.Storage
                 _QuitPlayer = true;
                 Thread.Sleep(100);
                 player.Abort();
-                SetPlayMode(PlayMode.stopped);
+                SetPlayMode(PlayMode.Stopped);
             }
         }
 
         public void PausePlayer()
         {
             IsPlaying = false;
-            SetPlayMode(PlayMode.paused);
+            SetPlayMode(PlayMode.Paused);
         }
 
         public void ResumePlayer(bool normalPlay)
         {
             IsPlaying = true;
             _normalPlay = normalPlay;
-            SetPlayMode((_normalPlay) ? PlayMode.playNormal : PlayMode.playReversed);
+            SetPlayMode((_normalPlay) ? PlayMode.Forward : PlayMode.Reverse);
         }
 
         public void AddRecording(String path)
@@ -198,7 +198,7 @@ namespace Core.Storage
 
                 // load new framesDataSet (from xml)
                 FramesDataSet fds = new FramesDataSet();
-                _fileReader.RetrieveSavedFrameDataSets(path, ref fds);
+                _fileReader.RetrieveSavedFrameDataSets(path, out fds);
 
                 // replace all paths in new framesDataSet
                 foreach (FramesDataSet.ImageRow row in fds.Image.Rows)
@@ -742,26 +742,26 @@ namespace Core.Storage
 
             switch (gotoFrame.frameMode)
             {
-                case GotoFrameModes.Forwards:
+                case GotoFrameModes.NextFrame:
                     UpdateListIndex(true);
                     break;
-                case GotoFrameModes.Backwards:
+                case GotoFrameModes.PreviousFrame:
                     UpdateListIndex(false);
                     break;
-                case GotoFrameModes.First:
+                case GotoFrameModes.FirstFrame:
                     _frameIndex = 0;
                     break;
-                case GotoFrameModes.Last:
+                case GotoFrameModes.LastFrame:
                     _frameIndex = _locationsTable.Rows.Count - 1;
                     break;
-                case GotoFrameModes.SkipNum:
+                case GotoFrameModes.SkipFrames:
                     // A skip change takes effect at the next step rather than showing a frame now,
                     // so playback is not paused and no frame is forced.
                     pausePlayer = false; // ignore pausePlayer = true, cause it should not affect any change immediately but, 
                     _showNextImage = false; // set this to true when retrieving the next frameIndex.
                     _frames2Skip = gotoFrame.index;
                     break;
-                case GotoFrameModes.Byindex:
+                case GotoFrameModes.IndexedFrame:
                     // Indexes at or past the end clamp to the last frame; negative indexes leave
                     // the position unchanged.
                     if (gotoFrame.index >= 0 && gotoFrame.index < _locationsTable.Rows.Count)
@@ -773,7 +773,7 @@ namespace Core.Storage
                         _frameIndex = _locationsTable.Rows.Count - 1;
                     }
                     break;
-                case GotoFrameModes.Byguid:
+                case GotoFrameModes.GuidFrame:
                     _frameIndex = GotoGuid(gotoFrame);
                     break;
             }
@@ -852,7 +852,7 @@ namespace Core.Storage
                 {
                     GenerateFramesList(out _framesDataSet, false);
                 }
-                else if (!RetrieveFrameDataSetFromDatabase(_fileReader.GetFilePath(), out _framesDataSet) && !_fileReader.RetrieveSavedFrameDataSets(ref _framesDataSet))
+                else if (!RetrieveFrameDataSetFromDatabase(_fileReader.GetFilePath(), out _framesDataSet) && !_fileReader.RetrieveSavedFrameDataSets(out _framesDataSet))
                 {
                     GenerateFramesList(out _framesDataSet, true);
                 }

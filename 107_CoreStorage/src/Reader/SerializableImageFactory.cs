@@ -27,20 +27,22 @@ namespace Core.Storage.Reader {
         /// of the first use of the class.
         /// </summary>
         static SerializableImageFactory() {
-            Mapper.CreateMap<Telviren.SDK.Data.Types.SerializebleStream, ProtobufSerializebleStream>();
-            Mapper.CreateMap<Telviren.SDK.Data.Types.SerializableLadybugImage, ProtobufSerializableLadybugImage>();
-            Mapper.CreateMap<Telviren.SDK.Data.Types.SerializebleImage, ProtobufSerializebleImage>();
+            Mapper.Initialize(cfg => {
+            cfg.CreateMap<Telviren.SDK.Data.Types.SerializebleStream, ProtobufSerializebleStream>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.SerializableLadybugImage, ProtobufSerializableLadybugImage>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.SerializebleImage, ProtobufSerializebleImage>();
             // Codec goes through CodecTypeConverter so that an empty extradata array ends up as
             // null on the target.
-            Mapper.CreateMap<Telviren.SDK.Data.Types.Codec, Core.Utils.Types.Codec>().ConvertUsing<CodecTypeConverter>();
-            Mapper.CreateMap<Telviren.SDK.Data.Types.Rational, Core.Utils.Types.Rational>();
-            Mapper.CreateMap<Telviren.SDK.Data.Types.LadybugDataFormat, Core.Utils.Types.LadybugDataFormat>();
-            Mapper.CreateMap<Telviren.SDK.Data.Types.SerializableLadybugImageBorder, Core.Utils.Types.SerializableLadybugImageBorder>();
-            Mapper.CreateMap<Telviren.SDK.Data.Types.SerializableLadybugImageInfo, Core.Utils.Types.SerializableLadybugImageInfo>();
-            Mapper.CreateMap<Telviren.SDK.Data.Types.LadybugResolution, Core.Utils.Types.LadybugResolution>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.Codec, Core.Utils.Types.Codec>().ConvertUsing<CodecTypeConverter>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.Rational, Core.Utils.Types.Rational>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.LadybugDataFormat, Core.Utils.Types.LadybugDataFormat>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.SerializableLadybugImageBorder, Core.Utils.Types.SerializableLadybugImageBorder>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.SerializableLadybugImageInfo, Core.Utils.Types.SerializableLadybugImageInfo>();
+            cfg.CreateMap<Telviren.SDK.Data.Types.LadybugResolution, Core.Utils.Types.LadybugResolution>();
             // IVideo has no member-by-member map; VideoTypeConverter builds the whole stream by
             // hand.
-            Mapper.CreateMap<IVideo, Core.Utils.Types.SerializebleStream>().ConvertUsing<VideoTypeConverter>();
+            cfg.CreateMap<IVideo, Core.Utils.Types.SerializebleStream>().ConvertUsing<VideoTypeConverter>();
+            });
         }
 
         /// <summary>
@@ -136,8 +138,7 @@ namespace Core.Storage.Reader {
         /// </summary>
         private class VideoTypeConverter : ITypeConverter<IVideo, Core.Utils.Types.SerializebleStream>
         {
-            public Core.Utils.Types.SerializebleStream Convert(ResolutionContext context) {
-                var source = (IVideo)context.SourceValue;
+            public Core.Utils.Types.SerializebleStream Convert(IVideo source, Core.Utils.Types.SerializebleStream target, ResolutionContext context) {
                 var destination = new Core.Utils.Types.SerializebleStream() {
                     codec = new Core.Utils.Types.Codec() {
                         codecID     = source.VideoCodec.Codec,
@@ -169,8 +170,7 @@ namespace Core.Storage.Reader {
         }
 
         private class CodecTypeConverter : ITypeConverter<Telviren.SDK.Data.Types.Codec, Core.Utils.Types.Codec> {
-            public Core.Utils.Types.Codec Convert(ResolutionContext context) {
-                var source = (Telviren.SDK.Data.Types.Codec)context.SourceValue;
+            public Core.Utils.Types.Codec Convert(Telviren.SDK.Data.Types.Codec source, Core.Utils.Types.Codec target, ResolutionContext context) {
                 var destination = new Core.Utils.Types.Codec() {
                     guid        = source.guid,
                     codecID     = source.codecID,

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using PixelFormat = System.Drawing.Imaging.PixelFormat;
 
 namespace Core.Utils.GenericHelpForms
 {
@@ -1500,7 +1501,7 @@ namespace Core.Utils.GenericHelpForms
                 width = 0;
                 // The decoder reports the size through width and height. The buffer is read as
                 // tightly packed 3-byte pixels.
-                this._jpegUtils.DecoderGetImage(_jpegOriginalImage, true, this._jpegScaleFactor, this._jpegOnepass, this._jpegDosmoothen, ref width, ref heighth, out buffer);
+                this._jpegUtils.DecoderGetImage(_jpegOriginalImage, true, this._jpegScaleFactor, this._jpegOnepass, this._jpegDosmoothen, out width, out heighth, out buffer);
 
                 Bitmap bmp = new Bitmap(width, heighth, PixelFormat.Format24bppRgb);
                 Rectangle rect = new Rectangle(new Point(0, 0), new Size(width, heighth));

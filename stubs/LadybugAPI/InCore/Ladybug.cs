@@ -79,6 +79,14 @@ namespace Core.Utils.LadyBug
         }
 
         /// <summary>
+        /// No stream is open: LADYBUG_FAILED.
+        /// </summary>
+        public static LadybugError GoToImage(IntPtr streamContext, uint imageNo)
+        {
+            return Unavailable;
+        }
+
+        /// <summary>
         /// Calibration files can't be loaded: LADYBUG_FAILED.
         /// </summary>
         public static LadybugError LoadConfig(IntPtr context, string fileName)
@@ -113,17 +121,25 @@ namespace Core.Utils.LadyBug
         }
 
         /// <summary>
-        /// No image processing: LADYBUG_FAILED.
+        /// A context takes the setting: LADYBUG_OK (nothing is processed with it).
         /// </summary>
         public static LadybugError SetColorProcessingMethod(IntPtr context, LadybugColorProcessingMethod method)
         {
-            return Unavailable;
+            return LadybugError.LADYBUG_OK;
         }
 
         /// <summary>
-        /// No image processing: LADYBUG_FAILED.
+        /// A context takes the setting: LADYBUG_OK (nothing is processed with it).
         /// </summary>
         public static LadybugError SetFalloffCorrectionFlag(IntPtr context, bool enable)
+        {
+            return LadybugError.LADYBUG_OK;
+        }
+
+        /// <summary>
+        /// No image processing: LADYBUG_FAILED, buffers untouched.
+        /// </summary>
+        public static LadybugError ConvertImage(IntPtr context, ref LadybugImage image, byte** buffers, LadybugPixelFormat format)
         {
             return Unavailable;
         }

@@ -1,0 +1,44 @@
+using System;
+using System.Windows.Forms;
+using Core.Models.Types;
+using Core.Utils.Types;
+
+namespace Core.Utils.GenericHelpForms
+{
+    /// <summary>
+    /// A window of its own that shows the images of one camera.
+    /// </summary>
+    public class ExternalRenderWindow : Form
+    {
+        private readonly PictureBox _picture = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom };
+
+        public CameraWindow CameraWindow { get; set; }
+
+        public ExternalRenderWindow()
+        {
+            Controls.Add(_picture);
+        }
+
+        /// <summary>
+        /// May be called from any thread; the picture is replaced on the window's thread.
+        /// </summary>
+        public void SetImage(LordeTec image)
+        {
+            var bitmap = GenericFunctions.LordeTec2Bitmap(image);
+            if (bitmap == null || IsDisposed)
+                return;
+            if (InvokeRequired)
+                BeginInvoke(new Action(() => ShowBitmap(bitmap)));
+            else
+                ShowBitmap(bitmap);
+        }
+
+        private void ShowBitmap(System.Drawing.Bitmap bitmap)
+        {
+            var old = _picture.Image;
+            _picture.Image = bitmap;
+            if (old != null)
+                old.Dispose();
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
+using Core.Models.Types;
+using Core.Storage;
+using Core.Utils.Types;
+using Xunit;
+
+namespace Tests.Storage
+{
+    public class TriggeredRecordingTests
+    {
+        private static readonly DateTime T0 = new DateTime(2019, 3, 2, 8, 0, 0, DateTimeKind.Utc);
+
+        /// <summary>
+        /// Writes a legacy recording: one file per device with its objects one after the other,
+        /// and index.hrs with an entry (device, offset, time) per object, in the given order.
+        /// </summary>
+        private static void WriteRecording(string dir, IEnumerable<KeyValuePair<string, TelvirenObject>> objects)
+        {
+            var formatter = new BinaryFormatter();
+            var streams = new Dictionary<string, FileStream>();
+            var entries = new List<SerializebleIndexEntry>();
+            foreach (var item in objects)
+            {
+                FileStream stream;
+                if (!streams.TryGetValue(item.Key, out stream))
+                    streams[item.Key] = stream = File.Create(Path.Combine(dir, item.Key));
+                entries.Add(new SerializebleIndexEntry { device = item.Key, offset = stream.Position, stamp = item.Value.stamp, index = entries.Count });
+                formatter.Serialize(stream, item.Value);
+            }
+            foreach (var stream in streams.Values)
+                stream.Close();
+            using (var index = File.Create(Path.Combine(dir, "index.hrs")))
+            {
+                // Stored newest first: the reader must put them back in time order.
+                foreach (var entry in entries.OrderByDescending(e => e.stamp))
+                    formatter.Serialize(index, entry);
+            }
+        }
+
+        private static KeyValuePair<string, TelvirenObject> Item(string device, TelvirenObject value)
+        {
+            return new KeyValuePair<string, TelvirenObject>(device, value);
+        }
+
+        [Fact]
+        public void TriggeredFramesAreRebuiltInTimeOrderWithTheFixNearestEachEvent()
+        {
+            var dir = StorageFiles.NewFolder();
+            var objects = new List<KeyValuePair<string, TelvirenObject>>();
+            for (int k = 0; k < 6; k++)
+            {
+                objects.Add(Item("GPS", new SerializebleGPSInfo { stamp = T0.AddSeconds(k * 0.5), lattitude = 52.0 + 0.001 * k, longtitude = 6.0, NMEA = "$GPGGA,080000.00,5200.000,N,00600.000,E,1,08,1.0,0.0,M,0.0,M,,*00" }));
+            }
+            for (int k = 0; k < 3; k++)
+            {
+                // The camera is triggered by each event and its image arrives 20 ms later.
+                objects.Add(Item("RawGPS", new SerializebleRawGPS { stamp = T0.AddSeconds(k), NMEA = "$EVT,1".ToCharArray() }));
+                objects.Add(Item("cam1", new SerializebleImage { stamp = T0.AddSeconds(k).AddMilliseconds(20), cam = 1, imageData = new[] { (byte)k } }));
+            }
+            WriteRecording(dir, objects);
+            CameraServerConfiguration.Save(new CameraServerConfiguration(), dir, "setup.hsf");
+
+            using (var ladybug = new TestLadybugContextProvider())
+            using (var ready = new ManualResetEventSlim())
+            {
+                var client = new StorageReaderClient(new StorageReader(), ladybug, null);
+                var frames = new BlockingCollection<List<TelvirenObject>>();
+                client.StorageReadyEvent += ready.Set;
+                client.NewFrameEvent += frames.Add;
+                Assert.True(client.OpenRecording(dir));
+                Assert.True(ready.Wait(20000), "the recording was not loaded");
+
+                var locations = client.GetGPSPositions().Rows.Cast<DataRow>();
+                Assert.Equal(new[] { 52.0, 52.002, 52.004 }, locations.Select(l => Math.Round((double)l["Lattitude"], 9)).ToArray());
+                Assert.Equal(new[] { 0, 1, 2 }.Select(k => T0.AddSeconds(k).AddMilliseconds(20)), locations.Select(l => ((DateTime)l["Stamp"]).ToUniversalTime()));
+
+                client.GotoFrame(GotoFrameModes.IndexedFrame, 1);
+                List<TelvirenObject> frame;
+                Assert.True(frames.TryTake(out frame, 10000), "no frame");
+                Assert.Equal(new byte[] { 1 }, Assert.Single(frame.OfType<SerializebleImage>()).imageData);
+                client.Close();
+            }
+        }
+    }
+}
