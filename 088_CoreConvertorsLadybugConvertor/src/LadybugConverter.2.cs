@@ -19,8 +19,45 @@ namespace Core.Convertors.LadybugConvertor
 		public unsafe List<SerializebleConvertedLordeTec> ConvertToImages(SerializableLadybugImage serializedImage, bool sendToServer)
 		{
 			var images = new List<SerializebleConvertedLordeTec>();
+			ConvertTextures(serializedImage, (image, texBufPtrArray) =>
+			{
+				for (int j = 0; j < 6; j++)
+					images.Add(CompressAndSendLadybugImage(sendToServer, image, texBufPtrArray, j));
+			});
+			return images;
+		}
+
+		/// <summary>
+		/// Converts one raw Ladybug frame into its six camera images as BGRU LordeTecs, in camera
+		/// order. When the SDK cannot convert the frame, the list is empty.
+		/// </summary>
+		public unsafe List<LordeTec> ConvertToLordeTecs(SerializableLadybugImage serializedImage)
+		{
+			var images = new List<LordeTec>();
+			ConvertTextures(serializedImage, (image, texBufPtrArray) =>
+			{
+				int width = (int)(_compress ? image.uiFullCols / 2 : image.uiFullCols);
+				int height = (int)(_compress ? image.uiFullRows / 2 : image.uiFullRows);
+				for (int j = 0; j < 6; j++)
+				{
+					var data = new byte[width * height * 4];
+					System.Runtime.InteropServices.Marshal.Copy((IntPtr)texBufPtrArray[j], data, 0, data.Length);
+					images.Add(new LordeTec { Width = width, Height = height, Stride = width * 4, BytesPerChannel = 1, Format = LordeTecFormat.Bgra, Data = data });
+				}
+			});
+			return images;
+		}
+
+		private unsafe delegate void TexturesConverted(LadybugImage image, byte** texBufPtrArray);
+
+		/// <summary>
+		/// Has the SDK convert the frame into six BGRU textures and hands them on while they are
+		/// pinned; nothing is handed on when the SDK cannot convert the frame.
+		/// </summary>
+		private unsafe void ConvertTextures(SerializableLadybugImage serializedImage, TexturesConverted converted)
+		{
 			if (serializedImage == null || serializedImage.pData == null)
-				return images;
+				return;
 
 			LadybugImage image = UnserializeImage(serializedImage);
 			// Six full resolution (1616x1232) BGRU textures one after the other, as many bytes as
@@ -42,14 +79,11 @@ namespace Core.Convertors.LadybugConvertor
 					if (error != LadybugError.LADYBUG_OK)
 					{
 						Console.WriteLine("Could not convert Ladybug image: {0}", error);
-						return images;
+						return;
 					}
 				}
-
-				for (int j = 0; j < 6; j++)
-					images.Add(CompressAndSendLadybugImage(sendToServer, image, texBufPtrArray, j));
+				converted(image, texBufPtrArray);
 			}
-			return images;
 		}
 
 		/// <summary>

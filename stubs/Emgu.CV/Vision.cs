@@ -1,6 +1,6 @@
 // Stand-in for Emgu CV 2.x: Haar cascades, chessboard calibration, native sequences and video
-// writing. These are plain: no detection, no chessboard found, calibration leaves the parameters
-// as they are, sequences are empty and no video encoder is available. Only the undistortion map
+// writing (VideoWriter.cs). These are plain: no detection, no chessboard found, calibration leaves the parameters
+// as they are, sequences are empty. Only the undistortion map
 // of given camera parameters is computed.
 using System;
 using System.Collections;
@@ -156,31 +156,6 @@ namespace Emgu.CV
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
-        }
-    }
-
-    /// <summary>
-    /// A video file writer. Stand-in: no encoder is available, so the constructor throws, as
-    /// Emgu CV does when it cannot create the writer.
-    /// </summary>
-    public class VideoWriter : UnmanagedObject
-    {
-        /// <summary>
-        /// Throws InvalidOperationException: no video encoder.
-        /// </summary>
-        public VideoWriter(string fileName, int compressionCode, int fps, int width, int height, bool isColor)
-        {
-            throw new InvalidOperationException("Unable to create VideoWriter: no video encoder is available.");
-        }
-
-        /// <summary>
-        /// Appends a frame (never reached, the constructor throws).
-        /// </summary>
-        public void WriteFrame<TColor, TDepth>(Image<TColor, TDepth> frame)
-            where TColor : struct, IColor
-            where TDepth : new()
-        {
-            throw new InvalidOperationException("No video encoder is available.");
         }
     }
 }
