@@ -1,6 +1,6 @@
 namespace Core.Utils.TypesSharpMap
     {
-        using Geometries=NetTopologySuite.Geometries;   
+        using Geometries=global::NetTopologySuite.Geometries;   
         public class TelvirenBoundingBox:SharpMap.Utilities.Wfs.WfsFeatureTypeInfo.BoundingBox
         {
             /// <summary>
@@ -37,7 +37,7 @@ namespace Core.Utils.TypesSharpMap
                 base._MaxLat = upperright.Y;
             }
           
-            public TelvirenBoundingBox(GeoAPI.Geometries.Envelope envelope)
+            public TelvirenBoundingBox(Envelope envelope)
                 :base()
             {
                 base._MaxLat = envelope.MaxY;
@@ -87,12 +87,12 @@ namespace Core.Utils.TypesSharpMap
                 }
             }
           
-            public GeoAPI.Geometries.Envelope Envelope()
+            public Envelope Envelope()
             {
                 // Envelope takes x1, x2, y1, y2, not min x, min y, max x, max y, and sorts each
                 // pair, so a box whose minimum exceeds its maximum still gives an ordered
                 // envelope.
-                return new GeoAPI.Geometries.Envelope(Min.X,Max.X,Min.Y,Max.Y);
+                return new Envelope(Min.X,Max.X,Min.Y,Max.Y);
             }
           
             public Geometries.Point CenterPoint
@@ -100,8 +100,8 @@ namespace Core.Utils.TypesSharpMap
                 get { 
                     // Centre is the midpoint of each axis, so a box from (0,0) to (10,4) gives
                     // (5,2).
-                    GeoAPI.Geometries.Envelope envelope = Envelope();
-                    GeoAPI.Geometries.Coordinate output = envelope.Centre;
+                    Envelope envelope = Envelope();
+                    Coordinate output = envelope.Centre;
                     return new Geometries.Point(output);
                 }
             }

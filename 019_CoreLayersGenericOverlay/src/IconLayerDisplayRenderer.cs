@@ -154,7 +154,7 @@ namespace Core.Layers.GenericOverlay
             {
                 _features = new List<Feature>();
                 // Cloned so that expanding it does not alter the extent held by the caller.
-                var e = _travelPathExtent.Clone();
+                var e = _travelPathExtent.Copy();
                 // Converts the distance into degree offsets by moving west (270) and south (180)
                 // from the minimum corner; the change in longitude and latitude gives the X and Y
                 // margins.

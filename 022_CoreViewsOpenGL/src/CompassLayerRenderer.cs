@@ -67,14 +67,14 @@ namespace Core.Views.OpenGL
             System.Reflection.Assembly myAssembly = System.Reflection.Assembly.GetExecutingAssembly();
 
             // The resource name must match the embedded file's namespace path; a missing resource
-            // yields a null stream and the Bitmap constructor throws.
+            // yields a null stream and a plain square instead of the picture.
             System.IO.Stream fileStream = myAssembly.GetManifestResourceStream("Core.Views.OpenGL.LayerRenderers.compass.png");
 
-            compassBitmap = new Bitmap(fileStream);
+            compassBitmap = LayerRenderers.ResourceImages.FromStream(fileStream);
 
             fileStream = myAssembly.GetManifestResourceStream("Core.Views.OpenGL.LayerRenderers.background.png");
 
-            backgroundBitmap = new Bitmap(fileStream);
+            backgroundBitmap = LayerRenderers.ResourceImages.FromStream(fileStream);
 
         }
 

@@ -8,7 +8,7 @@ using Core.Layers.Interfaces;
 using Core.Layers.Styling;
 using Core.Layers.Types;
 using Core.Utils.Gis;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Math.Geometry;
 using Core.Utils.OpenGL;
 using Core.Utils.Recognition;
@@ -22,6 +22,7 @@ using NetTopologySuite.Features;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using Point = System.Drawing.Point;
+using Vector3d = OpenTK.Vector3d;
 
 namespace Core.Views.OpenGL
 {

@@ -12,15 +12,15 @@ namespace Core.Layers.DataProviders.Controls
         /// </summary>
         private static readonly System.Collections.Generic.Dictionary<LayerDataProviderFormat, ProviderMetadata> LayerDataProviderFormatMap = new System.Collections.Generic.Dictionary<LayerDataProviderFormat, ProviderMetadata>
         {
-            { LayerDataProviderFormat.SQLite, new ProviderMetadata(true, "Spatialite files (*.sqlite)|*.sqlite") },
+            { LayerDataProviderFormat.SPATIALITE, new ProviderMetadata(true, "Spatialite files (*.sqlite)|*.sqlite") },
             { LayerDataProviderFormat.CSV, new ProviderMetadata(true, "CSV files (*.csv)|*.csv"){DefaultUrl=""} },
             { LayerDataProviderFormat.DWG, new ProviderMetadata(true, "DWG files (*.dwg)|*.dwg"){DefaultUrl=""} },
             { LayerDataProviderFormat.DXF, new ProviderMetadata(true, "DXF files (*.dxf)|*.dxf"){DefaultUrl=""} },
             { LayerDataProviderFormat.KML, new ProviderMetadata(true, "KML files (*.kml)|*.kml"){DefaultUrl=""} },
             { LayerDataProviderFormat.LAS, new ProviderMetadata(true, "LAS files (*.las)|*.las"){DefaultUrl=""} },
             { LayerDataProviderFormat.SHP, new ProviderMetadata(true, "SHP files (*.shp)|*.shp"){DefaultUrl=""} },
-            { LayerDataProviderFormat.Telviren, new ProviderMetadata(true, "Telviren data files (*.dat)|*.dat"){DefaultUrl=""} },
-            { LayerDataProviderFormat.MySql, new ProviderMetadata(false){DefaultUrl=""} },
+            { LayerDataProviderFormat.HORUSDATAFILE, new ProviderMetadata(true, "Telviren data files (*.dat)|*.dat"){DefaultUrl=""} },
+            { LayerDataProviderFormat.FDO, new ProviderMetadata(false){DefaultUrl=""} },
         };
 
         public ProviderMetadata GetMetadata(string provider)

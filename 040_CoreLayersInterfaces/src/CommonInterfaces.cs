@@ -291,7 +291,11 @@ namespace Core.Layers.Interfaces
         UNKOWN = 0,
         WGS84 = 1,
         RD = 2,
-        ECEF = 3
+        ECEF = 3,
+        /// <summary>
+        /// Web (spherical) Mercator, EPSG 3857.
+        /// </summary>
+        SPHERICAL_MERCATOR = 4
     }
 
     public static class EPSG_LIST
@@ -302,7 +306,8 @@ namespace Core.Layers.Interfaces
         {
             new Tuple<EPSG, int>(EPSG.RD, 28992),
             new Tuple<EPSG, int>(EPSG.WGS84,4326),
-            new Tuple<EPSG, int>(EPSG.ECEF,6500)
+            new Tuple<EPSG, int>(EPSG.ECEF,6500),
+            new Tuple<EPSG, int>(EPSG.SPHERICAL_MERCATOR,3857)
         };
 
         private static EPSG_LISTPropertyIndexer Indexer;

@@ -62,6 +62,42 @@ namespace Core.Utils.Recognition
             return results;
         }
 
+        /// <summary>
+        /// Follows every tracked object from the previous image into the current one with
+        /// pyramidal Lucas-Kanade optical flow, starting at its last location, and adds the found
+        /// location and its track error as the object's next frame result. Objects that were lost
+        /// get a result as well (with a large error), so every object keeps one result per frame.
+        /// </summary>
+        public static MultiObjectTrackerResult TrackObjectsOnline(Image<Bgr, byte> currentImage, Image<Bgr, byte> previousImage, MultiObjectTrackerResult resultsSoFar)
+        {
+            if (resultsSoFar.ObjectResults.Count == 0)
+            {
+                return resultsSoFar;
+            }
+
+            PointF[] currentLocations;
+            byte[] status;
+            float[] trackErrors;
+            using (Image<Gray, byte> previous = ConvertToGray(previousImage))
+            using (Image<Gray, byte> current = ConvertToGray(currentImage))
+            {
+                OpticalFlow.PyrLK(previous, current, GetPreviousLocations(resultsSoFar), _windowSize, 3, _terminationCriteria,
+                    out currentLocations, out status, out trackErrors);
+            }
+
+            for (int i = 0; i < currentLocations.Length; i++)
+            {
+                resultsSoFar.ObjectResults[i].FrameResults.Add(new ObjectFrameResult
+                {
+                    Location = currentLocations[i],
+                    TrackError = status[i] == 0 ? float.MaxValue : trackErrors[i],
+                    ImageWidth = currentImage.Width,
+                    ImageHeight = currentImage.Height
+                });
+            }
+            return resultsSoFar;
+        }
+
         public static Image<Gray, byte> ConvertToGray(Image<Bgr, byte> initialImage)
         {
             // Convert returns a new image, so the normalizations below change only the copy and

@@ -40,7 +40,7 @@ namespace Core.Utils.Geocoding
             _mapPointControl.ActiveMap.Saved = true;
         }
 
-        public GeocodingAddress ReverseGeocode(GeoAPI.Geometries.IPoint point)
+        public GeocodingAddress ReverseGeocode(IPoint point)
         {
             if (point.SRID != 1234)
             {

@@ -1,6 +1,6 @@
 using System.Linq;
 using Core.Layers.Interfaces;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Interfaces;
 using Core.Utils.Units;
 using GeoAPI.Geometries;

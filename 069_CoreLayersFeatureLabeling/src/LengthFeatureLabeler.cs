@@ -1,6 +1,6 @@
 using System.Globalization;
 using Core.Layers.Interfaces;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Interfaces;
 using Core.Utils.Units;
 using GeoAPI.Geometries;
@@ -31,8 +31,8 @@ namespace Core.Layers.FeatureLabeling
             // Only line and multi-line geometries are labelled. Polygons and points return null.
             switch(feature.Geometry.OgcGeometryType)
             {
-                case GeoAPI.Geometries.OgcGeometryType.MultiLineString:
-                case GeoAPI.Geometries.OgcGeometryType.LineString:
+                case OgcGeometryType.MultiLineString:
+                case OgcGeometryType.LineString:
                     geometry = feature.Geometry;
                     return string.Format(CultureInfo.CurrentCulture, _si, _display.Transform(geometry.GetLength()));
             }

@@ -166,6 +166,19 @@ namespace Core.Displays.PlayerCtrl
                 }
             }
         }
+
+        /// <summary>
+        /// Hands a camera image to the 3D view; a derived display may handle it otherwise.
+        /// </summary>
+        public virtual void NewImage(int camID, LordeTec lordeTec)
+        {
+            View3D.NewImage(camID, lordeTec);
+        }
+
+        public virtual void NewImages(List<Pair<int, LordeTec>> images)
+        {
+            View3D.NewImages(images);
+        }
         #endregion
 
 		

@@ -17,11 +17,9 @@ using OpenTK.Graphics.OpenGL;
 using Core.Models.Types;
 using Core.Views.RenderStrategies;
 using Core.Layers.Interfaces;
-using Telviren.SDK.Logger;
 using Core.Utils.Types;
 using Core.Utils.Configuration;
 using Core.Utils.ExtensionsMethods.LordeTec;
-using Core.Utils.ExtensionMethods.LordeTec.Emgu;
 using Core.Utils;
 using ObneNex.Interfaces;
 using Core.Views.OpenGL.LayerRenderers;
@@ -796,7 +794,7 @@ namespace Core.Views.OpenGL
             screenData.BytesPerChannel = 1;
             screenData.Data = new byte[screenData.Stride * screenData.Height];
 
-            screenData.Format = LordeTecFormat.BGR_BYTE;
+            screenData.Format = LordeTecFormat.Bgr;
             this.Screen2LordeTec(screenData);
             return screenData;
         }
@@ -1659,7 +1657,7 @@ namespace Core.Views.OpenGL
             // Three bytes per pixel with no padding: 1024x512 gives a stride of 3072 and 1572864
             // bytes.
             img.Stride = img.Width * 3;
-            img.Format = LordeTecFormat.BGR_BYTE;
+            img.Format = LordeTecFormat.Bgr;
             img.BytesPerChannel = 3;
             long size = img.Stride * img.Height;
             img.Data = new byte[size];

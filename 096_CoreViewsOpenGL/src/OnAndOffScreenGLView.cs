@@ -16,6 +16,7 @@ using Core.Utils.Configuration;
 using Core.Views.Interfaces;
 using Core.Views.BaseViews;
 using ObneNex.Interfaces;
+using PixelFormat = OpenTK.Graphics.OpenGL.PixelFormat;
 
 namespace Core.Views.OpenGL
 {
@@ -212,7 +213,7 @@ namespace Core.Views.OpenGL
                 _backbufferImage.Height = height;
                 _backbufferImage.Width = width;
                 _backbufferImage.Stride = 3 * width;
-                _backbufferImage.Format = LordeTecFormat.EightBitBgr;
+                _backbufferImage.Format = LordeTecFormat.Bgr;
                 _osBufferSize = new Size(width, height);
                 _osPixelFormat = PixelFormat.Bgr;
 
@@ -438,7 +439,7 @@ namespace Core.Views.OpenGL
                     GL.Clear(ClearBufferMask.ColorBufferBit);
                     _renderStrategy.Render();
                     GL.Flush();
-                    GL.ReadBuffer(ReadBufferMode.ColorAttachment0Ext);
+                    GL.ReadBuffer(ReadBufferMode.ColorAttachment0);
 
                     GL.BindBuffer(BufferTarget.PixelPackBuffer, _osPbo[0]);
                     // With a pack buffer bound, the last argument is an offset into that buffer,

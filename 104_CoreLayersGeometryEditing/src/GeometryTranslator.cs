@@ -59,8 +59,8 @@ namespace Core.Layers.GeometryEditing
             // Coordinates are copied so later in-place edits of the geometry leave these originals
             // untouched. Every loop below indexes them by the geometry's vertex index, so the
             // vertex count must not change while dragging.
-            _coorsOrig = feature.Geometry.Coordinates.Select(x => new Coordinate(x)).ToList();
-            _coorStart = new Coordinate(feature.Geometry.Coordinate);
+            _coorsOrig = feature.Geometry.Coordinates.Select(x => x.Copy()).ToList();
+            _coorStart = feature.Geometry.Coordinate.Copy();
             _yawPitchProvider = provider;
 			_feature = feature;
 			_screemToWorld = screenToWorld;
@@ -111,7 +111,7 @@ namespace Core.Layers.GeometryEditing
             // from the first vertex and the feature does not jump to the pointer. The same field
             // serves both planes. If the plane is switched after the first update, the offset set
             // by the first plane is kept, and its other axes are zero.
-            if (_offsetCoordinate == null) _offsetCoordinate = new Coordinate(lon - _coorStart.X, lat - _coorStart.Y, 0.0);
+            if (_offsetCoordinate == null) _offsetCoordinate = new CoordinateZ(lon - _coorStart.X, lat - _coorStart.Y, 0.0);
             
             // The shift equals the pointer movement since the grab. For example, start X 10 and a
             // first pointer lon of 10.5 give an offset of 0.5. With the pointer at 11, offsetX is
@@ -140,7 +140,7 @@ namespace Core.Layers.GeometryEditing
 
             // The height offset is captured the same way on the first update, so the height does
             // not snap to the pointer.
-            if (_offsetCoordinate == null) _offsetCoordinate = new Coordinate(0, 0, coorZ - _coorStart.Z);
+            if (_offsetCoordinate == null) _offsetCoordinate = new CoordinateZ(0, 0, coorZ - _coorStart.Z);
 
             double offsetZ = _coorStart.Z - (coorZ - _offsetCoordinate.Z);
 
@@ -195,14 +195,14 @@ namespace Core.Layers.GeometryEditing
             var origin = _coorStart;
             var targetFeature = f.Geometry.Coordinate;
 
-            var featureProjectionModel = new FeatureProjectionModel(new Point(origin), FeatureProjectionModel.Layout.BOTTOM);
+            var featureProjectionModel = new FeatureProjectionModel(new Point(origin), FeatureProjectionModel.Layout.LONLAT);
 
             var targetFeatureProjectedPoint = featureProjectionModel.Project(new List<Coordinate> {targetFeature}).First();
             var originProjectedPoint = featureProjectionModel.Project(new List<Coordinate> {origin}).First();
 
             // This is the displacement of the first vertex from the start point, measured in the
             // local frame centred on the start point.
-            var E_N_UDiffInENUcoordinates = new Coordinate(
+            var E_N_UDiffInENUcoordinates = new CoordinateZ(
                  targetFeatureProjectedPoint.X - originProjectedPoint.X,
                  targetFeatureProjectedPoint.Y - originProjectedPoint.Y,
                  targetFeatureProjectedPoint.Z - originProjectedPoint.Z);
@@ -227,9 +227,7 @@ namespace Core.Layers.GeometryEditing
             // loop over feature geometry points and save coordinates.
             for (int i = 0; i != f.Geometry.Coordinates.Count(); i++)
             {
-                f.Geometry.Coordinates[i].Y = destinationCoordinatesInIJK[i].Y;
-                f.Geometry.Coordinates[i].X = destinationCoordinatesInIJK[i].X;
-                f.Geometry.Coordinates[i].Z = destinationCoordinatesInIJK[i].Z;
+                f.Geometry.Coordinates[i].CoordinateValue = destinationCoordinatesInIJK[i];
             }
 
             f.Save();
@@ -244,9 +242,7 @@ namespace Core.Layers.GeometryEditing
 
             for (int i = 0; i != f.Geometry.Coordinates.Count(); i++)
             {
-                f.Geometry.Coordinates[i].Z = _coorsOrig[i].Z;
-                f.Geometry.Coordinates[i].X = _coorsOrig[i].X;
-                f.Geometry.Coordinates[i].Y = _coorsOrig[i].Y;
+                f.Geometry.Coordinates[i].CoordinateValue = _coorsOrig[i];
             }
 
             f.Save();

@@ -13,6 +13,8 @@ using WW.Math;
 
 namespace Core.Utils.CAD.Brandweer
 {
+    using Math = System.Math;
+
     public class BrandweerExporter
     {
         private const string ATTR_DIAMETER = "NENNWEITE_";

@@ -217,7 +217,7 @@ namespace Core.Utils.Sessions
                 // When IgnoreLayers is set, existing spatial layers are refreshed instead, so they
                 // follow the newly loaded recording.
                 var layers = this._layerManager.CopyLayers().OfType<IProviderLayer>().ToList();
-                var spatial = layers.Where(x => x.DataProvider is ISpatialLayerDataProvider);
+                var spatial = layers.Where(x => x.DataProvider is IAdvancedLayerDataProvider);
 
                 this.RefreshLayersSpatialLayers(spatial);
             }

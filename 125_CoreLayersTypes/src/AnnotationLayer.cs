@@ -211,7 +211,7 @@ namespace Core.Layers.Types
             base.FeatureCollection.Features.Add(feature);
 
 
-            _editFeature = new EditFeature(this, feature, EditFeatureCause.NEW);
+            _editFeature = new EditFeature(this, feature, EditFeatureCause.New);
             base.OnFeatureNewEvent(this, _editFeature);
             return _editFeature;
         }
@@ -241,7 +241,7 @@ namespace Core.Layers.Types
             base.FeatureCollection.Features.Add(feature);
 
 
-            _editFeature = new EditFeature(this, feature, EditFeatureCause.NEW);
+            _editFeature = new EditFeature(this, feature, EditFeatureCause.New);
             base.OnFeatureNewEvent(this, _editFeature);
             return _editFeature;
         }
@@ -363,7 +363,7 @@ namespace Core.Layers.Types
 
         public override IEditFeature Edit(Feature feature)
         {
-            _editFeature = new EditFeature(this, feature, EditFeatureCause.EDIT);
+            _editFeature = new EditFeature(this, feature, EditFeatureCause.Edit);
             base.OnFeatureEditEvent(this, _editFeature);
             return _editFeature;
         }
@@ -384,7 +384,7 @@ namespace Core.Layers.Types
         {
             EditFeatureCause cause = editFeature.Cause;
             //rollback            
-            if (cause == EditFeatureCause.EDIT)
+            if (cause == EditFeatureCause.Edit)
             {
                 // Restores the attribute table reference captured at edit start; since that is the
                 // same object, attribute changes made in place are not undone, only a replaced

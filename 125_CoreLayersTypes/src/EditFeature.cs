@@ -38,7 +38,7 @@ namespace Core.Layers.Types
             // Kept by reference, not copied, so in-place changes to the table are also seen here.
             OriginalAttributes = feature.Attributes;
             // Cloned so later geometry edits cannot alter the saved original.
-            OriginalGeometry = feature.Geometry != null ? (IGeometry)feature.Geometry.Clone() : null;
+            OriginalGeometry = feature.Geometry != null ? feature.Geometry.Copy() : null;
         }
 
         public EditFeature(IEditLayer layer, Feature feature, EditFeatureCause cause)

@@ -48,7 +48,7 @@ namespace Core.Layers.Types
             throw new NotImplementedException();
         }
 
-        public override IEditFeature New(Utils.Types.SerializebleGPSInfo gpsInfo)
+        public override IEditFeature New(Core.Utils.Types.SerializebleGPSInfo gpsInfo)
         {
             throw new NotImplementedException();
         }

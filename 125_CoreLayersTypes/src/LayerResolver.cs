@@ -17,30 +17,30 @@ namespace Core.Layers.Types
             // Both spellings of the project name are accepted.
             if (layer.Name.Equals("Telviren Project") || layer.Name.Equals("TelvirenProject"))
             {
-                return LayerType.PROJECT;
+                return LayerType.HORUSPROJECT;
             }
             if(layer.Name.Equals("cursor layer"))
             {
-                return LayerType.CURSOR;
+                return LayerType.CURSORLAYER;
             }
             if (layer.Name.StartsWith("GEOTIFF::"))
             {
-                return LayerType.RASTER;
+                return LayerType.RASTERLAYER;
             }
             
             if (layer is NClickLayer)
             {
-                return LayerType.NCLICK;
+                return LayerType.NCLICKLAYER;
             }
 
             if (layer is MeasurementLayer)
             {
-                return LayerType.MEASUREMENT;
+                return LayerType.MEASUREMENTLAYER;
             }
             
             if (layer is AnnotationLayer)
             {
-                return LayerType.ANNOTATION;
+                return LayerType.ANNOTATIONLAYER;
             }
             // Order matters if one of these classes derives from another: the first matching check
             // wins.
@@ -50,31 +50,31 @@ namespace Core.Layers.Types
             }
             if (layer is SimplyfiedTravelPath)
             {
-                return LayerType.SIMPLYFIEDTRAVELPATH;
+                return LayerType.SIMPLIFIEDTRAVELPATH;
             }
 
             if (layer is IProviderLayer)
             {
-                return LayerType.PROJECTPROVIDER;
+                return LayerType.PROVIDERLAYER;
             }
 
             if (layer is SurfaceLayer)
             {
-                return LayerType.SURFACE;
+                return LayerType.SURFACELAYER;
             }
 
             if (layer is OrthoNormalizationLayer)
             {
-                return LayerType.ORTHORECTIFIED;
+                return LayerType.ORTHONORMALIZATIONLAYER;
             }
 
             if (layer is FlightPathLayer)
             {
-                return LayerType.FLIGHTPATH;
+                return LayerType.FLIGHTPATHLAYER;
             }
 
             // Fallback for any layer that matches neither a name nor a known type.
-            return LayerType.NOTIDENTIFIED;
+            return LayerType.UNKNOWN;
         }
     }
 }

@@ -20,10 +20,10 @@ namespace Core.Layers.Types
         {
             NetTopologySuite.Features.Feature feature = new NetTopologySuite.Features.Feature();
             feature.Attributes = new NetTopologySuite.Features.AttributesTable();
-            _editFeature = new EditFeature(this, feature, Interfaces.EditFeatureCause.INSERT);
+            _editFeature = new EditFeature(this, feature, Interfaces.EditFeatureCause.New);
             _featureCollection.Features.Add(feature);
             OnFeatureNewEvent(this, _editFeature);
-            _editFeatureState = Interfaces.EditFeatureState.DRAW_INPROGRESS;
+            _editFeatureState = Interfaces.EditFeatureState.INSERT;
 
             return _editFeature;
         }
@@ -31,22 +31,22 @@ namespace Core.Layers.Types
         /// <summary>
         /// Same as the GPS overload, but the feature starts with the given geometry.
         /// </summary>
-        public override Core.Layers.Interfaces.IEditFeature New(GeoAPI.Geometries.IGeometry geometry)
+        public override Core.Layers.Interfaces.IEditFeature New(IGeometry geometry)
         {
             NetTopologySuite.Features.Feature feature = new NetTopologySuite.Features.Feature();
             feature.Geometry = geometry;
             feature.Attributes = new NetTopologySuite.Features.AttributesTable();
-            _editFeature = new EditFeature(this, feature, Interfaces.EditFeatureCause.INSERT);
+            _editFeature = new EditFeature(this, feature, Interfaces.EditFeatureCause.New);
             _featureCollection.Features.Add(feature);
             OnFeatureNewEvent(this, _editFeature);
-            _editFeatureState = Interfaces.EditFeatureState.DRAW_INPROGRESS;
+            _editFeatureState = Interfaces.EditFeatureState.INSERT;
 
             return _editFeature;
         }
 
         public override Core.Layers.Interfaces.IEditFeature Edit(NetTopologySuite.Features.Feature feature)
         {
-            return GetEditFeature(feature, Interfaces.EditFeatureCause.UPDATE, Interfaces.EditFeatureState.VERTICE_INPROGRESS);
+            return GetEditFeature(feature, Interfaces.EditFeatureCause.Edit, Interfaces.EditFeatureState.UPDATE);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Core.Layers.Types
         {
             if (_editFeature == null)
             {
-                _editFeature = new EditFeature(this, feature, Interfaces.EditFeatureCause.UPDATE);
+                _editFeature = new EditFeature(this, feature, Interfaces.EditFeatureCause.Edit);
             }
             else
             {

@@ -1,4 +1,5 @@
 using System;
+using NetTopologySuite.Features;
 
 namespace Core.Layers.Types
 {
@@ -38,14 +39,14 @@ namespace Core.Layers.Types
 
             // Each model point is converted from RD/NAP to ETRS coordinates; a point whose
             // conversion throws is skipped, so the feature count can be lower than model.Count.
-            foreach (Utils.Types.ColorPoint cp in model)
+            foreach (Core.Utils.Types.ColorPoint cp in model)
             {
                 latitude = 0;
                 longtitude = 0;
                 height = 0;
                 try
                 {
-                Utils.Gis.RDNAP2LatLonAlt.rdnap2etrs(cp.X, cp.Y, cp.Z, out latitude, out longtitude, out height);
+                Core.Utils.Gis.RDNAP2LatLonAlt.rdnap2etrs(cp.X, cp.Y, cp.Z, out latitude, out longtitude, out height);
                 }
                 catch(Exception)
                 {
@@ -53,7 +54,7 @@ namespace Core.Layers.Types
                 }
 
                 // The geometry's Z is the original cp.Z, not the converted height.
-                GeoAPI.Geometries.IPoint g = new NetTopologySuite.Geometries.Point(longtitude, latitude, cp.Z);
+                IPoint g = new NetTopologySuite.Geometries.Point(longtitude, latitude, cp.Z);
                 NetTopologySuite.Features.AttributesTable attribs = new NetTopologySuite.Features.AttributesTable();
                 attribs.AddAttribute("Y", latitude);
                 attribs.AddAttribute("X", longtitude);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using NetTopologySuite.Features;
 
 namespace Core.Layers.Types
 {

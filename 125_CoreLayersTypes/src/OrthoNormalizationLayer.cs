@@ -28,12 +28,12 @@ namespace Core.Layers.Types
         /// <summary>
         /// Creating from GPS information is not supported and always returns null.
         /// </summary>
-        public override Interfaces.IEditFeature New(Utils.Types.SerializebleGPSInfo gpsInfo)
+        public override Interfaces.IEditFeature New(Core.Utils.Types.SerializebleGPSInfo gpsInfo)
         {
             return null;
          }
 
-        public override Interfaces.IEditFeature New(GeoAPI.Geometries.IGeometry geometry)
+        public override Interfaces.IEditFeature New(IGeometry geometry)
         {
             // The feature is added and the event raised under the lock, so concurrent calls cannot
             // interleave collection changes.
@@ -42,7 +42,7 @@ namespace Core.Layers.Types
                 var f = new NetTopologySuite.Features.Feature();
                 f.Geometry = geometry;
                 f.Attributes = new NetTopologySuite.Features.AttributesTable();
-                _editFeature = new EditFeature(this, f, Interfaces.EditFeatureCause.INSERT);
+                _editFeature = new EditFeature(this, f, Interfaces.EditFeatureCause.New);
                 _featureCollection.Features.Add(f);
                 OnFeatureNewEvent(this, _editFeature);
 

@@ -36,7 +36,7 @@ namespace Core.Layers.Types
 
                 // Douglas–Peucker thinning with tolerance 0.5, in the units of the features'
                 // coordinates.
-                var reduced = Utils.Gis.DouglasPeucker.ReduceFromPointToLine(features, 0.5);
+                var reduced = Core.Utils.Gis.DouglasPeucker.ReduceFromPointToLine(features, 0.5);
 
                 _featureCollection.Features.AddRange(reduced);
             }

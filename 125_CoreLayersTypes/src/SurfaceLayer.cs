@@ -23,8 +23,8 @@ namespace Core.Layers.Types
         {
             // Schema entries are added before the forced rebuild, so the attribute definitions
             // include them.
-            _schema.Add(new KeyValuePair<string, string>("Geometry", typeof(GeoAPI.Geometries.IGeometry).ToString()));
-            _schema.Add(new KeyValuePair<string, string>("ECEF_GEOM", typeof(GeoAPI.Geometries.IGeometry).ToString()));
+            _schema.Add(new KeyValuePair<string, string>("Geometry", typeof(IGeometry).ToString()));
+            _schema.Add(new KeyValuePair<string, string>("ECEF_GEOM", typeof(IGeometry).ToString()));
             _schema.Add(new KeyValuePair<string, string>("ECEF_MATRIX", "Telviren.SDK.Data.Types.GeneralMatrix"));
 
             ForceRebuildAttributeDefinitions();
@@ -36,9 +36,9 @@ namespace Core.Layers.Types
         /// The search envelope is converted from the given EPSG to the layer's local one; when no
         /// conversion is returned, every indexed feature is returned.
         /// </summary>
-        public IEnumerable<NetTopologySuite.Features.Feature> Query(GeoAPI.Geometries.Envelope searchEnv, Core.Layers.Interfaces.EPSG epsg)
+        public IEnumerable<NetTopologySuite.Features.Feature> Query(Envelope searchEnv, Core.Layers.Interfaces.EPSG epsg)
         {
-            var searchEnvGeo = Utils.Gis.GeoApiGeometriesProvider.NTSGeometricShapeProvider.Envelope
+            var searchEnvGeo = Core.Utils.Gis.GeoApiGeometriesProvider.NTSGeometricShapeProvider.Envelope
                 (searchEnv, epsg, _localEpsg);
 
             if (searchEnvGeo == null)
@@ -66,7 +66,7 @@ namespace Core.Layers.Types
 
         #region IEditLayer Members
 
-        public override Interfaces.IEditFeature New(Utils.Types.SerializebleGPSInfo gpsInfo)
+        public override Interfaces.IEditFeature New(Core.Utils.Types.SerializebleGPSInfo gpsInfo)
         {
             return null;
         }
@@ -76,14 +76,14 @@ namespace Core.Layers.Types
         /// <summary>
         /// Create new feature a surface layer
         /// </summary>
-        public override Interfaces.IEditFeature New(GeoAPI.Geometries.IGeometry geometry)
+        public override Interfaces.IEditFeature New(IGeometry geometry)
         {
             lock (_lock)
             {
                 var f = new NetTopologySuite.Features.Feature();
                 f.Geometry = geometry;
                 f.Attributes = new NetTopologySuite.Features.AttributesTable();
-                _editFeature = new EditFeature(this, f, Interfaces.EditFeatureCause.INSERT);
+                _editFeature = new EditFeature(this, f, Interfaces.EditFeatureCause.New);
                 _featureCollection.Features.Add(f);
                 OnFeatureNewEvent(this, _editFeature);
 
@@ -125,7 +125,7 @@ namespace Core.Layers.Types
         /// <summary>
         /// Spherical Mercator is the system that Query converts search envelopes into.
         /// </summary>
-        private Core.Layers.Interfaces.EPSG _localEpsg = Core.Layers.Interfaces.EPSG.EPSG_SPHERE_MERCATOR;
+        private Core.Layers.Interfaces.EPSG _localEpsg = Core.Layers.Interfaces.EPSG.SPHERICAL_MERCATOR;
         private List<KeyValuePair<string, string>> _schema = new List<KeyValuePair<string, string>>();
         Quadtree<NetTopologySuite.Features.Feature> _tree = new Quadtree<NetTopologySuite.Features.Feature>();
 
@@ -141,7 +141,7 @@ namespace Core.Layers.Types
             {
                 try
                 {
-                    this._tree.Insert(((GeoAPI.Geometries.IGeometry)_editFeature.Attributes["ECEF_GEOM"]).EnvelopeInternal, _editFeature.Feature);
+                    this._tree.Insert(((IGeometry)_editFeature.Attributes["ECEF_GEOM"]).EnvelopeInternal, _editFeature.Feature);
                 }
                 catch (Exception e)
                 {

@@ -1,6 +1,5 @@
 using System;
 using Core.Layers.GenericOverlay;
-using Core.Annotation;
 using NetTopologySuite.Features;
 using GeoAPI.Geometries;
 using Core.Models;

@@ -134,6 +134,24 @@ namespace Core.Utils.Gis
         }
 
         /// <summary>
+        /// The length in meters of a line along the earth: the distances between its successive
+        /// coordinates, summed over every part of a multi-line.
+        /// </summary>
+        public static double GetLength(this IGeometry geometry)
+        {
+            double length = 0.0;
+            for (int n = 0; n < geometry.NumGeometries; n++)
+            {
+                var coordinates = geometry.GetGeometryN(n).Coordinates;
+                for (int i = 1; i < coordinates.Length; i++)
+                {
+                    length += GetDistance(coordinates[i - 1].Y, coordinates[i - 1].X, coordinates[i].Y, coordinates[i].X);
+                }
+            }
+            return length;
+        }
+
+        /// <summary>
         /// The point of the list closest to the given one; null for an empty list.
         /// </summary>
         public static GisPoint GetNearest(GisPoint point, IEnumerable<GisPoint> points)

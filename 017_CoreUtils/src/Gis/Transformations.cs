@@ -35,5 +35,18 @@ namespace Core.Utils.Gis
             c.Y = Lat;
             if (c is CoordinateZ) c.Z = Alt;
         }
+
+        /// <summary>
+        /// The matrix scaled to length 1 (the root of the sum of its squared elements); a zero
+        /// matrix comes back unchanged.
+        /// </summary>
+        public static Telviren.SDK.Data.Types.GeneralMatrix Normalize(Telviren.SDK.Data.Types.GeneralMatrix m)
+        {
+            double sum = 0;
+            for (int i = 0; i < m.RowDimension; i++)
+                for (int j = 0; j < m.ColumnDimension; j++)
+                    sum += m.GetElement(i, j) * m.GetElement(i, j);
+            return sum == 0 ? m.Multiply(1.0) : m.Multiply(1.0 / System.Math.Sqrt(sum));
+        }
     }
 }

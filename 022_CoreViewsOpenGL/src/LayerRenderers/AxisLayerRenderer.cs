@@ -11,6 +11,7 @@ using ObneNex.Interfaces;
 using NetTopologySuite.Features;
 using OpenTK;
 using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 
 namespace Core.Views.OpenGL.LayerRenderers
 {

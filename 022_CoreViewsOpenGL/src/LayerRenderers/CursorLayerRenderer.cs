@@ -187,7 +187,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 			p[2] = Vector4d.Transform(new Vector4d(0.5, 0, 0.5, 1), _planeRotate).Xyz;
 			p[3] = Vector4d.Transform(new Vector4d(-0.5, 0, 0.5, 1), _planeRotate).Xyz;
 
-			double d = GetDistance(origin.Lat, origin.Lon, CurrentLat, CurrentLon);
+			double d = Calculations.GetDistance(origin.Lat, origin.Lon, CurrentLat, CurrentLon);
 			
             GL.Enable(EnableCap.Blend);
 			GL.Enable(EnableCap.Texture2D);
@@ -218,7 +218,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 			
 			if (_coneHeight > 0 || _coneRadius > MINCONERADIUS)
 			{
-				double distBase = GetDistance(origin, camera);
+				double distBase = Calculations.GetDistance(origin, camera);
 				double azimuthBase = GetAzimuth(origin, camera);
 
 				if (_gluQuadric == IntPtr.Zero)
@@ -282,12 +282,12 @@ namespace Core.Views.OpenGL.LayerRenderers
 
 			Stream myStream = myAssembly.GetManifestResourceStream("Core.Views.OpenGL.LayerRenderers.cursor.png");
 
-			var bmp = Bitmap.FromStream(myStream) as Bitmap;
+			var bmp = ResourceImages.FromStream(myStream);
 
 			var tex = new Core.Utils.OpenGL.Texture(bmp.Size, 4);
 			tex.Upload(bmp);
 			bmp.Dispose();
-			myStream.Dispose();
+			myStream?.Dispose();
 
 			return tex;
 		}

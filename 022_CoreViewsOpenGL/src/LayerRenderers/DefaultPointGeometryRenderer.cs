@@ -9,6 +9,7 @@ using Core.Utils.Types;
 using GeoAPI.Geometries;
 using NetTopologySuite.Features;
 using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 using OpenTK;
 
 namespace Core.Views.OpenGL.LayerRenderers
@@ -73,7 +74,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
         private void RenderTextLabel(IPoint iPoint, IAttributesTable attributes, GLFeatureLayerRenderer layerRenderer)
         {
-            var glPoint = layerRenderer.CalculateGLPoint(new Coordinate(iPoint.X, iPoint.Y, iPoint.Z));
+            var glPoint = layerRenderer.CalculateGLPoint(new NetTopologySuite.Geometries.CoordinateZ(iPoint.X, iPoint.Y, iPoint.Z));
 
             // The layer color replaces the yellow default, and a convertible COLOR attribute
             // replaces both.
@@ -109,7 +110,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             // A missing icon file draws nothing and leaves no clickable area.
             if (iconTexture == null) { return; }
 
-            var glPoint = layerRenderer.CalculateGLPoint(new Coordinate(point.X, point.Y, point.Z));
+            var glPoint = layerRenderer.CalculateGLPoint(new NetTopologySuite.Geometries.CoordinateZ(point.X, point.Y, point.Z));
             var yawPitch = layerRenderer.CalculateYawPitch(point);
             double distance = layerRenderer.GetDistance(point.Coordinate);
             // The quad is sized in view angles scaled by 1/distance, so nearer icons come out
@@ -281,7 +282,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
             GL.Disable(EnableCap.Texture2D);
 
-            var glPointText = layerRenderer.CalculateGLPoint(new Coordinate(iPoint.X, iPoint.Y, iPoint.Z));
+            var glPointText = layerRenderer.CalculateGLPoint(new NetTopologySuite.Geometries.CoordinateZ(iPoint.X, iPoint.Y, iPoint.Z));
             Color textColor = layerRenderer.Options.ContainsKey("layer-color") 
 				? (Color)layerRenderer.Options["layer-color"] 
 				: _textColor;

@@ -96,7 +96,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             if (label != null)
             {
                 RenderText(label,
-                                 new Coordinate(p.Centroid.X, p.Centroid.Y, middlePointZ), layerRenderer);
+                                 new NetTopologySuite.Geometries.CoordinateZ(p.Centroid.X, p.Centroid.Y, middlePointZ), layerRenderer);
             }
 
         }

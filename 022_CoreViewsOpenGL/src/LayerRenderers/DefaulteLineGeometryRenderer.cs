@@ -4,7 +4,8 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using Core.Layers.Interfaces;
-using Core.Utils.Gis.Calculations;
+using Core.Utils.Gis;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.OpenGL;
 using Core.Views.Interfaces;
 using GeoAPI.Geometries;
@@ -165,7 +166,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                 ? _currentFeature.Geometry.Coordinates.Average(x => x.Z)
                 : 0;
             RenderText(_currentFeature.Label,
-                        new Coordinate(middlePoint.X, middlePoint.Y, middlePoint.Z), _currentFeature.LayerRenderer);
+                        new NetTopologySuite.Geometries.CoordinateZ(middlePoint.X, middlePoint.Y, middlePoint.Z), _currentFeature.LayerRenderer);
         }
 
         private string GetGeometryString(IGeometry geometry, GLFeatureLayerRenderer layerRenderer)

@@ -14,7 +14,7 @@ namespace Core.Views.OpenGL.LayerRenderers
     /// </summary>
     public class GLDrawingFeature : IGLDrawingFeature
     {
-        public GLDrawingFeature(GeoAPI.Geometries.IGeometry geometry, IAttributesTable attributes,
+        public GLDrawingFeature(IGeometry geometry, IAttributesTable attributes,
             string label, bool selected)
         {
             IsSelected = selected;
@@ -38,7 +38,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
         public string Label { get; set; }
 
-        public GeoAPI.Geometries.IGeometry Geometry { get; set; }
+        public IGeometry Geometry { get; set; }
 
         public IAttributesTable AttributesTable { get; set; }
         public Color AttributeColor { get; set; }

@@ -6,6 +6,7 @@ using GeoAPI.Geometries;
 using NetTopologySuite.Features;
 using Core.Layers.Styling;
 using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 
 namespace Core.Views.OpenGL.LayerRenderers
 {
@@ -67,8 +68,8 @@ namespace Core.Views.OpenGL.LayerRenderers
 	        {
                 switch (_colorFeaturesBy)
                 {
-                    case FeatureStyleAttributes.ColorFeaturesBy.Grayscale:
-                    case FeatureStyleAttributes.ColorFeaturesBy.NameHash:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_LINE:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_ALL:
                         Color col = Color.Red;
 
 						// Lookup order: cached colour, then COLOR_R/G/B attributes, then the
@@ -83,13 +84,13 @@ namespace Core.Views.OpenGL.LayerRenderers
 						}
                         GL.Color4(col);
                         break;
-                    case FeatureStyleAttributes.ColorFeaturesBy.StrokeOnly:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorAttribute:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_LINE:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_ALL:
                         // Needs a COLOR attribute holding a Color; a missing or mistyped value
                         // throws and the catch falls back to the line colour.
                         GL.Color4((Color) table["COLOR"]);
                         break;
-                    case FeatureStyleAttributes.ColorFeaturesBy.AttributeFill:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_FILL:
                     default:
                         GL.Color4(_drawingOptions.LineColor);
                         break;
@@ -108,8 +109,8 @@ namespace Core.Views.OpenGL.LayerRenderers
             {
                 switch (_colorFeaturesBy)
                 {
-                    case FeatureStyleAttributes.ColorFeaturesBy.AttributeFill:
-                    case FeatureStyleAttributes.ColorFeaturesBy.NameHash:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_FILL:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_ALL:
 						Color col = Color.Red;
 
 						// Same order as the outline, falling back to the fill colour and cached in
@@ -124,11 +125,11 @@ namespace Core.Views.OpenGL.LayerRenderers
 						}
 						GL.Color4(col);
 						break;
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorAttribute:
-                    case FeatureStyleAttributes.ColorFeaturesBy.FillOnly:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_ALL:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_FILL:
                         GL.Color4((Color)table["COLOR"]);
                         break;
-                    case FeatureStyleAttributes.ColorFeaturesBy.StrokeOnly:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_LINE:
                     default:
                         GL.Color4(_drawingOptions.FillColor);
                         break;

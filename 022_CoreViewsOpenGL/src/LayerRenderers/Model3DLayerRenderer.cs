@@ -5,6 +5,7 @@ using Core.Layers.Interfaces;
 using Core.Utils.Math.Geometry;
 using Core.Utils.Types;
 using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 using OpenTK;
 using Color = System.Drawing.Color;
 

@@ -22,6 +22,7 @@ using Emgu.CV.Structure;
 using System.Windows.Forms;
 
 using Point = System.Drawing.Point;
+using KeyPressEventArgs = System.Windows.Forms.KeyPressEventArgs;
 using Vector3d = Core.Utils.Math.Geometry.Vector3d;
 using Matrix3d = Core.Utils.Math.Geometry.Matrix3d;
 
@@ -404,7 +405,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             RDNAP2LatLonAlt.cartesian2geographic(frontPoint.X, frontPoint.Y, frontPoint.Z, 6378137.0, 298.257222101, ref bp.X, ref bp.Y, ref bp.Z);
 
             // Coordinates are built as (X=lon, Y=lat). Both ends take fp.Z as their altitude.
-            lineStringFeature = new Feature(new LineString(new Coordinate[2] { new Coordinate(fp.Y, fp.X, fp.Z), new Coordinate(bp.Y, bp.X, fp.Z) }), new AttributesTable());
+            lineStringFeature = new Feature(new LineString(new Coordinate[2] { new CoordinateZ(fp.Y, fp.X, fp.Z), new CoordinateZ(bp.Y, bp.X, fp.Z) }), new AttributesTable());
             
             return lineStringFeature;
         }
@@ -486,7 +487,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
             // Normalization is set on the static ObjectTracker and changes every other user of the
             // tracker as well.
-            ObjectTracker._normalizationMethod = NormalizationMethod.FrameDependent;
+            ObjectTracker._normalizationMethod = NormalizationMethod.ContrastStretching;
 
             // First we take 1 image of each view and extract objects to track
             for (int index = 0; index < opticalFlowGroup.Keys.Count; index++)
@@ -795,7 +796,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             {
                 // New(null) may return null, and then the feature is skipped. Each feature is
                 // saved and committed on its own.
-                var newFeature = _editLayer.New(null);
+                var newFeature = _editLayer.New((IGeometry)null);
 
                 if (newFeature != null)
                 {
@@ -813,7 +814,7 @@ namespace Core.Views.OpenGL.LayerRenderers
         /// </summary>
         private List<Feature> CreateFeatures(IEnumerable<Vector3d> point)
         {
-            Coordinate[] coordinates = point.Select((v) => { return new Coordinate(v.Y, v.X, v.Z); }).ToArray();
+            Coordinate[] coordinates = point.Select((v) => { return new CoordinateZ(v.Y, v.X, v.Z); }).ToArray();
 
             SerializebleGPSInfo gpsInfo = new SerializebleGPSInfo();
             // GPS info uses only the first point. point.First() throws on an empty sequence before

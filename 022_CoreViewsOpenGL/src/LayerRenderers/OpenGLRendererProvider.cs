@@ -161,14 +161,14 @@ namespace Core.Views.OpenGL.LayerRenderers
             // it.
             switch (_resolver.Resolve(layer))
             {
-                case LayerType.CURSOR:
+                case LayerType.CURSORLAYER:
                     var cursorRenderer = new CursorLayerRenderer(defaultParameters);
                     cursorRenderer.SetInteractionControl(_renderControl.GetRenderControl());
                     cursorRenderer.CursorPositionChanged += OnCursorPositionChanged;
                 cursorRenderer.Visible = true;
                     renderers.Add(cursorRenderer);
                     break;
-                case LayerType.AXIS:
+                case LayerType.SIMPLIFIEDTRAVELPATH:
                     // The compass is built on its own DummyLayer rather than the resolved layer,
                     // and starts hidden.
                     var compassRenderer = CompassLayerRenderer.getInstance(new GLFeatureLayerRendererParameters(new DummyLayer(), _selectionManager, _cursorManager, _screenToWorldTransformation, _toolsManager, _positionProvider));
@@ -183,7 +183,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                     axisRenderer.Visible = false;
                     renderers.Add(axisRenderer);
                     break;
-                case LayerType.ANNOTATION:
+                case LayerType.ANNOTATIONLAYER:
                     var renderer = Default(layer, _selectionManager, _cursorManager);
                     // Layers resolved as ANNOTATION are expected to be AnnotationLayer; any other
                     // type makes al null and the subscriptions below throw.
@@ -196,16 +196,16 @@ namespace Core.Views.OpenGL.LayerRenderers
                     al.FeatureCancelEvent += OnFeatureCancelEvent;
                     renderers.Add(renderer);
                     break;
-                case LayerType.VARIOUSPOINTS:
+                case LayerType.PROVIDERLAYER:
                     var variousRenderer = Default(layer, _selectionManager, _cursorManager);
                     variousRenderer.FeatureClicked += new FeatureClickedDelegate(OnRendererAnnotationClicked);
                     renderers.Add(variousRenderer);
                     break;
-                case LayerType.AERIALPROJECT:
+                case LayerType.HORUSPROJECT:
                     var atomprojectRenderer = Default(layer, _selectionManager, _cursorManager);
                     renderers.Add(atomprojectRenderer);
                     break;
-                case LayerType.POSEDEPENDENTIMAGE:
+                case LayerType.TRAVELPATH:
                     var camerapose = new CameraPoseLayerRenderer(layer);
                     // The camera-pose renderer is not a GLFeatureLayerRenderer and so is skipped
                     // by the refresh in SetGPSInfo; it only gets GPS through this event.
@@ -221,7 +221,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                     model.SetInteractionControl(_renderControl.GetRenderControl());
                     renderers.Add(model);
                     break;
-                case LayerType.NCLICKMESURING:
+                case LayerType.NCLICKLAYER:
                     var measure = new NClickInMeterLayerRenderer(defaultParameters);
                     measure.SetInteractionControl(_renderControl.GetRenderControl());
                     measure.Interactive = true;
@@ -231,7 +231,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                     measure.Visible = true;
                     renderers.Add(measure);
                     break;
-                case LayerType.ORTHONORMALIZATION:
+                case LayerType.ORTHONORMALIZATIONLAYER:
                     var renderer1 = new OrthoNormalizationRenderer(defaultParameters);
                     renderer1.SetInteractionControl(_renderControl.GetRenderControl());
                     renderer1.Interactive = true;
@@ -263,7 +263,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             // layer, or no handlers are detached.
             switch (_resolver.Resolve(renderer.Layer))
             {
-                case LayerType.ANNOTATION:
+                case LayerType.ANNOTATIONLAYER:
                     var r = renderer as GLFeatureLayerRenderer;
                     // Captured from renderer.Layer before it is set to null below; the
                     // unsubscribes need this reference.
@@ -277,7 +277,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                     r.Layer = null;
                     break;
 
-                case LayerType.ORTHONORMALIZATION:
+                case LayerType.ORTHONORMALIZATIONLAYER:
                     var rnmeateter = renderer.Layer as OrthoNormalizationLayer;
 
                     rnmeateter.FeatureNewEvent -= OnFeatureNewEvent;

@@ -3,17 +3,13 @@ using System.Drawing;
 using System.Windows.Forms;
 using Core.Layers.Interfaces;
 using Core.Layers.Styling;
-using Core.Layers.Styling.Interfaces;
  
-using Core.Utils.Interface;
 using Core.Utils.Types;
 using GeoAPI.CoordinateSystems;
 using GeoAPI.Geometries;
 using ObneNex.Interfaces;
 using Bitmap = System.Drawing.Bitmap;
 using Color = System.Drawing.Color;
-using IAttributes = Core.Layers.Styling.Interfaces.IAttributes;
-using IRenderParameters = Core.Layers.Styling.Interfaces.IRenderParameters;
 using Point = System.Drawing.Point;
 
 namespace Core.Views.OpenGL.LayerRenderers

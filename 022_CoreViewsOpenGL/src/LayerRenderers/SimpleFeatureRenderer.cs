@@ -125,7 +125,7 @@ namespace Core.Views.OpenGL.LayerRenderers
         /// This is a plain mean of every coordinate in every array. With no coordinates cnt stays 0
         /// and each axis becomes NaN. A 2D coordinate has Z = NaN, which makes the mean Z NaN.
         /// </summary>
-        public NetTopologySuite.Geometries.Point Centroid(List<GeoAPI.Geometries.Coordinate[]> coorsList)
+        public NetTopologySuite.Geometries.Point Centroid(List<Coordinate[]> coorsList)
         {
             var cw = new NetTopologySuite.Geometries.Point(0d, 0d, 0d);
             int cnt = 0;
@@ -158,7 +158,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             List<Coordinate[]> cl = feats.Select(x => x.Feature.Geometry.Coordinates).ToList();
             var central = Centroid(cl);
 
-            var fpm = new FeatureProjectionModel(new NetTopologySuite.Geometries.Point(central.X, central.Y, central.Z), FeatureProjectionModel.Layout.ZUp);
+            var fpm = new FeatureProjectionModel(new NetTopologySuite.Geometries.Point(central.X, central.Y, central.Z), FeatureProjectionModel.Layout.LONLAT);
 
             var verts = new List<OpenTK.Vector3>();
             var colors = new List<OpenTK.Vector4>();

@@ -138,7 +138,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
             if (label != null)
             {
-                 RenderText(label, new Coordinate(p.Centroid.X, p.Centroid.Y, center), layerRenderer);
+                 RenderText(label, new NetTopologySuite.Geometries.CoordinateZ(p.Centroid.X, p.Centroid.Y, center), layerRenderer);
             }
         }
 

@@ -25,7 +25,7 @@ namespace Core.Displays.PlayerCtrl.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Core.Displays.PlayerCtrl.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::Core.Utils.UserControls.PlaceholderResourceManager(typeof(Resources));
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,0 +1,98 @@
+using System.Linq;
+using System.Windows.Forms;
+using Core.Displays.PlayerCtrl;
+using ObneNex.Interfaces;
+using Xunit;
+
+namespace Tests.Controls
+{
+    public class PlayerControlTests
+    {
+        private class ToolBars : IToolBarsManager
+        {
+            public ToolStrip AnnotationsToolBar { get; set; }
+            public ToolStrip PlayerControlToolBar { get; set; }
+            public ToolStrip SurfaceModuleToolBar { get; set; }
+            public ToolStrip ModulesToolBar { get; set; }
+            public ToolStrip EditToolsToolBar { get; set; }
+        }
+
+        private class CursorKeeper : ICursorManager
+        {
+            public void PushCursor(Cursor cursor) { }
+            public void PopCursor(Cursor cursor) { }
+            public void AddCursorControl(Control control) { }
+            public Cursor CurrentCursor { get { return Cursor.Current; } }
+        }
+
+        /// <summary>
+        /// A display as the program derives it from the player control, with the part of its host
+        /// that moves through the recording on the control's events.
+        /// </summary>
+        private class Display : PlayerControl
+        {
+            public bool Playing;
+
+            public Display(ToolBars toolBars)
+                : base(toolBars, null, new CursorKeeper(), null, null, null, null, null)
+            {
+                PlayEvent += () => Playing = true;
+                PauseEvent += () => Playing = false;
+                StepForwardEvent += () => SetVideoIndex(Position + 1);
+                StepBackEvent += () => SetVideoIndex(Position - 1);
+                GotoFrameEvent += () => SetVideoIndex(42);
+            }
+
+            public long Position
+            {
+                get { return _currentFrameNr; }
+            }
+
+            /// <summary>One frame time of the host's playback.</summary>
+            public void Tick()
+            {
+                if (Playing)
+                {
+                    SetVideoIndex(Position + 1);
+                }
+            }
+        }
+
+        private static void Click(ToolBars toolBars, string name)
+        {
+            toolBars.PlayerControlToolBar.Items.Cast<ToolStripItem>().Single(i => i.Name == name).PerformClick();
+        }
+
+        [Fact]
+        public void PlayPauseStepAndGoToFrameMoveThePosition()
+        {
+            var toolBars = new ToolBars();
+            using (var form = new Form())
+            {
+                var display = new Display(toolBars) { Dock = DockStyle.Fill };
+                form.Controls.Add(display);
+                form.Show();
+                display.SetVideoRange(100);
+                display.EnablePlayControlButtons(true);
+
+                Click(toolBars, "tsbStepForward");
+                Assert.Equal(1, display.Position);
+                Click(toolBars, "tsbPlay");
+                display.Tick();
+                display.Tick();
+                Assert.Equal(3, display.Position);
+                Click(toolBars, "tsbPause");
+                display.Tick();
+                Assert.Equal(3, display.Position);
+                Click(toolBars, "tsbStepBack");
+                Assert.Equal(2, display.Position);
+                Click(toolBars, "tsbGotoFrame");
+                Assert.Equal(42, display.Position);
+
+                // An index past the range is dropped and the position stays.
+                display.SetVideoIndex(100);
+                Assert.Equal(42, display.Position);
+            }
+        }
+    }
+}
