@@ -14,8 +14,6 @@ using OSGeo.FDO.Geometry;
 //Sharpmap's import
 
 using Core.Maps.SMap;
-using Core.Maps.SMap.Layers;
-using Core.Utils.FDO.FDOMap;
 namespace Core.Utils.FDO.EasyBuilder
 {
     public partial class EasyBuilderForm : Form

@@ -14,6 +14,7 @@ using GeoAPI.Geometries;
 using SharpMap;
 using SharpMap.Data;
 using SharpMap.Layers;
+using ILayer = Core.Layers.Interfaces.ILayer;
 using SharpMap.Styles;
 using Bitmap = System.Drawing.Bitmap;
 using Point = NetTopologySuite.Geometries.Point;
@@ -47,7 +48,7 @@ public class TravelPointRenderer : AbstractVectorLayerRenderer
         vlayer.Enabled = Visible;
         vlayer.SmoothingMode = SmoothingMode.AntiAlias;
         vlayer.Style = new VectorStyle();
-        vlayer.Style.Symbol = Resources.travelpoint;
+        vlayer.Style.Symbol = Core.Maps.Resources.travelpoint;
         vlayer.Style.Enabled = Visible;
         
         // With many locations the points hide above zoom 100; a single location keeps no upper

@@ -386,7 +386,7 @@ namespace Core.Layers.DataProviders.Fdo
         /// Handles line strings, points, polygons and multi-line strings; every other type, and any
         /// conversion exception, returns null.
         /// </summary>
-        private GeoAPI.Geometries.IGeometry ConvertFdoGeometry(FdoIGeometry geom, FdoGeoFactory fdoGeomFactory)
+        private IGeometry ConvertFdoGeometry(FdoIGeometry geom, FdoGeoFactory fdoGeomFactory)
         {
             try
             {
@@ -401,14 +401,14 @@ namespace Core.Layers.DataProviders.Fdo
                 {
                     var fdoGeom = geom as OSGeo.FDO.Geometry.IPoint;
                     var coord = ConvertFdoPosition(fdoGeom.Position);
-                    GeoAPI.Geometries.IPoint routePath = new NetTopologySuite.Geometries.Point(coord);
+                    IPoint routePath = new NetTopologySuite.Geometries.Point(coord);
                     return routePath;
                 }
                 else if(geom is OSGeo.FDO.Geometry.IPolygon)
                 {
                     var fdoGeom = geom as OSGeo.FDO.Geometry.IPolygon;
                     var exteriorCoords = ConvertFdoPositions(fdoGeom.ExteriorRing.Positions);
-                    var shell = new NetTopologySuite.Geometries.LinearRing(exteriorCoords) as GeoAPI.Geometries.ILinearRing;
+                    var shell = new NetTopologySuite.Geometries.LinearRing(exteriorCoords) as ILinearRing;
                     // The holes array is sized up front from InteriorRingCount, so a polygon
                     // without interior rings gets an empty array.
                     var holes = new NetTopologySuite.Geometries.LinearRing[fdoGeom.InteriorRingCount];
@@ -421,7 +421,7 @@ namespace Core.Layers.DataProviders.Fdo
                 else if (geom is OSGeo.FDO.Geometry.IMultiLineString)
                 {
                     var fdoGeom = geom as OSGeo.FDO.Geometry.IMultiLineString;
-                    var lines = new List<GeoAPI.Geometries.ILineString>();
+                    var lines = new List<ILineString>();
                     for (int i = 0; i < fdoGeom.Count; i++)
                     {
                         lines.Add(new NetTopologySuite.Geometries.LineString(ConvertFdoPositions(fdoGeom[i].Positions)));
@@ -433,9 +433,9 @@ namespace Core.Layers.DataProviders.Fdo
             catch { }
             return null;
         }
-        private GeoAPI.Geometries.Coordinate ConvertFdoPosition(OSGeo.FDO.Geometry.IDirectPosition p)
+        private Coordinate ConvertFdoPosition(OSGeo.FDO.Geometry.IDirectPosition p)
         {
-            return new Coordinate(p.X, p.Y, p.Z);
+            return new CoordinateZ(p.X, p.Y, p.Z);
         }
         /// <summary>
         /// Copies X, Y and Z one by one into a new array of the same length; an empty collection
@@ -446,7 +446,7 @@ namespace Core.Layers.DataProviders.Fdo
             Coordinate[] positions = new Coordinate[directPositionCollection.Count];
             for (int i = 0; i < positions.Length; i++)
             {
-                var p = new GeoAPI.Geometries.Coordinate(directPositionCollection[i].X, directPositionCollection[i].Y, directPositionCollection[i].Z);
+                var p = new CoordinateZ(directPositionCollection[i].X, directPositionCollection[i].Y, directPositionCollection[i].Z);
                 positions[i] = p;
             }
             return positions;
@@ -456,9 +456,9 @@ namespace Core.Layers.DataProviders.Fdo
         /// The trans argument is ignored and the input geometry is changed in place and returned.
         /// Every coordinate goes through the RD to lat/lon conversion.
         /// </summary>
-        private GeoAPI.Geometries.IGeometry Transform(GeoAPI.Geometries.IGeometry iGeometry, ICoordinateTransformation trans)
+        private IGeometry Transform(IGeometry iGeometry, ICoordinateTransformation trans)
         {
-            GeoAPI.Geometries.IGeometry iGeometryOgrType = iGeometry;
+            IGeometry iGeometryOgrType = iGeometry;
             foreach (ICoordinate coordinate in iGeometryOgrType.Coordinates)
             {
                 // A NaN height is replaced with 0 before conversion so the height input is a
@@ -480,7 +480,7 @@ namespace Core.Layers.DataProviders.Fdo
             double lon = 0;
             double alt = 0;
 
-            Utils.Gis.RDNAP2LatLonAlt.rdnap2etrs(c.X, c.Y, c.Z, ref lat, ref lon, ref alt);
+            Core.Utils.Gis.RDNAP2LatLonAlt.rdnap2etrs(c.X, c.Y, c.Z, out lat, out lon, out alt);
 
             c.X = lon;
             c.Y = lat;

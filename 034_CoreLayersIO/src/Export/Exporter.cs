@@ -135,7 +135,7 @@ namespace Core.Layers.IO.Export
                             {
                                 EPSG inputepsg;
                                 //Resolving the input projection
-                                if (_request.Reader.Epsg == EPSG.Undefined)
+                                if (_request.Reader.Epsg == EPSG.UNKOWN)
                                 {
                                     inputepsg = _request.ProjectionTransformProvider.Get(s_features);
                                 }

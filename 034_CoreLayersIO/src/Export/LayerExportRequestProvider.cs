@@ -26,7 +26,7 @@ namespace Core.Layers.IO.Export
             ILayerIOSettings ioSettings = (ILayerIOSettings)((ICloneable)settings).Clone();
 
             // This changes the caller's settings object before the reader is built from it.
-            settings.OutputFormat = EPSG.SpatialDB_Point;
+            settings.OutputFormat = EPSG.WGS84;
             IFeatureReader reader = ReaderProvider.Get(settings);
             
             // The writer gets a clone so its connection string and provider changes stay off the
@@ -35,10 +35,10 @@ namespace Core.Layers.IO.Export
             
             string conString = outSettings.Options[Constants.ConnectionString];
             
-            conString = Core.Layers.Utils.LayerFormatResolver.ReplaceExtension(conString,LayerDataProviderFormat.SQLITE_DB);
+            conString = Core.Layers.Utils.LayerFormatResolver.ReplaceExtension(conString,LayerDataProviderFormat.SPATIALITE);
 
             outSettings.Options[Constants.ConnectionString] = conString;
-            outSettings.Options[Constants.PROVIDER] = LayerDataProviderFormat.SQLITE_DB.ToString();
+            outSettings.Options[Constants.PROVIDER] = LayerDataProviderFormat.SPATIALITE.ToString();
 
 
             IFeatureWriter writer = WriterProvider.Get(outSettings);

@@ -49,12 +49,12 @@ namespace Core.Layers.IO.Readers
         {
             Settings = iooptions;
             
-            Epsg = EPSG.Undefined;
+            Epsg = EPSG.UNKOWN;
             if (Settings.Options.ContainsKey(Constants.ConnectionString))
             {
                 ConnectionString = Settings.Options[Constants.ConnectionString];
             }
-            if (Settings.InputFormat != EPSG.Undefined)
+            if (Settings.InputFormat != EPSG.UNKOWN)
             {
                 Epsg = Settings.InputFormat;
                 SRID = (int) EPSG_LIST.Entry[Epsg];

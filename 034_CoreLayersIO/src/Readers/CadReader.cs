@@ -56,7 +56,7 @@ namespace Core.Layers.IO.Readers
 
             switch (format)
             {
-                case LayerDataProviderFormat.DGN:
+                case LayerDataProviderFormat.DXF:
                     _reader = new CADReader(_stream, CADReader.Format.DGN);
                     break;
                 case LayerDataProviderFormat.DWG:

@@ -13,7 +13,6 @@ using CsvHelper.TypeConversion;
 using Core.Layers.Interfaces;
 using GeoAPI.CoordinateSystems;
 using Core.Layers.Interfaces.IO;
-using Core.Layers.Interfaces.Ogr;
 using NetTopologySuite.Features;
 
 namespace Core.Layers.IO.Readers
@@ -40,10 +39,10 @@ namespace Core.Layers.IO.Readers
             //some detection stuff for CSV settings
             string header = _reader.ReadLine();
             // The header line is read only to guess the delimiter, so the stream is rewound and
-            // the reader's buffer dropped; without both, CsvHelper would start after the header or
-            // see stale buffered text.
+            // read by a new reader, which skips a byte order mark again; otherwise CsvHelper would
+            // start after the header or see stale buffered text.
             _stream.Seek(0, SeekOrigin.Begin);
-            _reader.DiscardBufferedData();
+            _reader = new StreamReader(_stream);
             _csvReader = new CsvHelper.CsvReader(_reader);
             _csvReader.Configuration.HasHeaderRecord = true;
             // An empty file gives a null header and keeps CsvHelper's default delimiter.
@@ -65,8 +64,8 @@ namespace Core.Layers.IO.Readers
         {
             // The first Read loads the header and positions on the first data row, so Read(count)
             // starts with a row already current; false here means there are no data rows.
-            _canRead = _csvReader.Read();
-            foreach (string s in _csvReader.FieldHeaders)
+            _canRead = _csvReader.Read() && _csvReader.ReadHeader() && _csvReader.Read();
+            foreach (string s in _csvReader.Context.HeaderRecord)
             {
                 var map = new CSVMap();
                 map.ColumnHeader = s;
@@ -118,7 +117,7 @@ namespace Core.Layers.IO.Readers
                         }
                         else
                         {
-                            _builder.Update(f, kvp.Value.Name, _csvReader.GetField(kvp.Key, kvp.Value.Converter));
+                            _builder.Update(f, kvp.Value.Name, _csvReader.GetField<object>(kvp.Key, kvp.Value.Converter));
                         }
                     } 
                     features.Add(f);
@@ -331,14 +330,14 @@ namespace Core.Layers.IO.Readers
             return type == typeof(double);
         }
 
-        public object ConvertFromString(TypeConverterOptions options, string text)
+        public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
         {
             // NumberStyles.Any with invariant culture reads "1,234.5" as 1234.5 and also accepts
             // currency and parentheses; a ',' decimal separator is read as grouping.
             return  Double.Parse(text, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture);
         }
 
-        public string ConvertToString(TypeConverterOptions options, object value)
+        public string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             return value.ToString();
         }

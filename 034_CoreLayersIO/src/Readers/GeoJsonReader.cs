@@ -280,7 +280,7 @@ namespace Core.Layers.IO.Readers
             if (array.Count < 2)
                 return null;
 
-            Coordinate p = new Coordinate();
+            Coordinate p = new CoordinateZ();
 
             p.X = (double)array[0];
             p.Y = (double)array[1];

@@ -1,3 +1,4 @@
+using Core.Layers.Interfaces;
 using Core.Layers.Interfaces.IO;
 using GeoAPI.Geometries;
 using NetTopologySuite.Features;
@@ -117,7 +118,7 @@ namespace Core.Layers.IO.Readers
                 }
                 foreach (var item in _featureClass.Properties.OfType<GeometricPropertyDefinition>())
                 {
-                    attrList.Add(new KeyValuePair<string, Type>(item.Name, typeof(GeoAPI.Geometries.IGeometry)));
+                    attrList.Add(new KeyValuePair<string, Type>(item.Name, typeof(IGeometry)));
                 }
                 AttributeDefinitions = attrList;
                 // The select runs once here. Later Read calls only advance this cursor, so the
@@ -250,7 +251,7 @@ namespace Core.Layers.IO.Readers
         /// </summary>
         Coordinate ConvertFdoPosition(IDirectPosition p)
         {
-            return new Coordinate(p.X, p.Y, p.Z);
+            return new CoordinateZ(p.X, p.Y, p.Z);
         }
 
         Coordinate[] ConvertFdoPositions(DirectPositionCollection directPositionCollection)
@@ -259,7 +260,7 @@ namespace Core.Layers.IO.Readers
 
             for (int i = 0; i < coordinates.Length; i++)
             {
-                var coord = new Coordinate(directPositionCollection[i].X, directPositionCollection[i].Y, directPositionCollection[i].Z);
+                var coord = new CoordinateZ(directPositionCollection[i].X, directPositionCollection[i].Y, directPositionCollection[i].Z);
                 coordinates[i] = coord;
             }
 
@@ -271,7 +272,7 @@ namespace Core.Layers.IO.Readers
         /// Handles line strings, points, polygons, multi line strings and multi polygons. Anything
         /// else, or any conversion exception, yields null.
         /// </summary>
-        GeoAPI.Geometries.IGeometry ConvertFdoGeometry(OSGeo.FDO.Geometry.IGeometry geom, FgfGeometryFactory fdoGeomFactory)
+        IGeometry ConvertFdoGeometry(OSGeo.FDO.Geometry.IGeometry geom, FgfGeometryFactory fdoGeomFactory)
         {
             try
             {
@@ -295,7 +296,7 @@ namespace Core.Layers.IO.Readers
                 else if (geom is OSGeo.FDO.Geometry.IMultiLineString)
                 {
                     var geomAsMultiLineString = geom as OSGeo.FDO.Geometry.IMultiLineString;
-                    var lineStrings = new List<GeoAPI.Geometries.ILineString>();
+                    var lineStrings = new List<ILineString>();
                     for (int i = 0; i < geomAsMultiLineString.Count; i++)
                     {
                         lineStrings.Add(new LineString(ConvertFdoPositions(geomAsMultiLineString[i].Positions)));
@@ -305,7 +306,7 @@ namespace Core.Layers.IO.Readers
                 else if (geom is OSGeo.FDO.Geometry.IMultiPolygon)
                 {
                     var geomAsMultiPolygon = geom as OSGeo.FDO.Geometry.IMultiPolygon;
-                    var polygons = new List<GeoAPI.Geometries.IPolygon>();
+                    var polygons = new List<IPolygon>();
 
                     // FDO collections are read by index from 0 to Count - 1.
                     for (int i = 0; i != geomAsMultiPolygon.Count; ++i)

@@ -29,9 +29,9 @@ namespace Core.Layers.IO.Readers
             StreamReader reader = new StreamReader(Stream);
             // This overrides any EPSG given in the settings. Loading below uses the same code so
             // that features and the reader agree.
-            this.Epsg = EPSG.X32614;
+            this.Epsg = EPSG.UNKOWN;
             _ad.Add("Geometry", typeof(IGeometry));
-            PlyLoader.TryInsert(_layer, reader, EPSG_LIST.Entry[EPSG.X32614]);
+            PlyLoader.TryInsert(_layer, reader, EPSG_LIST.Entry[EPSG.UNKOWN]);
         }
 
         public IEnumerable<NetTopologySuite.Features.Feature> Read(int count)

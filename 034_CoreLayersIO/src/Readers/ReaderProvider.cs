@@ -44,30 +44,30 @@ namespace Core.Layers.IO.Readers
                 LayerDataProviderFormat format = LayerFormatResolver.Resolve(settings.Options[Core.Layers.Interfaces.IO.Constants.ConnectionString], settings);
                 switch (format)
                 {
-                    case LayerDataProviderFormat.Shape:
+                    case LayerDataProviderFormat.SHP:
                         return new ShapeReader(settings);
-                    case LayerDataProviderFormat.SpatiaLite:
+                    case LayerDataProviderFormat.SPATIALITE:
                         return new SpatiaLiteReader(settings);
-                    case LayerDataProviderFormat.Las:
+                    case LayerDataProviderFormat.LAS:
                         return new LasReader(settings);
-                    case LayerDataProviderFormat.Dwg:
+                    case LayerDataProviderFormat.DWG:
                         // DWG and DGN share one reader, which is told which CAD format to expect.
-                        return new CadReader(settings, LayerDataProviderFormat.Dwg);
-                    case LayerDataProviderFormat.Dgn:
-                        return new CadReader(settings, LayerDataProviderFormat.Dgn);
-                    case LayerDataProviderFormat.TelvirenProject:
+                        return new CadReader(settings, LayerDataProviderFormat.DWG);
+                    case LayerDataProviderFormat.DXF:
+                        return new CadReader(settings, LayerDataProviderFormat.DXF);
+                    case LayerDataProviderFormat.HORUSPROJECT:
                         return new TelvirenProjectReader(settings);
-                    case LayerDataProviderFormat.OSgeo:
+                    case LayerDataProviderFormat.FDO:
                         return new OSGeoReader(settings);
-                    case LayerDataProviderFormat.Ply:
+                    case LayerDataProviderFormat.PLY:
                         return new PlyReader(settings);
-                    case LayerDataProviderFormat.Csv:
+                    case LayerDataProviderFormat.CSV:
                         return new CsvReader(settings);
-                    case LayerDataProviderFormat.Telviren:
+                    case LayerDataProviderFormat.HORUSDATAFILE:
                         return new TelvirenDataReader(settings);
-                    case LayerDataProviderFormat.GeoJson:
+                    case LayerDataProviderFormat.GEOJSON:
                         return new GeoJsonReader(settings);
-                    case LayerDataProviderFormat.Met:
+                    case LayerDataProviderFormat.MET:
                         return new MetReader(settings);
                     default: return null;
                 }

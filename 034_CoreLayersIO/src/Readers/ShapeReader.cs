@@ -1,3 +1,4 @@
+using Core.Layers.Interfaces;
 using Core.Layers.Interfaces.IO;
 
 namespace Core.Layers.IO.Readers

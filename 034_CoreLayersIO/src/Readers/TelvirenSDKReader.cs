@@ -1,5 +1,6 @@
 using GeoAPI.Geometries;
 using Telviren.SDK.Interfaces;
+using IFeature = Telviren.SDK.Interfaces.IFeature;
 using NetTopologySuite.Features;
 using NetTopologySuite.IO;
 using System;

@@ -14,7 +14,7 @@ namespace Core.Layers.IO.Scripts
     /// Exported as an ILayerScriptFactory so that the catalog scan in LayerScriptManager adds it to
     /// the list of available scripts.
     /// </summary>
-    [Export(typeof(ILayerScriptFactory))]
+    [ExportAttribute(typeof(ILayerScriptFactory))]
     class CopyScriptFactory : ILayerScriptFactory
     {
         public string Name
@@ -29,7 +29,7 @@ namespace Core.Layers.IO.Scripts
 
         public LayerScriptType Type
         {
-            get { return LayerScriptType.TRANSFORMER;}
+            get { return LayerScriptType.UPDATE;}
         }
 
         public ILayerScript GetScript(ILayerScriptSettings settings)

@@ -34,9 +34,9 @@ namespace Core.Layers.IO.Writers
                 ConnectionString = Settings.Options[Core.Layers.Interfaces.IO.Constants.ConnectionString];
             }
 
-            // An explicit output format takes priority. Only EVERYTHING falls back to the SRID
+            // An explicit output format takes priority. Only UNKOWN falls back to the SRID
             // option, and an unparsable SRID leaves it at 0.
-            if (Settings.OutputFormat != EPSG.EVERYTHING)
+            if (Settings.OutputFormat != EPSG.UNKOWN)
             {
                 Epsg = Settings.OutputFormat;
             }

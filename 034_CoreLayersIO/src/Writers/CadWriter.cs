@@ -31,13 +31,13 @@ namespace Core.Layers.IO.Writers
             // nothing gets written.
             _stream = new FileStream(fileName, FileMode.Create);
 
-            _ad.Add(new KeyValuePair<string, Type>("Geometry", typeof(GeoAPI.Geometries.IGeometry)));
+            _ad.Add(new KeyValuePair<string, Type>("Geometry", typeof(IGeometry)));
 
             // Any format other than SHX or DXF leaves _writer null, so Dispose only closes the
             // empty file.
             switch (format)
             {
-                case LayerDataProviderFormat.SHX:
+                case LayerDataProviderFormat.DWG:
                     {
                         _writer = new CADWriter(_stream, CADWriter.Format.SHX);
                     }

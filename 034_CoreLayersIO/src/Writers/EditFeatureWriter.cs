@@ -99,7 +99,7 @@ namespace Core.Layers.IO.Writers
             {
                 // _epsg starts at WGS84 and is never changed, so this branch does not run as the
                 // code stands.
-                if (_epsg == EPSG.EVERYTHING)
+                if (_epsg == EPSG.UNKOWN)
                 {
                     ProjectionTransformProvider prov = new ProjectionTransformProvider();
                     _epsg = prov.Get(_editLayer.FeatureCollection.Features);

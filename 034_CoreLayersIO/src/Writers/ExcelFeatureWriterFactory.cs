@@ -29,11 +29,11 @@ namespace Core.Layers.IO.Writers
             return new ExcelWriter(settings);
         }
 
-        public LayerDataProviderFormat LayerDataProviderFormat { get { return LayerDataProviderFormat.Excel; } }
+        public LayerDataProviderFormat LayerDataProviderFormat { get { return LayerDataProviderFormat.EXCEL; } }
 
         public string Filter { get { return "Excel files|*.xlsx"; } }
         
-        public Interfaces.IO.ExportFormat.BrowseType BrowseType { get { return Interfaces.IO.ExportFormat.BrowseType.Save; } }
+        public Interfaces.IO.ExportFormat.BrowseType BrowseType { get { return Interfaces.IO.ExportFormat.BrowseType.File; } }
 
         /// <summary>
         /// Pre-fills the options object with the last saved template so the user does not have to

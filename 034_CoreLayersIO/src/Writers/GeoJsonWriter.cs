@@ -102,8 +102,8 @@ namespace Core.Layers.IO.Writers
                 case EPSG.WGS84:
                     proj += "4326";
                     break;
-                // EVERYTHING is labelled with code 28992, the same as RD.
-                case EPSG.EVERYTHING:
+                // UNKOWN is labelled with code 28992, the same as RD.
+                case EPSG.UNKOWN:
                 case EPSG.RD:
                     proj += "28992";
                     break;

@@ -115,7 +115,7 @@ namespace Core.Layers.IO.Writers
             if (feature.Attributes != null &&
                 feature.Attributes.Exists(groupValue))
             {
-                var value = feature.GetAttributeValue(groupValue);
+                var value = FeatureUtilities.GetAttributeValue(feature, groupValue);
                 if (value != null)
                 {
                     return ToFileNamePart(

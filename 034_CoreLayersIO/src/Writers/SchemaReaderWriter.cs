@@ -44,7 +44,7 @@ namespace Core.Layers.IO.Writers
                     schemaItem.Key.StartsWith("FeatId")))
                     ||
                     (removeIgeometriesFromAttributes &&
-                    (schemaItem.Value == typeof(GeoAPI.Geometries.IGeometry) ||
+                    (schemaItem.Value == typeof(IGeometry) ||
                     schemaItem.Value == typeof(Telviren.SDK.Interfaces.Geometries.IGeometry))))
                 {
                     continue;
@@ -58,7 +58,7 @@ namespace Core.Layers.IO.Writers
             );
         }
 
-        public EPSG Epsg { get { return EPSG.RDNew; } }
+        public EPSG Epsg { get { return EPSG.RD; } }
 
         private Queue<Feature> _queue = new Queue<Feature>();
         private readonly object _queueLock = new object();

@@ -59,10 +59,10 @@ namespace Core.Layers.IO.Writers
                                 + " AXIS[\"Lon\", EAST],   AXIS[\"Lat\", NORTH],   AUTHORITY[\"EPSG\",\"4326\"]]");
                             break;
 
-                        case EPSG.RDNew:
+                        case EPSG.RD:
                         // An unknown output projection is written with the EPSG 28992 definition,
-                        // the same as RDNew.
-                        case EPSG.Unknown:
+                        // the same as RD.
+                        case EPSG.UNKOWN:
                             epsgCode = new ProjectionInfo(
                                 28992,
                                 "PROJCS[\"RD_New\",GEOGCS[\"GCS_Amersfoort\",DATUM[\"D_Amersfoort\",SPHEROID[\"Bessel_1841\",6377397.155,299.1528128]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]]," +

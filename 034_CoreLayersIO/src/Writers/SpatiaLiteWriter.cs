@@ -5,6 +5,7 @@ using Telviren.SDK.Data.Entities;
 using Telviren.SDK.Data.IO.SpatialDbLayer;
 using Telviren.SDK.Data.IO.SpatialDbLayer.SpatiaLite;
 using Telviren.SDK.Interfaces;
+using IFeature = Telviren.SDK.Interfaces.IFeature;
 using NetTopologySuite.Features;
 using System;
 using System.Collections.Generic;

@@ -23,7 +23,7 @@ namespace Core.Layers.IO.Writers
 
         public DroneExportTypes ExportType
         {
-            get { return DroneExportTypes.TyphoonDrone; }
+            get { return DroneExportTypes.TYPHOON; }
         }
 
         /// <summary>

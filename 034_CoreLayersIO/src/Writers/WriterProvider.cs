@@ -66,18 +66,18 @@ namespace Core.Layers.IO.Writers
                 }
                 switch (LayerFormatResolver.Resolve(settings.Options[Interfaces.IO.Constants.ConnectionString], settings))
                 {
-                    case LayerDataProviderFormat.Spatialite:
+                    case LayerDataProviderFormat.SPATIALITE:
                         return new SpatiaLiteWriter(settings);
-                    case LayerDataProviderFormat.Csv:
+                    case LayerDataProviderFormat.CSV:
                         return new CsvWriter(settings);
-                    case LayerDataProviderFormat.Kml:
+                    case LayerDataProviderFormat.KML:
                         return new KmlWriter(settings);
-                    case LayerDataProviderFormat.Ply:
+                    case LayerDataProviderFormat.PLY:
                         return new PlyWriter(settings);
-                    case LayerDataProviderFormat.GeoJson:
+                    case LayerDataProviderFormat.GEOJSON:
                         return new GeoJsonWriter(settings);
-                    case LayerDataProviderFormat.Cad:
-                    case LayerDataProviderFormat.CadApr2011:
+                    case LayerDataProviderFormat.DXF:
+                    case LayerDataProviderFormat.DWG:
                         // The CAD Writer cannot write attribute data. That's why we write a .csv file as well here.
                         var featureWriterCollectionWriter = new FeatureWriterCollectionWriter();
                         // The PROVIDER option must hold a LayerDataProviderFormat name here, or
@@ -90,7 +90,7 @@ namespace Core.Layers.IO.Writers
                         csvSettings.Options[Interfaces.IO.Constants.ConnectionString] = System.IO.Path.ChangeExtension(csvSettings.Options[Interfaces.IO.Constants.ConnectionString], ".csv");
                         featureWriterCollectionWriter.Add(new CsvWriter(csvSettings));
                         return featureWriterCollectionWriter;
-                    case LayerDataProviderFormat.Shape:
+                    case LayerDataProviderFormat.SHP:
                         return new ShapeWriter(settings,
                             LayerFormatResolver.Resolve(settings.Options[Interfaces.IO.Constants.ConnectionString]));
                 }

@@ -102,7 +102,7 @@ namespace Core.Layers.Scripting.GIS
 
 
             _editWriter = new EditFeatureWriter(settings.MainLayer as IEditLayer);
-            _editWriter.SetMergeType(EditFeatureWriter.MergeType.IGNORE);
+            _editWriter.SetMergeType(EditFeatureWriter.MergeType.HOMOGENEOUS);
             _operation = ((GeoScriptSettings)Settings).Operation;
 
             Writer = this;
@@ -118,7 +118,7 @@ namespace Core.Layers.Scripting.GIS
         }
 
 
-        public EPSG Epsg { get { return EPSG.SPHERICAL_MERCATOR; } }
+        public EPSG Epsg { get { return EPSG.UNKOWN; } }
 
 
 
@@ -147,15 +147,15 @@ namespace Core.Layers.Scripting.GIS
         {
 
             // clone geometries to avoid changing the inputs. 
-            IGeometry lhsG = (IGeometry)lhs.Geometry.Clone();
-            IGeometry rhsG = (IGeometry)rhs.Geometry.Clone();
+            IGeometry lhsG = (IGeometry)lhs.Geometry.Copy();
+            IGeometry rhsG = (IGeometry)rhs.Geometry.Copy();
 
             // remove Z so that only x,y take part in the comparison.
-            foreach (var c in lhsG.Coordinates)
+            foreach (var c in lhsG.Coordinates.OfType<CoordinateZ>())
                 c.Z = double.NaN;
 
             // Only Z is cleared, so point (1,2,5) and point (1,2,9) compare as the same point.
-            foreach (var c in rhsG.Coordinates)
+            foreach (var c in rhsG.Coordinates.OfType<CoordinateZ>())
                 c.Z = double.NaN;
 
             // now do operations

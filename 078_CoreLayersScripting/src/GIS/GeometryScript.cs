@@ -14,7 +14,6 @@ using GeoAPI.Geometries;
 using Telviren.SDK.Data.Types;
 using Core.Utils.Gis.Projections;
 using Telviren.SDK.Math.Geometries;
-using Telviren.SDK.Data.Types.Extensions;
 
 namespace Core.Layers.Scripting.GIS
 {
@@ -90,7 +89,7 @@ namespace Core.Layers.Scripting.GIS
             // Destination must be an IEditLayer under the name declared by the factory's
             // AdditionalLayers.
             _editWriter = new EditFeatureWriter(settings.GetInputLayer<IEditLayer>("Destination"));
-            _editWriter.SetMergeType(EditFeatureWriter.MergeType.Append);
+            _editWriter.SetMergeType(EditFeatureWriter.MergeType.HOMOGENEOUS);
             // A null Type would make every Transform throw, which the catch turns into no output.
             _geomtype = ((GeometryScriptSettings)settings).Type;
             Writer = this;

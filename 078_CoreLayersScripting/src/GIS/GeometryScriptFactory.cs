@@ -24,7 +24,7 @@ namespace Core.Layers.Scripting.GIS
 
         public LayerScriptType Type
         {
-            get { return LayerScriptType.Processing; }
+            get { return LayerScriptType.UPDATE; }
         }
 
         /// <summary>

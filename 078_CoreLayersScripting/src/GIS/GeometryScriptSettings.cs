@@ -18,7 +18,6 @@ using NetTopologySuite.Features;
 using GeoAPI.Geometries;
 using Core.Utils.Gis.Projections;
 using Telviren.SDK.Math.Geometries;
-using Telviren.SDK.Data.Types.Extensions;
 
 namespace Core.Layers.Scripting.GIS
 {
@@ -51,7 +50,7 @@ namespace Core.Layers.Scripting.GIS
             // The new feature shares the source attributes table, so changes to its attributes
             // also show on the source feature.
             Feature f = new Feature(feat.Geometry, feat.Attributes);
-            FeatureProjectionModel proj = new FeatureProjectionModel((NetTopologySuite.Geometries.Geometry)f.Geometry, FeatureProjectionModel.Layout.Radians);
+            FeatureProjectionModel proj = new FeatureProjectionModel((NetTopologySuite.Geometries.Geometry)f.Geometry, FeatureProjectionModel.Layout.LONLAT);
             double rot = 0;
             if (RotateWithHeading)
             {
@@ -68,7 +67,7 @@ namespace Core.Layers.Scripting.GIS
             GeneralMatrix rotmat = GeneralMatrix.Rotation(0, 0, ((-90d) - rot) * (Math.PI / 180d));
             GeneralMatrix gm = mat * rotmat;
             GeneralMatrix refmat = (proj.ReProject(gm) as GeneralMatrix);
-            f.Geometry = GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(refmat);
+            f.Geometry = Core.Utils.Gis.GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(refmat);
             f.Geometry.SRID = 4326;
             return new List<Feature>() { f };
         }
@@ -138,7 +137,7 @@ namespace Core.Layers.Scripting.GIS
         public List<Feature> Transform(Feature feat)
         {
             Feature f = new Feature(feat.Geometry, feat.Attributes);
-            FeatureProjectionModel proj = new FeatureProjectionModel((NetTopologySuite.Geometries.Geometry)f.Geometry, FeatureProjectionModel.Layout.Radians);
+            FeatureProjectionModel proj = new FeatureProjectionModel((NetTopologySuite.Geometries.Geometry)f.Geometry, FeatureProjectionModel.Layout.LONLAT);
             double rot = 0;
             if (RotateWithHeading)
             {
@@ -151,7 +150,7 @@ namespace Core.Layers.Scripting.GIS
             GeneralMatrix rotmat = GeneralMatrix.Rotation(0, 0, ((-90d) - rot) * (Math.PI / 180d));
             GeneralMatrix gm = mat * rotmat;
             GeneralMatrix refmat = (proj.ReProject(gm) as GeneralMatrix);
-            f.Geometry = GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(refmat);
+            f.Geometry = Core.Utils.Gis.GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(refmat);
             f.Geometry.SRID = 4326;
             return new List<Feature>() { f };
         }
@@ -174,7 +173,7 @@ namespace Core.Layers.Scripting.GIS
         public List<Feature> Transform(Feature feat)
         {
             Feature f = new Feature(feat.Geometry, feat.Attributes);
-            FeatureProjectionModel proj = new FeatureProjectionModel((NetTopologySuite.Geometries.Geometry)f.Geometry, FeatureProjectionModel.Layout.Radians);
+            FeatureProjectionModel proj = new FeatureProjectionModel((NetTopologySuite.Geometries.Geometry)f.Geometry, FeatureProjectionModel.Layout.LONLAT);
             double rot = 0;
             if (RotateWithHeading)
             {
@@ -188,7 +187,7 @@ namespace Core.Layers.Scripting.GIS
             GeneralMatrix rotmat = GeneralMatrix.Rotation(0, 0, ((-90d) - rot) * (Math.PI / 180d));
             GeneralMatrix gm = mat * rotmat;
             GeneralMatrix refmat = (proj.ReProject(gm) as GeneralMatrix);
-            f.Geometry = GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(refmat);
+            f.Geometry = Core.Utils.Gis.GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(refmat);
             f.Geometry.SRID = 4326;
             return new List<Feature>() { f };
         }

@@ -25,7 +25,7 @@ namespace Core.Layers.Scripting.GIS
 
         public LayerScriptType Type
         {
-            get { return LayerScriptType.DATA; }
+            get { return LayerScriptType.UPDATE; }
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace Core.Layers.Scripting.Splitting
                 // Each name gets one filtered writer, so a name listed twice gets two writers on
                 // the same layer.
                 var w = new EditFeatureFilterWriter(Target, filter);
-                w.SetMergeType(EditFeatureWriter.MergeType.Full);
+                w.SetMergeType(EditFeatureWriter.MergeType.ALL);
                 _editWriter.Add(w);
             }
 
@@ -108,7 +108,7 @@ namespace Core.Layers.Scripting.Splitting
 
         public EPSG Epsg
         {
-            get { return EPSG._32632; }
+            get { return EPSG.UNKOWN; }
         }
 
         #endregion

@@ -37,7 +37,7 @@ namespace Core.Layers.Scripting.Splitting
 
         public LayerScriptType Type
         {
-            get { return LayerScriptType.LayerScript; }
+            get { return LayerScriptType.UPDATE; }
         }
 
         public ILayerScript GetScript(ILayerScriptSettings settings)

@@ -25,7 +25,7 @@ namespace Core.Layers.Scripting.Surface
 
         public LayerScriptType Type
         {
-            get { return LayerScriptType.BatchConvert | LayerScriptType.Input; }
+            get { return LayerScriptType.EXPORT; }
         }
 
         public ILayerScript GetScript(ILayerScriptSettings settings)

@@ -95,12 +95,12 @@ namespace Core.Layers.Scripting.Surface
         /// </summary>
         public Feature GenerateFeature(Feature f, Coordinate lhs, Coordinate rhs)
         {
-            var f1 = new Feature((Geometry)f.Geometry.Clone(), new AttributesTable());
+            var f1 = new Feature((Geometry)f.Geometry.Copy(), new AttributesTable());
             var Points = new List<Coordinate>();
 
-            var c1 = (Coordinate)lhs.Clone();
+            var c1 = (Coordinate)lhs.Copy();
             c1.Z += _additionalHeight;
-            var c2 = (Coordinate)rhs.Clone();
+            var c2 = (Coordinate)rhs.Copy();
             c2.Z += _additionalHeight;
 
             // Order bottom-left, bottom-right, top-right, top-left walks the rectangle's edge; the
@@ -167,7 +167,7 @@ namespace Core.Layers.Scripting.Surface
             Settings = settings;
             // The destination layer comes from the input named "Destination".
             this._editWriter = new Core.Layers.IO.Writers.EditFeatureWriter(settings.GetInputLayer<IEditLayer>("Destination"));
-            this._editWriter.SetMergeType(EditFeatureWriter.MergeType.Fresh);
+            this._editWriter.SetMergeType(EditFeatureWriter.MergeType.ALL);
             Writer = this;
             Reader = Core.Layers.IO.Readers.ReaderProvider.Get(Settings.MainLayer);
 
@@ -177,7 +177,7 @@ namespace Core.Layers.Scripting.Surface
         {
             get
             {
-                return EPSG.CARTESIAN;
+                return EPSG.UNKOWN;
             }
         }
         #endregion

@@ -77,7 +77,7 @@ namespace Core.Layers.DataProviders
                 // cleared.
                 var featureStatesForDelete =
                     _editFeatureStates
-                        .Where(x => x.Value == EditFeatureState.Deleted)
+                        .Where(x => x.Value == EditFeatureState.DELETE)
                         .ToList();
 
                 featureStatesForDelete
@@ -97,7 +97,7 @@ namespace Core.Layers.DataProviders
                 {
                     var featureStatesForSave =
                         _editFeatureStates
-                            .Where(x => x.Value == EditFeatureState.Edited)
+                            .Where(x => x.Value == EditFeatureState.UPDATE)
                             .ToList();
 
                     foreach (var fn in featureStatesForSave)
@@ -128,7 +128,7 @@ namespace Core.Layers.DataProviders
             }
 
             // The state is set after the event, so handlers still see the previous state.
-            _editFeatureState = EditFeatureState.New;
+            _editFeatureState = EditFeatureState.INSERT;
 
             return _editFeature;
         }
@@ -147,14 +147,14 @@ namespace Core.Layers.DataProviders
                 FeatureNewEvent(this, _editFeature);
             }
 
-            _editFeatureState = EditFeatureState.New;
+            _editFeatureState = EditFeatureState.INSERT;
 
             return _editFeature;
         }
 
         public IEditFeature Edit(Feature feature)
         {
-            return GetEditFeature(feature, EditFeatureCause.Edit, EditFeatureState.Edited);
+            return GetEditFeature(feature, EditFeatureCause.Edit, EditFeatureState.UPDATE);
         }
 
         protected IEditFeature GetEditFeature(Feature feature, EditFeatureCause cause, EditFeatureState state)
@@ -204,7 +204,7 @@ namespace Core.Layers.DataProviders
             lock (_editFeatureStatesLock)
             {
                 // If another edit is open nothing is deleted and the call silently does nothing.
-                var editfeature = GetEditFeature(feature, EditFeatureCause.Delete, EditFeatureState.Deleted);
+                var editfeature = GetEditFeature(feature, EditFeatureCause.Delete, EditFeatureState.DELETE);
                 if (editfeature != null)
                 {
                     SaveEditFeature(editfeature);

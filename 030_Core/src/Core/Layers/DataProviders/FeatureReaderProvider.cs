@@ -47,7 +47,7 @@ namespace Core.Layers.DataProviders
         private void ReadAll()
         {
             var p = new ProjectionTransformProvider();
-            var t = p.Get(_settings.InputFormat, EPSG.WGS84_EPSG4326, _settings);
+            var t = p.Get(_settings.InputFormat, EPSG.WGS84, _settings);
             bool hasRead = true;
             while (hasRead)
             {

@@ -108,7 +108,7 @@ namespace Core.Layers.DataProviders
 
         public string Name { get; private set; }
         public float? Pitch { get; set; }
-        public string Projection { get { return EPSG.WGS84_EPSG4326.ToString(); } set {} }
+        public string Projection { get { return EPSG.WGS84.ToString(); } set {} }
 
         public XmlDocument StyledLayerDescriptor
         {

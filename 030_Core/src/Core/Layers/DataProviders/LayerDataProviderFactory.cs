@@ -1,5 +1,4 @@
 using System.Xml.Schema;
-using Core.Layers.FeatureLabeling.Filters;
 using Core.Layers.IO.Readers;
 using Core.Layers.Interfaces;
 using Core.Layers.Interfaces.IO;
@@ -7,7 +6,6 @@ using Core.Layers.Utils;
 using OSGeo.FDO.ClientServices;
 using System;
 using System.Collections.Generic;
-using Core.Utils.Types.Predicates;
 using Core.Layers.DataProviders.Fdo;
 
 namespace Core.Layers.DataProviders
@@ -20,14 +18,9 @@ namespace Core.Layers.DataProviders
             {
                 return new List<LayerDataProviderFormat>
                 {
-                    LayerDataProviderFormat.SpatiaLite,
-                    LayerDataProviderFormat.Fdo_Wfs_Reader,
-                    LayerDataProviderFormat.Fdo_Oracle_Reader,
-                    LayerDataProviderFormat.Fdo_WfsOverHttp_Reader,
-                    LayerDataProviderFormat.Wfs,
-                    LayerDataProviderFormat.Fdo_WmsOverHttp_Reader,
-                    LayerDataProviderFormat.OSM,
-                    LayerDataProviderFormat.OsmLocal
+                    LayerDataProviderFormat.SPATIALITE,
+                    LayerDataProviderFormat.FDO,
+                    LayerDataProviderFormat.WFS_V1_0
                 };
             }
         }  
@@ -40,20 +33,20 @@ namespace Core.Layers.DataProviders
             ILayerDataProvider result = null;
             switch (layerFormat)
             {
-                case LayerDataProviderFormat.Tiff:
+                case LayerDataProviderFormat.GEOTIFF:
                     result = new RasterDataProvider(settings);
                     break;
-                case LayerDataProviderFormat.Sketches:
+                case LayerDataProviderFormat.SKETCH:
                     result = new SketchesLayerDataProvider(settings);
                     break;
-                case LayerDataProviderFormat.Flightpath:
+                case LayerDataProviderFormat.DRONE:
                     result = new FlightpathLayerDataProvider(settings);
                     break;
-                case LayerDataProviderFormat.SpatiaLite:
+                case LayerDataProviderFormat.SPATIALITE:
                     result = new SpatiaLiteProvider(layerManager, connectionString);
                     break;
-                case LayerDataProviderFormat.Fdo_Sdf_Reader:
-                case LayerDataProviderFormat.Fdo_Shp_Reader:                
+                case LayerDataProviderFormat.FDO:
+                case LayerDataProviderFormat.SHP:                
                     // With schema and class known, SDF and SHP go through a feature reader;
                     // otherwise through a direct FDO connection. settings must not be null here.
                     if ( settings.Options.ContainsKey(Constants.ConnectionString) &&
@@ -68,18 +61,7 @@ namespace Core.Layers.DataProviders
                         result = CreateFdoLayerProvider(settings);
                     }
                     break;
-                case LayerDataProviderFormat.Fdo_ArcSDE_Reader:
-                case LayerDataProviderFormat.Fdo_Wfs_Reader:
-                case LayerDataProviderFormat.Fdo_Oracle_Reader:
-                case LayerDataProviderFormat.Fdo_WfsOverHttp_Reader:
-                case LayerDataProviderFormat.Fdo_WmsOverHttp_Reader:
-                case LayerDataProviderFormat.Fdo_EaglePoint_Reader:
-                case LayerDataProviderFormat.OSM:
-                case LayerDataProviderFormat.OsmLocal:
-                case LayerDataProviderFormat.NTv2GRD:
-                    result = CreateFeatureProvider(settings, layerFormat);
-                    break;
-                case LayerDataProviderFormat.Wfs:
+                case LayerDataProviderFormat.WFS_V1_0:
                     result = CreateWfsLayerProvider(layerManager, settings);
                     break;
             }
@@ -179,8 +161,8 @@ namespace Core.Layers.DataProviders
                                                  settings.Options[Constants.FEATURE_CLASS_NAME]);
             }
 
-            // None_Local leaves the provider's own projection in place.
-            if (settings.InputFormat != EPSG.None_Local)
+            // UNKOWN leaves the provider's own projection in place.
+            if (settings.InputFormat != EPSG.UNKOWN)
             {
                 fdoLayerProvider.Projection = settings.InputFormat.ToString();
             }

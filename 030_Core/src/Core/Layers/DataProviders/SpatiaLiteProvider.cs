@@ -18,7 +18,6 @@ using NetTopologySuite.Geometries;
 using GeoAPI.CoordinateSystems;
 using GeoAPI.Geometries;
 using NetTopologySuite.IO;
-using IGeometry = GeoAPI.Geometries.IGeometry;
 using ILayer = Core.Layers.Interfaces.ILayer;
 using IFeature = Telviren.SDK.Interfaces.IFeature;
 using Feature = NetTopologySuite.Features.Feature;
@@ -374,7 +373,7 @@ namespace Core.Layers.DataProviders
         /// Every feature is assumed to be a point; any other geometry makes the cast null and
         /// throws. An empty layer returns a null envelope.
         /// </summary>
-        public GeoAPI.Geometries.Envelope Envelope(ILayer layer)
+        public Envelope Envelope(ILayer layer)
         {
             Envelope output = new Envelope();
 
@@ -523,7 +522,7 @@ namespace Core.Layers.DataProviders
 
                     switch (state)
                     {
-                        case EditFeatureState.Inserted:
+                        case EditFeatureState.INSERT:
                             // The ID is dropped on insert so the database assigns one; the new ID
                             // is then copied back onto the in-memory feature.
                             if (l1.Attributes.Any(x => x.Name.Equals(Constants.ID_FIELD)))
@@ -533,7 +532,7 @@ namespace Core.Layers.DataProviders
                             int newId = _spatialLayer.Insert(l1);
                             feature.Attributes.AddAttribute(Constants.ID_FIELD, newId);
                             break;
-                        case EditFeatureState.Updated:
+                        case EditFeatureState.UPDATE:
                             // Updates without an ID field are skipped silently, because the row
                             // cannot be found without one.
                             if (names.Contains(Constants.ID_FIELD))
@@ -541,7 +540,7 @@ namespace Core.Layers.DataProviders
                                 _spatialLayer.Update(l1);
                             }
                             break;
-                        case EditFeatureState.Deleted:
+                        case EditFeatureState.DELETE:
                             _spatialLayer.Delete(l1);
                             break;
                     }

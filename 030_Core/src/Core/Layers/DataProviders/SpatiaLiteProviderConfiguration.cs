@@ -7,7 +7,6 @@ using Core.Utils.Gis;
 using Core.Utils.Types;
 using GeoAPI.Geometries;
 
-using Telviren.SDK.Logging;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using OSGeo.FDO.Connections.Capabilities;
@@ -24,7 +23,6 @@ using System.Xml.Serialization;
 using System.ComponentModel.DataAnnotations;
 using Telviren.SDK.Data.IO.SpatialDbLayer;
 
-using MessageBox = Telviren.SDK.UI.Dialogs.MessageBox;
 
 namespace Core.Layers.DataProviders
 {

@@ -297,8 +297,8 @@ namespace Core.Layers.DataProviders
         {
             // Only the two corners are converted, so the result is the box spanned by the
             // converted corners, not the exact image of the original box.
-            var lowerleft = new Coordinate(envelope.MinX, envelope.MinY, 0);
-            var upperright = new Coordinate(envelope.MaxX, envelope.MaxY, 0);
+            var lowerleft = new NetTopologySuite.Geometries.CoordinateZ(envelope.MinX, envelope.MinY, 0);
+            var upperright = new NetTopologySuite.Geometries.CoordinateZ(envelope.MaxX, envelope.MaxY, 0);
             LatLonAlt2RD(lowerleft);
             LatLonAlt2RD(upperright);
 

@@ -73,7 +73,7 @@ namespace Core.Maps.SMap
             _fovLayer.Style.SymbolScale = 1;
         }
 
-        public void Update(SharpMapControl control, GeoAPI.Geometries.IPoint geometry, double travelCourse, double viewAzimuth, double viewFov)
+        public void Update(SharpMapControl control, IPoint geometry, double travelCourse, double viewAzimuth, double viewFov)
         {
             if (_fovLayer != null && !_fovLayer.IsDisposed)
             {
@@ -133,7 +133,7 @@ namespace Core.Maps.SMap
         /// Compares the invariant-culture text forms, so values that format to the same string
         /// count as equal.
         /// </summary>
-        public bool Equals(GeoAPI.Geometries.IPoint point, double travelCourse, double viewAzimuth, double viewFov)
+        public bool Equals(IPoint point, double travelCourse, double viewAzimuth, double viewFov)
         {
             if (!_fovRow["x"].Equals(point.X.ToString(_formatter))) return false;
             if (!_fovRow["y"].Equals(point.Y.ToString(_formatter))) return false;

@@ -25,7 +25,6 @@ using ProjNet.CoordinateSystems.Transformations;
 using NetTopologySuite.Geometries;
 using SharpMap.Utilities.Wfs;
 using log4net;
-using OSGeo.FDO.Common;
 using OSGeo.FDO.Connections;
 using OSGeo.FDO.Schema;
 using SharpMap.Data;
@@ -543,7 +542,7 @@ namespace Core.Maps.SMap
             xy = inversect.Transform(xy);
             // Z is filled with the current altitude minus the camera height. This needs a non-null
             // CurrentPosition on every call, and X/Y are narrowed to float.
-            return new Coordinate((float)xy[0], (float)xy[1], _positionProvider.CurrentPosition.CurrentAlt - _positionProvider.CurrentPosition.CameraHeight);
+            return new CoordinateZ((float)xy[0], (float)xy[1], _positionProvider.CurrentPosition.CurrentAlt - _positionProvider.CurrentPosition.CameraHeight);
         }
 
         public string BaseLayer
@@ -617,7 +616,7 @@ namespace Core.Maps.SMap
             get
             {
                 var geobox = new TelvirenBoundingBox(Map.Envelope);
-                return new Envelope(geobox.Min.X, geobox.Min.Y, geobox.Max.X, geobox.Max.Y);
+                return new Envelope(geobox.Min.X, geobox.Max.X, geobox.Min.Y, geobox.Max.Y);
             }
             set
             {

@@ -10,6 +10,7 @@ using GeoAPI.Geometries;
 using ObneNex.Interfaces;
 using NetTopologySuite.Features;
 using SharpMap.Layers;
+using ILayer = Core.Layers.Interfaces.ILayer;
 using SharpMap.Rendering;
 using SharpMap.Rendering.Thematics;
 using SharpMap.Styles;
@@ -143,7 +144,7 @@ namespace Core.Maps.SMap
             LayerType type = Resolver.Resolve(layer);
             switch (type)
             {
-                case LayerType.Raster:
+                case LayerType.RASTERLAYER:
                 {
                     var connections = RasterRenderer.Renderers(layer);
                     foreach (var connection in connections)
@@ -153,14 +154,14 @@ namespace Core.Maps.SMap
                     break;
                 }
 
-                case LayerType.Annotation:
+                case LayerType.ANNOTATIONLAYER:
                     {
                         var connection = new AnnotationRenderer(layer, _selectionManager);
                         renderers.Add(connection);
                         break;
                     }
 
-                case LayerType.PointCursor:
+                case LayerType.CURSORLAYER:
                     {
                         var connection = new CursorRenderer(layer, _positionProvider);
                         // Each cursor renderer made here subscribes to MapCursorPositionChanged,
@@ -173,19 +174,19 @@ namespace Core.Maps.SMap
                         break;
                     }
 
-                case LayerType.TelvirenProject:
+                case LayerType.HORUSPROJECT:
                     {
                         var connection = new TelvirenProjectRenderer(layer);
                         connection.GeoFeatureClicked += OnRendererTelvirenProjectClicked;
                         renderers.Add(connection);
                         break;
                     }
-                case LayerType.Model3D:
+                case LayerType.MODEL3DLAYER:
                     {
                         renderers.Add(new Model3DRenderer(layer));
                         break;
                     }
-                case LayerType.Vector:
+                case LayerType.PROVIDERLAYER:
                     {
                         // The vector and travel-point cases each add two renderers for one layer,
                         // a feature renderer followed by a label renderer.
@@ -195,12 +196,12 @@ namespace Core.Maps.SMap
                         renderers.Add(new ProviderLayerLabelRenderer(layer as IProviderLayer));
                         break;
                     }
-                case LayerType.TravelLine:
+                case LayerType.SIMPLIFIEDTRAVELPATH:
                     {
                         renderers.Add(new TravelLineRenderer(layer));
                         break;
                     }
-                case LayerType.TravelPoint:
+                case LayerType.TRAVELPATH:
                     {
                         var connection = new TravelPointRenderer(layer);
                         renderers.Add(connection);
@@ -242,7 +243,7 @@ namespace Core.Maps.SMap
             LayerType type = Resolver.Resolve(renderer.Layer);
             switch (type)
             {
-                case LayerType.Annotation:
+                case LayerType.ANNOTATIONLAYER:
                     {
                         ((IDisposable)renderer).Dispose();
                         break;

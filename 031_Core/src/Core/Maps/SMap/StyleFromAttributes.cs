@@ -134,7 +134,7 @@ namespace Core.Maps.SMap
             {
                 var mode = (FeatureStyleAttributes.ColorFeaturesBy)options["color-features-by"];
 
-                if (mode == FeatureStyleAttributes.ColorFeaturesBy.None)
+                if (mode == FeatureStyleAttributes.ColorFeaturesBy.LAYER_MANAGER)
                 {
                     return style;
                 }
@@ -144,33 +144,33 @@ namespace Core.Maps.SMap
                 var c = Color.Gold;
                 switch (mode)
                 {
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromAttributes:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromAttributesColorOutline:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromAttributesColorFillOutline:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_FILL:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_LINE:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_ALL:
                         TryGetAttributesColor(row, out c);
                         break;
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromData:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromDataColorOutline:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromDataColorFillOutline:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_FILL:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_LINE:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_ALL:
                         TryGetAttributeColor(row, out c);
                         break;
                 }
 
                 switch (mode)
                 {
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromAttributesColorFillOutline:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromDataColorFillOutline:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_ALL:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_ALL:
                         style.Fill = new SolidBrush(c);
                         style.Line.Color = c;
                         style.Outline.Color = c;
                         break;
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromAttributesColorOutline:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromDataColorOutline:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_LINE:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_LINE:
                         style.Line.Color = c;
                         style.Outline.Color = c;
                         break;
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromAttributes:
-                    case FeatureStyleAttributes.ColorFeaturesBy.ColorFromData:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_FILL:
+                    case FeatureStyleAttributes.ColorFeaturesBy.COLOR_ATTRIBUTE_FILL:
                         style.Fill = new SolidBrush(c);
                         break;
                 }

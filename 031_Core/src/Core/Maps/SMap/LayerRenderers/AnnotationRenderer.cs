@@ -17,6 +17,7 @@ using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 using SharpMap.Data;
 using SharpMap.Layers;
+using ILayer = Core.Layers.Interfaces.ILayer;
 using SharpMap.Rendering.Thematics;
 using SharpMap.Styles;
 using SharpMap.Utilities.Wfs;
@@ -58,7 +59,7 @@ namespace Core.Maps.SMap.LayerRenderers
                 _currentSelectedFeatureTitles.Clear();
                 // Only non-null titles are kept; highlighting matches features by title, so
                 // features sharing a title are highlighted together.
-                _currentSelectedFeatureTitles.AddRange(e.FeaturesForLayer(this.Layer).GetAttributeValues<string>("title").Where(x => x != null));
+                _currentSelectedFeatureTitles.AddRange(FeatureUtilities.GetAttributeValues<string>(e.FeaturesForLayer(this.Layer), "title").Where(x => x != null));
             }
         }
 

@@ -8,6 +8,7 @@ using Core.Utils.Gis;
 using ObneNex.Interfaces;
 using NetTopologySuite.Geometries;
 using SharpMap.Layers;
+using ILayer = Core.Layers.Interfaces.ILayer;
 using SharpMap.Styles;
 using Feature = NetTopologySuite.Features.Feature;
 
@@ -128,7 +129,7 @@ namespace Core.Maps.SMap.LayerRenderers
                     // CursorMoved guarantees by clearing first.
                     if (Layer.FeatureCollection.Features.Count == 1)
                     {
-                        var p = Layer.FeatureCollection.Features[0].Geometry as GeoAPI.Geometries.IPoint;
+                        var p = Layer.FeatureCollection.Features[0].Geometry as IPoint;
                         if (p != null)
                         {
                             var distance = Core.Utils.Gis.Calculations.GetDistance(p.Y, p.X, this._positionProvider.CurrentPosition.CurrentLat, this._positionProvider.CurrentPosition.CurrentLon);
@@ -161,7 +162,7 @@ namespace Core.Maps.SMap.LayerRenderers
             }
             Layer.Invalidate();
         }
-        public override List<ILayerFeature> CheckGeometryClicked(GeoAPI.Geometries.Envelope box)
+        public override List<ILayerFeature> CheckGeometryClicked(Envelope box)
         {
             // The cursor is never reported as clicked.
             return new List<ILayerFeature>();

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Core.Layers.Interfaces;
 using SharpMap.Layers;
+using ILayer = Core.Layers.Interfaces.ILayer;
 using SharpMap.Styles;
 
 namespace Core.Maps.SMap.LayerRenderers

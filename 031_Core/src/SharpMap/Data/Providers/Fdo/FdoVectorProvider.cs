@@ -210,9 +210,9 @@ namespace SharpMap.Data.Providers.Fdo
 				while (fr.ReadNext())
 				{
 					byte[] fgfGeom = fr.GetGeometry(_geometryField);
-					using (IGeometry geometry = _geomFactory.CreateGeometryFromFgf(fgfGeom))
+					using (OSGeo.FDO.Geometry.IGeometry geometry = _geomFactory.CreateGeometryFromFgf(fgfGeom))
 					{
-						IEnvelope envelope = geometry.Envelope;
+						OSGeo.FDO.Geometry.IEnvelope envelope = geometry.Envelope;
 						// Grows the running box to the union of all feature envelopes. Every
 						// feature is read, so the cost grows with the class size.
 						if (!maxx.HasValue || envelope.MaxX > maxx) maxx = envelope.MaxX;
@@ -519,32 +519,27 @@ namespace SharpMap.Data.Providers.Fdo
 		/// The GeoAPI-typed IProvider members are not supported. Queries go through
 		/// GetObjectIDsInView(TelvirenBoundingBox), GetFeature and GetExtents.
 		/// </summary>
-		public void ExecuteIntersectionQuery(GeoAPI.Geometries.Envelope box, FeatureDataSet ds)
+		public void ExecuteIntersectionQuery(Envelope box, FeatureDataSet ds)
 		{
 			throw new NotSupportedException();
 		}
 
-		public void ExecuteIntersectionQuery(GeoAPI.Geometries.IGeometry geom, FeatureDataSet ds)
+		Envelope IProvider.GetExtents()
 		{
 			throw new NotSupportedException();
 		}
 
-		GeoAPI.Geometries.Envelope IProvider.GetExtents()
+		public Collection<IGeometry> GetGeometriesInView(Envelope bbox)
 		{
 			throw new NotSupportedException();
 		}
 
-		public Collection<GeoAPI.Geometries.IGeometry> GetGeometriesInView(GeoAPI.Geometries.Envelope bbox)
+		IGeometry IProvider.GetGeometryByID(uint oid)
 		{
 			throw new NotSupportedException();
 		}
 
-		GeoAPI.Geometries.IGeometry IProvider.GetGeometryByID(uint oid)
-		{
-			throw new NotSupportedException();
-		}
-
-		public Collection<uint> GetObjectIDsInView(GeoAPI.Geometries.Envelope bbox)
+		public Collection<uint> GetObjectIDsInView(Envelope bbox)
 		{
 			throw new NotSupportedException();
 		}

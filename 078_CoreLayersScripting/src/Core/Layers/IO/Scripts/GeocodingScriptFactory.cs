@@ -6,7 +6,6 @@ using Core.Layers.DataProviders;
 using Core.Layers;
 using Core.Utils.Gis;
 using Telviren.SDK;
-using Telviren.SDK.Messages;
 using ObneNex.Interfaces;
 using Microsoft.Scripting;
 using NetTopologySuite.Features;
@@ -44,7 +43,7 @@ namespace Core.Layers.IO.Scripts
 
         public LayerScriptType Type
         {
-            get { return LayerScriptType.Processing; }
+            get { return LayerScriptType.UPDATE; }
         }
 
         public IEnumerable<LayerScriptInputLayerDescription> AdditionalLayers
@@ -132,12 +131,12 @@ namespace Core.Layers.IO.Scripts
         {
             Settings = settings;
             _editWriter = new EditFeatureWriter((IEditLayer)settings.MainLayer);
-            _editWriter.SetMergeType(EditFeatureWriter.MergeType.Append);
+            _editWriter.SetMergeType(EditFeatureWriter.MergeType.HOMOGENEOUS);
             var fs = new List<Feature>();
             // Clones keep the same order as the edit layer, which is what the index matching in
             // Write relies on.
             foreach (var item in _editWriter.Layer.FeatureCollection.Features)
-                fs.Add(new Feature((IGeometry)((ICloneable)item.Geometry).Clone(), new AttributesTable()));
+                fs.Add(new Feature(item.Geometry.Copy(), new AttributesTable()));
             _staticLayerData = new StaticLayerDataProvider("ProgressLayer", EPSG.WGS84.ToString(), fs);
             _providerLayer = new ProviderLayer(_staticLayerData);
             _providerLayer.Refresh();

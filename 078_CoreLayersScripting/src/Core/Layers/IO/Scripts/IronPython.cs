@@ -26,7 +26,7 @@ namespace Core.Layers.IO.Scripts
         {
             _settings = (Core.Layers.Scripting.IronPython.PythonScriptSettings)settings;
             _editWriter = new EditFeatureWriter((IEditLayer)settings.MainLayer);
-            _editWriter.SetMergeType(EditFeatureWriter.MergeType.Full);
+            _editWriter.SetMergeType(EditFeatureWriter.MergeType.ALL);
             // The script acts as its own writer, and the Python code runs on the main layer's
             // feature collection rather than on features passed to Write.
             Writer = this;
@@ -62,7 +62,7 @@ namespace Core.Layers.IO.Scripts
 
         public EPSG Epsg
         {
-            get { return EPSG._32632; }
+            get { return EPSG.UNKOWN; }
         }
 
         #region IDisposable Members

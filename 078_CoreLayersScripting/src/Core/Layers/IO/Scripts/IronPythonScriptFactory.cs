@@ -30,7 +30,7 @@ namespace Core.Layers.IO.Scripts
 
         public LayerScriptType Type
         {
-            get { return LayerScriptType.LayerScript; }
+            get { return LayerScriptType.UPDATE; }
         }
 
         public IEnumerable<LayerScriptInputLayerDescription> AdditionalLayers
