@@ -174,10 +174,9 @@ namespace Core.Visualizers.SensorData
                     progressForm.Progress = Convert.ToInt32(Math.Round(100f * a.Completed / a.Total));
                 }));
             };
-            // The continuation runs on the UI thread's context, which is captured here before
-            // ShowDialog blocks. It fills the list and then closes the dialog, which ends the
-            // modal loop.
-            Task.Factory
+            // Loading starts once the dialog is shown. The continuation runs on the UI thread's
+            // context; it fills the list and then closes the dialog, which ends the modal loop.
+            progressForm.Shown += (s, a) => Task.Factory
                 .StartNew(() => GetTimeSeriesFromDirectory(directory, provider))
                 .ContinueWith(x =>
                 {
