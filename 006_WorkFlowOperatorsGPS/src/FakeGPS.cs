@@ -28,7 +28,7 @@ namespace WorkFlow.Operators.GPS {
 			gps.longtitude = 3;
 			gps.stamp = DateTime.Today;
 
-			return new Packet (gps, Packet.DISPOSE_TYPE.HERE, "SerializebleGPSInfo");
+			return new Packet (gps, Packet.DISPOSE_TYPE.DISPOSABLE, "SerializebleGPSInfo");
 		}
 	}
 }

@@ -83,7 +83,7 @@ namespace WorkFlow.Operators.GPS
 			_fileUrl = null;
 			_gps = null;
 
-			return new Packet (true, Packet.DISPOSE_TYPE.HERE, "bool");
+			return new Packet (true, Packet.DISPOSE_TYPE.DISPOSABLE, "bool");
 		}
 
 	    public bool IsFolder(string path)

@@ -41,7 +41,7 @@ namespace WorkFlow.Operators.GPS
 
 		public override IPacket Result()
 		{
-			return new Packet (gps, Packet.DISPOSE_TYPE.HERE, "SerializebleGPSInfo");
+			return new Packet (gps, Packet.DISPOSE_TYPE.DISPOSABLE, "SerializebleGPSInfo");
 		}
 	}
 }

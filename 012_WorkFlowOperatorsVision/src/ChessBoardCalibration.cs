@@ -11,6 +11,7 @@ using System.IO;
 using Core.Models.Types;
 using System.Collections.Generic;
 using System.Linq;
+using GeneralMatrix = Telviren.SDK.Data.Types.GeneralMatrix;
 
 namespace WorkFlow.Operators.Vision
 {

@@ -82,7 +82,7 @@ namespace WorkFlow.Operators.MachineLearning
 
         public override IPacket Result()
         {
-            return new Packet(_facesPerCam, Packet.DISPOSE_TYPE.DONT_DISPOSE, "Dictionary<int, List<Rectangle>>");
+            return new Packet(_facesPerCam, Packet.DISPOSE_TYPE.SKIP, "Dictionary<int, List<Rectangle>>");
         }
     }
 }

@@ -225,7 +225,7 @@ namespace WorkFlow.Operators.MachineLearning
         {
             if (_featuresList == null)
                 return null;
-            return new Packet(_featuresList, Packet.DISPOSE_TYPE.DONT_DISPOSE, "List<Pair<int, List<IFeature>>>");
+            return new Packet(_featuresList, Packet.DISPOSE_TYPE.SKIP, "List<Pair<int, List<IFeature>>>");
         }
     }
 }

@@ -110,7 +110,7 @@ namespace WorkFlow.Operators.Exporters
 
         public override IPacket Result()
         {
-            return new Packet(_succes, Packet.DISPOSE_TYPE.NO_DISPOSE, "bool");
+            return new Packet(_succes, Packet.DISPOSE_TYPE.SKIP, "bool");
         }
 
         public string DestinationDir()

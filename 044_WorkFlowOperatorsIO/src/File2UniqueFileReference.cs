@@ -114,7 +114,7 @@ namespace WorkFlow.Operators.IO
         {
             // The hash travels with data type "UniqueFileReference", which downstream operators
             // match on.
-            return new Packet(this._hash, Packet.DISPOSE_TYPE.DISPOSE_AFTER_USE, "UniqueFileReference");
+            return new Packet(this._hash, Packet.DISPOSE_TYPE.DISPOSABLE, "UniqueFileReference");
         }
 
         /// <summary>

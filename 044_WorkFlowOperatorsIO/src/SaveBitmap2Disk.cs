@@ -80,7 +80,7 @@ namespace WorkFlow.Operators.IO
         /// </returns>
         public override IPacket Result()
         {
-            return new Packet(true, Packet.DISPOSE_TYPE.DISPOSE_AFTER_USE, "bool");
+            return new Packet(true, Packet.DISPOSE_TYPE.DISPOSABLE, "bool");
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace WorkFlow.Operators.IO
     using System.IO;
     using System.Linq;
 
-    using Core.Models.FramesDataSet;
+    using static Core.Models.FramesDataSet;
 
     using DataStructures;
 

@@ -172,7 +172,7 @@ namespace WorkFlow.Operators.IO
         /// </returns>
         public override IPacket Result()
         {
-            return new Packet(this._fullImgPath, Packet.DISPOSE_TYPE.DISPOSE_AFTER_USE, "string");
+            return new Packet(this._fullImgPath, Packet.DISPOSE_TYPE.DISPOSABLE, "string");
         }
 
         /// <summary>

@@ -175,7 +175,7 @@ namespace WorkFlow.Operators.IO
 
             // Returns the last path built, even when the folder check stopped the save.
             return
-                new Packet(this._fullImgPath, Packet.DISPOSE_TYPE.DISPOSE_AFTER_USE, "string");
+                new Packet(this._fullImgPath, Packet.DISPOSE_TYPE.DISPOSABLE, "string");
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace WorkFlow.Operators.IO
         public override WorkFlow.Interfaces.IPacket Result()
         {
             System.Console.WriteLine("Save  =========> Succes <==========");
-            return new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.DISPOSE_AFTER_USE, "NULL");
+            return new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "NULL");
         }
     }
 }

@@ -43,7 +43,7 @@ namespace WorkFlow.Operators.StorageClient
         {
             // Clearing the array means Work must run before Result for each packet.
             _si = null;
-            return new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.EXPLICIT, "NULL");
+            return new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "NULL");
         }
         public void Set<T>(T sc)
         {
@@ -80,7 +80,7 @@ namespace WorkFlow.Operators.StorageClient
         public override IPacket Result()
         {
             _list = null;
-            return new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.EXPLICIT, "NULL");
+            return new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "NULL");
         }
         public void Set<T>(T sc)
         {

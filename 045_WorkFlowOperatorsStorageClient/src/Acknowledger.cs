@@ -76,10 +76,14 @@ namespace WorkFlow.Operators.StorageClient
             // The unlock packet is sent only if a callback was set through Set.
             if (_voidCallback != null)
             {
-                _voidCallback.SetVoidCallbackResult(new DataStructures.Packet(null, DataStructures.Packet.DISPOSE_TYPE.EXPLICIT,
+                _voidCallback.SetVoidCallbackResult(new DataStructures.Packet(null, DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE,
                     "Acknowledger UNLOCK"));
             }
-            return new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.EXPLICIT, "NULL");
+            var result = new DataStructures.Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "NULL");
+            // The view set through Set is told that the frame has been handled.
+            if (_workFlowView != null)
+                _workFlowView.SetWorkFlowResult(result);
+            return result;
         } 
         public void Set<T>(T obj)
         {

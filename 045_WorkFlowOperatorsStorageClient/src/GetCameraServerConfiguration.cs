@@ -34,7 +34,7 @@ namespace WorkFlow.Operators.StorageClient
         public override IPacket Result()
         {
             // If Work found no client, this packet carries null under the same type name.
-            return new Packet(_cameraServerConfiguration, DataStructures.Packet.DISPOSE_TYPE.EXPLICIT,
+            return new Packet(_cameraServerConfiguration, DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE,
                 "CameraServerConfiguration");
         }
         public void Set<T>(T obj)

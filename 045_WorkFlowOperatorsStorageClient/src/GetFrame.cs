@@ -68,8 +68,8 @@ namespace WorkFlow.Operators.StorageClient
 
             // When the jump cleared the data, an empty "NULL" packet is sent.
             if (_imageData != null)
-                return new Packet(_imageData, DataStructures.Packet.DISPOSE_TYPE.EXPLICIT, "SerializebleImageArray2CamIdLordeTecArray");
-            return new Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.EXPLICIT, "NULL");
+                return new Packet(_imageData, DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "SerializebleImageArray2CamIdLordeTecArray");
+            return new Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "NULL");
         }
         public void Set<T>(T obj)
         {

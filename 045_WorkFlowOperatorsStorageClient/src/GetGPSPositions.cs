@@ -1,4 +1,4 @@
-using Core.Models.FramesDataSet;
+using static Core.Models.FramesDataSet;
 using Core.Utils.Interfaces;
 using WorkFlow.DataStructures;
 using WorkFlow.Interfaces;
@@ -34,7 +34,7 @@ namespace WorkFlow.Operators.StorageClient
         }
         public override IPacket Result()
         {
-            return new Packet(_locationTable, DataStructures.Packet.DISPOSE_TYPE.EXPLICIT, "LocationTable");
+            return new Packet(_locationTable, DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "LocationTable");
         }
         public void Set<T>(T obj)
         {

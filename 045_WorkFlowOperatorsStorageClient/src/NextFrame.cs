@@ -30,12 +30,12 @@ namespace WorkFlow.Operators.StorageClient
         public override void Work()
         {
             if (_sc != null)
-                _sc.GotoFrame(GotoFrameModes.NEXT_FRAME);
+                _sc.GotoFrame(GotoFrameModes.NextFrame);
         }
         public override IPacket Result()
         {
             _si = null;
-            return new Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.EXPLICIT, "NULL");
+            return new Packet("NULL", DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "NULL");
         }
         public void Set<T>(T sc)
         {

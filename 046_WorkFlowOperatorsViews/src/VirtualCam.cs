@@ -78,7 +78,7 @@ namespace WorkFlow.Operators.Views
                     // DoRgb24buffer path with list input.
                     outList.Add(new Pair<int, LordeTec>(0, p.Data() as LordeTec));
 
-                    base.PacketList.Add(new Packet(outList, Packet.DISPOSE_TYPE.DEEP, "List<Pair<int, LordeTec>>"));
+                    base.PacketList.Add(new Packet(outList, Packet.DISPOSE_TYPE.DISPOSABLE, "List<Pair<int, LordeTec>>"));
 
                 }
 
@@ -278,7 +278,7 @@ namespace WorkFlow.Operators.Views
             if (log.IsDebugEnabled) log.Debug("Result");
 
             // Always reports success, whichever path ran.
-            return new Packet(true, Packet.DISPOSE_TYPE.DEEP, "bool");
+            return new Packet(true, Packet.DISPOSE_TYPE.DISPOSABLE, "bool");
 
         }
 

@@ -89,7 +89,7 @@ namespace WorkFlow.Operators.Annotations
             _fileUrl = null;
             _gps = null;
             // Returns a true bool packet even when Work returned early.
-            return new Packet(true, Packet.DISPOSE_TYPE.DISPOSE,"bool");            
+            return new Packet(true, Packet.DISPOSE_TYPE.DISPOSABLE,"bool");            
         }
     }
 }

@@ -70,7 +70,7 @@ namespace WorkFlow.Operators.OpenCV
         public override IPacket Result()
         {
             //package the image, send it forward
-            return new Packet(_flipped, Packet.DISPOSE_TYPE.LOCAL, "LordeTec");
+            return new Packet(_flipped, Packet.DISPOSE_TYPE.DISPOSABLE, "LordeTec");
         }
     }
 }

@@ -134,7 +134,7 @@ namespace WorkFlow.Operators.DataHandling
         public override IPacket Result()
         {
             return new Packet(_result,
-                Packet.DISPOSE_TYPE.AUTOMATIC_LIST,
+                Packet.DISPOSE_TYPE.DISPOSABLE,
                 "List<Pair<int, List<PersistableSurfFeature>>>");
         }
     }

@@ -43,7 +43,7 @@ namespace WorkFlow.Operators.OpenGL
 
         public override IPacket Result()
         {
-            return new Packet(_image, Packet.DISPOSE_TYPE.SINK_ONLY, "LordeTec");
+            return new Packet(_image, Packet.DISPOSE_TYPE.DISPOSABLE, "LordeTec");
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using Core.Utils.Gis;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Features;
 using NetTopologySuite.IO;
+using NetTopologySuite.IO.Esri;
 
 using WorkFlow.Operators.BaseOperators;
 using WorkFlow.Operators.Interfaces;
@@ -95,7 +96,7 @@ namespace WorkFlow.Operators.Queues
             // entries.
             Guid r = _GPSPoints.First().first;
             _GPSPoints.RemoveAt(0);
-            return new DataStructures.Packet(r, DataStructures.Packet.DISPOSE_TYPE.RECYCLE, "GUID");
+            return new DataStructures.Packet(r, DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "GUID");
 
         }
 
@@ -210,9 +211,9 @@ namespace WorkFlow.Operators.Queues
                     
                     //fix shp file attribute constraing
                     string columnName = c.ColumnName;
-                    // Long column names are cut to 11 characters; two columns sharing the same
-                    // first 11 characters would then collide in AddAttribute.
-                    if (columnName.Length > 11) columnName = columnName.Substring(0, 11);
+                    // Long column names are cut to the 10 characters a dBASE field name holds; two
+                    // columns sharing the same first 10 characters would then collide in AddAttribute.
+                    if (columnName.Length > 10) columnName = columnName.Substring(0, 10);
                     table.AddAttribute(columnName, o);
                 }
 
@@ -238,14 +239,9 @@ namespace WorkFlow.Operators.Queues
             if (features.Count == 0) return;
 
             //save data
-            NetTopologySuite.Geometries.GeometryFactory gf = new NetTopologySuite.Geometries.GeometryFactory();
-            ShapefileDataWriter writer = new ShapefileDataWriter(Path.Combine(_path.FullName, "export"), gf);
-            writer.Header = new DbaseFileHeader();
-            // The dbase header is built from the first feature's attributes, so every feature
+            // The dbase columns are taken from the first feature's attributes, so every feature
             // needs the same attribute set, which the shared column loop produces.
-            DbaseFileHeader header = ShapefileDataWriter.GetHeader(features[0], features.Count);
-            writer.Header = header;
-            writer.Write(features);
+            Shapefile.WriteAllFeatures(features, Path.Combine(_path.FullName, "export"));
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using Core.Models;
 using Core.Utils.Types;
 
 using WorkFlow.Operators.BaseOperators;
-using WorkFlow.Operators.BaseOperators.Utility;
 using WorkFlow.Operators.Interfaces;
 using WorkFlow.Interfaces;
 using log4net;

@@ -10,7 +10,6 @@ using Core.Storage;
 using Core.Models;
 
 using WorkFlow.Operators.BaseOperators;
-using WorkFlow.Operators.BaseOperators.Utility;
 using WorkFlow.Operators.Interfaces;
 using WorkFlow.Interfaces;
 
@@ -124,7 +123,7 @@ namespace WorkFlow.Operators.Queues
             // of a GUID. _frames2Retrieve has to be set before Work runs.
             if (_frames2Retrieve.Count() > 0 && _framesWalker < _frames2Retrieve.Count())
             {
-                _p = new DataStructures.Packet(_frames2Retrieve[_framesWalker].first, DataStructures.Packet.DISPOSE_TYPE.RECYCLE, "GUID");
+                _p = new DataStructures.Packet(_frames2Retrieve[_framesWalker].first, DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "GUID");
 
                 //ui
                 if (_imageStatus != null) _imageStatus.ShowImageStatus(_framesWalker, _frames2Retrieve.Count());
@@ -136,7 +135,7 @@ namespace WorkFlow.Operators.Queues
             else
             {
                 LogMessage("RetrieveFramesFromGuidList, FINISHED handled all entries");
-                _p = new DataStructures.Packet(true, DataStructures.Packet.DISPOSE_TYPE.RECYCLE, "RetrieveFramesFromGuidListFinished");
+                _p = new DataStructures.Packet(true, DataStructures.Packet.DISPOSE_TYPE.DISPOSABLE, "RetrieveFramesFromGuidListFinished");
                 if(_workFlowView != null) _workFlowView.SetWorkFlowResult(_p);
             }
 

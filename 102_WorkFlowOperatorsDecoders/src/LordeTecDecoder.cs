@@ -140,7 +140,7 @@ namespace WorkFlow.Operators.Decoders
                                 switch (esi.codec.pixelFormat)
                                 {
                                     case PixelFormat.PIX_FMT_BGR24:
-                                        h.Format = Core.Utils.Types.LordeTecFormat.FORMAT_BGR;
+                                        h.Format = Core.Utils.Types.LordeTecFormat.Bgr;
                                         // Stride is the width times the bytes per pixel. A
                                         // 640-pixel BGR24 row, for example, is 1920 bytes.
                                         h.Stride = h.Width * 3;
@@ -148,30 +148,30 @@ namespace WorkFlow.Operators.Decoders
                                         h.BytesPerChannel = 1;
                                         break;
                                     case PixelFormat.PIX_FMT_BGRA:
-                                        h.Format = Core.Utils.Types.LordeTecFormat.FORMAT_BGRA;
+                                        h.Format = Core.Utils.Types.LordeTecFormat.Bgra;
                                         h.Stride = h.Width * 4;
                                         h.DataPtr = IntPtr.Zero;
                                         h.BytesPerChannel = 1;
                                         break;
                                     case PixelFormat.PIX_FMT_RGB24:
-                                        h.Format = Core.Utils.Types.LordeTecFormat.FORMAT_RGB;
+                                        h.Format = Core.Utils.Types.LordeTecFormat.Rgb;
                                         h.Stride = h.Width * 3;
                                         h.DataPtr = IntPtr.Zero;
                                         h.BytesPerChannel = 1;
                                         break;
-                                    // The 16-bit and depth formats are tagged Y8 with
+                                    // The 16-bit and depth formats are tagged Gray with
                                     // BytesPerChannel 2. Consumers must read the channel width to
                                     // get 2 bytes per pixel.
                                     case PixelFormat.PIX_FMT_GRAY16BE:
                                     case PixelFormat.PIX_FMT_GRAY16LE:
                                     case PixelFormat.PIX_FMT_HORUSDEPTH:
-                                        h.Format = Core.Utils.Types.LordeTecFormat.FORMAT_Y8;
+                                        h.Format = Core.Utils.Types.LordeTecFormat.Gray;
                                         h.Stride = h.Width * 2;
                                         h.DataPtr = IntPtr.Zero;
                                         h.BytesPerChannel = 2;
                                         break;
                                     default:
-                                        h.Format = Core.Utils.Types.LordeTecFormat.FORMAT_RGBA;
+                                        h.Format = Core.Utils.Types.LordeTecFormat.Rgba;
                                         h.Stride = h.Width * 4;
                                         h.DataPtr = IntPtr.Zero;
                                         h.BytesPerChannel = 1;
@@ -230,7 +230,7 @@ namespace WorkFlow.Operators.Decoders
 			// is handed off in a new packet and rebuilt on the next Work.
 			_img = null;
 			_si = null;
-			return new Packet(_list, Packet.DISPOSE_TYPE.DISPOSE, "List<Pair<int, LordeTec>>");
+			return new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<Pair<int, LordeTec>>");
 		}
 
 		public void Set<T>(T obj)
@@ -252,20 +252,15 @@ namespace WorkFlow.Operators.Decoders
             {
                 switch (mode)
                 {
-                    // The LIVE_* variants leave the current compression setting unchanged.
-                    case Core.Utils.Types.PlayMode.LIVE_DECOMPRESSED:
-                    case Core.Utils.Types.PlayMode.LIVE_COMPRESSED:
-                    case Core.Utils.Types.PlayMode.LIVE_BOTH:
-                        break;
-                    case Core.Utils.Types.PlayMode.LIVE:
+                    case Core.Utils.Types.PlayMode.Live:
                         this._compress = COMPRESS.FALSE;
                         LIVE_MODE = true;
                         this.STATE_CHANGED = true;
                         break;
-                    case Core.Utils.Types.PlayMode.FORWARD:
-                    case Core.Utils.Types.PlayMode.REVERSE:
-                    case Core.Utils.Types.PlayMode.STOP:
-                    case Core.Utils.Types.PlayMode.PAUSE:
+                    case Core.Utils.Types.PlayMode.Forward:
+                    case Core.Utils.Types.PlayMode.Reverse:
+                    case Core.Utils.Types.PlayMode.Stop:
+                    case Core.Utils.Types.PlayMode.Pause:
                         // Playback of recorded data (forward, reverse, stop, pause) switches
                         // compression on for the JPG path and the converter.
                         this._compress = COMPRESS.TRUE;

@@ -50,7 +50,7 @@ namespace WorkFlow.Operators.Converters
 
         public override IPacket Result()
         {
-            Packet p = new Packet(_list, Packet.DISPOSE_TYPE.COPY_REFERENCE, "List<int>");
+            Packet p = new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<int>");
             return p;
         }
     }

@@ -166,7 +166,7 @@ namespace WorkFlow.Operators.Converters
                     throw new Exception("Null images escaped!");
                 }
             }
-            return new Packet(_list, Packet.DISPOSE_TYPE.COPY_REFERENCE, "List<Pair<int, LordeTec>>");
+            return new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<Pair<int, LordeTec>>");
             
         }
     }

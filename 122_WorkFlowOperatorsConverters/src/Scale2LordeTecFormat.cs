@@ -91,7 +91,7 @@ namespace WorkFlow.Operators.Converters
                 p.IncRefCountBy(1);
                 return p;
             }
-            return new Packet(_imageOut, Packet.DISPOSE_TYPE.COPY_REFERENCE, "LordeTec");
+            return new Packet(_imageOut, Packet.DISPOSE_TYPE.DISPOSABLE, "LordeTec");
         }
 
         public unsafe void LordeTec()

@@ -55,7 +55,7 @@ namespace WorkFlow.Operators.Converters
         public override IPacket Result()
         {
             // An empty result gives no packet at all rather than an empty list.
-            return _list.Count() != 0 ? new Packet(_list, Packet.DISPOSE_TYPE.COPY_REFERENCE, "List<Bitmap>") : null; ;
+            return _list.Count() != 0 ? new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<Bitmap>") : null; ;
            
         }
     }

@@ -373,7 +373,7 @@ namespace WorkFlow.Operators.Converters
                 log.Info("Result");
             }
 
-            return new Packet(_list, Packet.DISPOSE_TYPE.COPY_REFERENCE, "List<Pair<int, LordeTec>>");
+            return new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<Pair<int, LordeTec>>");
         }
 
         public void Set<T>(T obj)
@@ -407,15 +407,10 @@ namespace WorkFlow.Operators.Converters
                 
                 switch (mode)
                 {
-                    case PlayMode.SEQUENCE_P_PLAY: compress = COMPRESS.TRUE; break;
-                    case PlayMode.SEQUENCE_P_SET: compress = COMPRESS.TRUE; break;
-                    case PlayMode.SEQUENCE_S_PLAY: compress = COMPRESS.TRUE; break;
-                    case PlayMode.SEQUENCE_S_SET: compress = COMPRESS.TRUE; break;
-                    case PlayMode.SEQUENCE_P_STEP_BACK: compress = COMPRESS.FALSE; break;
-                    case PlayMode.SEQUENCE_P_STEP_FORWARD: compress = COMPRESS.FALSE; break;
-                    case PlayMode.SEQUENCE_P_STOP: compress = COMPRESS.FALSE; break;
-                    case PlayMode.FRAMES_P_PLAY: compress = COMPRESS.FALSE; break;
-                    case PlayMode.LIVE: compress = COMPRESS.FALSE; liveMode = true; break;
+                    case PlayMode.Forward: compress = COMPRESS.TRUE; break;
+                    case PlayMode.Reverse: compress = COMPRESS.TRUE; break;
+                    case PlayMode.Stop: compress = COMPRESS.FALSE; break;
+                    case PlayMode.Live: compress = COMPRESS.FALSE; liveMode = true; break;
                 }
             }
             // Only a real change forces the scale factor to be worked out again.

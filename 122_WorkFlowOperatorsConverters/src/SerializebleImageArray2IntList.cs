@@ -88,7 +88,7 @@ namespace WorkFlow.Operators.Converters
             {
                 log.Info("Result");
             }
-            Packet p = new Packet(_list, Packet.DISPOSE_TYPE.COPY_REFERENCE, "List<int>");
+            Packet p = new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<int>");
             p.AddHistory(Id);
             return p;
         }

@@ -72,7 +72,8 @@ namespace Emgu.CV
         protected override void DisposeObject()
         {
             base.DisposeObject();
-            if (_stream == null)
+            // A writer left to the finalizer may find its file already closed.
+            if (_stream == null || !_stream.CanWrite)
             {
                 return;
             }
