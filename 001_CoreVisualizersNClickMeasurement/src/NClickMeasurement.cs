@@ -107,7 +107,7 @@ namespace Core.Visualizers.NClickMeasurement
         {
             if (e.KeyCode == Keys.Shift)
             {
-                _renderer.MeasurementMode = MeasurementMode.NONE;
+                _renderer.MeasurementMode = MeasurementMode.None;
             }
         }
 
@@ -115,7 +115,7 @@ namespace Core.Visualizers.NClickMeasurement
         {
             if (e.KeyCode == Keys.Shift)
             {
-                _renderer.MeasurementMode = MeasurementMode.DURING_CLICK;
+                _renderer.MeasurementMode = MeasurementMode.Point;
             }
         }
 
@@ -136,7 +136,7 @@ namespace Core.Visualizers.NClickMeasurement
                 if (comboBoxSelectN.SelectedIndex < comboBoxSelectN.Items.Count - 1)
 				{
 					// Not the last click
-					_renderer.MeasurementMode = MeasurementMode.NONE;
+					_renderer.MeasurementMode = MeasurementMode.None;
                     toolStripStatusLabel1.Text = "Continue with measurement in next frame";
                     // Zero steps no frames, so a value of 0 keeps measuring on the same frame. The
                     // designer caps the value at 10.
@@ -155,7 +155,7 @@ namespace Core.Visualizers.NClickMeasurement
 				else
 				{
 					// Done
-					_renderer.MeasurementMode = MeasurementMode.NONE;
+					_renderer.MeasurementMode = MeasurementMode.None;
                     toolStripStatusLabel1.Text = "Finished measurement, press calculate if ready";
 					CalculateDoneButton.Enabled = true;
 				}
@@ -166,7 +166,7 @@ namespace Core.Visualizers.NClickMeasurement
 				// Not the last point: advance to the next point in the same click and stay in
 				// click mode.
 				NClickComboBox.SelectedIndex = (int)NClickComboBox.Items[NClickComboBox.SelectedIndex + 1] - 1;
-                _renderer.MeasurementMode = MeasurementMode.DURING_CLICK;
+                _renderer.MeasurementMode = MeasurementMode.Point;
 			}
         }
 
@@ -398,11 +398,11 @@ namespace Core.Visualizers.NClickMeasurement
             // without a key event.
             if(((int)ModifierKeys & (int)Keys.Shift) > 0)
             {
-                _renderer.MeasurementMode = MeasurementMode.DURING_CLICK;    
+                _renderer.MeasurementMode = MeasurementMode.Point;    
                 return;
             }
 
-            _renderer.MeasurementMode = MeasurementMode.NONE;
+            _renderer.MeasurementMode = MeasurementMode.None;
         }
 
         private void SetStage(ClickStage stage)

@@ -20,7 +20,6 @@ using Core.Layers.Types;
 using Core.Layers.Utils;
 using Core.Utils.Gis;
 using static Core.Utils.Gis.Calculations;
-using Core.Utils.Helpers;
 using Core.Utils.Types;
 using Core.Utils.UserControls;
 
@@ -189,7 +188,7 @@ namespace ObneNex
             }
             // The geometry is cloned and the attributes are copied into a new table, so edits in
             // the form never touch the first feature directly.
-            Feature first = new Feature((IGeometry)features[0].Feature.Geometry.Clone(), attributes);
+            Feature first = new Feature((IGeometry)features[0].Feature.Geometry.Copy(), attributes);
 
             var res = new ShadowFeature { Feature = first, Layer = features[0].Layer, Different = new HashSet<string>()};
             for (int i = 1; i < features.Count; i++)
@@ -366,16 +365,16 @@ namespace ObneNex
         {
             if (e.Cancelled)
             {
-                _measurementManager.MeasurementMode = MeasurementMode.NONE;
+                _measurementManager.MeasurementMode = MeasurementMode.None;
                 return;
             }
 
             switch (e.MeasurementType)
             {
-                case Core.Utils.Types.AttributeType.geom2dlinestring: _measurementManager.MeasurementMode = MeasurementMode.MEASURE_LINESTRING; break;
-                case Core.Utils.Types.AttributeType.geom2dpolygon: _measurementManager.MeasurementMode = MeasurementMode.MEASURE_POLYGON; break;
-                case Core.Utils.Types.AttributeType.geom3dlinestring: _measurementManager.MeasurementMode = MeasurementMode.MEASURE_LINESTRING3D; break;
-                default: _measurementManager.MeasurementMode = MeasurementMode.MEASURE_POLYGON; break;
+                case Core.Utils.Types.AttributeType.LengthMeasurement: _measurementManager.MeasurementMode = MeasurementMode.Line; break;
+                case Core.Utils.Types.AttributeType.AreaMeasurement: _measurementManager.MeasurementMode = MeasurementMode.Polygon; break;
+                case Core.Utils.Types.AttributeType.HeightMeasurement: _measurementManager.MeasurementMode = MeasurementMode.HeightLine; break;
+                default: _measurementManager.MeasurementMode = MeasurementMode.Polygon; break;
             }
         }
 
@@ -389,7 +388,7 @@ namespace ObneNex
             if (_annotationForm.IsMeasuring)
             {
                 // for good measure.
-                _measurementManager.MeasurementMode = MeasurementMode.NONE;
+                _measurementManager.MeasurementMode = MeasurementMode.None;
             }
             _annotationForm = null;
         }
@@ -526,13 +525,13 @@ namespace ObneNex
 
             switch (ad.SnapShotType)
             {
-                case SnapShotType.ScreenSnapShot:
+                case SnapShotType.Camera:
                     using (var bitmap = _screenCaptureProvider.CaptureScreen())
                     {
                         bitmap.Save(imageFileName);
                     }
                     break;
-                case SnapShotType.FormSnapShot:
+                case SnapShotType.FullScreen:
                     // The form is hidden so it does not appear in its own capture. A failing Save
                     // leaves it hidden.
                     _annotationForm.Visible = false;
@@ -798,7 +797,7 @@ namespace ObneNex
                 }
                 // The points carry no Alt, so GetArea3D works on a flat ring here, unlike the 3D
                 // variant.
-                return GetArea3D(points).ToString(@"F4") + " m²";
+                return points.GetArea3D().ToString(@"F4") + " m²";
             }
             return "niet beschikbaar";
         }
@@ -820,7 +819,7 @@ namespace ObneNex
                 {
                     points.Add(new GisPoint { Lat = c.Y, Lon = c.X, Alt = c.Z });
                 }
-                return GetArea3D(points).ToString(@"F4") + " m²";
+                return points.GetArea3D().ToString(@"F4") + " m²";
             }
             return "niet beschikbaar";
         }
@@ -842,7 +841,7 @@ namespace ObneNex
                 {
                     points.Add(new GisPoint { Lat = c.Y, Lon = c.X });
                 }
-                return GetArea3D(points).ToString(@"F4");
+                return points.GetArea3D().ToString(@"F4");
             }
             if (polygon is ILineString)
             {
@@ -876,7 +875,7 @@ namespace ObneNex
                 {
                     points.Add(new GisPoint { Lat = c.Y, Lon = c.X, Alt = c.Z });
                 }
-                return GetArea3D(points).ToString(@"F4");
+                return points.GetArea3D().ToString(@"F4");
             }
             if (polygon is ILineString)
             {
@@ -1056,7 +1055,7 @@ namespace ObneNex
                             AttributeType attType;
                             if (!TypeMapping.TryGetValue(pair.Value, out attType))
                             {
-                                attType = AttributeType.@string;
+                                attType = AttributeType.String;
                             }
 
                             var att = new AttributeDescription
@@ -1078,14 +1077,14 @@ namespace ObneNex
         private static readonly Dictionary<Type, AttributeType> TypeMapping
             = new Dictionary<Type, AttributeType>
               {
-                  { typeof(string), AttributeType.@string },
-                  { typeof(int), AttributeType.integer },
-                  { typeof(short), AttributeType.integer },
-                  { typeof (long), AttributeType.integer },
-                  { typeof(DateTime), AttributeType.datetime },
-                  { typeof(decimal), AttributeType.real },
-                  { typeof(float), AttributeType.real },
-                  { typeof(double), AttributeType.real },
+                  { typeof(string), AttributeType.String },
+                  { typeof(int), AttributeType.Int },
+                  { typeof(short), AttributeType.Int },
+                  { typeof (long), AttributeType.Int },
+                  { typeof(DateTime), AttributeType.Date },
+                  { typeof(decimal), AttributeType.Float },
+                  { typeof(float), AttributeType.Float },
+                  { typeof(double), AttributeType.Float },
               };
 
         private string ConvertValue(AttributeType attributeType, object value)
@@ -1119,19 +1118,19 @@ namespace ObneNex
                 if (value is string)
                 {
                     attDesc.Value = (string)value;
-                    attDesc.Type = AttributeType.@string;
+                    attDesc.Type = AttributeType.String;
                 }
                 else
                 {
                     if (value is int)
                     {
                         attDesc.Value = ((int)value).ToString();
-                        attDesc.Type = AttributeType.integer;
+                        attDesc.Type = AttributeType.Int;
                     }
                 }
                 // This overrides both typed assignments above, so every copied attribute ends up
                 // typed as string.
-                attDesc.Type = AttributeType.@string;
+                attDesc.Type = AttributeType.String;
             }
         }
 
@@ -1408,7 +1407,7 @@ namespace ObneNex
                 {
                     switch (ad.Type)
                     {
-                        case AttributeType.integer:
+                        case AttributeType.Int:
                             if (!string.IsNullOrEmpty(ad.Value))
                             {
                                 // Integers are stored as long whatever the source column type.
@@ -1421,10 +1420,10 @@ namespace ObneNex
                                 continue;
                             }
                             break;
-                        case AttributeType.real:
-                        case AttributeType.geom3dlinestring:
-                        case AttributeType.geom2dpolygon:
-                        case AttributeType.geom2dlinestring:
+                        case AttributeType.Float:
+                        case AttributeType.HeightMeasurement:
+                        case AttributeType.AreaMeasurement:
+                        case AttributeType.LengthMeasurement:
                             if (!string.IsNullOrEmpty(ad.Value))
                             {
                                 // The measurement types are saved as float parsed with the
@@ -1437,7 +1436,7 @@ namespace ObneNex
                                 continue;
                             }
                             break;
-                        case AttributeType.datetime:
+                        case AttributeType.Date:
                             if (!string.IsNullOrEmpty(ad.Value))
                             {
                                 // DateTime.Parse uses the current culture here, unlike the numeric
@@ -1446,7 +1445,7 @@ namespace ObneNex
                                 newValue = DateTime.Parse(ad.Value);
                             }
                             break;
-                        case AttributeType.@string:
+                        case AttributeType.String:
                             if (ad.Value != null)
                             {
                                 newValue = ad.Value;

@@ -29,7 +29,9 @@ namespace ObneNex
 
 			CreateParams cp = new CreateParams
 			{
-				Parent = (System.IntPtr)HWND_MESSAGE, // <-- this creates a message window
+				// A message-only window exists on Windows only; elsewhere a hidden top-level window
+				// takes the messages.
+				Parent = System.Environment.OSVersion.Platform == System.PlatformID.Win32NT ? (System.IntPtr)HWND_MESSAGE : System.IntPtr.Zero,
 				Caption = "ObneNex message window"
 			};
 

@@ -18,13 +18,11 @@ using Core.Interfaces;
 using Core.Layers.GenericOverlay;
 using Core.Layers.Interfaces;
 using Core.Layers.Types;
-using Core.Layers.Types.EasyBuilder;
 using Core.Layers.Utils;
 using Core.Maps.SMap;
 using Core.Maps.SMap.LayerRenderers;
 using Core.Models;
 using Core.Models.Types;
-using Core.Storage.StorageClient;
 using Core.Utils.FDO.EasyBuilder;
 using Core.Utils.GenericHelpForms;
 using Core.Utils.Gis;
@@ -45,7 +43,6 @@ using Core.Visualizers.Annotations;
 using Core.Visualizers.NClickMeasurement;
 using Core.Visualizers.LayerManager;
 using Core.Views.Interfaces;
-using Core.Visualizers.GridPositionings;
 using Core.Visualizers.OrthoProjection;
 using GeoAPI.Geometries;
 using ObneNex.Interfaces;
@@ -53,17 +50,17 @@ using log4net;
 using NetTopologySuite.Geometries;
 using OpenTK;
 using SharpMap.Rendering.Symbolizer;
-using Telviren.MLEnvironment;
 using WeifenLuo.WinFormsUI.Docking;
 using WorkFlow.Operators.DataHandling;
 using WorkFlow.Operators.Interfaces;
 using WorkFlow.Operators.MachineLearning;
 using WorkFlow.Operators.Vision;
-using WorkFlow.Operators.Vision.OGLMimic;
 using WorkFlow.Utils.WorkFlowModifier;
 
 namespace ObneNex
 {
+    using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
+
     public partial class ObneNexController : AlsaLia, IObneNexController
     {
         /// <summary>
@@ -394,7 +391,7 @@ namespace ObneNex
                 // an extent of 10 by 4 becomes 18 by 7.2, since ExpandBy grows each side by that
                 // amount. Maps that cannot download tiles signal this with
                 // NotImplementedException.
-                cutrect = ((AbstractLayer)_currentTravelPath).FeatureCollection.Extent.Clone();
+                cutrect = ((AbstractLayer)_currentTravelPath).FeatureCollection.Extent.Copy();
                 cutrect.ExpandBy(cutrect.Width*.4, cutrect.Height*.4);
                 downloader = _mainform.Map.GetTileDownloader(cutrect);
             }
@@ -551,14 +548,14 @@ namespace ObneNex
             // Camera images are acknowledged both before and after the display mode switches.
             AckAllCamerasInConfiguration();
 
-            if (mode.Equals(RenderMode.Multi.ToString()))
+            if (mode.Equals(RenderMode.MULTI_CAM.ToString()))
             {
-                _mainform.AddView(RenderMode.Multi.ToString(), ThumbnailDisplay, DockAlignment.Left);
+                _mainform.AddView(RenderMode.MULTI_CAM.ToString(), ThumbnailDisplay, DockAlignment.Left);
                 MultiViewActive = true;
             }
             else
             {
-                _mainform.HideView(RenderMode.Multi.ToString());
+                _mainform.HideView(RenderMode.MULTI_CAM.ToString());
                 MultiViewActive = false;
             }
 
@@ -720,7 +717,7 @@ namespace ObneNex
             IHaveViewDirection viewDirection;
 
             var srm = iView as ISupportRenderModes;
-            if (srm != null && srm.GetCurrentRenderMode() == RenderMode.Multi)
+            if (srm != null && srm.GetCurrentRenderMode() == RenderMode.MULTI_CAM)
             {
                 viewDirection = ThumbnailDisplay;
                 if (viewDirection != null)
@@ -786,8 +783,8 @@ namespace ObneNex
 
             _cameraServerConfiguration = config;
 
-            if (bl != null)
-                bl(this, EventArgs.Empty);
+            if (CameraServerConfigurationChanged != null)
+                CameraServerConfigurationChanged(this, EventArgs.Empty);
 
             // Order matters here. The cache, the 3D view and the thumbnails are reset with the new
             // configuration before the quads are rebuilt, the model is loaded and the current

@@ -30,6 +30,8 @@ using Core.Models.Types;
 
 namespace ObneNex
 {
+    using Position = Core.Utils.Gis.Position;
+
     public partial class ObneNexController : AlsaLia, IObneNexController
     {
         /// <summary>
@@ -49,9 +51,9 @@ namespace ObneNex
         private static readonly Dictionary<Type, AttributeType> TypeMapping = new Dictionary<Type, AttributeType>
         {
             {typeof(String), AttributeType.String},
-            {typeof(int), AttributeType.Integer},
+            {typeof(int), AttributeType.Int},
             {typeof(DateTime), AttributeType.Date},
-            {typeof(float), AttributeType.Real}, {typeof(double), AttributeType.Real}
+            {typeof(float), AttributeType.Float}, {typeof(double), AttributeType.Float}
         };
 
         /// <summary>
@@ -191,7 +193,7 @@ namespace ObneNex
                 {
                     var options = new SerializableLayerIOSettings();
                     options.Options.Add("name", dialog.LayerName);
-                    var provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.FolderBased, @"", options); 
+                    var provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.SKETCH, @"", options); 
                     _mediator.LayerManagerControl.Add(provider);
                 }
             }

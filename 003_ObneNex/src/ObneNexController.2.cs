@@ -5,7 +5,7 @@ namespace ObneNex
     using Core.Layers.Utils;
     using Core.Models.Interfaces;
     using Core.Utils.Annotation;
-    using Core.Utils.Gis.Calculations;
+    using static Core.Utils.Gis.Calculations;
     using Core.Utils.Types;
     using Core.Utils.UserControls;
     using GeoAPI.Geometries;
@@ -54,13 +54,13 @@ namespace ObneNex
 			// take screen shot of map and panel
 			switch (ad.SnapShotType)
 			{
-			case SnapShotType.MapOnly:
+			case SnapShotType.Camera:
                 using (var bitmapMapOnly = this.Display.View.CaptureScreen())
                 {
                     bitmapMapOnly.Save(snapshotFileNameFull);
                 }
 				break;
-			case SnapShotType.MapAndForm:
+			case SnapShotType.FullScreen:
                 //hide window containing the attributform information
                 _annotationForm.Visible = false;
                 // Only the primary screen (the one containing 0,0) is captured, so a map or form
@@ -521,7 +521,7 @@ namespace ObneNex
                         // Attribute types with no mapping are treated as strings.
                         if (!TypeMapping.TryGetValue(pair.Value, out t))
                         {
-                            t = AttributeType.typeString;
+                            t = AttributeType.String;
                         }
 
                         var ad = new AttributeDescription
@@ -572,15 +572,15 @@ namespace ObneNex
                     if (val is string)
                     {
                         attDescr.Value = (string)val;
-                        attDescr.Type = AttributeType.typeString;
+                        attDescr.Type = AttributeType.String;
                     }
                     else if (val is int)
                     {
                         attDescr.Value = ((int)val).ToString();
-                        attDescr.Type = AttributeType.typeInt;
+                        attDescr.Type = AttributeType.Int;
                     }
                     // The type always ends up as string, including for int values.
-                    attDescr.Type = AttributeType.typeString;
+                    attDescr.Type = AttributeType.String;
                 }
             }
         }

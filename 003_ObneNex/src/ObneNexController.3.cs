@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Drawing;
 
-using BaseApplication.Classes;
 using Core.Controllers.AlsaLia;
 using Core.Controllers.AlsaLia.Configuration;
 using Core.Displays.Interfaces;
@@ -24,20 +23,15 @@ using Core.Utils.ZenneVik;
 using Core.Utils.UserControls;
 using Core.Utils.HelperDialogs;
 using Core.Utils.GenericHelpForms;
-using Core.Utils.MeasurementControl;
 using Core.Utils.Types;
 using Core.Utils.OpenGL;
 using Core.Utils.OpenGL.Colours.ColourRamps;
 using Core.Utils.ViewDirectionControl;
-using Core.Viewer.Rendering;
 using Core.Utils.Gis;
 using Core.Views.Interfaces;
 using Core.Views.OpenGL.LayerRenderers;
 
-using Core.Visualizer.Annotation.Tooltip;
-using Core.Visualizer.Annotation.Popup;
 using Core.Visualizers.Interfaces;
-using Core.Visualizers.Types;
 using Core.Visualizers.OrthoProjection;
 
 using NetTopologySuite.Features;
@@ -49,7 +43,6 @@ using WeifenLuo.WinFormsUI.Docking;
 
 using System.Timers;
 
-using ColorExtensions = Core.Utils.OpenGL.Colours.ColorExtensions;
 
 using ObneNex.Interfaces;
 
@@ -61,6 +54,8 @@ using WorkFlow.Utils.WorkFlowModifier;
 
 namespace ObneNex
 {
+    using Point = System.Drawing.Point;
+
     public partial class ObneNexController : AlsaLia, IObneNexController
     {
         #region Member Variables
@@ -136,7 +131,7 @@ namespace ObneNex
                         case AttributeType.String:
                             convertedValue = ad.Value;
                             break;
-                        case AttributeType.DateTime:
+                        case AttributeType.Date:
                         default:
                             convertedValue = ad.Value;
                             break;
@@ -288,6 +283,7 @@ namespace ObneNex
         {
             // Initialize variables.
             _shaderId = "PseudoColoring";
+            _colorMapToolBar = new IRControlPanel();
 
             _colorTables = new List<ColorTables>();
 

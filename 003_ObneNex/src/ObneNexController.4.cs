@@ -1,6 +1,5 @@
 using ObneNex.Interfaces;
 using ObneNex.Interfaces.Tools;
-using ObneNex.Interfaces.LayerScripts;
 using Core.Controllers.AlsaLia;
 using Core.Displays.Interfaces;
 using Core.Layers.Interfaces;
@@ -8,25 +7,17 @@ using Core.Maps.Interfaces;
 using Core.Maps.SMap;
 using Core.Models.Interfaces;
 using Core.Models.Types;
-using Core.Models.Utils;
-using Core.Storage.StorageClient;
-using Core.Storage.StorageClient.Core;
-using Core.Storage.StorageClient.Models;
 using Core.Utils.Gis;
-using Core.Utils.OpenGL.Colours.ColourRamps;
 using Core.Utils.Types;
 using Core.Utils.UserControls;
 using Core.Utils.GenericHelpForms;
 using Core.Utils.Annotation;
-using Telviren.AnnotationFileFormat.Interfaces.Annotation;
-using Core.Utils.Sessions.FileFormat;
 using Core.Utils.MeshGenerators;
 using Core.Utils.ViewDirectionControl;
 using Core.Views.Interfaces;
 using Core.Visualizers.Interfaces;
 using Core.Visualizers.OrthoProjection;
 using ObneNex;
-using ObneNex.Interfaces.LayerManager;
 using NetTopologySuite.Features;
 using System;
 using System.ComponentModel;
@@ -36,33 +27,22 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Core.Layers.Factories;
-using Telviren.AnnotationFileFormat.Interfaces;
 using OpenTK;
 using Telviren.SDK;
 using WorkFlow.Interfaces;
-using WorkFlow.Utils.BaseOperatorModificationManager;
-using ObneNex.Miscellaneous;
 using Core.Utils.InstalledPrograms;
-using Core.Utils.Security;
-using Core.Launcher;
 using Core.Utils.Sessions.XML;
 using Core.Views.OpenGL;
 using Core.Views.OpenGL.LayerRenderers;
-using Core.Utils.Gis.AnnotationExport;
 using log4net;
-using WorkFlow.Operators.Vision.Interfaces;
 using WorkFlow.Operators.Interfaces;
-using Core.Utils.ExtensionMethods.ViewExtensions;
-using Core.Utils.ExtensionMethods.Enumerable;
-using ObneNex.Interfaces.Configuration;
-using Core.Utils.NullObject;
 using BaseApplication;
 using Telviren.DataHandling.Interfaces;
-using ObneNex.Interfaces.Global;
 
 namespace ObneNex
 {
+    using PixelFormat = System.Drawing.Imaging.PixelFormat;
+
     public partial class ObneNexController : AlsaLia, IObneNexController
     {
         private Bitmap IrSnapShot
@@ -336,7 +316,7 @@ namespace ObneNex
                     var validDataLimit = _horizontal ? _bmp.Width : _bmp.Height;
                     // A profile is only sampled in TwoDimWithGrid mode. In other modes the toolbar
                     // gets an all-zero profile.
-                    if (_display.View3D.GetCurrentRenderMode() == RenderMode.TwoDimWithGrid)
+                    if (_display.View3D.GetCurrentRenderMode() == RenderMode.SINGLE_CAM)
                     {
                         for (int i = 0; i < validDataLimit; ++i)
                         {

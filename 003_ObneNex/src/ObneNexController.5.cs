@@ -1,9 +1,6 @@
 using Core.Controllers.AlsaLia;
-using Core.Controllers.Interfaces;
 using Core.Displays.Interfaces;
 using Core.Layers.GenericOverlay;
-using Core.Layers.GenericOverlay.Rendering;
-using Core.Layers.GenericOverlay.Rendering.NonOperators;
 using Core.Layers.Interfaces;
 using Core.Layers.Types;
 using Core.Layers.Utils;
@@ -19,7 +16,6 @@ using Core.Utils.UserControls;
 using Core.Views.Interfaces;
 using Core.Views.OpenGL;
 using Core.Visualizers.Interfaces;
-using Core.Visualizers.LayerScripts;
 using Core.Visualizers.NClickMeasurement;
 using Core.Views.OpenGL.LayerRenderers;
 using Emgu.CV;
@@ -46,19 +42,10 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using WeifenLuo.WinFormsUI.Docking;
 using Core.Visualizers.OrthoProjection;
-using SharpMap.Styles.Workaround;
 using Core.Visualizers.Annotations;
-using Core.Visualizer.LayerScripts.LayerScripts;
 using WorkFlow.Operators.Interfaces;
-using Core.Operators.WorkFlow.Interfaces;
-using Core.Visualizers.GridPositionings;
 using Core.Utils.FDO.EasyBuilder;
-using Core.Operators.Vision.Interfaces.Annotation;
-using Core.Operators.Vision.Types;
-using Core.Operators.WorkFlow.MachineLearning;
-using Core.Operators.MachineLearning.Interfaces;
 using Core.Visualizers.SurfaceMeasurement;
-using Telviren.DataHandling.Sqlite.Models;
 using Core.Visualizers.SensorData;
 
 namespace ObneNex {
@@ -171,6 +158,8 @@ namespace ObneNex {
         }
 
         #endregion
+
+        private MeasurementModeChangedHandler bj;
 
         public event MeasurementModeChangedHandler MeasurementModeChanged {
             add {

@@ -1,21 +1,14 @@
 using BaseApplication;
-using BaseApplication.Enums;
-using BaseApplication.Operators;
-using BaseApplication.Views;
-using Common.IO;
 using Core.Controllers.AlsaLia;
 using Core.Displays.Interfaces;
 using Core.Displays.PlayerCtrl;
 using Core.Layers;
 using Core.Layers.Interfaces;
 using Core.Layers.Types;
-using Core.Types;
-using Core.Types.FDO;
 using Core.Utils.Annotation;
 using Core.Utils.FDO.EasyBuilder;
 using Core.Utils.Gis;
 using Core.Utils.ZenneVik;
-using Core.Utils.Operators;
 using Core.Utils.Types;
 using Core.Utils.UserControls;
 using Core.Utils.ViewDirectionControl;
@@ -25,33 +18,12 @@ using Core.Views.OpenGL.LayerRenderers;
 using Core.Visualizers;
 using Core.Visualizers.Interfaces;
 using Core.Visualizers.NClickMeasurement;
-using Core.Visualizers.SurfaceMeasurement.Operators;
-using Core.Visualizers.Types;
-using Core.Visualizers.Types.Operators;
-using Core.VisualizersUtils.EasyBuilder;
-using DataHandlingOperators.Operator;
-using DataHandlingOperators.Operator.SQLite;
-using Telviren.FileHandling.ArduPilot;
-using Telviren.FileHandling.ArduPilot.Entities.Classes;
 using ObneNex.Interfaces;
 using ObneNex.Properties;
-using MachineLearningOperators.Operators.CNN;
 using Microsoft.VisualBasic.FileIO;
 using Ninject;
 using Ninject.Planning.Bindings;
 using OpenTK;
-using Operators.Types;
-using Orthophoto.SDK.Operators;
-using Sensors.Messages;
-using Sensors.Messages.MotionTracking;
-using Sensors.Messages.RemoteSensing;
-using Sensors.Messages.RemoteSensing.Projections;
-using Sensors.Messages.RemoteSensing.Projections.Enums;
-using SharedComponentsUtils;
-using SharedComponentsUtils.Controls;
-using SharedComponentsUtils.Controls.LayerManager;
-using SharedComponentsUtils.Controls.OpenGL;
-using SharedComponentsUtils.Controls.ViewDirectionControl;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,15 +33,10 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using WorkFlow.Configs.JsonConfigs;
 using WorkFlow.Interfaces;
 using WorkFlow.Operators.Interfaces;
-using WorkFlow.Operators.ML;
-using WorkFlow.Operators.Types;
 using WorkFlow.Utils.WorkFlowModifier;
 using MessageBox = System.Windows.Forms.MessageBox;
-using Orientation = Sensors.Messages.MotionTracking.Orientation;
-using UtilsGis = SharedComponentsUtils.Gis;
 
 namespace ObneNex
 {
@@ -649,7 +616,7 @@ namespace ObneNex
             ISupportRenderModes display;
             if ((display = this.Display?.View as ISupportRenderModes) != null)
             {
-                canRenderSelection = display.GetCurrentRenderMode() == RenderMode.Single;
+                canRenderSelection = display.GetCurrentRenderMode() == RenderMode.SINGLE_CAM;
             }
 
             bool makeEnabled = hasEditableSelectedLayer && canRenderSelection;
@@ -714,7 +681,7 @@ namespace ObneNex
                 // The slider value is truncated to an int offset. GotoFrame on the current frame
                 // then reloads that frame so the new offset shows before the redraw.
                 _storageClient.SetGPSOffset((int) newTimeShift);
-                _storageClient.GotoFrame(GotoFrameModes.gf_Current);
+                _storageClient.GotoFrame(GotoFrameModes.CurrentFrame);
                 Display.View.RenderDisplay();
             }
         }

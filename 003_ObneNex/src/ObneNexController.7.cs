@@ -491,8 +491,8 @@ namespace ObneNex
                         // gets the position current at that moment, not at setup.
                         storeFeatures.GetGPS = () => { return LastGPSPosition; };
                         featureExtraction.GetGPS = () => { return LastGPSPosition; };
-                        featureExtraction.ExtractCamIds(WorkFlow.Operators.MachineLearning.FeatureExtraction.EXTRACTION.RELATED_CAMS);
-                        featureExtraction.ExtractFrameIds(WorkFlow.Operators.MachineLearning.FeatureExtraction.EXTRACTION.RELATED_CAMS);
+                        featureExtraction.ExtractCamIds(WorkFlow.Operators.MachineLearning.FeatureExtraction.EXTRACTION.ALL);
+                        featureExtraction.ExtractFrameIds(WorkFlow.Operators.MachineLearning.FeatureExtraction.EXTRACTION.ALL);
                         storeFeatures.PersistenceProvider = persistenceProvider;
 
                         // The matching form shares the same persistence provider as the store

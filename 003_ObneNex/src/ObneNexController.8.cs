@@ -21,7 +21,6 @@ namespace ObneNex
     using Emgu.CV;
     using Emgu.CV.Structure;
     using Core.Utils.InstalledPrograms;
-    using Core.Visualizers.GridPositionings;
     using Core.Visualizers.OrthoProjection;
     using Core.Visualizers.LayerManager;
 

@@ -1,16 +1,11 @@
-using Telviren.SDK.CameraProviding;
 using Telviren.SDK.Data.Types;
-using Core.GenericHelpForms;
 using Core.Maps.SMap;
-using Core.Models.Enums;
 using Core.Models.Types;
-using Core.Utils.Common;
 using Core.Utils.OpenGL;
 using Core.Utils.Types;
 using Core.Utils.UserControls;
 using Core.Views.OpenGL;
 using Core.Views.OpenGL.LayerRenderers;
-using Core.Views.Types;
 using GeoAPI.Geometries;
 using log4net;
 using NetTopologySuite.Features;
@@ -32,18 +27,15 @@ using Core.Layers.Types;
 using Core.Layers.Utils;
 using Core.Models.Interfaces;
 using Core.Storage;
-using Core.Storage.StorageClient;
 using Core.Utils.GenericHelpForms;
 using Core.Utils.Gis;
 using Core.Utils.HelperDialogs;
 using Core.Utils.MeshGenerators;
 using Core.Utils.Sessions;
-using Core.Utils.Settings;
 using Core.Utils.ViewDirectionControl;
 using Core.Views.BaseViews;
 using Core.Views.Interfaces;
 using Core.Visualizers.Annotations;
-using Core.Visualizers.GridPositionings;
 using Core.Visualizers.LayerManager;
 using Core.Visualizers.NClickMeasurement;
 using Core.Visualizers.OrthoProjection;
@@ -53,15 +45,14 @@ using Telviren.SDK.Interfaces;
 using ObneNex.Interfaces;
 using OpenTK;
 using WeifenLuo.WinFormsUI.Docking;
-using Point3D = Core.Models.Types.Point3D;
-using SMapLayersManager = Core.Layers.SMap.SMapLayersManager;
 using Timer = System.Windows.Forms.Timer;
-using Core.Layers.OpenGL;
 
 #pragma warning disable 67
 
 namespace ObneNex
 {
+    using CameraServerConfiguration = Core.Models.Types.CameraServerConfiguration;
+
     public partial class ObneNexController : AlsaLia, IObneNexController
     {
         #region Private Members
@@ -224,7 +215,7 @@ namespace ObneNex
                     }
                     // The mesh is rebuilt after each change so the new angles or offsets take
                     // effect when the quads are recreated below.
-                    cw.ResetMesh();
+                    cw.ResetMesh(0);
                 }
                 // Quads are rebuilt once for the whole configuration after all selected windows
                 // are updated, not once per window.
@@ -313,7 +304,7 @@ namespace ObneNex
                             cw.VerticalFov = (double)_sizeControls.Values[label];
                             break;
                     }
-                    cw.ResetMesh();
+                    cw.ResetMesh(0);
                 }
                 CreateAndSetQuads(_cameraServerConfiguration);
                 Display.View.RenderDisplay();
@@ -614,11 +605,11 @@ namespace ObneNex
             }
             if (!success)
             {
-                System.Windows.MessageBox.Show(@"Error with the CurrentFile, file could not be saved");
+                MessageBox.Show(@"Error with the CurrentFile, file could not be saved");
                 return;
             }
 
-            System.Windows.MessageBox.Show(@"Succesfully Saved");
+            MessageBox.Show(@"Succesfully Saved");
 
             // Runs only after a successful save to a file.
             HandleCameraConfig(_cameraServerConfiguration);

@@ -31,6 +31,8 @@ using Ninject;
 
 namespace ObneNex
 {
+    using ILayer = Core.Layers.Interfaces.ILayer;
+
     /// <summary>
     /// Extends the base application controller class with Player specific stuff.
     /// </summary>
@@ -102,17 +104,17 @@ namespace ObneNex
         {
             switch (e.MeasurementType)
             {
-                case AttributeType.MeasureDistance:
-                    _measurementManager.MeasurementMode = MeasurementMode.Distance;
+                case AttributeType.LengthMeasurement:
+                    _measurementManager.MeasurementMode = MeasurementMode.Line;
                     break;
-                case AttributeType.MeasurePosition:
-                    _measurementManager.MeasurementMode = MeasurementMode.Position;
+                case AttributeType.HeightMeasurement:
+                    _measurementManager.MeasurementMode = MeasurementMode.Point;
                     break;
-                case AttributeType.MeasureSurface:
-                    _measurementManager.MeasurementMode = MeasurementMode.Surface;
+                case AttributeType.AreaMeasurement:
+                    _measurementManager.MeasurementMode = MeasurementMode.Polygon;
                     break;
                 default:
-                    _measurementManager.MeasurementMode = MeasurementMode.Distance;
+                    _measurementManager.MeasurementMode = MeasurementMode.Line;
                     break;
             }
         }
@@ -503,7 +505,7 @@ namespace ObneNex
             _cpaInmeter.AddItem(collapsible);
 
             _inMeterDockContent = _mainform.AddDockContent("Inmeter Configuration", _cpaInmeter, DockAlignment.Bottom);
-            collapsible.PanelState = PanelState.Open;
+            collapsible.PanelState = PanelState.Expanded;
         }
 
         private void cbShowAxis_CheckedChanged(object sender, EventArgs e)
@@ -550,7 +552,7 @@ namespace ObneNex
 
                 case "time shift":
                     _storageClient.SetGPSOffset((int)_inmeterControls.Values[label]);
-                    _storageClient.GotoFrame(GotoFrameModes.SameObservationIndex);
+                    _storageClient.GotoFrame(GotoFrameModes.CurrentFrame);
                     break;
             }
             Display.View.RenderDisplay();

@@ -97,22 +97,22 @@ namespace ObneNex
             var viewModeChangable = _activeView as ISupportRenderModes;
             if (viewModeChangable != null)
             {
-                // Any unrecognised name falls back to Multiview. The strings must match the
+                // Any unrecognised name falls back to MULTI_CAM. The strings must match the
                 // ToString of the items in the combo box.
-                RenderMode renderMode = RenderMode.Multiview;
+                RenderMode renderMode = RenderMode.MULTI_CAM;
                 switch(viewMode)
                 {
-                    case "Spherical":
-                        renderMode = RenderMode.Spherical;
+                    case "SPHERIC":
+                        renderMode = RenderMode.SPHERIC;
                         break;
-                    case "Flat":
-                        renderMode = RenderMode.Flat;
+                    case "SINGLE_CAM":
+                        renderMode = RenderMode.SINGLE_CAM;
                         break;
-                    case "Multiview":
-                        renderMode = RenderMode.Multiview;
+                    case "MULTI_CAM":
+                        renderMode = RenderMode.MULTI_CAM;
                         break;
-                    case "Panoramic":
-                        renderMode = RenderMode.Panoramic;
+                    case "EQUIRECTANGULAR":
+                        renderMode = RenderMode.EQUIRECTANGULAR;
                         break;
                 }
                 

@@ -19,7 +19,6 @@ using System.Windows.Forms;
 using Core.Visualizers.NClickMeasurement;
 using Core.Visualizers.Annotations;
 using Core.Visualizers.SurfaceMeasurement;
-using Core.Visualizers.GridPositionings;
 using Core.Layers.Interfaces;
 using Core.Visualizers.HeightProfiler;
 using Core.Views.BaseViews;
@@ -30,6 +29,8 @@ using log4net.Util;
 
 namespace ObneNex
 {
+    using IMap = ObneNex.Interfaces.IMap;
+
     public static class Program
     {
         static readonly ILog log = LogManager.GetLogger(typeof(Program));

@@ -65,6 +65,8 @@ using WorkFlow.WorkFlows;
 
 namespace Core.Controllers.AlsaLia
 {
+    using IMediator = Core.Layers.Interfaces.IMediator;
+
     public enum PlayDirection
     {
         PlayStopped = 0,
@@ -359,11 +361,11 @@ namespace Core.Controllers.AlsaLia
             player.DefaultButtonStyle();
             switch (mode) {
 
-                case PlayMode.Connecting:
+                case PlayMode.Live:
                     player.EnablePlayControlButtons(false);
                     try {
                         RecordingMode recordingMode = StorageClient.GetRecordingMode();
-                        if (recordingMode == RecordingMode.LiveStream || recordingMode == RecordingMode.Unknown) {
+                        if (recordingMode == RecordingMode.Running || recordingMode == RecordingMode.Unknown) {
                             _display.EnableButtonStatus4LiveStreamMode(false);
                         }
                     }
@@ -371,14 +373,14 @@ namespace Core.Controllers.AlsaLia
                         //skip errors
                     }
                     break;
-                case PlayMode.Play:
+                case PlayMode.Forward:
                     player.PlayButtonStyle();
                     break;
                 case PlayMode.Reverse:
                     player.ReversePlayButtonStyle();
                     break;
-                case PlayMode.Caching:
-                case PlayMode.Skip:
+                case PlayMode.Resume:
+                case PlayMode.Resumed:
                     {
                         switch (direction) {
                             case PlayDirection.PlayForward:
@@ -390,8 +392,8 @@ namespace Core.Controllers.AlsaLia
                         }
                     }
                     break;
-                case PlayMode.Step:
-                case PlayMode.Forced:
+                case PlayMode.Pause:
+                case PlayMode.Stop:
                 case PlayMode.Paused:
                 case PlayMode.Stopped:
                     player.PauseButtonStyle();
@@ -408,7 +410,7 @@ namespace Core.Controllers.AlsaLia
             if (_reversePlayButtonPressedInRecordingMode)
                 return;
 
-            if (mode == RecordingMode.LiveStream) {
+            if (mode == RecordingMode.Running) {
                 _display.EnableButtonStatus4LiveStreamMode(false);
                 return;
             }
@@ -679,7 +681,7 @@ namespace Core.Controllers.AlsaLia
                 if (existing != null)
                     _mediator.LayerManager.Remove(existing);
 
-                ILayerDataProvider provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.Memory, "", MdbStorageReaderClient.Schema());
+                ILayerDataProvider provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.SKETCH, "", MdbStorageReaderClient.Schema());
                 if (_mediator.LayerManagerControl != null)
                     _mediator.LayerManagerControl.Add(provider);
             }));
@@ -854,7 +856,7 @@ namespace Core.Controllers.AlsaLia
 
         public virtual void display_GotoStartEvent()
         {
-            HandleGotoFrame(GotoFrameModes.Start);
+            HandleGotoFrame(GotoFrameModes.FirstFrame);
         }
 
         public virtual void display_GotoEndEvent()
@@ -871,17 +873,17 @@ namespace Core.Controllers.AlsaLia
                 return;
             }
 
-            HandleGotoFrame(GotoFrameModes.End);
+            HandleGotoFrame(GotoFrameModes.LastFrame);
         }
 
         public virtual void display_StepForwardEvent()
         {
-            HandleGotoFrame(GotoFrameModes.StepForward);
+            HandleGotoFrame(GotoFrameModes.NextFrame);
         }
 
         public virtual void display_StepBackEvent()
         {
-            HandleGotoFrame(GotoFrameModes.StepBack);
+            HandleGotoFrame(GotoFrameModes.PreviousFrame);
         }
 
         /// <summary>
@@ -905,7 +907,7 @@ namespace Core.Controllers.AlsaLia
         public virtual void display_PauseEvent()
         {
             if (log.IsDebugEnabled) log.Debug("display_PauseEvent");
-            HandleGotoFrame(GotoFrameModes.FramePosition);
+            HandleGotoFrame(GotoFrameModes.CurrentFrame);
         }
 
         public virtual void display_PlayEvent()
@@ -1066,7 +1068,7 @@ namespace Core.Controllers.AlsaLia
             if (o is SerializebleImageArray) {
                 SerializebleImageArray si = o as SerializebleImageArray;
                 _workflowImageData.Insert(new Packet(
-                    new Pair<int, SerializebleImageArray>(-1, si), Packet.DISPOSE_TYPE.AFTER_READ,
+                    new Pair<int, SerializebleImageArray>(-1, si), Packet.DISPOSE_TYPE.DISPOSABLE,
                     "SerializebleImageArray2CamIdLordeTecArray"));
                 AddCAMIDs2ReceivedCAMIDsList(si);
             } else if (o is SerializebleImage) {
@@ -1075,12 +1077,12 @@ namespace Core.Controllers.AlsaLia
                 list.Add(si);
                 var sia = new SerializebleImageArray(1, 1, list.ToArray());
                 _workflowImageData.Insert(new Packet(
-                    new Pair<int, SerializebleImageArray>(-1, sia), Packet.DISPOSE_TYPE.AFTER_READ,
+                    new Pair<int, SerializebleImageArray>(-1, sia), Packet.DISPOSE_TYPE.DISPOSABLE,
                     "SerializebleImageArray2CamIdLordeTecArray"));
                 AddCAMIDs2ReceivedCAMIDsList(sia);
             } else if (o is SerializableLadybugImage) {
                 _workflowImageData.Insert(new Packet(
-                    o, Packet.DISPOSE_TYPE.AFTER_READ,
+                    o, Packet.DISPOSE_TYPE.DISPOSABLE,
                     "SerializebleLadyBugImage"));
             }
         }
@@ -1143,7 +1145,7 @@ namespace Core.Controllers.AlsaLia
                 Display.SetVideoRange(0);
             }
             if (!_startupSettings.UseStartupStreaming) {
-                if (_curentPlayMode != PlayMode.Connecting) {
+                if (_curentPlayMode != PlayMode.Live) {
                     Display.EnablePlayControlButtons(true);
                 }
             }
@@ -1175,7 +1177,7 @@ namespace Core.Controllers.AlsaLia
             if (_live) {
                 _storageClient.RegisterViewer();
             } else if (_getFirstFrame) {
-                _storageClient.GotoFrame(GotoFrameModes.Start, 0);
+                _storageClient.GotoFrame(GotoFrameModes.FirstFrame, 0);
             }
             _getFirstFrame = true;
 
@@ -1572,7 +1574,7 @@ namespace Core.Controllers.AlsaLia
                         "ERSNAPSHOT_SAVE");
 
                     //Force a gotoFrame so that images get loaded for the EquiRectangular view operator
-                    HandleGotoFrame(GotoFrameModes.FramePosition);
+                    HandleGotoFrame(GotoFrameModes.CurrentFrame);
                 }
             }
 
@@ -1709,7 +1711,7 @@ namespace Core.Controllers.AlsaLia
             ILayerIOSettings layerDetailsSettings = GetOriginalDataSourceSettings(layer);
             var expDialog = new ExportLayerDialog(filteredWriterFactories, layerDetailsSettings != null && layer is IEditLayer);
 
-            expDialog.SetCoordinateSystems(new List<EPSG> { EPSG.WGS84, EPSG.WebMercatorWGS84 });
+            expDialog.SetCoordinateSystems(new List<EPSG> { EPSG.WGS84, EPSG.SPHERICAL_MERCATOR });
             if (expDialog.ShowDialog() == DialogResult.OK) {
                 try {
                     IFeatureReader reader = expDialog.Source == ExportLayerDialog.ExportSource.ExportedLayer
@@ -1845,6 +1847,15 @@ namespace Core.Controllers.AlsaLia
         {
             if (log.IsDebugEnabled) log.Debug("SetRecorderStatus");
             RecorderActive = enable;
+            if (enable)
+                ShowRecorder();
+        }
+
+        /// <summary>
+        /// Shows the recorder when the recorder is switched on; the main window's controller does it.
+        /// </summary>
+        protected virtual void ShowRecorder()
+        {
         }
 
         private void DisableEquirectangleOperationInWorkFlow(string config)
@@ -2051,7 +2062,7 @@ namespace Core.Controllers.AlsaLia
             CurrentTimeStamp = sgi.time;
             Display.SetVideoIndex(CurrentFrameIndex);
             var ml = new MapLocation(sgi.longtitude, sgi.lattitude, sgi.altitude, sgi.heading, azimuth, fovScale);
-            _workflowGPSData.Insert(new Packet(ml, Packet.DISPOSE_TYPE.AFTER_READ, "MapLocation"));
+            _workflowGPSData.Insert(new Packet(ml, Packet.DISPOSE_TYPE.DISPOSABLE, "MapLocation"));
 
             if (_setGPSInfoEvent != null) {
                 _setGPSInfoEvent(sgi);
@@ -2261,7 +2272,7 @@ namespace Core.Controllers.AlsaLia
         public IPacket GetWorkFlowResult()
         {
             if (log.IsDebugEnabled) log.Debug("GetWorkFlowResult");
-            var packet = new Packet(GetAckList(), Packet.DISPOSE_TYPE.AFTER_READ, "List<int>");
+            var packet = new Packet(GetAckList(), Packet.DISPOSE_TYPE.DISPOSABLE, "List<int>");
             return packet;
         }
 
@@ -2272,7 +2283,7 @@ namespace Core.Controllers.AlsaLia
         {
             if (log.IsDebugEnabled) log.Debug("GetCurrentFrame");
             if (_curentPlayMode == PlayMode.Stopped || _curentPlayMode == PlayMode.Paused) {
-                HandleGotoFrame(GotoFrameModes.FramePosition);
+                HandleGotoFrame(GotoFrameModes.CurrentFrame);
             }
         }
 
@@ -2431,19 +2442,19 @@ namespace Core.Controllers.AlsaLia
         private void HandleGotoFrame(GotoFrameModes gfm)
         {
             switch (gfm) {
-                case GotoFrameModes.StepForward:
+                case GotoFrameModes.NextFrame:
                     if (CurrentFrameIndex + 1 < _locationTable.Rows.Count) {
                         _storageClient.GotoFrame(gfm);
                     }
                     break;
-                case GotoFrameModes.StepBack:
+                case GotoFrameModes.PreviousFrame:
                     if (CurrentFrameIndex >= 0) {
                         _storageClient.GotoFrame(gfm);
                     }
                     break;
-                case GotoFrameModes.Start:
-                case GotoFrameModes.End:
-                case GotoFrameModes.FramePosition:
+                case GotoFrameModes.FirstFrame:
+                case GotoFrameModes.LastFrame:
+                case GotoFrameModes.CurrentFrame:
                     _storageClient.PausePlaying();
                     AckAllCamerasInConfiguration();
 

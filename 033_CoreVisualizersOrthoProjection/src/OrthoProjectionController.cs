@@ -8,8 +8,6 @@ using Core.Layers.Types;
 using Core.Views.Interfaces;
 using Core.Views.OpenGL.LayerRenderers;
 using GeoAPI.Geometries;
-using Telviren.SDK.ComputerVision.OrthoNormalization;
-using Telviren.SDK.GIS.GeoTiff;
 using Telviren.Vision.RoadlineDetection;
 using NetTopologySuite.Geometries;
 

@@ -32,7 +32,7 @@ namespace Core.Visualizers.HeightProfiler
             System.Windows.Forms.DataVisualization.Charting.ChartArea chartArea3 = new System.Windows.Forms.DataVisualization.Charting.ChartArea();
             System.Windows.Forms.DataVisualization.Charting.Series series1 = new System.Windows.Forms.DataVisualization.Charting.Series();
             System.Windows.Forms.DataVisualization.Charting.Series series2 = new System.Windows.Forms.DataVisualization.Charting.Series();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HeightProfilerControl));
+            System.ComponentModel.ComponentResourceManager resources = new Core.Utils.UserControls.PlaceholderResourceManager(typeof(HeightProfilerControl));
             this.SplitContainer = new System.Windows.Forms.SplitContainer();
             this.HeightChart = new System.Windows.Forms.DataVisualization.Charting.Chart();
             this.label1 = new System.Windows.Forms.Label();

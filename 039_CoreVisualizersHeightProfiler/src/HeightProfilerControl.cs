@@ -12,6 +12,8 @@ using NetTopologySuite.Features;
 using System.Windows.Forms.DataVisualization.Charting;
 using Core.Visualizers.Interfaces;
 using Core.Visualizers.HeightProfiler.Properties;
+using Annotation = Core.Utils.Annotation.Annotation;
+using Frame = Core.Visualizers.MasterMind.Frame;
 
 namespace Core.Visualizers.HeightProfiler
 {

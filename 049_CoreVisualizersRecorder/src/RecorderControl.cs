@@ -47,7 +47,7 @@ namespace Core.Visualizers.Recorder
       }
 
       InitializeComponent();
-      _recordingMode = RecordingMode.Passive;
+      _recordingMode = RecordingMode.Stopped;
 
       btnMark.Enabled = true;
 
@@ -83,8 +83,8 @@ namespace Core.Visualizers.Recorder
       }
 
       iconPanel.IconSelected += new IconPanel.IconSelectDelegate(iconPanel_IconSelected);
-      iconPanel.GetIcons(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + Path.DirectorySeparatorChar + "Icons", null);
-      Console.WriteLine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + Path.DirectorySeparatorChar + "Icons");
+      iconPanel.GetIcons(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + "Icons", null);
+      Console.WriteLine(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + "Icons");
     }
 
     public void SetDefaultRecordingSummary(RecordingSummaryConfiguration defaultRecordingSummary)
@@ -176,7 +176,7 @@ namespace Core.Visualizers.Recorder
         // the server's state.
         RecordingMode mode = _storageClient.GetRecordingMode();
 
-        if (mode == RecordingMode.LiveStream || mode == RecordingMode.Passive)
+        if (mode == RecordingMode.LiveStream || mode == RecordingMode.Stopped)
         {
           StartRecording();
         }
@@ -225,7 +225,7 @@ namespace Core.Visualizers.Recorder
 
       // The button uses the local mode, which SetRecordingMode sets to only Passive, LiveStream or
       // Logging; LiveStream and Logging both lead to stop.
-      if (_recordingMode == RecordingMode.Passive)
+      if (_recordingMode == RecordingMode.Stopped)
       {
         StartRecording();
       }
@@ -318,7 +318,7 @@ namespace Core.Visualizers.Recorder
             _board.BlinkDigitalOutputs(18);
           }
           break;
-        case RecordingMode.Logging:
+        case RecordingMode.Running:
         case RecordingMode.Paused:
         case RecordingMode.SaveHighDef:
         case RecordingMode.Error:
@@ -335,14 +335,14 @@ namespace Core.Visualizers.Recorder
           }
           ));
           
-          _recordingMode = RecordingMode.Logging;
+          _recordingMode = RecordingMode.Running;
 
           if(_board != null)
           {
             _board.SetDigitalOutputs(18);
           }
           break;
-        case RecordingMode.Passive:
+        case RecordingMode.Stopped:
         case RecordingMode.WaitingForRecording:
           btnStartStopRecording.Invoke((MethodInvoker)(() =>
           {
@@ -357,7 +357,7 @@ namespace Core.Visualizers.Recorder
           }
           ));
 
-          _recordingMode = RecordingMode.Passive;
+          _recordingMode = RecordingMode.Stopped;
 
           if(_board != null)
           {

@@ -154,7 +154,7 @@ namespace Core.Visualizers.IRTracker
                 {
                     _tracker = new Tracker(cmbPortNumbers.Text);
                 }
-                catch (UnauthorizedAccessException e1)
+                catch (Exception e1) when (e1 is UnauthorizedAccessException || e1 is System.IO.IOException)
                 {
                     if (log.IsWarnEnabled)
                     {

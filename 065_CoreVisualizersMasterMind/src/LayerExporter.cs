@@ -145,10 +145,10 @@ namespace Core.Visualizers.MasterMind
                 (int)(a.B + (b.B - a.B) * f));
         }
 
-        private GeoAPI.Geometries.IGeometry CreateGeometry(Frame frame)
+        private IGeometry CreateGeometry(Frame frame)
         {
             // The coordinate takes X as longitude and Y as latitude. SRID 4326 tags it as WGS84.
-            var geometry = new NetTopologySuite.Geometries.Point(new GeoAPI.Geometries.Coordinate
+            var geometry = new NetTopologySuite.Geometries.Point(new NetTopologySuite.Geometries.CoordinateZ
                 (
                     frame.Longitude,
                     frame.Latitude,

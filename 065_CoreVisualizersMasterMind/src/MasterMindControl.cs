@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Core.Layers.Infrastructure;
 using Core.Layers.Interfaces;
 using Core.Utils.Interfaces;
 using Core.Utils.Units;

@@ -1077,10 +1077,10 @@ namespace Core.Visualizers.LayerManager {
 								_mediator.LayerEntitiesManager.Save();
                                 break;
                             case NewLayerDialog.LayerTypes.InMemory:
-                                provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.TemporaryLayer, null);
+                                provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.SKETCH, null);
                                 break;
                             case NewLayerDialog.LayerTypes.Drone:
-                                provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.FlightpathLayer, null);
+                                provider = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.DRONE, null);
 
                                 var frm = new Core.Utils.UserControls.DroneSettingsForm();
                                 // Drone settings are applied only when the dialog is confirmed.
@@ -1213,7 +1213,7 @@ namespace Core.Visualizers.LayerManager {
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LayerManagerControl));
+            System.ComponentModel.ComponentResourceManager resources = new PlaceholderResourceManager(typeof(LayerManagerControl));
             this.panel1 = new System.Windows.Forms.Panel();
             this.dgLayers = new System.Windows.Forms.DataGridView();
             this.editColumn = new System.Windows.Forms.DataGridViewCheckBoxColumn();

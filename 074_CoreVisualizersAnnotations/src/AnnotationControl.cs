@@ -16,6 +16,7 @@ using GeoAPI.Geometries;
 using Core.Utils;
 using Core.Layers.Types;
 using Core.Utils.Gis;
+using Core.Utils.Gis.AnnotationExport;
 using Core.Displays.Interfaces;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
@@ -255,7 +256,7 @@ namespace Core.Visualizers.Annotations
             // Icons are loaded from an "icons" folder next to the running executable. GetFiles
             // throws if that folder is missing, and FromFile throws on any file that is not an
             // image.
-            var path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            var path = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             var icondir = path + Path.DirectorySeparatorChar + "icons";
 
             var files = Directory.GetFiles(icondir);

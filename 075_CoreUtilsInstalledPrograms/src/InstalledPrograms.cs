@@ -89,6 +89,9 @@ namespace Core.Utils.InstalledPrograms
         {
             using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(SoftwareKey))
             {
+                // A registry without the uninstall key lists no installed programs.
+                if (rk == null)
+                    return;
                 foreach (string skName in rk.GetSubKeyNames())
                 {
                     using (RegistryKey sk = rk.OpenSubKey(skName))

@@ -37,6 +37,8 @@ using System.Configuration;
 
 namespace BaseApplication
 {
+    using IMap = ObneNex.Interfaces.IMap;
+
     public partial class BaseApplicationForm : Form, IBaseApplicationForm
     {
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(BaseApplicationForm));
@@ -82,6 +84,10 @@ namespace BaseApplication
             ServicePointManager.DefaultConnectionLimit = 20;
             //First initialize the form
             InitializeComponent();
+            // The dock panel shows every window itself; the MDI client area under it stays hidden
+            // (Mono would draw it over the dock panel).
+            foreach (MdiClient client in Controls.OfType<MdiClient>())
+                client.Visible = false;
 
             //Read units from app.config and set menu style
             NameValueCollection appSettings = ConfigurationManager.AppSettings;
@@ -106,6 +112,15 @@ namespace BaseApplication
                 System.Console.WriteLine(e);
             }
             
+
+            // Menu items for the handlers below that the designer left without one.
+            int exit = bestandToolStripMenuItem.DropDownItems.IndexOf(afsluitenToolStripMenuItem);
+            bestandToolStripMenuItem.DropDownItems.Insert(exit, new ToolStripMenuItem("Upload file...", null, uploadFileToolStripMenuItem_Click));
+            bestandToolStripMenuItem.DropDownItems.Insert(exit, new ToolStripMenuItem("Convert file...", null, convertFileToolStripMenuItem_Click));
+            bestandToolStripMenuItem.DropDownItems.Insert(1, new ToolStripMenuItem("Add file...", null, addFileToolStripMenuItem_Click));
+            bestandToolStripMenuItem.DropDownItems.Insert(1, new ToolStripMenuItem("Open directory...", null, openDirectoryToolStripMenuItem_Click));
+            optiesToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("Stream to virtual camera device", null, streamToVirtualCameraDeviceToolStripMenuItem_Click) { CheckOnClick = true });
+            helpToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("Check for updates", null, checkForUpdatesToolStripMenuItem_Click));
 
             // hide beta menu
             betaToolStripMenuItem.Visible = false;
@@ -306,6 +321,11 @@ namespace BaseApplication
         public SetVirtualCamDelegate SetVirtualCamEvent
         {
             set { _setVirtualCamEvent += value.Invoke; }
+        }
+
+        public SetVideoExportDelegate SetVideoExportEvent
+        {
+            set { _setVideoExportEvent += value.Invoke; }
         }
 
         #endregion Public properties
@@ -728,7 +748,7 @@ namespace BaseApplication
         private void goToFrameToolStripMenuItem_Click(object sender, EventArgs e)
         {
             int frameNr;
-            if (GotoFrame.GotoFrameNr(out frameNr))
+            if (Core.Utils.GenericHelpForms.GotoFrame.GotoFrameNr(out frameNr))
             {
                 if (_gotoFrameEvent != null)
                     _gotoFrameEvent(frameNr);
@@ -1105,6 +1125,8 @@ namespace BaseApplication
         
         private void streamToVirtualCameraDeviceToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if (_setVirtualCamEvent != null)
+                _setVirtualCamEvent(((ToolStripMenuItem)sender).Checked);
         }
 
         private void summaryBuilderToolStripMenuItem_Click(object sender, EventArgs e)

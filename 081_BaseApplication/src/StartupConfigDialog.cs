@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.IO.Ports;
 using Core.Utils.Types;
 using Core.Views.Interfaces;
-using TelvirenStreamingUtils;
 
 namespace BaseApplication
 {
@@ -60,7 +59,7 @@ namespace BaseApplication
 
       // A null view mode falls back to Plane2D, so the combo box always has a value to match on
       // first open.
-      String defaultViewMode = Settings.DefaultViewMode == null ? RenderMode.Plane2D.ToString() : Settings.DefaultViewMode;
+      String defaultViewMode = Settings.DefaultViewMode == null ? RenderMode.SINGLE_CAM.ToString() : Settings.DefaultViewMode;
 
       // Binding the data source raises SelectedIndexChanged, which overwrites
       // Settings.DefaultViewMode with the first enum value; the loop below then restores the saved

@@ -114,11 +114,11 @@ namespace BaseApplication
         uploader.ExportDistance = 0;
 
       if (cmbExportFormat.Text == "Low quality")
-        uploader.ExportQuality = Manager.Quality.LOW;
+        uploader.ExportQuality = Manager.Quality.LOW_QUALITY;
       else if (cmbExportFormat.Text == "Good quality")
-        uploader.ExportQuality = Manager.Quality.MED;
+        uploader.ExportQuality = Manager.Quality.GOOD_QUALITY;
       else
-        uploader.ExportQuality = Manager.Quality.HIGH;
+        uploader.ExportQuality = Manager.Quality.BEST_QUALITY;
 
       uploader.TimeOut = Settings.Default.UPLOAD_TIMEOUT;
       uploader.Webserver = new Uri(cmbWebserverUrl.Text);
@@ -127,14 +127,14 @@ namespace BaseApplication
       // override recording type
       if (uploader.RecordingType == Manager.TypeOfRecording.INFRARED)
       {
-        uploader.ExportQuality = Manager.Quality.MED;
+        uploader.ExportQuality = Manager.Quality.GOOD_QUALITY;
         cmbExportFormat.Text = "Good quality";
         uploader.ExportDistance = 1;
         cmbSkip.Text = "1 meter";
       }
       else if (uploader.RecordingType == Manager.TypeOfRecording.DVS)
       {
-        uploader.ExportQuality = Manager.Quality.HIGH;
+        uploader.ExportQuality = Manager.Quality.BEST_QUALITY;
         cmbExportFormat.Text = "Best quality";
         uploader.ExportDistance = 1;
         cmbSkip.Text = "1 meter";

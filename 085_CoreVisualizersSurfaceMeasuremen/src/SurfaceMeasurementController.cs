@@ -8,6 +8,7 @@ using Core.Layers.Scripting.Surface;
 using Core.Utils.Gis;
 using Core.Utils.UserControls;
 using ObneNex.Interfaces;
+using CopyScriptFactory = Core.Layers.Scripting.Surface.CopyScriptFactory;
 
 namespace Core.Visualizers.SurfaceMeasurement
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.Layers.Interfaces;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using GeoAPI.Geometries;
 using ObneNex.Interfaces;
 using NetTopologySuite.Features;
@@ -169,13 +169,13 @@ namespace Core.Visualizers.SurfaceMeasurement
                 _currentSelection.Clear();
                 if (_surfaceLayer != null)
                 {
-                    var featureList = _surfaceLayer.Query(CreateBoundingBox(groundPlaneOrigin)).ToList();
+                    var featureList = _surfaceLayer.Query(CreateBoundingBox(groundPlaneOrigin), EPSG.ECEF).ToList();
 
                     foreach (Feature f in featureList)
                     {
                         // Each feature must carry "ECEF_NORM_PLANE" and "ECEF_GEOM" attributes; a
                         // missing or mistyped one throws here.
-                        var polyNormal = (GeoAPI.Geometries.IPoint)f.Attributes["ECEF_NORM_PLANE"];
+                        var polyNormal = (IPoint)f.Attributes["ECEF_NORM_PLANE"];
                         var polyGeometry = (IGeometry)f.Attributes["ECEF_GEOM"];
 
                         Vector3d polyVectorNormal = new Vector3d(polyNormal.X, polyNormal.Y, polyNormal.Z);
@@ -255,7 +255,7 @@ namespace Core.Visualizers.SurfaceMeasurement
             {
                 var ecefMatrix = new Telviren.SDK.Data.Types.GeneralMatrix(new List<double>{hitPoint.X, hitPoint.Y, hitPoint.Z}.ToArray(), 3).Transpose();
                 var geoMatrix = GeneralMatrixGis.ECEF2GEO(ecefMatrix);
-                result = new WorldCoordinate(new Coordinate()
+                result = new WorldCoordinate(new NetTopologySuite.Geometries.CoordinateZ()
                 {
                     X = geoMatrix.GetElement(0,1),
                     Y = geoMatrix.GetElement(0,0),
@@ -272,7 +272,7 @@ namespace Core.Visualizers.SurfaceMeasurement
 
         private Coordinate Transform(GisPoint result)
         {
-            return new Coordinate { X = result.Lon, Y = result.Lat, Z = result.Alt };
+            return new NetTopologySuite.Geometries.CoordinateZ { X = result.Lon, Y = result.Lat, Z = result.Alt };
         }
 
         private Vector3d CreateWGS84ToECEFDirectionWithCurrentHeading(double yaw, double pitch, double lat, double lon, double heading)

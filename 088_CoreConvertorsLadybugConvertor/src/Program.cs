@@ -1,4 +1,7 @@
 using System;
+using System.Threading;
+using Core.Utils.LadyBug;
+using ObneNex.Interfaces;
 
 namespace Core.Convertors.LadybugConvertor
 {
@@ -9,11 +12,34 @@ namespace Core.Convertors.LadybugConvertor
 			Console.WriteLine("Invalid IP\nUsage: {0} <IP of storage>", Environment.GetCommandLineArgs()[0]);
 		}
 
+		/// <summary>
+		/// The converter's Ladybug context: made on first use and locked by one caller at a time.
+		/// </summary>
+		private sealed class ContextProvider : ILadybugContextProvider, ILadybugContextHandle
+		{
+			private IntPtr _context;
+
+			public IntPtr Context { get { return _context; } }
+
+			public ILadybugContextHandle LockContext()
+			{
+				Monitor.Enter(this);
+				if (_context == IntPtr.Zero)
+					Ladybug.CreateContext(out _context);
+				return this;
+			}
+
+			void IDisposable.Dispose()
+			{
+				Monitor.Exit(this);
+			}
+		}
+
 		static void Main(string[] args)
 		{
 			// The sleep loop keeps the process alive while the storage client delivers frames to
 			// the converter's handler; Main returns only by termination.
-			LadybugConverter converter = new LadybugConverter(null, null);
+			LadybugConverter converter = new LadybugConverter(new ContextProvider(), null);
 
 			while (true)
 			{

@@ -1,16 +1,12 @@
-using Core.Layers.Datastore;
 using Core.Layers.GeometryEditing;
-using Core.Layers.Utilities;
 using Core.Layers.Types;
 using Core.Layers.Interfaces;
 using Core.Views.Interfaces;
 using ObneNex.Interfaces;
-using ObneNex.Plugins.Lines;
 using NetTopologySuite.Geometries;
 using GeoAPI.Geometries;
 using Telviren.SDK.Data.Types;
-using Core.Utils.Gis.Calculations;
-using Core.Layers.DataAccess;
+using static Core.Utils.Gis.Calculations;
 using System.Windows.Forms;
 
 namespace ObneNex.Tools
@@ -25,7 +21,7 @@ namespace ObneNex.Tools
         /// Planar translation moves the feature sideways across the surface.
         /// </summary>
         protected override GeometryTranslator.TranslationPlane GetTranslationPlane() {
-            return GeometryTranslator.TranslationPlane.Planar;
+            return GeometryTranslator.TranslationPlane.HORIZONTAL;
         }
     }
 
@@ -39,7 +35,7 @@ namespace ObneNex.Tools
         /// The vertical tool is selected by choosing the spherical plane, not the planar one.
         /// </summary>
         protected override GeometryTranslator.TranslationPlane GetTranslationPlane() {
-            return GeometryTranslator.TranslationPlane.Spherical;
+            return GeometryTranslator.TranslationPlane.VERTICAL;
         }
     }
 }

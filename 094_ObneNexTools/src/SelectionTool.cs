@@ -1,4 +1,3 @@
-using Core.Layers.DataAccess;
 using Core.Layers.Types;
 using ObneNex.Interfaces;
 using NetTopologySuite.Features;
@@ -52,7 +51,7 @@ namespace ObneNex.Tools
         #endregion
 
         #region Sphere
-        public override void OnFeaturesClick(System.Collections.Generic.List<ILayerFeature> features, GeoAPI.Geometries.Coordinate clickPoint, System.Windows.Forms.MouseButtons button, FeatureClickSource source) {
+        public override void OnFeaturesClick(System.Collections.Generic.List<ILayerFeature> features, Coordinate clickPoint, System.Windows.Forms.MouseButtons button, FeatureClickSource source) {
             if (button == MouseButtons.Left) {
                 // Exactly Control held toggles the features in and out of the selection. Any other
                 // combination of modifiers, including Control with Shift, replaces the selection.
@@ -67,7 +66,7 @@ namespace ObneNex.Tools
 
         public override void OnFeaturesDoubleClick(
             System.Collections.Generic.List<ILayerFeature> features,
-            GeoAPI.Geometries.Coordinate clickPoint,
+            Coordinate clickPoint,
             System.Windows.Forms.MouseButtons button, FeatureClickSource source) {
             if (button == MouseButtons.Left) {
                 // A left double click opens the attribute form for all the clicked features.

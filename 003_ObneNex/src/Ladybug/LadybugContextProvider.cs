@@ -24,7 +24,7 @@ namespace ObneNex.Ladybug
 
             if (_ladybugContext == IntPtr.Zero)
             {
-                var err = Core.Utils.LadyBug.Ladybug.CreateContext(ref _ladybugContext);
+                var err = Core.Utils.LadyBug.Ladybug.CreateContext(out _ladybugContext);
                 if (err != LadybugError.LADYBUG_OK)
                 {
                     throw new InvalidOperationException("Could not create ladybug context");

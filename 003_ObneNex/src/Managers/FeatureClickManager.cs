@@ -46,22 +46,22 @@ namespace ObneNex.Managers
 
         private void OnMapDoubleClick(object sender, MouseEventArgs e)
         {
-            ProcessMouseClick(FeatureClickSource.DataPlayerMetekView, e, QueryMapLayers, InvokeDoubleClickEventForTool);
+            ProcessMouseClick(FeatureClickSource.Map, e, QueryMapLayers, InvokeDoubleClickEventForTool);
         }
 
         private void OnMapClicked(object sender, MouseEventArgs e)
         {
-            ProcessMouseClick(FeatureClickSource.DataPlayerMetekView, e, QueryMapLayers, InvokeClickEventForTool);
+            ProcessMouseClick(FeatureClickSource.Map, e, QueryMapLayers, InvokeClickEventForTool);
         }
 
         private void OnSphereControlMouseDoubleClick(object sender, MouseEventArgs e)
         {
-            ProcessMouseClick(FeatureClickSource.OpenGl, e, GetFeaturesUnderSpherePoint, InvokeDoubleClickEventForTool);
+            ProcessMouseClick(FeatureClickSource.Sphere, e, GetFeaturesUnderSpherePoint, InvokeDoubleClickEventForTool);
         }
 
         private void OnSphereControlMouseClick(object sender, MouseEventArgs e)
         {
-            ProcessMouseClick(FeatureClickSource.OpenGl, e, GetFeaturesUnderSpherePoint, InvokeClickEventForTool);
+            ProcessMouseClick(FeatureClickSource.Sphere, e, GetFeaturesUnderSpherePoint, InvokeClickEventForTool);
         }
 
         private List<ILayerFeature> QueryMapLayers(Point location, List<ILayer> layers, out Coordinate coordinate)

@@ -26,7 +26,7 @@ namespace ObneNex.Properties {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ObneNex.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::Core.Utils.UserControls.PlaceholderResourceManager(typeof(Resources));
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,5 +1,4 @@
 using Core.Layers.Interfaces;
-using Core.Layers.Types.PointCloud;
 using Core.Visualizers.OrthoProjection.events;
 using GeoAPI.Geometries;
 using Telviren.Vision.RoadlineDetection;
@@ -102,7 +101,7 @@ namespace Core.Visualizers.OrthoProjection.extensions
 
                 DefaultLayerSettings s = new DefaultLayerSettings(attribCl, new Dictionary<string, string>());
                 s.Options.Add("name", ROAD_LINES_LAYER);
-                var layer = Core.Layers.DataProviders.LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.SharpFileProvider, "", s);
+                var layer = Core.Layers.DataProviders.LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.SKETCH, "", s);
                 // The state must be set before the layer is added, because
                 // LayerManager_LayerAddedEvent only reacts while in LAYER_CREATED.
                 _state = State.LAYER_CREATED;

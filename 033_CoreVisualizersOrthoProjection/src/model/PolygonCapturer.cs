@@ -1,6 +1,7 @@
 using Core.Utils.Gis;
 using Core.Visualizers.OrthoProjection.interfaces;
 using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using Telviren.SDK.Data.Types;
 using Telviren.SDK.Math.Gis;
 using System.Collections.Generic;
@@ -26,12 +27,12 @@ namespace Core.Visualizers.OrthoProjection.model
             Calculations.GisPoint pnew_down = Calculations.GetLocation(pdown.Lat, pdown.Lon, heading, distanceRectangle);
 
             Coordinate[] cooords = new Coordinate[5];
-            cooords[0] = new Coordinate(pup.Lon, pup.Lat, height);
-            cooords[1] = new Coordinate(pnew_up.Lon, pnew_up.Lat, height);
+            cooords[0] = new CoordinateZ(pup.Lon, pup.Lat, height);
+            cooords[1] = new CoordinateZ(pnew_up.Lon, pnew_up.Lat, height);
 
-            cooords[2] = new Coordinate(pnew_down.Lon, pnew_down.Lat, height);
-            cooords[3] = new Coordinate(pdown.Lon, pdown.Lat, height);
-            cooords[4] = new Coordinate(cooords[0].X, cooords[0].Y, cooords[0].Z);
+            cooords[2] = new CoordinateZ(pnew_down.Lon, pnew_down.Lat, height);
+            cooords[3] = new CoordinateZ(pdown.Lon, pdown.Lat, height);
+            cooords[4] = new CoordinateZ(cooords[0].X, cooords[0].Y, cooords[0].Z);
 
             return cooords;
         }
@@ -96,14 +97,14 @@ namespace Core.Visualizers.OrthoProjection.model
             var c = new Coordinate[length];
             for (int i = 0; i != 2; i++)
             {
-                c[i] = new Coordinate(mtrx.A[i][1], mtrx.A[i][0], altfrom);
+                c[i] = new CoordinateZ(mtrx.A[i][1], mtrx.A[i][0], altfrom);
             }
             for (int i = 2; i != 4; i++)
             {
-                c[i] = new Coordinate(mtrx.A[i][1], mtrx.A[i][0], altto);
+                c[i] = new CoordinateZ(mtrx.A[i][1], mtrx.A[i][0], altto);
             }
             if (close)
-                c[4] = new Coordinate(c[0].X, c[0].Y, c[0].Z);
+                c[4] = new CoordinateZ(c[0].X, c[0].Y, c[0].Z);
             return c;
         }
 
@@ -134,9 +135,9 @@ namespace Core.Visualizers.OrthoProjection.model
 
             for (int i = 0; i != c.Length - 1; i++)
             {
-                c[i] = new Coordinate(mtrx.A[i][1], mtrx.A[i][0], alt);
+                c[i] = new CoordinateZ(mtrx.A[i][1], mtrx.A[i][0], alt);
             }
-            c[4] = new Coordinate(c[0].X, c[0].Y, c[0].Z);
+            c[4] = new CoordinateZ(c[0].X, c[0].Y, c[0].Z);
             return c;
         }
     }

@@ -55,7 +55,7 @@ namespace Core.Visualizers.MasterMind.Visualization {
 		}
 
 		IGeometry EmptyHLine() {
-			return new LineString(new Coordinate[] { new Coordinate(0, 0, 0), new Coordinate(0, 0, 0) });
+			return new LineString(new Coordinate[] { new CoordinateZ(0, 0, 0), new CoordinateZ(0, 0, 0) });
 		}
 
 		/// <summary>
@@ -64,7 +64,7 @@ namespace Core.Visualizers.MasterMind.Visualization {
 		/// </summary>
 		void Point(IEditFeature feature, Frame frame) {
 			IEditFeature editfeature = _layer.Edit(feature.Feature);
-			Coordinate c = new Coordinate(frame.Longitude, frame.Latitude, _units.ToMetric(frame.Altitude + AltitudeOffset));//Hoehe in Metern, in der Datenbasis in Feet
+			Coordinate c = new CoordinateZ(frame.Longitude, frame.Latitude, _units.ToMetric(frame.Altitude + AltitudeOffset));//Hoehe in Metern, in der Datenbasis in Feet
 			editfeature.Geometry = new Point(c);
 			editfeature.Save();
 		}
@@ -72,8 +72,8 @@ namespace Core.Visualizers.MasterMind.Visualization {
 		void HLine(IEditFeature feature, Frame frame) {
 			IEditFeature editfeature = _layer.Edit(feature.Feature);
 			Coordinate[] coords = new Coordinate[2];
-			coords[0] = new Coordinate(frame.Longitude, frame.Latitude, _units.ToMetric(frame.Altitude + AltitudeOffset));//Hoehe in Metern, in der Datenbasis in Feet
-			coords[1] = new Coordinate(frame.Longitude, frame.Latitude, _units.ToMetric(frame.Altitude + AltitudeOffset + LengthInMeter));
+			coords[0] = new CoordinateZ(frame.Longitude, frame.Latitude, _units.ToMetric(frame.Altitude + AltitudeOffset));//Hoehe in Metern, in der Datenbasis in Feet
+			coords[1] = new CoordinateZ(frame.Longitude, frame.Latitude, _units.ToMetric(frame.Altitude + AltitudeOffset + LengthInMeter));
 			editfeature.Geometry = new LineString(coords);
 			editfeature.Save();
 		}

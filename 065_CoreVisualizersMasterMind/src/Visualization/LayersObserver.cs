@@ -13,6 +13,7 @@ using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 using System.Windows.Forms;
 using Core.Utils.Interfaces;
+using LayerType = Core.Visualizers.MasterMind.Events.LayerType;
 
 namespace Core.Visualizers.MasterMind.Visualization
 {
@@ -139,7 +140,7 @@ namespace Core.Visualizers.MasterMind.Visualization
           _framesLayer = (IEditLayer)layer;
           
           using (var lrc = _mediator.LayerRendererManager.Get(layer))
-            lrc.Renderers.ToList().ForEach(lr => lr.SetOption("color-features-by", FeatureStyleAttributes.ColorFeaturesBy.BUILDINGCOLOUR));
+            lrc.Renderers.ToList().ForEach(lr => lr.SetOption("color-features-by", FeatureStyleAttributes.ColorFeaturesBy.COLOR_ARGB_FIELDS_ALL));
 
           if (NewLayerReady != null)
           {
@@ -233,7 +234,7 @@ namespace Core.Visualizers.MasterMind.Visualization
           _lsframe = LayerState.REQUESTED;
           var settingsFrame = new MasterMindLayerSettings(LayerExporter.Schema(), new Dictionary<string, string>());
           settingsFrame.Options.Add("name", FRAME_LAYER);
-          var providerFrame = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.MEMORY, "", settingsFrame);
+          var providerFrame = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.SKETCH, "", settingsFrame);
           _mediator.LayerManagerControl.Add(providerFrame);
         }
 
@@ -243,7 +244,7 @@ namespace Core.Visualizers.MasterMind.Visualization
           var colorSchema = new List<KeyValuePair<string, Type>>() { new KeyValuePair<string, Type>("COLOR", typeof(Color))};
           var settingsMarker = new MasterMindLayerSettings(colorSchema, new Dictionary<string, string>());
           settingsMarker.Options.Add("name", MARKER_LAYER);
-          var providerMarker = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.MEMORY, "", settingsMarker);
+          var providerMarker = LayerDataProviderFactory.Get(_mediator.LayerManager, LayerDataProviderFormat.SKETCH, "", settingsMarker);
           _mediator.LayerManagerControl.Add(providerMarker);
         }
       }

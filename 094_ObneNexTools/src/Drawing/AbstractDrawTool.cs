@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Core.Layers.Interfaces;
 using Core.Utils.Gis;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Gis.Projections;
 using Core.Utils.Types;
 using GeoAPI.Geometries;

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Gis.Projections;
 using Telviren.SDK.Data.Types;
 using Telviren.SDK.Math.Geometries;
@@ -47,7 +47,7 @@ namespace ObneNex.Tools.Drawing
                 // The centre sits at camera altitude minus camera height, which puts it at ground
                 // level under the camera rather than at the clicked point's altitude.
                 var point = new Point(p.Lon, p.Lat, cameraAlt - cameraHeight);
-                _arcModel = new FeatureProjectionModel(point, FeatureProjectionModel.Layout.ARC);
+                _arcModel = new FeatureProjectionModel(point, FeatureProjectionModel.Layout.LONLAT);
                 
                 _arcCenterMatrix = _arcModel.MatrixReference;
                 _arcCenterGisPoint = p;
@@ -116,7 +116,7 @@ namespace ObneNex.Tools.Drawing
                     (_arcCenterMatrix, _arcRadius, _arcAlpha, _arcOmega, 20, _arcToCenter));
 
                 //Preview the current state of building the geometry
-                CurrentEditFeature.Geometry = GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(circle);
+                CurrentEditFeature.Geometry = Core.Utils.Gis.GeoApiGeometriesProvider.NTSGeometricShapeProvider.Polygon(circle);
                 // Marks the geometry as WGS 84 longitude/latitude.
                 CurrentEditFeature.Geometry.SRID = 4326;
             }

@@ -8,7 +8,8 @@ using NetTopologySuite.Geometries;
 using GeoAPI.Geometries;
 using Telviren.SDK.Data.Types;
 using Telviren.SDK.Math.Geometries;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
+using Core.Utils.Gis;
 using Core.Utils.Gis.Projections;
 
 
@@ -101,22 +102,22 @@ namespace ObneNex.Tools.Drawing
 				// Only a line is defined
 				case GridState.LINE :
 					coordL = new Coordinate[2];
-                    coordL[0] = new Coordinate(p.Lon, p.Lat, currentAltitude - cameraElevation);
-                    coordL[1] = new Coordinate(p.Lon, p.Lat, currentAltitude - cameraElevation);
+                    coordL[0] = new CoordinateZ(p.Lon, p.Lat, currentAltitude - cameraElevation);
+                    coordL[1] = new CoordinateZ(p.Lon, p.Lat, currentAltitude - cameraElevation);
                     CurrentEditFeature.Geometry = new LineString(coordL);
                     break;
 				// Rectancgle is defined
 				case GridState.RECTANGLE :
 					// Reference model
-					_gridModel = new FeatureProjectionModel(CurrentEditFeature.Geometry, Core.Utils.Gis.Projections.FeatureProjectionModel.Layout.V2);
+					_gridModel = new FeatureProjectionModel(CurrentEditFeature.Geometry, Core.Utils.Gis.Projections.FeatureProjectionModel.Layout.LONLAT);
 					// A closed ring needs 5 coordinates with the last equal to the first; points 2
 					// and 3 start on the click and are moved by AdjustGridFeature.
 					coordL = new Coordinate[5];
 					coordL[0] = CurrentEditFeature.Geometry.Coordinates[0];
 					coordL[1] = CurrentEditFeature.Geometry.Coordinates[1];
-                    coordL[2] = new Coordinate(p.Lon, p.Lat, currentAltitude - cameraElevation);
-                    coordL[3] = new Coordinate(p.Lon, p.Lat, currentAltitude - cameraElevation);
-					coordL[4] = new Coordinate(coordL[0].X, coordL[0].Y, coordL[0].Z);
+                    coordL[2] = new CoordinateZ(p.Lon, p.Lat, currentAltitude - cameraElevation);
+                    coordL[3] = new CoordinateZ(p.Lon, p.Lat, currentAltitude - cameraElevation);
+					coordL[4] = new CoordinateZ(coordL[0].X, coordL[0].Y, coordL[0].Z);
                     ring = new LinearRing(coordL);
                     CurrentEditFeature.Geometry = new Polygon(ring);
 
@@ -215,7 +216,7 @@ namespace ObneNex.Tools.Drawing
 					return;
 				}
 
-            GisPoint p = new GisPoint(point);
+            GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
 			AdjustGridFeature(p);
 		}
 
@@ -224,7 +225,7 @@ namespace ObneNex.Tools.Drawing
             base.OnMapMouseDown(point, e);
             if (point == null)
                 return;
-            GisPoint p = new GisPoint(point);
+            GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
             ExtendGridFeature(p);
         }
 

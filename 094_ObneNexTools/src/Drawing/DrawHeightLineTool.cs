@@ -4,7 +4,7 @@ using Core.Layers.GeometryEditing;
 using ObneNex.Interfaces;
 using NetTopologySuite.Geometries;
 using GeoAPI.Geometries;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Types;
 using Core.Views.Interfaces;
 
@@ -105,8 +105,8 @@ namespace ObneNex.Tools.Drawing
             if (CurrentEditFeature.Geometry == null)
             {
                 Coordinate[] coordi = new Coordinate[2];
-                coordi[0] = new Coordinate(p.Lon, p.Lat, currentAltitude - cameraElevation);
-                coordi[1] = new Coordinate(p.Lon, p.Lat, currentAltitude - cameraElevation);
+                coordi[0] = new CoordinateZ(p.Lon, p.Lat, currentAltitude - cameraElevation);
+                coordi[1] = new CoordinateZ(p.Lon, p.Lat, currentAltitude - cameraElevation);
 
                 CurrentEditFeature.Geometry = new LineString(coordi);
                 _currentHeight = 0; 
@@ -119,7 +119,7 @@ namespace ObneNex.Tools.Drawing
                 // Add a new point
                 Coordinate c = coord[coord.Count - 1];
                 
-                coord.Add(new Coordinate(c.X, c.Y, c.Z));
+                coord.Add(new CoordinateZ(c.X, c.Y, c.Z));
 
                 CurrentEditFeature.Geometry = new LineString(coord.ToArray());
 

@@ -4,7 +4,7 @@ using Core.Layers.GeometryEditing;
 using ObneNex.Interfaces;
 using NetTopologySuite.Geometries;
 using GeoAPI.Geometries;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 
 namespace ObneNex.Tools.Drawing
 {
@@ -38,8 +38,8 @@ namespace ObneNex.Tools.Drawing
 			if(CurrentEditFeature.Geometry == null || CurrentEditFeature.Geometry.Coordinates.Count() != 2)
 			{
                 Coordinate[] coord = new Coordinate[2];
-                coord[0] = new Coordinate(point.X, point.Y, point.Z);
-				coord[1] = new Coordinate(point.X, point.Y, point.Z);
+                coord[0] = new CoordinateZ(point.X, point.Y, point.Z);
+				coord[1] = new CoordinateZ(point.X, point.Y, point.Z);
 				CurrentEditFeature.Geometry = new LineString(coord);
 			}
 			// If there was already a geometry on this feature, finalize as soon as user clicks

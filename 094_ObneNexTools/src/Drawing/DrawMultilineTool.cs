@@ -4,7 +4,7 @@ using Core.Layers.GeometryEditing;
 using ObneNex.Interfaces;
 using NetTopologySuite.Geometries;
 using GeoAPI.Geometries;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using System.Collections.Generic;
 
 namespace ObneNex.Tools.Drawing
@@ -45,7 +45,7 @@ namespace ObneNex.Tools.Drawing
 			if (point == null || CurrentEditFeature == null || CurrentEditFeature.Geometry == null)
 				return;
 
-            GisPoint p = new GisPoint(point);
+            GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
             Coordinate[] coordi = CurrentEditFeature.Geometry.Coordinates;
             UpdateCoordinate(p.Lat, p.Lon, p.Alt, coordi.Length - 1);
             SelectedEditLayer.Invalidate();
@@ -92,7 +92,7 @@ namespace ObneNex.Tools.Drawing
             base.OnMapMouseDown(point, e);
             if (point == null)
                 return;
-            GisPoint p = new GisPoint(point.Coordinate);
+            GisPoint p = new GisPoint { Lon = point.Coordinate.X, Lat = point.Coordinate.Y, Alt = point.Coordinate.Z };
             if (p == null)
                 return;
 
@@ -118,8 +118,8 @@ namespace ObneNex.Tools.Drawing
                 // The first click makes two equal points: the first is fixed and the second
                 // follows the mouse.
                 Coordinate[] coordi = new Coordinate[2];
-                coordi[0] = new Coordinate(p.Lon, p.Lat, p.Alt);
-                coordi[1] = new Coordinate(p.Lon, p.Lat, p.Alt);
+                coordi[0] = new CoordinateZ(p.Lon, p.Lat, p.Alt);
+                coordi[1] = new CoordinateZ(p.Lon, p.Lat, p.Alt);
                 CurrentEditFeature.Geometry = new LineString(coordi);
                 return;
             }
@@ -128,7 +128,7 @@ namespace ObneNex.Tools.Drawing
                 var list = new List<Coordinate>(CurrentEditFeature.Geometry.Coordinates);
 
                 // Add a new point
-                list.Add(new Coordinate(p.Lon, p.Lat, p.Alt));
+                list.Add(new CoordinateZ(p.Lon, p.Lat, p.Alt));
 
                 CurrentEditFeature.Geometry = new LineString(list.ToArray());
             }

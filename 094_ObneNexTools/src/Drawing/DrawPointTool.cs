@@ -3,7 +3,7 @@ using Core.Layers.GeometryEditing;
 using ObneNex.Interfaces;
 using NetTopologySuite.Geometries;
 using GeoAPI.Geometries;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 
 
 namespace ObneNex.Tools.Drawing

@@ -3,14 +3,11 @@ using Core.Layers.Interfaces;
 using Core.Layers.Types;
 using NetTopologySuite.Geometries;
 using GeoAPI.Geometries;
-using Core.Layers.Utilities;
 using Telviren.SDK;
 using Telviren.SDK.Data.Types;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Gis.Projections;
 using ObneNex.Interfaces;
-using ObneNex.Plugins.Lines;
-using ObneNex.Plugins.Lines.Measurement;
 using ObneNex.Tools.Drawing;
 
 namespace ObneNex.Tools.Drawing
@@ -71,7 +68,7 @@ namespace ObneNex.Tools.Drawing
 
             switch (e.Button) {
                 case System.Windows.Forms.MouseButtons.Left:
-                    ExtendPolygonFeature(new GisPoint(point));
+                    ExtendPolygonFeature(new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z });
                     break;
                 case System.Windows.Forms.MouseButtons.Middle:
                     Cancel();
@@ -90,7 +87,7 @@ namespace ObneNex.Tools.Drawing
                 return;
             }
 
-            GisPoint p = new GisPoint(point);
+            GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
             // A newly constructed GisPoint is never null, so this check never returns here.
             if (p == null) {
                 return;
@@ -153,10 +150,10 @@ namespace ObneNex.Tools.Drawing
             if (CurrentEditFeature.Geometry == null)
             {
                 var cord = new Coordinate[2];
-                cord[0] = new Coordinate(p.Lon, p.Lat, p.Alt);
+                cord[0] = new CoordinateZ(p.Lon, p.Lat, p.Alt);
                 // The second point starts on top of the first so the mouse-move handler has a
                 // vertex to drag.
-                cord[1] = new Coordinate(p.Lon, p.Lat, p.Alt); //Letzter Punkt wird dem Mauszeiger nachgeführt
+                cord[1] = new CoordinateZ(p.Lon, p.Lat, p.Alt); //Letzter Punkt wird dem Mauszeiger nachgeführt
                 CurrentEditFeature.Geometry = new LineString(cord);
                 return;
             }
@@ -165,9 +162,9 @@ namespace ObneNex.Tools.Drawing
                 var cord = new Coordinate[4];
                 cord[0] = CurrentEditFeature.Geometry.Coordinates[0];
                 cord[1] = CurrentEditFeature.Geometry.Coordinates[1];
-                cord[2] = new Coordinate(p.Lon, p.Lat, p.Alt); //Letzter Punkt wird dem Mauszeiger nachgeführt
+                cord[2] = new CoordinateZ(p.Lon, p.Lat, p.Alt); //Letzter Punkt wird dem Mauszeiger nachgeführt
                 // A copy of the first point closes the ring, which LinearRing requires.
-                cord[3] = new Coordinate(cord[0].X, cord[0].Y, cord[0].Z);
+                cord[3] = new CoordinateZ(cord[0].X, cord[0].Y, cord[0].Z);
                
                 var linearRing = new LinearRing(cord);
                 var polygon = new Polygon(linearRing);
@@ -187,8 +184,8 @@ namespace ObneNex.Tools.Drawing
                 {
                     cord[i] = oldPolygon.Coordinates[i];
                 }
-                cord[cord.Length - 2] = new Coordinate(p.Lon, p.Lat, p.Alt); //Letzter Punkt wird dem Mauszeiger nachgeführt
-                cord[cord.Length - 1] = new Coordinate(cord[0].X, cord[0].Y, cord[0].Z);
+                cord[cord.Length - 2] = new CoordinateZ(p.Lon, p.Lat, p.Alt); //Letzter Punkt wird dem Mauszeiger nachgeführt
+                cord[cord.Length - 1] = new CoordinateZ(cord[0].X, cord[0].Y, cord[0].Z);
 
                 var linearRing = new LinearRing(cord);
                 var polygon = new Polygon(linearRing);

@@ -1,12 +1,12 @@
 using Core.Layers.GeometryEditing;
 using Core.Layers.Interfaces;
-using Core.Layers.Utilities;
 using Core.Utils;
 using GeoAPI.Geometries;
 using Telviren.SDK;
 using Telviren.SDK.Data;
 using Telviren.SDK.Data.Types;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
+using Core.Utils.Gis;
 using Core.Utils.Gis.Projections;
 using NetTopologySuite.Geometries;
 using System;
@@ -70,8 +70,8 @@ namespace ObneNex.Tools.Drawing
                     var cord = new Coordinate[2];
                     // Every vertex uses the same altitude, taken from the current position minus
                     // the camera height, so the rectangle is flat.
-                    cord[0] = new Coordinate(p.Lon, p.Lat, yaw - height);
-                    cord[1] = new Coordinate(p.Lon, p.Lat, yaw - height);
+                    cord[0] = new CoordinateZ(p.Lon, p.Lat, yaw - height);
+                    cord[1] = new CoordinateZ(p.Lon, p.Lat, yaw - height);
 
                     CurrentEditFeature.Geometry = new LineString(cord);
                     break;
@@ -80,16 +80,16 @@ namespace ObneNex.Tools.Drawing
                 {
                     // The projection model is built from the two-point base edge before the
                     // geometry is replaced. The local frame therefore depends only on that edge.
-                    _rectangleModel = new FeatureProjectionModel((Geometry)CurrentEditFeature.Geometry, FeatureProjectionModel.Layout.MAPPATH);
+                    _rectangleModel = new FeatureProjectionModel((Geometry)CurrentEditFeature.Geometry, FeatureProjectionModel.Layout.LONLAT);
 
                     var cord = new Coordinate[5];
                     cord[0] = CurrentEditFeature.Geometry.Coordinates[0];
                     cord[1] = CurrentEditFeature.Geometry.Coordinates[1];
-                    cord[2] = new Coordinate(p.Lon, p.Lat, yaw - height);
+                    cord[2] = new CoordinateZ(p.Lon, p.Lat, yaw - height);
                     // Points 2 and 3 start at the cursor. They are repositioned on each mouse move
                     // by AdjustRectangleFeature.
-                    cord[3] = new Coordinate(p.Lon, p.Lat, yaw - height);
-                    cord[4] = new Coordinate(cord[0].X, cord[0].Y, cord[0].Z);
+                    cord[3] = new CoordinateZ(p.Lon, p.Lat, yaw - height);
+                    cord[4] = new CoordinateZ(cord[0].X, cord[0].Y, cord[0].Z);
 
                     var _linearRing = new LinearRing(cord);
                     CurrentEditFeature.Geometry = new Polygon(_linearRing);
@@ -174,13 +174,13 @@ namespace ObneNex.Tools.Drawing
                 return;
             }
 
-            GisPoint p = new GisPoint(point);
+            GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
             AdjustRectangleFeature(p);
         }
 
         public override void OnMapMouseDown(IPoint point, System.Windows.Forms.MouseEventArgs e) {
             // Position
-            GisPoint p = new GisPoint(point);
+            GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
             if (p == null) {
                 return;
             }

@@ -1,5 +1,4 @@
 using ObneNex.Interfaces;
-using ObneNex.Plugins.Lines.Measurement;
 using ObneNex.Tools.Drawing;
 using Core.Layers.GeometryEditing;
 using Core.Layers.Interfaces;
@@ -8,7 +7,7 @@ using GeoAPI.Geometries;
 using Telviren.SDK;
 using Telviren.SDK.Data;
 using Telviren.SDK.Data.Types;
-using Core.Utils.Gis.Calculations;
+using static Core.Utils.Gis.Calculations;
 using Core.Utils.Gis.Projections;
 using NetTopologySuite.Geometries;
 
@@ -41,7 +40,7 @@ namespace ObneNex.Tools.Measurement
         /// </summary>
         public MeasurementMode MeasurementMode
         {
-            get { return MeasurementMode.HEIGHT; }
+            get { return MeasurementMode.HeightLine; }
         }
         #endregion
     }
@@ -65,7 +64,7 @@ namespace ObneNex.Tools.Measurement
         #region IMeasurementTool
         public MeasurementMode MeasurementMode
         {
-            get { return MeasurementMode.LINE; }
+            get { return MeasurementMode.Line; }
         }
         #endregion  
     }
@@ -83,7 +82,7 @@ namespace ObneNex.Tools.Measurement
 
         #region IMeasurementTool
         public MeasurementMode MeasurementMode {
-            get { return MeasurementMode.MULTILINE; }
+            get { return MeasurementMode.Multiline; }
         }
         #endregion
     }
@@ -108,7 +107,7 @@ namespace ObneNex.Tools.Measurement
 
         public MeasurementMode MeasurementMode
         {
-            get { return MeasurementMode.POLYGON; }
+            get { return MeasurementMode.Polygon; }
         }
         #endregion
     }

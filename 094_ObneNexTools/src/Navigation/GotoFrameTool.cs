@@ -24,10 +24,10 @@ namespace ObneNex.Tools.Navigation
         public override bool ReceivesFeatureClicksForLayer(Core.Layers.Interfaces.ILayer layer, FeatureClickSource source) {
             // Only clicks made on the map count; clicks on travel paths in the sphere view are
             // ignored.
-            return (layer is TravelPath) && source == FeatureClickSource.MAP;
+            return (layer is TravelPath) && source == FeatureClickSource.Map;
         }
 
-        public override void OnFeaturesClick(List<ILayerFeature> features, GeoAPI.Geometries.Coordinate clickPoint, System.Windows.Forms.MouseButtons button, FeatureClickSource source) {
+        public override void OnFeaturesClick(List<ILayerFeature> features, Coordinate clickPoint, System.Windows.Forms.MouseButtons button, FeatureClickSource source) {
             // Only the first clicked feature is used. Its GUID attribute must exist and hold a
             // Guid, otherwise the cast throws.
             var frameGuid = (Guid)features[0].Feature.Attributes["GUID"];

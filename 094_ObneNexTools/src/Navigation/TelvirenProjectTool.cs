@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Core.Layers.Interfaces;
 using Core.Layers.Types;
-using Core.Utils.Logging;
 using GeoAPI.Geometries;
 using ObneNex.Interfaces;
 using ObneNex.Interfaces.Tools;
@@ -27,7 +26,7 @@ namespace ObneNex.Tools.Navigation
             return layer.Name.Equals("TelvirenProject", StringComparison.OrdinalIgnoreCase);
         }
 
-        public override void OnFeaturesClick(List<ILayerFeature> features, GeoAPI.Geometries.Coordinate clickPoint, MouseButtons button,FeatureClickSource source) {
+        public override void OnFeaturesClick(List<ILayerFeature> features, Coordinate clickPoint, MouseButtons button,FeatureClickSource source) {
             // Without subscribers the click is dropped and no event arguments are built.
             if (TelvirenProjectFeatureClick != null) {
                 var args = new TelvirenProjectFeatureClickEventArgs(features, clickPoint);

@@ -1,6 +1,7 @@
 using Core.Layers.Interfaces;
 using Core.Maps.SMap;
 using Telviren.SDK.Data.Types;
+using Core.Utils.Types;
 using ObneNex.Properties;
 using SharpMap;
 using SharpMap.Data;

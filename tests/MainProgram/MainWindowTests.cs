@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Core.Layers.Interfaces;
+using Core.Layers.Types;
+using Core.Maps.SMap;
+using NetTopologySuite.Geometries;
+using ObneNex.Interfaces;
+using Xunit;
+
+namespace Tests.MainProgram
+{
+    [Collection("ObneNex"), Trait("Program", "ObneNex")]
+    public class MainWindowTests
+    {
+        private static RunningProgram OpenRecording(out string recording)
+        {
+            recording = PlayerTests.WriteRecording();
+            var program = new RunningProgram();
+            bool ready = false;
+            program.Controller.StorageHasFinishedInitialization += (s, e) => ready = true;
+            string file = recording;
+            RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(file));
+            Assert.True(RunningProgram.WaitFor(() => ready), "the recording was not loaded");
+            return program;
+        }
+
+        private static ToolStripMenuItem Menu(Form form, params string[] path)
+        {
+            ToolStripItemCollection items = form.Controls.OfType<MenuStrip>().Single().Items;
+            ToolStripMenuItem item = null;
+            foreach (string text in path)
+            {
+                item = items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
+                items = item.DropDownItems;
+            }
+            return item;
+        }
+
+        [Fact]
+        public void OpenedRecordingIsListedUnderRecentFiles()
+        {
+            string recording;
+            using (var program = OpenRecording(out recording))
+            {
+                var recent = Menu(program.Form, "File", "Recent Files");
+                Assert.Equal(recording, recent.DropDownItems[0].Text);
+            }
+        }
+
+        [Fact]
+        public void PointToolPutsAClickOnTheMapIntoTheAnnotationLayerAndDeleteTakesItOut()
+        {
+            string recording;
+            using (var program = OpenRecording(out recording))
+            {
+                var controller = program.Controller;
+                var annotation = (IEditLayer)controller.LayerManager.CopyLayers().OfType<AnnotationLayer>().Single();
+                int before = annotation.FeatureCollection.Features.Count;
+                controller.LayerManager.Select(annotation);
+                controller.ToolsManager.ActiveTool = controller.ToolsManager.FindTool("Draw point");
+
+                // A click on the map at 6.0005 E, 52.001 N, given in the map's spherical mercator.
+                double x = 6.0005 * 20037508.34 / 180;
+                double y = Math.Log(Math.Tan((90 + 52.001) * Math.PI / 360)) / (Math.PI / 180) * 20037508.34 / 180;
+                ((SharpMapControl)controller.Map).MapMouseDown(new Coordinate(x, y), new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+
+                var added = annotation.FeatureCollection.Features.Skip(before).Single();
+                Assert.Equal(6.0005, added.Geometry.Coordinate.X, 4);
+                Assert.Equal(52.001, added.Geometry.Coordinate.Y, 4);
+
+                controller.Mediator.SelectionManager.SetSelection(annotation, new[] { added });
+                RunningProgram.AnswerMessageBoxes(controller.DeleteSelectedFeatures, DialogResult.OK);
+                Assert.Equal(before, annotation.FeatureCollection.Features.Count);
+            }
+        }
+
+        [Fact]
+        public void LicenceInformationOpensTheLicenceFormWithNoModulesListed()
+        {
+            using (var program = new RunningProgram())
+            {
+                var shown = RunningProgram.AnswerMessageBoxes(() => Menu(program.Form, "Help", "License information").PerformClick());
+                Assert.Equal(new[] { "License: " }, shown);
+            }
+        }
+
+        [Fact]
+        public void UpdateCheckDownloadsNothingAndReportsNoUpdate()
+        {
+            using (var program = new RunningProgram())
+            {
+                var shown = RunningProgram.AnswerMessageBoxes(() =>
+                {
+                    Menu(program.Form, "Help", "Check for updates").PerformClick();
+                    RunningProgram.WaitFor(() => !System.Windows.Forms.Application.OpenForms.OfType<BaseApplication.CheckingForUpdateForm>().Any(), 5000);
+                    RunningProgram.Pump();
+                });
+                Assert.Contains("No update available: No update available", shown);
+                Assert.False(Telviren.AutoUpdater.AutoUpdater.UpdateIsAvailable);
+            }
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Core.Layers.Types;
+using Core.Models.Types;
+using Core.Utils.Types;
+using ProtoBuf;
+using Telviren.SDK.Data.FileFormat;
+using Xunit;
+
+namespace Tests.MainProgram
+{
+    [Collection("ObneNex"), Trait("Program", "ObneNex")]
+    public class PlayerTests
+    {
+        private static readonly DateTime T0 = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+
+        /// <summary>
+        /// A protobuf recording (cam1.dat) of three frames of one camera along a short track, with its setup.
+        /// </summary>
+        internal static string WriteRecording()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, "cam1.dat");
+            byte[] jpeg;
+            using (var picture = new System.Drawing.Bitmap(16, 16))
+            using (var bytes = new MemoryStream())
+            {
+                picture.Save(bytes, System.Drawing.Imaging.ImageFormat.Jpeg);
+                jpeg = bytes.ToArray();
+            }
+            using (var stream = File.Create(file))
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Serializer.SerializeWithLengthPrefix(stream, new Message
+                    {
+                        SourceId = "camera",
+                        UtcTime = new UtcTimeCoordinate { Ticks = T0.AddSeconds(i).Ticks },
+                        Position = new GeographicCoordinate { Latitude = 52.0 + 0.001 * i, Longitude = 6.0 },
+                        Videos = new List<Video> { new Video { Data = jpeg, VideoCodec = new VideoCodec { Codec = CodecID.MJPEG } } }
+                    }, PrefixStyle.Fixed32);
+                }
+            }
+            // The program takes a .dat as a recording when the index beside it is named .IDX.
+            File.WriteAllBytes(Path.ChangeExtension(file, ".IDX"), new byte[0]);
+            CameraServerConfiguration.Save(new CameraServerConfiguration(), dir, "setup.hsf");
+            return file;
+        }
+
+        [Fact]
+        public void OpenedRecordingShowsItsTravelPathAndStepsThroughItsFrames()
+        {
+            string recording = WriteRecording();
+            using (var program = new RunningProgram())
+            {
+                var controller = program.Controller;
+                bool ready = false;
+                controller.StorageHasFinishedInitialization += (s, e) => ready = true;
+
+                bool opened = false;
+                var messages = RunningProgram.AnswerMessageBoxes(() => opened = controller.OpenFile(recording));
+                Assert.True(opened, string.Join("; ", messages));
+                Assert.True(RunningProgram.WaitFor(() => ready), "the recording was not loaded");
+
+                var travelPath = controller.LayerManager.CopyLayers().OfType<TravelPath>().Single();
+                Assert.Equal(3, travelPath.FeatureCollection.Features.Count);
+                Assert.Equal(recording, controller.CurrentFile);
+
+                // Go to frame, step back and forward, as the player's buttons do.
+                controller.GotoFrame(2);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "no frame 2");
+                controller.display_StepBackEvent();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "no step back");
+                controller.display_StepForwardEvent();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "no step forward");
+
+                // Play runs to the end of the recording.
+                controller.GotoFrame(0);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0));
+                controller.display_PlayEvent();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "playing did not reach the end");
+            }
+        }
+    }
+}

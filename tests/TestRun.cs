@@ -1,0 +1,30 @@
+using System;
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>
+    /// The attribute the C# compiler looks for to run a method when the module loads; .NET
+    /// Framework 4.8 does not declare it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
+namespace Tests
+{
+    /// <summary>
+    /// Sends console output to nowhere once the runner exits: Mono has closed standard output by
+    /// then, and several layers write to the console from their finalizers.
+    /// </summary>
+    internal static class TestRun
+    {
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+                Console.SetOut(System.IO.TextWriter.Null);
+        }
+    }
+}
