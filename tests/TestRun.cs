@@ -15,8 +15,9 @@ namespace System.Runtime.CompilerServices
 namespace Tests
 {
     /// <summary>
-    /// Sends console output to nowhere once the runner exits: Mono has closed standard output by
-    /// then, and several layers write to the console from their finalizers.
+    /// Sends console output to nowhere once the runner exits or unloads the tests' application
+    /// domain: Mono has closed standard output by then, and several layers write to the console
+    /// from their finalizers (an exception there stops the domain's finalization).
     /// </summary>
     internal static class TestRun
     {
@@ -24,6 +25,8 @@ namespace Tests
         internal static void Init()
         {
             AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+                Console.SetOut(System.IO.TextWriter.Null);
+            AppDomain.CurrentDomain.DomainUnload += (s, e) =>
                 Console.SetOut(System.IO.TextWriter.Null);
         }
     }

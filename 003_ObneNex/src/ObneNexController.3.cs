@@ -738,11 +738,12 @@ namespace ObneNex
             // are returned.
             bool isNeg = input.Substring(0, 1) == "-";
             bool isNegMax = input.Count(f => f == '-') == 3;
-            if (int.TryParse(isNeg ? splitText[1] : splitText[0], out min) &&
-                int.TryParse(splitText[splitText.Length - 1], out max))
+            int typedMin, typedMax;
+            if (int.TryParse(isNeg ? splitText[1] : splitText[0], out typedMin) &&
+                int.TryParse(splitText[splitText.Length - 1], out typedMax))
             {
-                min = isNeg ? -min : min;
-                max = isNegMax ? -max : max;
+                min = isNeg ? -typedMin : typedMin;
+                max = isNegMax ? -typedMax : typedMax;
             }
             return new Tuple<int, int>(min, max);
         }

@@ -597,8 +597,9 @@ namespace ObneNex
 
         /// <summary>
         /// A button is enabled only if the selected layer is an IEditLayer that accepts new
-        /// features and the view renders in Single mode. If the view does not support render modes,
-        /// every item is disabled.
+        /// features and the view renders the sphere, the one mode that draws the layers and turns a
+        /// click into a direction. If the view does not support render modes, every item is
+        /// disabled.
         /// </summary>
         private void UpdateToolStripEnabledState()
         {
@@ -616,7 +617,7 @@ namespace ObneNex
             ISupportRenderModes display;
             if ((display = this.Display?.View as ISupportRenderModes) != null)
             {
-                canRenderSelection = display.GetCurrentRenderMode() == RenderMode.SINGLE_CAM;
+                canRenderSelection = display.GetCurrentRenderMode() == RenderMode.SPHERIC;
             }
 
             bool makeEnabled = hasEditableSelectedLayer && canRenderSelection;

@@ -86,7 +86,16 @@ namespace Core.Layers.DataProviders.Controls
                 return;
             }
             SelectedTarget = new TargetSelection { Target = target, Layer = layer };
-            LayerIOSettings = new LayerDataIOSettings(new Dictionary<string, string> { { Constants.ConnectionString, _source.Text.Trim() } });
+            var options = new Dictionary<string, string> { { Constants.ConnectionString, _source.Text.Trim() } };
+            // A shapefile is read through FDO's SHP provider, as one feature class named after
+            // the file.
+            if (Core.Layers.Utils.LayerFormatResolver.Resolve(options[Constants.ConnectionString]) == LayerDataProviderFormat.SHP)
+            {
+                options[Constants.PROVIDER] = "OSGeo.SHP";
+                options[Constants.SCHEMA] = "Default";
+                options[Constants.FEATURE_CLASS_NAME] = System.IO.Path.GetFileNameWithoutExtension(options[Constants.ConnectionString]);
+            }
+            LayerIOSettings = new LayerDataIOSettings(options);
             DialogResult = DialogResult.OK;
         }
     }

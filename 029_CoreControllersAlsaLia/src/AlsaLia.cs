@@ -1421,8 +1421,18 @@ namespace Core.Controllers.AlsaLia
             _storageClient.AddRecording(Path.GetDirectoryName(file));
         }
 
+        /// <summary>
+        /// Plays the recordings in the folders of <paramref name="path"/> as one, with the reader
+        /// of such recordings; the first one's index is the current file.
+        /// </summary>
         public void OpenDirectory(string path)
         {
+            string first = Directory.GetDirectories(path).Select(d => Path.Combine(d, "index.hrs")).FirstOrDefault(File.Exists);
+            if (first == null)
+                return;
+            ReconfigureStorage(false);
+            CurrentFile = first;
+            OnFileOpened(first);
             _storageClient.OpenDirectory(path);
         }
 

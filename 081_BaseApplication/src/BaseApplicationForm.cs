@@ -181,9 +181,7 @@ namespace BaseApplication
             // The tool bar manager is created after the map and video panes exist.
             _toolBarManager = new ToolBarManager(this, this);
             skipOnErrorToolStripMenuItem.Checked = _controller.SkipOnError;
-            // The check-state handler is attached only after the initial value has been set, so
-            // the assignment above does not trigger it.
-            skipOnErrorToolStripMenuItem.CheckStateChanged += viewLockToolStripMenuItem_CheckStateChanged;
+            toolStripMenuItem4.CheckStateChanged += viewLockToolStripMenuItem_CheckStateChanged;
         }
 
         #region Public events
@@ -1207,16 +1205,15 @@ namespace BaseApplication
         }
 
         /// <summary>
-        /// This handler is attached to the skip-on-error item's CheckStateChanged. It passes that
-        /// item's state as the "view_lock" render parameter, and only for views that support render
-        /// modes.
+        /// Passes the View lock item's state as the "view_lock" render parameter, only for views
+        /// that support render modes.
         /// </summary>
         private void viewLockToolStripMenuItem_CheckStateChanged(object sender, EventArgs e)
         {
             if (BaseController.Display.View is ISupportRenderModes)
             {
                 ISupportRenderModes view = BaseController.Display.View as ISupportRenderModes;
-                view.SetRenderParameters("view_lock", skipOnErrorToolStripMenuItem.CheckState == CheckState.Checked);
+                view.SetRenderParameters("view_lock", toolStripMenuItem4.CheckState == CheckState.Checked);
             }
         }
 

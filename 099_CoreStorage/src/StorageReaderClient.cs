@@ -189,13 +189,17 @@ namespace Core.Storage
             // check if the directory has the required files before opening it
             string[] recordings = Directory.GetDirectories(directory, "*", SearchOption.TopDirectoryOnly);
             bool opened = false;
+            bool added = false;
             _reader.SendStorageReady = false;
             for (int i = 0; i < recordings.Length; i++)
             {
-                if (File.Exists(Path.Combine(recordings[i], "Index.hrs")))
+                if (File.Exists(Path.Combine(recordings[i], "index.hrs")))
                 {
                     if (opened)
+                    {
                         _reader.AddRecording(recordings[i]);
+                        added = true;
+                    }
                     else
                     {
                         _reader.StartPlayer(recordings[i]);
@@ -204,7 +208,9 @@ namespace Core.Storage
                 }
             }
             _reader.SendStorageReady = true;
-            if (opened)
+            // An added recording has waited for the first one to load; a single one is reported
+            // ready by the reader once it has loaded.
+            if (added)
                 HandleHasFinishedInitialization();
             return opened;
         }

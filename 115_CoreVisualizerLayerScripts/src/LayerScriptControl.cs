@@ -63,8 +63,10 @@ namespace Core.Visualizer.LayerScripts
             if (this._mediator != null)
             {
                 // Assigning a new data source resets the selection, which rebuilds the layer rows
-                // and settings on every layer add or remove.
-                this.comboBoxScript.DataSource = _layerScriptManager.ScriptFactories.ToList();
+                // and settings on every layer add or remove. An array binds Name on its element
+                // type, the interface; Mono binds a list on the type of its first item, which the
+                // other factories do not have.
+                this.comboBoxScript.DataSource = _layerScriptManager.ScriptFactories.ToArray();
                 this.comboBoxScript.DisplayMember = "Name";
                 this.comboBoxScript.Invalidate();
             }

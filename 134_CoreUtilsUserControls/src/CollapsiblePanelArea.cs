@@ -16,11 +16,19 @@ namespace Core.Utils.UserControls
         /// <summary>Adds the item below the items added before.</summary>
         public void AddItem(Control item)
         {
-            item.Dock = DockStyle.Top;
             Controls.Add(item);
+        }
+
+        /// <summary>
+        /// Every control added, also by a derived panel's designer code, goes below the others.
+        /// </summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            e.Control.Dock = DockStyle.Top;
             // Docking runs from the last control to the first, so the new item goes to the front
             // of the list to be placed below the others.
-            item.BringToFront();
+            e.Control.BringToFront();
         }
     }
 }

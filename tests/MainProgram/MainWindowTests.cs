@@ -14,7 +14,7 @@ namespace Tests.MainProgram
     [Collection("ObneNex"), Trait("Program", "ObneNex")]
     public class MainWindowTests
     {
-        private static RunningProgram OpenRecording(out string recording)
+        internal static RunningProgram OpenRecording(out string recording)
         {
             recording = PlayerTests.WriteRecording();
             var program = new RunningProgram();
@@ -26,7 +26,7 @@ namespace Tests.MainProgram
             return program;
         }
 
-        private static ToolStripMenuItem Menu(Form form, params string[] path)
+        internal static ToolStripMenuItem Menu(Form form, params string[] path)
         {
             ToolStripItemCollection items = form.Controls.OfType<MenuStrip>().Single().Items;
             ToolStripMenuItem item = null;

@@ -17,9 +17,10 @@ namespace Tests.MainProgram
         private static readonly DateTime T0 = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Utc);
 
         /// <summary>
-        /// A protobuf recording (cam1.dat) of three frames of one camera along a short track, with its setup.
+        /// A protobuf recording (cam1.dat) of three frames of one camera along a short track, with its
+        /// setup (empty unless given); the frame <paramref name="withoutVideoAt"/> has no image.
         /// </summary>
-        internal static string WriteRecording()
+        internal static string WriteRecording(int withoutVideoAt = -1, CameraServerConfiguration setup = null)
         {
             var dir = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -40,13 +41,13 @@ namespace Tests.MainProgram
                         SourceId = "camera",
                         UtcTime = new UtcTimeCoordinate { Ticks = T0.AddSeconds(i).Ticks },
                         Position = new GeographicCoordinate { Latitude = 52.0 + 0.001 * i, Longitude = 6.0 },
-                        Videos = new List<Video> { new Video { Data = jpeg, VideoCodec = new VideoCodec { Codec = CodecID.MJPEG } } }
+                        Videos = i == withoutVideoAt ? new List<Video>() : new List<Video> { new Video { Data = jpeg, VideoCodec = new VideoCodec { Codec = CodecID.MJPEG } } }
                     }, PrefixStyle.Fixed32);
                 }
             }
             // The program takes a .dat as a recording when the index beside it is named .IDX.
             File.WriteAllBytes(Path.ChangeExtension(file, ".IDX"), new byte[0]);
-            CameraServerConfiguration.Save(new CameraServerConfiguration(), dir, "setup.hsf");
+            CameraServerConfiguration.Save(setup ?? new CameraServerConfiguration(), dir, "setup.hsf");
             return file;
         }
 

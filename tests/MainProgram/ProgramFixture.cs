@@ -35,7 +35,11 @@ namespace Tests.MainProgram
             Splash = Kernel.Get<Splash>();
             Splash.Show();
             LicenseMessages = AnswerMessageBoxes(() => License = Program.CheckLicense(Splash));
-            Kernel.Get<ObneNexDisplay>();
+            var display = Kernel.Get<ObneNexDisplay>();
+            // The panorama view hands its mouse to the feature clicks and the tools.
+            var control = ((Core.Views.Interfaces.ICanExposeRenderControl)display.View).GetRenderControl();
+            Kernel.Get<ObneNex.Interfaces.IFeatureClickManager>().SetInteractionControl(control);
+            Kernel.Get<ObneNex.Interfaces.IToolsManager>().SetInteractionControl(control);
             Kernel.Get<ObneNex.Interfaces.IMap>();
             Controller = Kernel.Get<ObneNexController>(new ConstructorArgument("license", License));
             Controller.LoadModules(Splash);
@@ -81,27 +85,68 @@ namespace Tests.MainProgram
         /// <summary>
         /// Runs the action while a timer closes every dialog it opens, as a user pressing a button
         /// would (the given answer, or closing it), and returns the titles and texts they showed.
+        /// A dialog that the next of <paramref name="fills"/> takes (it returns true) is filled
+        /// in and answered by it instead, e.g. by <see cref="Choose"/>.
         /// </summary>
-        public static string[] AnswerMessageBoxes(Action action, DialogResult answer = DialogResult.None)
+        public static string[] AnswerMessageBoxes(Action action, DialogResult answer = DialogResult.None, params Func<Form, bool>[] fills)
         {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             var texts = new System.Collections.Generic.List<string>();
+            int next = 0;
+            bool answering = false;
             using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
             {
                 timer.Tick += (s, e) =>
                 {
-                    foreach (Form box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    // Only the topmost dialog, once shown (one may pump messages while it loads).
+                    Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    var shown = typeof(Form).GetField("shown_raised", flags);
+                    if (answering || box == null || (shown != null && !(bool)shown.GetValue(box)))
+                        return;
+                    var text = box.GetType().GetField("msgbox_text", flags);
+                    texts.Add(box.Text + ": " + (text == null ? "" : text.GetValue(box)));
+                    answering = true;
+                    // Answered after the tick, so that a dialog the answer opens gets ticks of its
+                    // own; the fill is taken first, so that such a dialog gets the next one.
+                    var fill = next < fills.Length ? fills[next++] : null;
+                    box.BeginInvoke(new Action(() =>
                     {
-                        var text = box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                        texts.Add(box.Text + ": " + (text == null ? "" : text.GetValue(box)));
+                        answering = false;
+                        if (fill != null && fill(box))
+                            return;
+                        if (fill != null)
+                            next--;
                         if (answer != DialogResult.None)
                             box.DialogResult = answer;
                         box.Close();
-                    }
+                    }));
                 };
                 timer.Start();
                 action();
             }
             return texts.ToArray();
+        }
+
+        /// <summary>
+        /// Answers Mono's file or folder dialog with the given path, as a user typing it and
+        /// pressing Open/Save/OK would; false for any other dialog.
+        /// </summary>
+        public static Func<Form, bool> Choose(string path)
+        {
+            return form =>
+            {
+                const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var owner = form.GetType().GetField("owner", flags)?.GetValue(form);
+                if (owner is FolderBrowserDialog)
+                    ((FolderBrowserDialog)owner).SelectedPath = path;
+                else if (owner is FileDialog)
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
+                else
+                    return false;
+                var type = owner is FileDialog ? typeof(FileDialog) : owner.GetType();
+                ((Button)type.GetField(owner is FileDialog ? "openSaveButton" : "okButton", flags).GetValue(owner)).PerformClick();
+                return true;
+            };
         }
 
         public void Dispose()

@@ -27,10 +27,19 @@ namespace Tests.Visualizers
         public TestTransformations Transformations { get; private set; }
 
         public Host(params INinjectModule[] modules)
+            : this(new OpenGlRendererProvider(null, new View(), null, null, null, null, null, null, null) { UpdateLayerRenderer = renderer => { } }, modules)
+        {
+        }
+
+        /// <summary>
+        /// With the renderer provider of a real panorama view, for visualizers that take the
+        /// view's clicks.
+        /// </summary>
+        public Host(ILayerRendererProvider view, params INinjectModule[] modules)
         {
             LayerManager = new EditLayerManager();
             Renderers = new LayerRendererManager();
-            Renderers.Add(new OpenGlRendererProvider(null, new View(), null, null, null, null, null, null, null) { UpdateLayerRenderer = renderer => { } });
+            Renderers.Add(view);
             LayerManager.LayerAddedEvent += (manager, layer) => Renderers.Add(layer);
             LayerManager.LayerRemovedEvent += Renderers.Remove;
             Mediator = new TestMediator(LayerManager, Renderers);

@@ -51,12 +51,14 @@ namespace Core.Layers.IO.Scripts
 
 
         /// <summary>
-        /// Scans the base directory for plugin assemblies and composes their ILayerScriptFactory
-        /// exports into _scripts.
+        /// Composes the ILayerScriptFactory exports of this assembly and of the plugin assemblies in
+        /// the base directory into _scripts.
         /// </summary>
         private void ImportScipts2()
         {
             var aggregateCatalog = new System.ComponentModel.Composition.Hosting.AggregateCatalog();
+            // The program's own scripts are compiled into this assembly.
+            aggregateCatalog.Catalogs.Add(new TypeCatalog(LoadableTypes(GetType().Assembly).Where(IsScriptFactory)));
 
             var path = AppDomain.CurrentDomain.BaseDirectory;
 
@@ -123,5 +125,33 @@ namespace Core.Layers.IO.Scripts
             }
         }
 
+        /// <summary>
+        /// A type that can't be loaded (a field or base from a library missing on this platform,
+        /// such as WIC under Mono) is no script, and no longer ends the scan of its assembly; only
+        /// the script factories are handed to the catalog, which reads every member of a type.
+        /// </summary>
+        private static IEnumerable<Type> LoadableTypes(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null);
+            }
+        }
+
+        private static bool IsScriptFactory(Type type)
+        {
+            try
+            {
+                return typeof(ILayerScriptFactory).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+        }
     }
 }

@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using Core.Layers.Types;
+using Core.Models.Types;
+using Core.Storage;
+using Core.Utils.Types;
+using Xunit;
+
+namespace Tests.MainProgram
+{
+    [Collection("ObneNex"), Trait("Program", "ObneNex")]
+    public class RecordingMenuTests
+    {
+        /// <summary>The first tool strip button whose text starts so, anywhere in the control tree.</summary>
+        internal static ToolStripItem Button(Control root, string text)
+        {
+            var item = root.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Text != null && i.Text.StartsWith(text));
+            return item ?? root.Controls.Cast<Control>().Select(c => Button(c, text)).FirstOrDefault(i => i != null);
+        }
+
+        internal static void Click(RunningProgram program, params string[] menu)
+        {
+            MainWindowTests.Menu(program.Form, menu).PerformClick();
+        }
+
+        /// <summary>
+        /// A recording of the legacy format in its own folder under <paramref name="parent"/>:
+        /// one stream file per device and index.hrs with an entry (device, offset, time) per
+        /// object; GPS fixes every half second and a camera triggered at each whole second, so
+        /// three frames at <paramref name="latitude"/> + 0, 0.002 and 0.004.
+        /// </summary>
+        internal static string WriteLegacyRecording(string parent, string name, double latitude)
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(parent, name)).FullName;
+            var t0 = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+            byte[] jpeg;
+            using (var picture = new System.Drawing.Bitmap(16, 16))
+            using (var bytes = new MemoryStream())
+            {
+                picture.Save(bytes, System.Drawing.Imaging.ImageFormat.Jpeg);
+                jpeg = bytes.ToArray();
+            }
+            var objects = new List<KeyValuePair<string, TelvirenObject>>();
+            for (int k = 0; k < 6; k++)
+                objects.Add(new KeyValuePair<string, TelvirenObject>("GPS", new SerializebleGPSInfo { stamp = t0.AddSeconds(k * 0.5), lattitude = latitude + 0.001 * k, longtitude = 6.0, NMEA = "$GPGGA,120000.00,5200.000,N,00600.000,E,1,08,1.0,0.0,M,0.0,M,,*00" }));
+            for (int k = 0; k < 3; k++)
+            {
+                objects.Add(new KeyValuePair<string, TelvirenObject>("RawGPS", new SerializebleRawGPS { stamp = t0.AddSeconds(k), NMEA = "$EVT,1".ToCharArray() }));
+                objects.Add(new KeyValuePair<string, TelvirenObject>("cam1", new SerializebleImage { stamp = t0.AddSeconds(k).AddMilliseconds(20), cam = 1, imageData = jpeg }));
+            }
+            var formatter = new BinaryFormatter();
+            var streams = new Dictionary<string, FileStream>();
+            using (var index = File.Create(Path.Combine(dir, "index.hrs")))
+            {
+                foreach (var item in objects)
+                {
+                    FileStream stream;
+                    if (!streams.TryGetValue(item.Key, out stream))
+                        streams[item.Key] = stream = File.Create(Path.Combine(dir, item.Key));
+                    formatter.Serialize(index, new SerializebleIndexEntry { device = item.Key, offset = stream.Position, stamp = item.Value.stamp });
+                    formatter.Serialize(stream, item.Value);
+                }
+            }
+            foreach (var stream in streams.Values)
+                stream.Close();
+            CameraServerConfiguration.Save(new CameraServerConfiguration(), dir, "setup.hsf");
+            return dir;
+        }
+
+        private static bool WaitForReady(RunningProgram program, Action open)
+        {
+            bool ready = false;
+            EventHandler handler = (s, e) => ready = true;
+            program.Controller.StorageHasFinishedInitialization += handler;
+            open();
+            bool loaded = RunningProgram.WaitFor(() => ready);
+            program.Controller.StorageHasFinishedInitialization -= handler;
+            return loaded;
+        }
+
+        private static IList<double> TravelPathLatitudes(RunningProgram program)
+        {
+            return program.Controller.LayerManager.CopyLayers().OfType<TravelPath>().Single()
+                .FeatureCollection.Features.Select(f => Math.Round(f.Geometry.Coordinate.Y, 6)).ToList();
+        }
+
+        [Fact]
+        public void OpenFileGoToFrameAndThePlayerButtonsMoveThroughTheRecording()
+        {
+            string recording = PlayerTests.WriteRecording();
+            using (var program = new RunningProgram())
+            {
+                var controller = program.Controller;
+                var player = (Control)controller.Display;
+                Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Open file..."),
+                    DialogResult.None, RunningProgram.Choose(recording))), "the recording was not loaded");
+                Assert.Equal(recording, controller.CurrentFile);
+                Assert.Equal(new[] { 52.0, 52.001, 52.002 }, TravelPathLatitudes(program));
+
+                RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Go to frame"), DialogResult.None,
+                    f => { f.Controls.OfType<NumericUpDown>().Single().Value = 2; f.AcceptButton.PerformClick(); return true; });
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "no frame 2");
+                Button(player, "Step backward").PerformClick();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "no step back");
+                Button(player, "Reverse play").PerformClick();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0), "no reverse play");
+                Button(player, "Pause").PerformClick();
+
+                // Time-based playback waits the recorded second between frames; else it runs on.
+                Click(program, "Options", "Time-based Playback");
+                var watch = Stopwatch.StartNew();
+                Button(player, "Play").PerformClick();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "playing did not reach the end");
+                Assert.InRange(watch.ElapsedMilliseconds, 1500, 10000);
+                Click(program, "Options", "Time-based Playback");
+                controller.GotoFrame(0);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0));
+                watch.Restart();
+                Button(player, "Play").PerformClick();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "playing did not reach the end");
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 1500);
+            }
+        }
+
+        [Fact]
+        public void OpenDirectoryOpensTheRecordingInItAndAddFileAddsAnotherOneToTheTravelPath()
+        {
+            var parent = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
+            WriteLegacyRecording(parent, "day1", 52.0);
+            var other = Path.Combine(WriteLegacyRecording(parent + "-more", "day2", 53.0), "index.hrs");
+            using (var program = new RunningProgram())
+            {
+                // A recording is added with the frames list that playing it once has saved.
+                Assert.True(WaitForReady(program, () => program.Form.OpenFile(other)));
+
+                Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Open directory..."),
+                    DialogResult.None, RunningProgram.Choose(parent))), "the directory was not opened");
+                Assert.Equal(new[] { 52.0, 52.002, 52.004 }, TravelPathLatitudes(program));
+                Assert.Equal(Path.Combine(parent, "day1", "index.hrs"), program.Controller.CurrentFile);
+
+                Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Add file..."),
+                    DialogResult.None, RunningProgram.Choose(other))), "the recording was not added");
+                Assert.Equal(new[] { 52.0, 52.002, 52.004, 53.0, 53.002, 53.004 }, TravelPathLatitudes(program));
+            }
+        }
+
+        [Fact]
+        public void OpenStreamRefusesANonAddressAndConnectsToTheServerEntered()
+        {
+            using (var program = new RunningProgram())
+            {
+                Func<string, Func<Form, bool>> enter = address => f =>
+                {
+                    f.Controls.OfType<TextBox>().Single().Text = address;
+                    f.AcceptButton.PerformClick();
+                    return true;
+                };
+                var shown = RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Open stream..."), DialogResult.None,
+                    enter("not an address"), enter("127.0.0.1"));
+                Assert.Contains("Open stream: Please enter a valid IP address.", shown);
+
+                // No storage server runs here: the player is in stream mode, without its play buttons.
+                Assert.IsType<StorageServerClient>(program.Controller.StorageClient);
+                Assert.False(Button((Control)program.Controller.Display, "Play").Enabled);
+            }
+        }
+
+        [Fact]
+        public void SessionSavedWithItsRecordingAndFrameIsOpenedAgain()
+        {
+            string recording;
+            var session = Path.Combine(Path.GetTempPath(), "obnenex-" + Guid.NewGuid().ToString("N") + ".hmpproj");
+            using (var program = MainWindowTests.OpenRecording(out recording))
+            {
+                var controller = program.Controller;
+                controller.GotoFrame(2);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2));
+                RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Save Session As"), DialogResult.None, RunningProgram.Choose(session));
+                Assert.Contains(recording, File.ReadAllText(session));
+
+                controller.GotoFrame(0);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0));
+                RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Open Session"), DialogResult.None, RunningProgram.Choose(session));
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "the session's frame was not restored");
+
+                // Save Session writes to the session's own file, asking nothing.
+                File.Delete(session);
+                var shown = RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Save Session"));
+                Assert.Empty(shown);
+                Assert.Contains(recording, File.ReadAllText(session));
+            }
+        }
+
+        [Fact]
+        public void LayerAsStorageClientStepsFromFeatureToFeatureOfTheSelectedLayer()
+        {
+            string recording;
+            using (var program = MainWindowTests.OpenRecording(out recording))
+            {
+                var controller = program.Controller;
+                var travelPath = controller.LayerManager.CopyLayers().OfType<TravelPath>().Single();
+                controller.LayerManager.Select(travelPath);
+                Click(program, "Beta", "Data", "Layer as StorageClient");
+                Assert.IsType<LayerStorageReaderClient>(controller.StorageClient);
+
+                var forward = Button((Control)controller.Display, "Step forward");
+                forward.PerformClick();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "no step to the second feature");
+                forward.PerformClick();
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "no step to the third feature");
+            }
+        }
+
+        [Fact]
+        public void SkipOnErrorSkipsAFrameWithoutImagesUntilSwitchedOff()
+        {
+            string recording = PlayerTests.WriteRecording(withoutVideoAt: 1);
+            using (var program = new RunningProgram())
+            {
+                var controller = program.Controller;
+                Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(recording))));
+                controller.GotoFrame(1);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "the empty frame was not skipped");
+
+                Click(program, "Options", "Skip On Error");
+                Assert.False(controller.SkipOnError);
+                controller.GotoFrame(1);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "the empty frame was skipped");
+            }
+        }
+    }
+}
