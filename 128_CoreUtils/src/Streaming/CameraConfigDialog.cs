@@ -652,6 +652,8 @@ namespace Core.Utils.Streaming
             EndPoint receivingEndPoint2 = receivingEndPoint;
 
             var broadcastSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            // A datagram socket may only be connected to the broadcast address with this option.
+            broadcastSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
             // The broadcast socket is bound to the same port it sends to, and replies are read on
             // the separate socket bound above.
             broadcastSocket.Bind(new IPEndPoint(IPAddress.Any, 43282));
