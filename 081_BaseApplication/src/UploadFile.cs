@@ -23,6 +23,11 @@ namespace BaseApplication
     {
       InitializeComponent();
 
+      // The server comes from the settings; the fixed addresses of the designer's list are not offered.
+      cmbWebserverUrl.Items.Clear();
+      cmbWebserverUrl.Items.Add(Settings.Default.UPLOAD_WEBSERVER);
+      cmbWebserverUrl.Text = Settings.Default.UPLOAD_WEBSERVER;
+
       // Replaces the designer placeholder item so the list only holds descriptions of the known
       // recording types.
       cmbRecordingType.Items.Clear();

@@ -56,6 +56,18 @@ namespace BaseApplication.Properties {
         }
         
         /// <summary>
+        /// The mapping server that files are uploaded to.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8084/geoviewer")]
+        public string UPLOAD_WEBSERVER {
+            get {
+                return ((string)(this["UPLOAD_WEBSERVER"]));
+            }
+        }
+        
+        /// <summary>
         /// The time an upload may take, in milliseconds.
         /// </summary>
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
