@@ -1,0 +1,255 @@
+using System;
+using System.Configuration;
+using System.Diagnostics;
+using System.Net;
+using System.Reflection;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Core.Layers.Types;
+using Core.Models.Types;
+using Core.Utils.Types;
+using WorkFlow.Interfaces;
+using WorkFlow.Utils.WorkFlowModifier;
+using Xunit;
+
+namespace Tests.MainProgram
+{
+    [Collection("ObneNex"), Trait("Program", "ObneNex")]
+    public class OptionsMenuTests
+    {
+        private static IBaseOperator Operator(RunningProgram program, string id)
+        {
+            return WorkFlowModifier.GetOperatorBy<IBaseOperator>(program.Controller.ImageDataWorkflow, id);
+        }
+
+        private static ToolStripItem PlayerButton(RunningProgram program, string text)
+        {
+            return RecordingMenuTests.Button((Control)program.Controller.Display, text);
+        }
+
+        [Fact]
+        public void SnapshotSavesTheViewAndPanoramaSavesTheFrameAsAPanoramaInTheAnnotationLayer()
+        {
+            string recording = PanoramaTests.WriteRecordingWithCamera();
+            string dir = Path.GetDirectoryName(recording);
+            using (var program = PanoramaTests.Open(recording))
+            {
+                // The player's snapshot button saves the view at the size checked in its list.
+                var button = (ToolStripSplitButton)PlayerButton(program, "Take snapshot");
+                var size = (Size)button.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Checked).Tag;
+                string snapshot = Path.Combine(dir, "view.png");
+                var shown = RunningProgram.AnswerMessageBoxes(button.PerformButtonClick, DialogResult.None, RunningProgram.Choose(snapshot));
+                Assert.Single(shown);
+                using (var picture = new Bitmap(snapshot))
+                    Assert.Equal(size, picture.Size);
+
+                // Its panorama button saves the frame shown as one equirectangular picture and
+                // marks it at the frame's position in the annotation layer.
+                string panorama = Path.Combine(dir, "pano.jpeg");
+                shown = RunningProgram.AnswerMessageBoxes(() => PlayerButton(program, "Take panorama").PerformClick(),
+                    DialogResult.None, RunningProgram.Choose(panorama));
+                Assert.True(RunningProgram.WaitFor(() => File.Exists(panorama), 10000), "no panorama: " + string.Join("; ", shown));
+                using (var picture = new Bitmap(panorama))
+                    Assert.Equal(2 * picture.Height, picture.Width);
+                var annotation = program.Controller.LayerManager.CopyLayers().OfType<AnnotationLayer>().Single();
+                var marked = Assert.Single(annotation.FeatureCollection.Features);
+                Assert.Equal(52.0, marked.Geometry.Coordinate.Y, 3);
+            }
+        }
+
+        [Fact]
+        public void StreamToVirtualCameraPlaysEachFrameAsAFullHdPanorama()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                var item = MainWindowTests.Menu(program.Form, "Options", "Stream to virtual camera device");
+                item.PerformClick();
+                Assert.True(item.Checked);
+
+                program.Controller.GotoFrame(1);
+                Assert.True(RunningProgram.WaitFor(() => program.Controller.CurrentFrameIndex == 1 && Operator(program, "VCAM_Convert2equirectangular").Result() != null));
+                var panorama = (LordeTec)Operator(program, "VCAM_Convert2equirectangular").Result().Data();
+                Assert.Equal(new[] { 1920, 1080 }, new[] { panorama.Width, panorama.Height });
+                Assert.NotNull(Operator(program, "VCAM_VirtualCam"));
+
+                item.PerformClick();
+                Assert.Null(Operator(program, "VCAM_VirtualCam"));
+            }
+        }
+
+        [Fact]
+        public void NewCameraConfigurationSavesTheCamerasAddedAndOpensTheSetup()
+        {
+            string setup = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"), "setup.hsf");
+            Directory.CreateDirectory(Path.GetDirectoryName(setup));
+            using (var program = new RunningProgram())
+            {
+                Func<Form, bool> configure = dialog =>
+                {
+                    if (!(dialog is Core.Utils.Streaming.CameraConfigDialog))
+                        return false;
+                    var all = Tests.Visualizers.Ui.All(dialog).ToList();
+                    // Adding a found camera with none chosen is refused; the address typed is added.
+                    all.OfType<Button>().Single(b => b.Name == "btnAddBonjour").PerformClick();
+                    all.Single(c => c.Name == "txtIP").Text = "127.0.0.1";
+                    all.OfType<Button>().Single(b => b.Name == "btnAdd").PerformClick();
+                    all.OfType<Button>().Single(b => b.Name == "btnClose").PerformClick();
+                    return true;
+                };
+                var shown = RunningProgram.AnswerMessageBoxes(() => MainWindowTests.Menu(program.Form, "File", "New Camera Configuration").PerformClick(),
+                    DialogResult.None, configure, RunningProgram.Choose(setup));
+                Assert.Contains(": No camera selected", shown);
+                var saved = CameraServerConfiguration.CreateFromFile(setup);
+                // A Mobotix camera, the kind offered first: its two views at the address entered.
+                var server = saved.CameraServers.Single();
+                Assert.Equal(new[] { "127.0.0.1", "Mobotix" }, new[] { server.Address, server.Type });
+                Assert.Equal(2, server.CameraWindowConfiguration.CameraWindows.Count);
+                // Then it is opened: with no storage server here, from the player's list of views.
+                Assert.True(RunningProgram.WaitFor(() => program.Controller.CameraServerConfig != null, 5000), string.Join("; ", shown));
+                Assert.Equal("Mobotix", program.Controller.CameraServerConfig.CameraServers.Single().Type);
+            }
+        }
+
+        [Fact]
+        public void UnitsChosenAreSavedInTheProgramsConfigurationForTheNextStart()
+        {
+            // The units setting as the program's own configuration ships it.
+            string file = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).FilePath;
+            string shipped = File.ReadAllText(file);
+            File.WriteAllText(file, shipped.Replace("<configuration>", "<configuration><appSettings><add key=\"units\" value=\"metric\" /></appSettings>"));
+            try
+            {
+                using (var program = new RunningProgram())
+                {
+                    var imperial = MainWindowTests.Menu(program.Form, "Options", "Units", "Imperial");
+                    var shown = RunningProgram.AnswerMessageBoxes(imperial.PerformClick);
+                    Assert.Equal(new[] { ": You must restart the Telviren MoviePlayer in order to see the unit changes." }, shown);
+                    Assert.True(imperial.Checked);
+                    Assert.False(MainWindowTests.Menu(program.Form, "Options", "Units", "Metric").Checked);
+                }
+                Assert.Equal("imperial", ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["units"].Value);
+            }
+            finally
+            {
+                File.WriteAllText(file, shipped);
+            }
+        }
+
+        [Fact]
+        public void InmeterControlsTurnTheCameraSetupOfTheOpenedRecording()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                // The Inmeter item of the Modules menu needs a licence; its handler docks the controls.
+                Assert.False(MainWindowTests.Menu(program.Form, "Modules", "Inmeter").Enabled);
+                program.Controller.SetInmeter(true);
+                var dock = Application.OpenForms.OfType<WeifenLuo.WinFormsUI.Docking.DockContent>().Single(d => d.Text == "Inmeter Configuration");
+                var knobs = Tests.Visualizers.Ui.All(dock).OfType<Core.Utils.UserControls.LabelledKnobControl>().ToList();
+                Assert.Equal(new[] { "yaw", "pitch", "roll", "cam height", "time shift" }, knobs.Select(k => k.Label));
+
+                knobs.Single(k => k.Label == "yaw").Value = 12m;
+                knobs.Single(k => k.Label == "cam height").Value = 3m;
+                Assert.Equal(12m, program.Controller.CameraServerConfig.GlobalYaw);
+                Assert.Equal(3m, program.Controller.CameraServerConfig.CameraHeight);
+
+                program.Controller.SetInmeter(false);
+                Assert.False(dock.Visible);
+            }
+        }
+
+        [Fact]
+        public void UploadOffersOnlyTheServerOfTheSettingsAndSendsItNothing()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:8084/geoviewer/");
+                listener.Start();
+                var request = listener.GetContextAsync();
+                string offered = null, log = null;
+                Func<Form, bool> upload = form =>
+                {
+                    var all = Tests.Visualizers.Ui.All(form).ToList();
+                    var server = all.OfType<ComboBox>().Single(c => c.Name == "cmbWebserverUrl");
+                    offered = string.Join(" ", server.Items.Cast<object>()) + " | " + server.Text;
+                    all.OfType<Button>().Single(b => b.Text == "Upload").PerformClick();
+                    log = all.OfType<TextBox>().Single(t => t.Name == "txtLog").Text;
+                    form.Close();
+                    return true;
+                };
+                var shown = RunningProgram.AnswerMessageBoxes(() => MainWindowTests.Menu(program.Form, "File", "Upload file...").PerformClick(), DialogResult.None, upload);
+                Assert.Equal("http://127.0.0.1:8084/geoviewer | http://127.0.0.1:8084/geoviewer", offered);
+
+                // The upload of the opened recording (Manager.Upload) is empty: no request, no error.
+                Assert.Equal(new[] { "UploadFile: " }, shown);
+                Assert.Equal("", log);
+                Assert.False(request.Wait(500));
+            }
+        }
+
+        [Fact]
+        public void AutoStartOptionsRefuseAWrongGpsRateAndSaveTheSettingsChosen()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
+            string before = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            // The settings file lies in the user's local application data: here a folder of the test's.
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            try
+            {
+                using (var program = new RunningProgram())
+                {
+                    Func<Form, bool> choose = form =>
+                    {
+                        var all = Tests.Visualizers.Ui.All(form).ToList();
+                        var rate = all.OfType<TextBox>().Single(t => t.Name == "txtGPSRate");
+                        rate.Text = "fast";
+                        typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rate, new object[] { EventArgs.Empty });
+                        all.OfType<CheckBox>().Single(c => c.Text == "Show recorder").Checked = true;
+                        all.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                        return true;
+                    };
+                    // The item stays hidden and disabled; its handler opens the dialog.
+                    Assert.False(MainWindowTests.Menu(program.Form, "Options", "Auto start options").Enabled);
+                    var shown = RunningProgram.AnswerMessageBoxes(() => typeof(BaseApplication.BaseApplicationForm)
+                        .GetMethod("autoStartOptiesToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(program.Form, new object[] { null, EventArgs.Empty }), DialogResult.None, choose);
+                    Assert.Contains(": Invalid Baud rate", shown);
+                }
+                var saved = StartupSettings.Load(Path.Combine(data, "startup.settings"));
+                Assert.True(saved.ShowRecorder);
+                Assert.Equal(new StartupSettings().BaudRate, saved.BaudRate);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", before);
+            }
+        }
+
+        [Fact]
+        public void DemoTurnsTheViewUntilItIsSwitchedOff()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                var view = PanoramaTests.View(program);
+                Func<double> pitch = () => view.GetYawPitchFromScreenXY(view.Width / 2, view.Height / 2).second;
+                double still = pitch();
+                // Options > View Control > Demo (the View Control menu is hidden) calls this.
+                program.Form.EnableViewControl("cosinechange", true);
+                try
+                {
+                    Assert.True(RunningProgram.WaitFor(() => Math.Abs(pitch() - still) > 10, 5000), "the view did not turn");
+                }
+                finally
+                {
+                    program.Form.EnableViewControl("cosinechange", false);
+                }
+                double stopped = pitch();
+                RunningProgram.WaitFor(() => false, 500);
+                Assert.Equal(stopped, pitch());
+            }
+        }
+    }
+}
