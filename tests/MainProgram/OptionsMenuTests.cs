@@ -56,6 +56,9 @@ namespace Tests.MainProgram
                 var annotation = program.Controller.LayerManager.CopyLayers().OfType<AnnotationLayer>().Single();
                 var marked = Assert.Single(annotation.FeatureCollection.Features);
                 Assert.Equal(52.0, marked.Geometry.Coordinate.Y, 3);
+                Assert.True(RunningProgram.WaitFor(() => Directory.GetFiles(dir, "panorama.jpg", SearchOption.AllDirectories).Any(), 5000), "the mark has no picture");
+                // The operator then redraws the view, through the window's messages.
+                RunningProgram.Pump();
             }
         }
 
