@@ -25,18 +25,33 @@ namespace Core.Controllers.AlsaLia
         private readonly ComboBox _coordinateSystems = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 260 };
         private readonly TextBox _fileName = new TextBox { Width = 200 };
         private readonly CheckBox _original = new CheckBox { Text = "Export the original data source", AutoSize = true };
-        private readonly List<IFeatureWriterFactory> _factories;
+        private readonly List<ExportFormat> _exportFormats = new List<ExportFormat>
+        {
+            new ExportFormat(LayerDataProviderFormat.SHP, "Shape files|*.shp", ExportFormat.BrowseType.File),
+            new ExportFormat(LayerDataProviderFormat.KML, "KML files|*.kml", ExportFormat.BrowseType.File),
+            new ExportFormat(LayerDataProviderFormat.CSV, "CSV files|*.csv", ExportFormat.BrowseType.File),
+            new ExportFormat(LayerDataProviderFormat.GEOJSON, "GeoJSON files|*.geojson;*.json", ExportFormat.BrowseType.File),
+            new ExportFormat(LayerDataProviderFormat.SPATIALITE, "SpatiaLite files|*.sqlite", ExportFormat.BrowseType.File),
+            new ExportFormat(LayerDataProviderFormat.DXF, "DXF files|*.dxf", ExportFormat.BrowseType.File),
+            new ExportFormat(LayerDataProviderFormat.DWG, "DWG files|*.dwg", ExportFormat.BrowseType.File),
+            new ExportFormat(LayerDataProviderFormat.PLY, "PLY files|*.ply", ExportFormat.BrowseType.File)
+        };
 
+        /// <summary>
+        /// Offers the formats that the writer provider writes by their name, then the given writer
+        /// factories (their format carries the factory as its tag).
+        /// </summary>
         public ExportLayerDialog(List<IFeatureWriterFactory> factories, bool canExportOriginal)
         {
-            _factories = factories;
             Text = "Export layer";
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
             ClientSize = new Size(300, 200);
 
             foreach (IFeatureWriterFactory factory in factories)
-                _formats.Items.Add(factory.Name);
+                _exportFormats.Add(new ExportFormat(factory.LayerDataProviderFormat, factory.Filter, factory.BrowseType) { Tag = factory });
+            foreach (ExportFormat format in _exportFormats)
+                _formats.Items.Add(format.Name);
             if (_formats.Items.Count > 0)
                 _formats.SelectedIndex = 0;
             _original.Enabled = canExportOriginal;
@@ -56,9 +71,9 @@ namespace Core.Controllers.AlsaLia
             get { return _original.Checked ? ExportSource.OriginalDataSource : ExportSource.ExportedLayer; }
         }
 
-        public IFeatureWriterFactory SelectedFormat
+        public ExportFormat SelectedFormat
         {
-            get { return _formats.SelectedIndex >= 0 ? _factories[_formats.SelectedIndex] : null; }
+            get { return _formats.SelectedIndex >= 0 ? _exportFormats[_formats.SelectedIndex] : null; }
         }
 
         public EPSG SelectedCoordinateSystem
@@ -94,8 +109,8 @@ namespace Core.Controllers.AlsaLia
 
         private void Browse(object sender, EventArgs e)
         {
-            IFeatureWriterFactory format = SelectedFormat;
-            if (format != null && format.BrowseType == ExportFormat.BrowseType.Folder)
+            ExportFormat format = SelectedFormat;
+            if (format != null && format.Browse == ExportFormat.BrowseType.Folder)
             {
                 using (var dialog = new FolderBrowserDialog())
                     if (dialog.ShowDialog(this) == DialogResult.OK)

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Windows.Forms;
 using Core.Layers.Interfaces;
 using Core.Visualizers.Annotations;
@@ -34,6 +36,28 @@ namespace Tests.MainProgram
                     return content.DockPanel == panel && !content.IsHidden ? content : null;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Gives the test's application domain an entry assembly, as ObneNex.exe is one when the
+        /// program runs: the domain has none, and the map's layer renderers look for their icons
+        /// beside it. ObneNex is loaded first, so that its module initializer has run.
+        /// </summary>
+        internal static void GiveTheDomainAnEntryAssembly()
+        {
+            if (typeof(ObneNex.Program).Assembly != null && Assembly.GetEntryAssembly() != null)
+                return;
+            string dir = Path.Combine(Path.GetTempPath(), "obnenex-entry-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var name = new AssemblyName("ObneNexTestEntry");
+            var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Save, dir);
+            var type = assembly.DefineDynamicModule(name.Name, name.Name + ".exe").DefineType("Entry", TypeAttributes.Public);
+            var main = type.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
+            main.GetILGenerator().Emit(OpCodes.Ret);
+            type.CreateType();
+            assembly.SetEntryPoint(main, PEFileKinds.ConsoleApplication);
+            assembly.Save(name.Name + ".exe");
+            AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(dir, name.Name + ".exe"));
         }
 
         [Fact]
@@ -98,6 +122,7 @@ namespace Tests.MainProgram
             NetTopologySuite.IO.Esri.Shapefile.WriteAllFeatures(new NetTopologySuite.Features.IFeature[] { GisData.GisTestData.Feature(6.0, 52.0001, "pole", 3.0) }, source);
             using (var program = PanoramaTests.Open(recording))
             {
+                GiveTheDomainAnEntryAssembly();
                 // What the Layer Manager menu item and module button run (both need a licence).
                 program.Controller.VisualizersManager.ShowHideVisualizer(typeof(LayerManagerControl), "Telviren.MoviePlayer.LayerManager", true);
                 var control = program.Controller.VisualizersManager.Visualizers.OfType<LayerManagerControl>().Single();
@@ -111,7 +136,7 @@ namespace Tests.MainProgram
                     return true;
                 });
                 Ui.Field<ToolStripButton>(control, "addLayerButton").PerformClick();
-                var layer = program.Controller.LayerManager.CopyLayers().Single(l => !l.Hidden && l.FeatureCollection.Features.Any(f => Equals(f.Attributes["name"], "pole")));
+                var layer = program.Controller.LayerManager.CopyLayers().Single(l => !l.Hidden && l.FeatureCollection.Features.Any(f => Equals(f.Attributes.GetOptionalValue("name"), "pole")));
                 using (var renderers = program.Controller.LayerRendererManager.Get(layer))
                     Assert.NotEmpty(renderers.Renderers);
                 Assert.True(Ui.WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => Equals(r.Cells["layerName"].Value, layer.Name))));
@@ -119,9 +144,10 @@ namespace Tests.MainProgram
                 grid.ClearSelection();
                 row.Selected = true;
 
-                // Export, through the controller's dialog: the name given decides the format.
+                // Export, through the controller's dialog, as GeoJSON.
                 Ui.Answer<Core.Controllers.AlsaLia.ExportLayerDialog>(dialog =>
                 {
+                    Ui.All(dialog).OfType<ComboBox>().Single(c => c.Items.Contains("GEOJSON")).SelectedItem = "GEOJSON";
                     Ui.All(dialog).OfType<TextBox>().Single().Text = target;
                     Ui.All(dialog).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                     return true;

@@ -19,7 +19,8 @@ namespace Tests.MainProgram
     {
         /// <summary>
         /// The recording of <see cref="PlayerTests.WriteRecording"/> with a setup that holds its
-        /// camera (stream 1) on the sphere, looking ahead with a 90 x 60 degree field of view.
+        /// camera (stream 1) on the sphere, looking ahead with a 90 x 60 degree field of view, 2.2 m
+        /// above the ground (a setup without a height puts the camera on the ground).
         /// </summary>
         internal static string WriteRecordingWithCamera(bool renderExternally = false)
         {
@@ -28,7 +29,7 @@ namespace Tests.MainProgram
             window.RenderOnExternalWindow = renderExternally;
             var windows = new CameraWindowConfiguration();
             windows.CameraWindows.Add(window);
-            var config = new CameraServerConfiguration { Name = "rig" };
+            var config = new CameraServerConfiguration { Name = "rig", CameraHeight = 2.2m };
             config.CameraServers.Add(new CameraServer { CameraWindowConfiguration = windows });
             return PlayerTests.WriteRecording(setup: config);
         }
