@@ -169,6 +169,64 @@ namespace Tests.MainProgram
                 Assert.Equal(new[] { ": This Layer has no associated trash-layer." }, shown);
             }
         }
+    
+        [Fact]
+        public void FeaturesDeletedFromASketchLayerGoToItsTrashAndComeBackByUndoAndRestore()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                // Ctrl+N asks for a sketch layer's name and hands the layer to the layer manager
+                // (shown here as its licensed menu item does); the new layer has a trash.
+                ModuleTests.GiveTheDomainAnEntryAssembly();
+                var layers = program.Controller.LayerManager;
+                program.Controller.VisualizersManager.ShowHideVisualizer(typeof(Core.Visualizers.LayerManager.LayerManagerControl), "Telviren.MoviePlayer.LayerManager", true);
+                var keys = Ninject.ResolutionExtensions.Get<ObneNex.Interfaces.IKeyboardManager>(program.Kernel);
+                RunningProgram.AnswerMessageBoxes(() => keys.ProcessKeyDown(new KeyEventArgs(Keys.Control | Keys.N)), DialogResult.None, form =>
+                {
+                    Tests.Visualizers.Ui.All(form).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    return true;
+                });
+                var layer = layers.CopyLayers().OfType<Core.Layers.Interfaces.IEditLayer>().Single(l => l.Name == "Sketches");
+                var trash = layers.CopyLayers().OfType<Core.Layers.Interfaces.ITrashProviderLayer>().Single(t => t.IsObserving(layer));
+                layers.Select(layer);
+                RunningProgram.Pump();
+
+                // Two points drawn into it with the point tool.
+                var view = PanoramaTests.View(program);
+                int x = view.Width / 2, y = view.Height * 3 / 4;
+                foreach (int dx in new[] { -40, 40 })
+                {
+                    Button(program, "Add point").PerformClick();
+                    PanoramaTests.Click(program, MouseButtons.Left, x + dx, y);
+                }
+                var left = layer.FeatureCollection.Features.First();
+                var right = layer.FeatureCollection.Features.Last();
+                Func<double[]> drawn = () => layer.FeatureCollection.Features.Select(f => f.Geometry.Coordinate.X).OrderBy(v => v).ToArray();
+                double[] both = drawn();
+                Assert.Equal(2, both.Length);
+                var selection = program.Controller.Mediator.SelectionManager;
+
+                // Deleted, the left one lies in the layer's trash; undo brings it back.
+                selection.SetSelection(layer, new[] { left });
+                RunningProgram.Pump();
+                RunningProgram.AnswerMessageBoxes(() => Button(program, "Delete geometry").PerformClick(), DialogResult.OK);
+                Assert.Equal(new[] { both[1] }, drawn());
+                Assert.Single(trash.FeatureCollection.Features);
+                Button(program, "Try Undo Delete").PerformClick();
+                Assert.Equal(both, drawn());
+                Assert.Empty(trash.FeatureCollection.Features);
+
+                // Deleted again and picked in the trash, restore puts it back.
+                selection.SetSelection(layer, new[] { right });
+                RunningProgram.Pump();
+                RunningProgram.AnswerMessageBoxes(() => Button(program, "Delete geometry").PerformClick(), DialogResult.OK);
+                Assert.Equal(new[] { both[0] }, drawn());
+                selection.SetSelection(trash, trash.FeatureCollection.Features.ToList());
+                RunningProgram.Pump();
+                Button(program, "Restore feature").PerformClick();
+                Assert.Equal(both, drawn());
+                Assert.Empty(selection.SelectedFeatures);
+            }
+        }
     }
 }
-
