@@ -119,7 +119,7 @@ namespace Tests.MainProgram
         }
 
         [Fact]
-        public void AClickedFeatureIsSelectedEditedClonedAndDeletedFromTheToolBar()
+        public void AClickedFeatureIsSelectedListedEditedClonedAndDeletedFromTheToolBar()
         {
             // The attributes of an annotation come from the entity definition beside the recording.
             string recording = PanoramaTests.WriteRecordingWithCamera();
@@ -139,21 +139,29 @@ namespace Tests.MainProgram
                 view.RenderDisplay();
                 PanoramaTests.Mouse(view, "MouseClick", MouseButtons.Left, x, y);
                 var selection = program.Controller.Mediator.SelectionManager;
-                foreach (var r in program.Controller.LayerRendererManager.Renderers.OfType<Core.Views.OpenGL.GLFeatureLayerRenderer>())
                 Assert.Same(point, selection.SelectedFeatures.Single().Feature);
                 RunningProgram.Pump();
+
+                // The selection button lists what is selected.
+                var listed = new System.Collections.Generic.List<string>();
+                RunningProgram.AnswerMessageBoxes(() => Button(program, "Show feature selection (F6)").PerformClick(), DialogResult.None, dialog =>
+                {
+                    listed.AddRange(Tests.Visualizers.Ui.All(dialog).OfType<ListBox>().Single().Items.Cast<object>().Select(i => i.ToString()));
+                    dialog.Close();
+                    return true;
+                });
+                Assert.Equal(new[] { "annotation: Point" }, listed);
 
                 // A double click opens its attributes form.
                 PanoramaTests.Mouse(view, "MouseDoubleClick", MouseButtons.Left, x, y);
                 var form = Application.OpenForms.OfType<ConfigurableGUIForm>().Single();
-                string[] shown;
                 Assert.Same(point, form.Feature);
                 Assert.Equal("Sign", form.Text);
                 form.Close();
 
                 // Edit of several features asks for the layer's entity file, which this layer
                 // has none of; clone copies the point.
-                shown = RunningProgram.AnswerMessageBoxes(() => Button(program, "Edit multible features from the same layer/entity").PerformClick());
+                var shown = RunningProgram.AnswerMessageBoxes(() => Button(program, "Edit multible features from the same layer/entity").PerformClick());
                 Assert.Equal(new[] { ": Multiple edit sessions are not allowed without the propper entity file." }, shown);
                 Assert.True(Button(program, "Clone feature").Enabled);
                 Button(program, "Clone feature").PerformClick();
