@@ -39,7 +39,7 @@ namespace Core.Controllers.AlsaLia
 
         /// <summary>
         /// Offers the formats that the writer provider writes by their name, then the given writer
-        /// factories (their format carries the factory as its tag).
+        /// factories, each named as its factory.
         /// </summary>
         public ExportLayerDialog(List<IFeatureWriterFactory> factories, bool canExportOriginal)
         {
@@ -49,7 +49,7 @@ namespace Core.Controllers.AlsaLia
             ClientSize = new Size(300, 200);
 
             foreach (IFeatureWriterFactory factory in factories)
-                _exportFormats.Add(new ExportFormat(factory.LayerDataProviderFormat, factory.Filter, factory.BrowseType) { Tag = factory });
+                _exportFormats.Add(new ExportFormat(factory.LayerDataProviderFormat, factory.Filter, factory.BrowseType));
             foreach (ExportFormat format in _exportFormats)
                 _formats.Items.Add(format.Name);
             if (_formats.Items.Count > 0)
