@@ -149,14 +149,29 @@ namespace Tests.MainProgram
             };
         }
 
+        /// <summary>
+        /// Closes the main window, then frees the GL views' contexts: a view frees its context and
+        /// off-screen buffer (1 GB under Mesa) only through its IDisposable.Dispose, and the closing
+        /// window does not call it.
+        /// </summary>
         public void Dispose()
         {
+            var views = Application.OpenForms.Cast<Control>().SelectMany(Descendants)
+                .Concat(new[] { Controller.ThumbnailDisplay, Controller.Display.View as Control })
+                .OfType<Core.Views.BaseViews.AbstractGLControl>().Distinct().ToList();
             AnswerMessageBoxes(() =>
             {
                 Controller.MainForm.Close();
                 Pump();
             });
+            foreach (IDisposable view in views)
+                view.Dispose();
             Kernel.Dispose();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
+        {
+            return new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(Descendants));
         }
     }
 }
