@@ -78,6 +78,11 @@ namespace Core.Storage
             _client.PausePlaying();
         }
 
+        public override void Close()
+        {
+            _client.Close();
+        }
+
         public override void SetEmptyFrameHandler(bool fillWithEmptyFrame)
         {
             throw new NotImplementedException();

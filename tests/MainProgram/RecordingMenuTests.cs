@@ -32,9 +32,10 @@ namespace Tests.MainProgram
         /// A recording of the legacy format in its own folder under <paramref name="parent"/>:
         /// one stream file per device and index.hrs with an entry (device, offset, time) per
         /// object; GPS fixes every half second and a camera triggered at each whole second, so
-        /// three frames at <paramref name="latitude"/> + 0, 0.002 and 0.004.
+        /// three frames at <paramref name="latitude"/> + 0, 0.002 and 0.004; the image of the trigger
+        /// <paramref name="withoutImageAt"/> is unreadable (another object stands at its offset).
         /// </summary>
-        internal static string WriteLegacyRecording(string parent, string name, double latitude)
+        internal static string WriteLegacyRecording(string parent, string name, double latitude, int withoutImageAt = -1)
         {
             var dir = Directory.CreateDirectory(Path.Combine(parent, name)).FullName;
             var t0 = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Utc);
@@ -51,7 +52,9 @@ namespace Tests.MainProgram
             for (int k = 0; k < 3; k++)
             {
                 objects.Add(new KeyValuePair<string, TelvirenObject>("RawGPS", new SerializebleRawGPS { stamp = t0.AddSeconds(k), NMEA = "$EVT,1".ToCharArray() }));
-                objects.Add(new KeyValuePair<string, TelvirenObject>("cam1", new SerializebleImage { stamp = t0.AddSeconds(k).AddMilliseconds(20), cam = 1, imageData = jpeg }));
+                var stamp = t0.AddSeconds(k).AddMilliseconds(20);
+                objects.Add(new KeyValuePair<string, TelvirenObject>("cam1", k == withoutImageAt ? (TelvirenObject)new SerializebleRawGPS { stamp = stamp, NMEA = new char[0] }
+                    : new SerializebleImage { stamp = stamp, cam = 1, imageData = jpeg }));
             }
             var formatter = new BinaryFormatter();
             var streams = new Dictionary<string, FileStream>();
@@ -156,7 +159,10 @@ namespace Tests.MainProgram
             {
                 Func<string, Func<Form, bool>> enter = address => f =>
                 {
-                    f.Controls.OfType<TextBox>().Single().Text = address;
+                    var box = f.Controls.OfType<TextBox>().SingleOrDefault();
+                    if (box == null)
+                        return false;
+                    box.Text = address;
                     f.AcceptButton.PerformClick();
                     return true;
                 };
@@ -205,7 +211,7 @@ namespace Tests.MainProgram
                 var controller = program.Controller;
                 var travelPath = controller.LayerManager.CopyLayers().OfType<TravelPath>().Single();
                 controller.LayerManager.Select(travelPath);
-                Click(program, "Beta", "Data", "Layer as StorageClient");
+                Click(program, "Options", "Beta", "Layer as StorageClient");
                 Assert.IsType<LayerStorageReaderClient>(controller.StorageClient);
 
                 var forward = Button((Control)controller.Display, "Step forward");
@@ -219,7 +225,7 @@ namespace Tests.MainProgram
         [Fact]
         public void SkipOnErrorSkipsAFrameWithoutImagesUntilSwitchedOff()
         {
-            string recording = PlayerTests.WriteRecording(withoutVideoAt: 1);
+            string recording = Path.Combine(WriteLegacyRecording(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"), 52.0, withoutImageAt: 1), "index.hrs");
             using (var program = new RunningProgram())
             {
                 var controller = program.Controller;
