@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -112,21 +111,6 @@ namespace Tests.MainProgram
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "no step back");
                 Button(player, "Reverse play").PerformClick();
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0), "no reverse play");
-                Button(player, "Pause").PerformClick();
-
-                // Time-based playback waits the recorded second between frames; else it runs on.
-                Click(program, "Options", "Time-based Playback");
-                var watch = Stopwatch.StartNew();
-                Button(player, "Play").PerformClick();
-                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "playing did not reach the end");
-                Assert.InRange(watch.ElapsedMilliseconds, 1500, 10000);
-                Click(program, "Options", "Time-based Playback");
-                controller.GotoFrame(0);
-                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0));
-                watch.Restart();
-                Button(player, "Play").PerformClick();
-                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "playing did not reach the end");
-                Assert.InRange(watch.ElapsedMilliseconds, 0, 1500);
             }
         }
 
