@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -62,6 +63,86 @@ namespace Tests.MainProgram
                 RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Load View (*.hsf)"),
                     DialogResult.None, RunningProgram.Choose(other));
                 Assert.True(RunningProgram.WaitFor(() => HorizontalFov(program.Controller.CameraServerConfig) == 120), "the view was not loaded");
+            }
+        }
+
+        [Fact]
+        public void GenerateFramesDatabaseStoresEachFrameOfTheOpenRecording()
+        {
+            string recording;
+            using (var program = MainWindowTests.OpenRecording(out recording))
+            {
+                // Options > Beta > Data (the Beta menu is hidden).
+                Assert.Empty(RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "Options", "Beta", "Data", "Generate Frames Database")));
+                var database = Path.Combine(Path.GetDirectoryName(recording), "frames.sqlite");
+                using (var connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + database))
+                {
+                    connection.Open();
+                    Func<string, object> query = sql =>
+                    {
+                        using (var command = connection.CreateCommand())
+                        {
+                            command.CommandText = sql;
+                            return command.ExecuteScalar();
+                        }
+                    };
+                    Func<string, long> count = table => Convert.ToInt64(query("SELECT COUNT(*) FROM " +
+                        query("SELECT name FROM sqlite_master WHERE type = 'table' AND name LIKE '%" + table + "%'")));
+                    Assert.Equal(3, count("Location"));
+                    Assert.Equal(3, count("Image"));
+                }
+            }
+        }
+
+        [Fact]
+        public void DownloadMapTilesFetchesTheTilesAroundTheTravelPathIntoTheRecordingsFolder()
+        {
+            string recording;
+            using (var program = MainWindowTests.OpenRecording(out recording))
+            {
+                // The map's base layer, as an opened session sets it; its tile cache (in the temp
+                // folder here) holds the zoom 15 tile under 52 N 6 E, no other tile is to be had.
+                program.Controller.Map.BaseLayer = "Openstreet Map";
+                string tile = Path.Combine("15", "16930", "10823.png");
+                string cached = Path.Combine(Path.GetTempPath(), "Openstreet Map", tile);
+                Directory.CreateDirectory(Path.GetDirectoryName(cached));
+                File.WriteAllBytes(cached, new byte[] { 1, 2, 3 });
+                try
+                {
+                    // Each tick of the answering timer takes one step: start the download of zoom
+                    // levels 14 and 15, then close the dialog once it has run to its end.
+                    var steps = new List<string>();
+                    Func<Form, bool> step = f =>
+                    {
+                        var controls = f.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).ToList();
+                        var download = controls.OfType<Button>().Single(b => b.Text == "Download");
+                        if (steps.Count == 0)
+                        {
+                            steps.Add(f.Text);
+                            controls.OfType<NumericUpDown>().First().Value = 14;
+                            controls.OfType<NumericUpDown>().Last().Value = 15;
+                            download.PerformClick();
+                        }
+                        else if (download.Enabled)
+                        {
+                            steps.Add(f.Controls.OfType<ProgressBar>().Single().Value + "%");
+                            f.Close();
+                        }
+                        return true;
+                    };
+                    RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Download map tiles"),
+                        DialogResult.None, Enumerable.Repeat(step, 100).ToArray());
+                    Assert.Equal(new[] { "Download map tiles (Openstreet Map)", "100%" }, steps);
+
+                    // No network: only the tile at hand is stored; the one of zoom 14 is reported failed.
+                    var folder = Path.Combine(Path.GetDirectoryName(recording), "Openstreet Map");
+                    Assert.Equal(new[] { Path.Combine(folder, tile) }, Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
+                    Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(folder, tile)));
+                }
+                finally
+                {
+                    File.Delete(cached);
+                }
             }
         }
     }
