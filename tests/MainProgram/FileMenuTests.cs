@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
+using Core.Layers.Types;
 using Core.Models.Types;
+using Core.Utils.Types;
 using Xunit;
 
 namespace Tests.MainProgram
@@ -143,6 +146,28 @@ namespace Tests.MainProgram
                 {
                     File.Delete(cached);
                 }
+            }
+        }
+
+        [Fact]
+        public void ImportTelvirenMarkFilePutsEachMarkIntoTheAnnotationLayerAtTheFrameOfItsTime()
+        {
+            string recording;
+            using (var program = MainWindowTests.OpenRecording(out recording))
+            {
+                var marks = TempFile(".hmf");
+                var t0 = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+                using (var file = File.Create(marks))
+                    foreach (int second in new[] { 1, 2 })
+                        new BinaryFormatter().Serialize(file, new SerializebleMarkInfo { stamp = t0.AddSeconds(second), iconName = "mark.icon" });
+                var annotation = program.Controller.LayerManager.CopyLayers().OfType<AnnotationLayer>().Single();
+                int before = annotation.FeatureCollection.Features.Count;
+
+                RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Import", "Telviren Mark File"),
+                    DialogResult.None, RunningProgram.Choose(marks));
+                var added = annotation.FeatureCollection.Features.Skip(before).ToList();
+                Assert.Equal(new[] { 52.001, 52.002 }, added.Select(f => Math.Round(f.Geometry.Coordinate.Y, 6)));
+                Assert.All(added, f => Assert.Equal("pin_orange", f.Attributes["icon"]));
             }
         }
     }
