@@ -170,5 +170,41 @@ namespace Tests.MainProgram
                 Assert.All(added, f => Assert.Equal("pin_orange", f.Attributes["icon"]));
             }
         }
+
+        [Fact]
+        public void SummaryBuilderSavesTheSummaryEnteredAndOpensASavedOneToEdit()
+        {
+            using (var program = new RunningProgram())
+            {
+                var summary = TempFile(".info");
+                Func<Form, string, TextBox> field = (f, name) => (TextBox)f.Controls.Find(name, true).Single();
+                Func<Form, string, Button> button = (f, text) => f.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == text);
+                string reopened = null;
+                RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Summary Builder"), DialogResult.None,
+                    f =>
+                    {
+                        field(f, "tbCar").Text = "car 7";
+                        field(f, "tbClient").Text = "city works";
+                        button(f, "Save...").PerformClick();
+                        return true;
+                    },
+                    RunningProgram.Choose(summary),
+                    f =>
+                    {
+                        field(f, "tbCar").Text = "";
+                        button(f, "Open...").PerformClick();
+                        reopened = field(f, "tbCar").Text + ", " + field(f, "tbClient").Text;
+                        f.Close();
+                        return true;
+                    },
+                    RunningProgram.Choose(summary));
+
+                var saved = (RecordingSummaryConfiguration)new System.Xml.Serialization.XmlSerializer(typeof(RecordingSummaryConfiguration))
+                    .Deserialize(new StringReader(File.ReadAllText(summary)));
+                Assert.Equal("car 7", saved.Car);
+                Assert.Equal("city works", saved.Client);
+                Assert.Equal("car 7, city works", reopened);
+            }
+        }
     }
 }
