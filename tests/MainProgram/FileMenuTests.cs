@@ -206,5 +206,42 @@ namespace Tests.MainProgram
                 Assert.Equal("car 7, city works", reopened);
             }
         }
+
+        [Fact]
+        public void TelvirenProjectHoldsTheTravelPathOfEachRecordingAddedAndNamesTheOnesWithout()
+        {
+            var parent = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
+            var played = RecordingMenuTests.WriteLegacyRecording(parent, "day1", 52.0);
+            var unplayed = Directory.CreateDirectory(Path.Combine(parent, "empty")).FullName;
+            var project = TempFile(".kml");
+            using (var program = new RunningProgram())
+            {
+                // A recording has its travel path once it has been opened: that saves its frames.
+                bool ready = false;
+                program.Controller.StorageHasFinishedInitialization += (s, e) => ready = true;
+                program.Form.OpenFile(Path.Combine(played, "index.hrs"));
+                Assert.True(RunningProgram.WaitFor(() => ready), "the recording was not loaded");
+
+                Func<string, Func<Form, bool>> add = folder => f =>
+                {
+                    f.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Add recording...").PerformClick();
+                    return true;
+                };
+                var shown = RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Telviren Project"), DialogResult.None,
+                    add(played), RunningProgram.Choose(played), add(unplayed), RunningProgram.Choose(unplayed),
+                    f =>
+                    {
+                        f.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Save project...").PerformClick();
+                        return true;
+                    },
+                    RunningProgram.Choose(project));
+                Assert.Contains("Telviren Project: These recordings have no readable travel path:\n" + unplayed + Environment.NewLine, shown);
+
+                var kml = System.Xml.Linq.XDocument.Load(project).Root;
+                Assert.Equal(new[] { "day1" }, kml.Descendants().Where(e => e.Name.LocalName == "name").Select(e => e.Value));
+                Assert.Equal(played, kml.Descendants().Single(e => e.Name.LocalName == "value").Value);
+                Assert.Equal(3, kml.Descendants().Single(e => e.Name.LocalName == "coordinates").Value.Split(' ').Length);
+            }
+        }
     }
 }
