@@ -243,5 +243,33 @@ namespace Tests.MainProgram
                 Assert.Equal(3, kml.Descendants().Single(e => e.Name.LocalName == "coordinates").Value.Split(' ').Length);
             }
         }
+
+        [Fact]
+        public void ExportVideoWritesEachFrameShownIntoTheVideoChosen()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                // The Export Video item stays hidden and disabled: its handler is called as the item does.
+                var video = TempFile(".avi");
+                var controller = program.Controller;
+                RunningProgram.AnswerMessageBoxes(() => controller.SetVideoExport(true), DialogResult.None, RunningProgram.Choose(video));
+                foreach (int frame in new[] { 1, 2 })
+                {
+                    controller.GotoFrame(frame);
+                    Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == frame));
+                    RunningProgram.Pump();
+                }
+                Assert.Empty(RunningProgram.AnswerMessageBoxes(() => controller.SetVideoExport(false)));
+
+                // A Motion-JPEG AVI, complete once export is switched off: its main header holds
+                // the frames written (the two stepped to; the one shown may come again) and the
+                // size of the equirectangular panorama.
+                var bytes = File.ReadAllBytes(video);
+                Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
+                Assert.Equal("AVI ", System.Text.Encoding.ASCII.GetString(bytes, 8, 4));
+                Assert.InRange(BitConverter.ToInt32(bytes, 48), 2, 3);
+                Assert.Equal(new[] { 2048, 1024 }, new[] { BitConverter.ToInt32(bytes, 64), BitConverter.ToInt32(bytes, 68) });
+            }
+        }
     }
 }
