@@ -27,7 +27,7 @@ namespace Tests.Visualizers
         public TestTransformations Transformations { get; private set; }
 
         public Host(params INinjectModule[] modules)
-            : this(new OpenGlRendererProvider(null, new View(), null, null, null, null, null, null, null) { UpdateLayerRenderer = renderer => { } }, modules)
+            : this(new OpenGlRendererProvider(null, new View(), null, null, null, null, null, null, new Positions { CurrentPosition = new Core.Utils.Gis.Position() }) { UpdateLayerRenderer = renderer => { } }, modules)
         {
         }
 
@@ -118,6 +118,15 @@ namespace Tests.Visualizers
         {
             return _control;
         }
+    }
+
+    /// <summary>
+    /// The vehicle's position, which the program's player keeps and the renderers read.
+    /// </summary>
+    internal class Positions : IPositionProvider
+    {
+        public IPosition CurrentPosition { get; set; }
+        public Core.Utils.Types.SerializebleGPSInfo GPSInfo { get; set; }
     }
 
     internal class TestAutoFill : IAutoFillMethodManager

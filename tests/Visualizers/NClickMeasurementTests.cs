@@ -31,10 +31,22 @@ namespace Tests.Visualizers
     {
         private const double MetresPerDegree = 6371000 * Math.PI / 180;
 
-        private class Positions : IPositionProvider
+        /// <summary>
+        /// The program's tools manager with no tool chosen: its default tool leaves the view's
+        /// drags to the view. Without one, a mouse move that the X server sends to the view (the
+        /// pointer under a new window) throws, and Mono then closes every open window.
+        /// </summary>
+        private class Tools : IToolsManager
         {
-            public IPosition CurrentPosition { get; set; }
-            public SerializebleGPSInfo GPSInfo { get; set; }
+            public event EventHandler ActiveToolChanged { add { } remove { } }
+            public System.Collections.ObjectModel.ReadOnlyCollection<ITool> AllTools { get { return new List<ITool>().AsReadOnly(); } }
+            public System.Collections.ObjectModel.ReadOnlyCollection<ITool> EventProcessingTools { get { return AllTools; } }
+            public ITool ActiveTool { get; set; } = Host.Empty<ITool>();
+            public void SetInteractionControl(Control interactionControl) { }
+            public void SetMapControl(IMap map) { }
+            public ITool FindTool(string toolName) { return null; }
+            public void Deactivate() { }
+            public void Deactivate(ITool tool) { }
         }
 
         /// <summary>
@@ -72,7 +84,7 @@ namespace Tests.Visualizers
                 // The panorama view, spherical, with its renderer provider in the renderer manager
                 // as the program's controller puts it there.
                 Positions.CurrentPosition = Camera(0, 0);
-                View = new GenericView(null, null, null, new DefaultScreenToWorldTransformation(), null, Positions, null) { Dock = DockStyle.Fill };
+                View = new GenericView(null, null, null, new DefaultScreenToWorldTransformation(), new Tools(), Positions, null) { Dock = DockStyle.Fill };
                 ViewForm.Controls.Add(View);
                 ViewForm.Show();
                 Application.DoEvents();
