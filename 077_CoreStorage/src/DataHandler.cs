@@ -96,6 +96,9 @@ namespace Core.Storage
 
                         sw.Start();
                         SerializableObject msg = Serializer.DeserializeWithLengthPrefix<SerializableObject>(networkStream, PrefixStyle.Fixed32);
+                        // protobuf-net gives null, not an exception, once the peer has closed the stream.
+                        if (msg == null)
+                            throw new System.IO.EndOfStreamException();
 
                         
                         // Handing off keeps this thread free for the next read, so messages may be
