@@ -99,12 +99,14 @@ namespace Tests.Visualizers
 
                     startStop.PerformClick();
                     Assert.Equal(RecordingMode.Start, Next<SetRecordingMode>().mode);
-                    Assert.True(Ui.WaitFor(() => startStop.Text == "Stop"), "the recorder did not follow the server into recording");
-                    Assert.True(Ui.Field<Button>(control, "btnMark").Enabled);
+                    // The button's text and the mark button change in two calls of the storage
+                    // client's thread.
+                    var mark = Ui.Field<Button>(control, "btnMark");
+                    Assert.True(Ui.WaitFor(() => startStop.Text == "Stop" && mark.Enabled), "the recorder did not follow the server into recording");
 
                     startStop.PerformClick();
                     Assert.Equal(RecordingMode.Stop, Next<SetRecordingMode>().mode);
-                    Assert.True(Ui.WaitFor(() => startStop.Text == "Start"));
+                    Assert.True(Ui.WaitFor(() => startStop.Text == "Start" && !mark.Enabled));
                     control.Close();
                 }
             }
