@@ -129,6 +129,24 @@ namespace Tests.Visualizers
         public Core.Utils.Types.SerializebleGPSInfo GPSInfo { get; set; }
     }
 
+    /// <summary>
+    /// The program's tools manager with no tool chosen: its default tool leaves the view's
+    /// drags to the view. Without one, a mouse move that the X server sends to the view (the
+    /// pointer under a new window) throws, and Mono then closes every open window.
+    /// </summary>
+    internal class Tools : IToolsManager
+    {
+        public event EventHandler ActiveToolChanged { add { } remove { } }
+        public System.Collections.ObjectModel.ReadOnlyCollection<ITool> AllTools { get { return new List<ITool>().AsReadOnly(); } }
+        public System.Collections.ObjectModel.ReadOnlyCollection<ITool> EventProcessingTools { get { return AllTools; } }
+        public ITool ActiveTool { get; set; } = Host.Empty<ITool>();
+        public void SetInteractionControl(System.Windows.Forms.Control interactionControl) { }
+        public void SetMapControl(IMap map) { }
+        public ITool FindTool(string toolName) { return null; }
+        public void Deactivate() { }
+        public void Deactivate(ITool tool) { }
+    }
+
     internal class TestAutoFill : IAutoFillMethodManager
     {
         private readonly List<AutoFillMethod> _methods = new List<AutoFillMethod>();

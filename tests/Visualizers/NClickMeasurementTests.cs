@@ -32,24 +32,6 @@ namespace Tests.Visualizers
         private const double MetresPerDegree = 6371000 * Math.PI / 180;
 
         /// <summary>
-        /// The program's tools manager with no tool chosen: its default tool leaves the view's
-        /// drags to the view. Without one, a mouse move that the X server sends to the view (the
-        /// pointer under a new window) throws, and Mono then closes every open window.
-        /// </summary>
-        private class Tools : IToolsManager
-        {
-            public event EventHandler ActiveToolChanged { add { } remove { } }
-            public System.Collections.ObjectModel.ReadOnlyCollection<ITool> AllTools { get { return new List<ITool>().AsReadOnly(); } }
-            public System.Collections.ObjectModel.ReadOnlyCollection<ITool> EventProcessingTools { get { return AllTools; } }
-            public ITool ActiveTool { get; set; } = Host.Empty<ITool>();
-            public void SetInteractionControl(Control interactionControl) { }
-            public void SetMapControl(IMap map) { }
-            public ITool FindTool(string toolName) { return null; }
-            public void Deactivate() { }
-            public void Deactivate(ITool tool) { }
-        }
-
-        /// <summary>
         /// The camera 2 m above the ground at east/north metres from (52 N, 5 E), heading 30.
         /// </summary>
         private static Position Camera(double east, double north)
