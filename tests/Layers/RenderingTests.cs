@@ -25,6 +25,16 @@ namespace Tests.Layers
             return new Coordinate(5 + east / (metresPerDegree * System.Math.Cos(52 * System.Math.PI / 180)), 52 + north / metresPerDegree);
         }
 
+        /// <summary>
+        /// The program's tools manager, whose default tool leaves drags to the view: the view reads
+        /// it on every mouse move (one that throws makes Mono close every open window).
+        /// </summary>
+        private static IToolsManager Tools()
+        {
+            var tool = new Fake<ITool>().Object;
+            return new Fake<IToolsManager>().On("get_ActiveTool", a => tool).Object;
+        }
+
         [Fact]
         public void LayerRenderersDrawAFeatureLayerIntoThePanoramaView()
         {
@@ -36,7 +46,7 @@ namespace Tests.Layers
 
             using (var form = new Form { ClientSize = new Size(320, 240) })
             {
-                var view = new GenericView(null, null, null, new DefaultScreenToWorldTransformation(), null, positions.Object, null);
+                var view = new GenericView(null, null, null, new DefaultScreenToWorldTransformation(), Tools(), positions.Object, null);
                 form.Controls.Add(view);
                 form.Show();
                 Application.DoEvents();
@@ -80,7 +90,7 @@ namespace Tests.Layers
         {
             using (var form = new Form { ClientSize = new Size(160, 120) })
             {
-                var view = new GenericView();
+                var view = new GenericView(null, null, null, null, Tools(), null, null);
                 form.Controls.Add(view);
                 form.Show();
                 Application.DoEvents();
