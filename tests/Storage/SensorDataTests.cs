@@ -38,6 +38,31 @@ namespace Tests.Storage
             }
         }
 
+        /// <summary>
+        /// The context of the test's window thread, as the program's one window thread has it.
+        /// Mono's WindowsFormsSynchronizationContext posts to a control of the first thread that
+        /// made one, which under the test runner may be another thread, no longer handling messages.
+        /// </summary>
+        private class WindowThreadContext : SynchronizationContext, IDisposable
+        {
+            private readonly Control _control = new Control();
+
+            public WindowThreadContext()
+            {
+                var handle = _control.Handle;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                _control.BeginInvoke(d, new[] { state });
+            }
+
+            public void Dispose()
+            {
+                _control.Dispose();
+            }
+        }
+
         private static Message Reading(double seconds, string source, params Sensor[] sensors)
         {
             return new Message { SourceId = source, UtcTime = new UtcTimeCoordinate { Ticks = T0.AddSeconds(seconds).Ticks }, SensorList = sensors.ToList() };
@@ -64,7 +89,10 @@ namespace Tests.Storage
             int curvesWithSpeed = 0;
             double speedAxisMax = 0;
             var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // Kept through the modal loops, which would otherwise install Mono's.
+            var windowThread = new WindowThreadContext();
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(windowThread);
             try
             {
                 using (var form = new Form())
@@ -88,6 +116,8 @@ namespace Tests.Storage
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(context);
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+                windowThread.Dispose();
             }
 
             Assert.Equal(new[] { "Acc", "Compass", "Speed" }, names.OrderBy(n => n));
