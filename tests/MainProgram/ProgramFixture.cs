@@ -25,8 +25,19 @@ namespace Tests.MainProgram
     /// </summary>
     internal sealed class RunningProgram : IDisposable
     {
+        // The last program started; a test that failed before its using began left it running.
+        private static RunningProgram last;
+        private bool disposed;
+
+        // The program keeps shaders and textures of its first start in static fields; every GL
+        // context shares them with this one, which lives as long as the tests.
+        private static readonly OpenTK.GLControl shared = new OpenTK.GLControl();
+
         public RunningProgram()
         {
+            if (last != null && !last.disposed)
+                last.Dispose();
+            shared.CreateControl();
             Kernel = new StandardKernel(new NinjectSettings { LoadExtensions = true });
             var programModule = (INinjectModule)Activator.CreateInstance(typeof(Program).Assembly.GetType("ObneNex.ObneNexModule"), true);
             Kernel.Load(programModule, new LayerManagerModule(), new IRTrackerModule(), new HeightProfilerModule(),
@@ -46,6 +57,7 @@ namespace Tests.MainProgram
             Splash.Close();
             Controller.MainForm.Show();
             Pump();
+            last = this;
         }
 
         public IKernel Kernel { get; private set; }
@@ -150,22 +162,27 @@ namespace Tests.MainProgram
         }
 
         /// <summary>
-        /// Closes the main window, then frees the GL views' contexts: a view frees its context and
-        /// off-screen buffer (1 GB under Mesa) only through its IDisposable.Dispose, and the closing
-        /// window does not call it.
+        /// Frees the GL views' contexts and off-screen buffers (1 GB each under Mesa), which a view
+        /// frees only through its IDisposable.Dispose, with its context current so that the shared
+        /// buffers are deleted; then closes the main window.
         /// </summary>
         public void Dispose()
         {
+            disposed = true;
             var views = Application.OpenForms.Cast<Control>().SelectMany(Descendants)
                 .Concat(new[] { Controller.ThumbnailDisplay, Controller.Display.View as Control })
-                .OfType<Core.Views.BaseViews.AbstractGLControl>().Distinct().ToList();
+                .OfType<Core.Views.BaseViews.AbstractGLControl>().Distinct();
+            foreach (var view in views.ToList())
+            {
+                view.LockProducer();
+                ((IDisposable)view).Dispose();
+                view.ReleaseProducer();
+            }
             AnswerMessageBoxes(() =>
             {
                 Controller.MainForm.Close();
                 Pump();
             });
-            foreach (IDisposable view in views)
-                view.Dispose();
             Kernel.Dispose();
         }
 
