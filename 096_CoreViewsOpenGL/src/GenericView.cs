@@ -1393,6 +1393,9 @@ namespace Core.Views.OpenGL
         /// Sets the CameraServerConfiguration
         /// </summary>
         /// <param name="config"></param>
+        // The storage reader's thread and the window's thread both apply configurations; one at a
+        // time, so that a camera's parameters are not added twice.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public void SetCameraServerConfiguration(CameraServerConfiguration config)
         {
             if (config == null) return;

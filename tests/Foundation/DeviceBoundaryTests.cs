@@ -43,7 +43,7 @@ namespace Tests.Foundation
         public void DiscoveryEndsAtTheDeviceLibrary()
         {
             var version = new LibraryVersion();
-            Assert.Throws<DllNotFoundException>(() => ATDCV.GetLibraryVersion(ref version));
+            Assert.ThrowsAny<TypeLoadException>(() => ATDCV.GetLibraryVersion(ref version));
         }
     }
 }

@@ -38,6 +38,11 @@ namespace Tests.MainProgram
             if (last != null && !last.disposed)
                 last.Dispose();
             shared.CreateControl();
+            // Mono rewrites user.config in place when the main window saves its recent files; a
+            // settings class that the storage reader's thread reads first at that moment finds the
+            // file empty, and the thread dies. Its settings are read here, before any recording.
+            var readerSettings = typeof(Core.Utils.ZenneVik.FileReader).Assembly.GetType("Core.Utils.ZenneVik.Properties.Settings");
+            ((System.Configuration.ApplicationSettingsBase)readerSettings.GetProperty("Default").GetValue(null))["LADY_BUG"].ToString();
             Kernel = new StandardKernel(new NinjectSettings { LoadExtensions = true });
             var programModule = (INinjectModule)Activator.CreateInstance(typeof(Program).Assembly.GetType("ObneNex.ObneNexModule"), true);
             Kernel.Load(programModule, new LayerManagerModule(), new IRTrackerModule(), new HeightProfilerModule(),
