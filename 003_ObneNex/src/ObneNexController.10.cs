@@ -551,6 +551,9 @@ namespace ObneNex
             if (mode.Equals(RenderMode.MULTI_CAM.ToString()))
             {
                 _mainform.AddView(RenderMode.MULTI_CAM.ToString(), ThumbnailDisplay, DockAlignment.Left);
+                // A setup opened while the thumbnails were not docked found them without a GL context.
+                if (_cameraServerConfiguration != null)
+                    ThumbnailDisplay.ReRender(_cameraServerConfiguration);
                 MultiViewActive = true;
             }
             else

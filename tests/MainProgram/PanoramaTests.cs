@@ -22,7 +22,7 @@ namespace Tests.MainProgram
         /// camera (stream 1) on the sphere, looking ahead with a 90 x 60 degree field of view, 2.2 m
         /// above the ground (a setup without a height puts the camera on the ground).
         /// </summary>
-        internal static string WriteRecordingWithCamera(bool renderExternally = false)
+        internal static string WriteRecordingWithCamera(bool renderExternally = false, System.Drawing.Color? colour = null)
         {
             var window = CameraWindow.CreateSpherical(16, 16, 8, 8, 0, 0, 0, 90, 60, 0, 0, false, false, 0, 0, 0, 0);
             window.StreamIndex = 1;
@@ -31,7 +31,7 @@ namespace Tests.MainProgram
             windows.CameraWindows.Add(window);
             var config = new CameraServerConfiguration { Name = "rig", CameraHeight = 2.2m };
             config.CameraServers.Add(new CameraServer { CameraWindowConfiguration = windows });
-            return PlayerTests.WriteRecording(setup: config);
+            return PlayerTests.WriteRecording(setup: config, colour: colour);
         }
 
         /// <summary>
@@ -220,6 +220,32 @@ namespace Tests.MainProgram
                 var shown = RunningProgram.AnswerMessageBoxes(() => option("Save").PerformClick());
                 Assert.Equal(new[] { ": Succesfully Saved" }, shown);
                 Assert.Equal(120, CameraServerConfiguration.CreateFromFile(setup).CameraServers[0].CameraWindowConfiguration.CameraWindows[0].HorizontalFov);
+            }
+        }
+
+        /// <summary>The colour at the middle of a screen buffer (bottom row first, BGR, rows padded to four bytes).</summary>
+        private static System.Drawing.Color Middle(LordeTec screen)
+        {
+            int i = screen.Height / 2 * ((screen.Width * 3 + 3) / 4 * 4) + screen.Width / 2 * 3;
+            return System.Drawing.Color.FromArgb(screen.Data[i + 2], screen.Data[i + 1], screen.Data[i]);
+        }
+
+        [Fact]
+        public void TheDecodedPictureOfAFrameIsShownInThePanoramaViewAndTheThumbnails()
+        {
+            using (var program = Open(WriteRecordingWithCamera(colour: System.Drawing.Color.Red)))
+            {
+                Step(program, 1);
+                // The camera looks ahead: the middle of the view shows its red picture.
+                var shown = Middle(Screen(View(program)));
+                Assert.True(shown.R > 200 && shown.G < 60 && shown.B < 60, "panorama view shows " + shown);
+
+                // The view mode box's multi-camera mode docks the thumbnails, which get the next frame.
+                ((ObneNex.ObneNexDisplay)program.Controller.Display).externalChangeActiveDisplay("MULTI_CAM");
+                Step(program, 2);
+                program.Controller.ThumbnailDisplay.RenderDisplay();
+                var thumbnails = program.Controller.ThumbnailDisplay.GetScreenBuffer();
+                Assert.Contains(thumbnails.Data.Select((b, i) => i % 3 == 2 && b > 200 && thumbnails.Data[i - 1] < 60 && thumbnails.Data[i - 2] < 60), red => red);
             }
         }
 

@@ -20,7 +20,7 @@ namespace Tests.MainProgram
         /// A protobuf recording (cam1.dat) of three frames of one camera along a short track, with its
         /// setup (empty unless given); the frame <paramref name="withoutVideoAt"/> has no image.
         /// </summary>
-        internal static string WriteRecording(int withoutVideoAt = -1, CameraServerConfiguration setup = null)
+        internal static string WriteRecording(int withoutVideoAt = -1, CameraServerConfiguration setup = null, System.Drawing.Color? colour = null)
         {
             var dir = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -29,6 +29,9 @@ namespace Tests.MainProgram
             using (var picture = new System.Drawing.Bitmap(16, 16))
             using (var bytes = new MemoryStream())
             {
+                if (colour != null)
+                    using (var graphics = System.Drawing.Graphics.FromImage(picture))
+                        graphics.Clear(colour.Value);
                 picture.Save(bytes, System.Drawing.Imaging.ImageFormat.Jpeg);
                 jpeg = bytes.ToArray();
             }

@@ -329,7 +329,7 @@ namespace Tests.Operators
                     Assert.Empty(wf.GetOperatorsByInterface<object>().Where(o => o.Id == lookup.Item2));
                 }
                 // The image workflow itself is left as it was.
-                Assert.Equal(new[] { "Acknowledge", "Begin", "CameraIds", "Decode", "LastCompleteFrameOfRawLordeTecs" },
+                Assert.Equal(new[] { "Acknowledge", "Begin", "CameraIds", "Decode", "LastCompleteFrameOfRawLordeTecs", "View" },
                     wf.GetOperatorsByInterface<object>().Select(o => o.Id).OrderBy(id => id));
             }
         }
