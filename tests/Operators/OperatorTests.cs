@@ -114,7 +114,8 @@ namespace Tests.Operators
                     Assert.True(client.GetCamsListToRetrieve()[2]);
                 }
 
-                Assert.Equal(new[] { "NULL", "NULL", "NULL" }, view.Results);
+                // Each frame's decoded images, then the acknowledger's word that it was handled.
+                Assert.Equal(Enumerable.Repeat(new[] { "List<Pair<int, LordeTec>>", "NULL" }, 3).SelectMany(r => r), view.Results);
                 Assert.Equal(new[] { "Acknowledger UNLOCK", "Acknowledger UNLOCK", "Acknowledger UNLOCK" }, view.Callbacks);
 
                 // The decoder turned the last frame into one image of its camera.
