@@ -35,46 +35,6 @@ namespace Tests.Operators
     }
 
     /// <summary>
-    /// One Ladybug context of the stand-in SDK, locked by one caller at a time.
-    /// </summary>
-    internal sealed class LadybugContext : ILadybugContextProvider
-    {
-        private readonly object _lock = new object();
-        private IntPtr _context;
-
-        public ILadybugContextHandle LockContext()
-        {
-            Monitor.Enter(_lock);
-            if (_context == IntPtr.Zero)
-                Ladybug.CreateContext(out _context);
-            return new Handle(_lock, _context);
-        }
-
-        public void Dispose()
-        {
-            Ladybug.DestroyContext(ref _context);
-        }
-
-        private sealed class Handle : ILadybugContextHandle
-        {
-            private readonly object _lock;
-
-            public Handle(object lockObject, IntPtr context)
-            {
-                _lock = lockObject;
-                Context = context;
-            }
-
-            public IntPtr Context { get; private set; }
-
-            public void Dispose()
-            {
-                Monitor.Exit(_lock);
-            }
-        }
-    }
-
-    /// <summary>
     /// The program's side of the image workflow: what the workflow hands to the view and to the
     /// callback.
     /// </summary>

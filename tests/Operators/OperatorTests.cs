@@ -37,7 +37,7 @@ namespace Tests.Operators
             return wf;
         }
 
-        static Services WithLadybug(LadybugContext ladybug)
+        static Services WithLadybug(Tests.Storage.TestLadybugContextProvider ladybug)
         {
             var services = new Services();
             services.Register<ILadybugContextProvider>(ladybug);
@@ -79,7 +79,7 @@ namespace Tests.Operators
             }
             File.WriteAllBytes(Path.Combine(dir, "cam2.idx"), new byte[0]);
 
-            using (var ladybug = new LadybugContext())
+            using (var ladybug = new Tests.Storage.TestLadybugContextProvider())
             using (var ready = new System.Threading.ManualResetEventSlim())
             {
                 var client = new ProtobufStorageReaderClient(new ProtobufStorageReader(), ladybug, null);
@@ -135,7 +135,7 @@ namespace Tests.Operators
         [Fact]
         public void ImageWorkflowDropsPacketsItCannotUseWithoutCallingTheView()
         {
-            using (var ladybug = new LadybugContext())
+            using (var ladybug = new Tests.Storage.TestLadybugContextProvider())
             {
                 var wf = ImageWorkflow(WithLadybug(ladybug));
                 var view = new View();
@@ -187,7 +187,7 @@ namespace Tests.Operators
             var layer = new AnnotationLayer(new FileInfo(Path.Combine(recording, "Index.hrs")), null);
             var config = Data.Config("EquiRectangularSnapShot.xml");
 
-            using (var ladybug = new LadybugContext())
+            using (var ladybug = new Tests.Storage.TestLadybugContextProvider())
             {
                 var wf = ImageWorkflow(WithLadybug(ladybug));
                 var gps = new SerializebleGPSInfo { longtitude = 6.5, lattitude = 52.25, stamp = new DateTime(2020, 5, 1) };
@@ -237,7 +237,7 @@ namespace Tests.Operators
         [Fact]
         public void PanoramaNeedsTheCameraConfigurationAndWrapsAcrossTheBackSeam()
         {
-            using (var ladybug = new LadybugContext())
+            using (var ladybug = new Tests.Storage.TestLadybugContextProvider())
             {
                 var wf = ImageWorkflow(WithLadybug(ladybug));
                 var target = Data.NewFolder();
@@ -270,7 +270,7 @@ namespace Tests.Operators
         public void VideoExportAsksForItsFileAndWritesTheFrames()
         {
             var video = Path.Combine(Data.NewFolder(), "export.avi");
-            using (var ladybug = new LadybugContext())
+            using (var ladybug = new Tests.Storage.TestLadybugContextProvider())
             using (var user = new User(video))
             {
                 var wf = ImageWorkflow(WithLadybug(ladybug));
@@ -313,7 +313,7 @@ namespace Tests.Operators
                 Tuple.Create("FeatureExtraction.xml", "SaveFeatures", typeof(WorkFlow.Operators.DataHandling.FeatureStore)),
                 Tuple.Create("FeatureExtraction.xml", "FeatureMatching", typeof(WorkFlow.Operators.Vision.FeatureMatching)),
             };
-            using (var ladybug = new LadybugContext())
+            using (var ladybug = new Tests.Storage.TestLadybugContextProvider())
             {
                 var wf = ImageWorkflow(WithLadybug(ladybug));
                 foreach (var lookup in lookups)
