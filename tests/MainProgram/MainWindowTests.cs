@@ -87,6 +87,35 @@ namespace Tests.MainProgram
         }
 
         [Fact]
+        public void UserHelpStartsTheShippedHelpPageOfItsSetting()
+        {
+            const string page = "Help.html"; // the HelpfileURL setting
+            Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, page)), "no help page ships");
+
+            // Mono's shell execute never reaches xdg-open (README), but it starts an executable
+            // file directly: the page here is a script that records its start.
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string started = Path.Combine(dir, "started.txt");
+            File.WriteAllText(Path.Combine(dir, page), "#!/bin/sh\npwd > " + started + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, page)).WaitForExit();
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                using (var program = new RunningProgram())
+                {
+                    Menu(program.Form, "Help", "User Help").PerformClick();
+                    Assert.True(RunningProgram.WaitFor(() => File.Exists(started) && File.ReadAllText(started).Length > 0, 10000), "the help page was not started");
+                }
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+        }
+
+        [Fact]
         public void UpdateCheckDownloadsNothingAndReportsNoUpdate()
         {
             using (var program = new RunningProgram())
