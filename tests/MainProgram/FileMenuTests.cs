@@ -255,8 +255,10 @@ namespace Tests.MainProgram
                 RunningProgram.AnswerMessageBoxes(() => controller.SetVideoExport(true), DialogResult.None, RunningProgram.Choose(video));
                 foreach (int frame in new[] { 1, 2 })
                 {
+                    // The export writes each frame on the workflow's thread: the file grows.
+                    long written = File.Exists(video) ? new FileInfo(video).Length : 0;
                     controller.GotoFrame(frame);
-                    Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == frame));
+                    Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == frame && File.Exists(video) && new FileInfo(video).Length > written));
                     RunningProgram.Pump();
                 }
                 Assert.Empty(RunningProgram.AnswerMessageBoxes(() => controller.SetVideoExport(false)));

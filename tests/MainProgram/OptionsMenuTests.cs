@@ -29,6 +29,20 @@ namespace Tests.MainProgram
             return RecordingMenuTests.Button((Control)program.Controller.Display, text);
         }
 
+        /// <summary>The size of a picture once it is written whole; empty before.</summary>
+        private static Size SizeOf(string file)
+        {
+            try
+            {
+                using (var picture = new Bitmap(file))
+                    return picture.Size;
+            }
+            catch (Exception)
+            {
+                return Size.Empty;
+            }
+        }
+
         [Fact]
         public void SnapshotSavesTheViewAndPanoramaSavesTheFrameAsAPanoramaInTheAnnotationLayer()
         {
@@ -50,11 +64,12 @@ namespace Tests.MainProgram
                 string panorama = Path.Combine(dir, "pano.jpeg");
                 shown = RunningProgram.AnswerMessageBoxes(() => PlayerButton(program, "Take panorama").PerformClick(),
                     DialogResult.None, RunningProgram.Choose(panorama));
-                Assert.True(RunningProgram.WaitFor(() => File.Exists(panorama), 10000), "no panorama: " + string.Join("; ", shown));
-                using (var picture = new Bitmap(panorama))
-                    Assert.Equal(2 * picture.Height, picture.Width);
+                Size saved = Size.Empty;
+                Assert.True(RunningProgram.WaitFor(() => (saved = SizeOf(panorama)) != Size.Empty, 10000), "no panorama: " + string.Join("; ", shown));
+                Assert.Equal(2 * saved.Height, saved.Width);
                 var annotation = program.Controller.LayerManager.CopyLayers().OfType<AnnotationLayer>().Single();
-                var marked = Assert.Single(annotation.FeatureCollection.Features);
+                Assert.True(RunningProgram.WaitFor(() => annotation.FeatureCollection.Features.Count == 1, 5000), "no mark");
+                var marked = annotation.FeatureCollection.Features.First();
                 Assert.Equal(52.0, marked.Geometry.Coordinate.Y, 3);
                 Assert.True(RunningProgram.WaitFor(() => Directory.GetFiles(dir, "panorama.jpg", SearchOption.AllDirectories).Any(), 5000), "the mark has no picture");
                 // The operator then redraws the view, through the window's messages.

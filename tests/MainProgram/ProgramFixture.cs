@@ -174,6 +174,10 @@ namespace Tests.MainProgram
         public void Dispose()
         {
             disposed = true;
+            // The reader's thread stops first, so that no frame it is handling renders into a
+            // view freed here.
+            if (Controller.StorageClient != null)
+                Controller.StorageClient.Close();
             var views = Application.OpenForms.Cast<Control>().SelectMany(Descendants)
                 .Concat(new[] { Controller.ThumbnailDisplay, Controller.Display.View as Control })
                 .OfType<Core.Views.BaseViews.AbstractGLControl>().Distinct();
@@ -189,6 +193,10 @@ namespace Tests.MainProgram
                 Pump();
             });
             Kernel.Dispose();
+            // GDI+ objects left to the finalizer are freed while this thread waits, not while it
+            // draws: libgdiplus's font handling is not safe across threads.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
