@@ -174,10 +174,7 @@ namespace Tests.MainProgram
         public void Dispose()
         {
             disposed = true;
-            // The reader's thread stops first, so that no frame it is handling renders into a
-            // view freed here.
-            if (Controller.StorageClient != null)
-                Controller.StorageClient.Close();
+            StopReader();
             var views = Application.OpenForms.Cast<Control>().SelectMany(Descendants)
                 .Concat(new[] { Controller.ThumbnailDisplay, Controller.Display.View as Control })
                 .OfType<Core.Views.BaseViews.AbstractGLControl>().Distinct();
@@ -197,6 +194,24 @@ namespace Tests.MainProgram
             // draws: libgdiplus's font handling is not safe across threads.
             GC.Collect();
             GC.WaitForPendingFinalizers();
+        }
+
+        /// <summary>
+        /// Ends the recording's reader thread through its own quit flag, pumping the frames it still
+        /// hands to the window, so that none renders into a view freed here. (Closing the client
+        /// aborts the thread, which may leave the GL context's producer count raised.)
+        /// </summary>
+        private void StopReader()
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var client = Controller.StorageClient as Core.Storage.StorageReaderClient;
+            if (client == null)
+                return;
+            var reader = (Core.Storage.StorageReader)typeof(Core.Storage.StorageReaderClient).GetField("_reader", flags).GetValue(client);
+            if (reader.player == null)
+                return;
+            typeof(Core.Storage.StorageReader).GetField("_QuitPlayer", flags).SetValue(reader, true);
+            WaitFor(() => !reader.player.IsAlive, 5000);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
