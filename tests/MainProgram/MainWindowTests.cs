@@ -94,7 +94,7 @@ namespace Tests.MainProgram
 
             // Mono's shell execute never reaches xdg-open (README), but it starts an executable
             // file directly: the page here is a script that records its start.
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            string dir = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string started = Path.Combine(dir, "started.txt");
             File.WriteAllText(Path.Combine(dir, page), "#!/bin/sh\npwd > " + started + "\n");
