@@ -190,7 +190,9 @@ namespace Core.Storage
             string[] recordings = Directory.GetDirectories(directory, "*", SearchOption.TopDirectoryOnly);
             bool opened = false;
             bool added = false;
-            _reader.SendStorageReady = false;
+            // A single recording is reported ready by the reader once it has loaded; more are
+            // reported here, once the others have waited for the first one to load and been added.
+            _reader.SendStorageReady = recordings.Count(r => File.Exists(Path.Combine(r, "index.hrs"))) == 1;
             for (int i = 0; i < recordings.Length; i++)
             {
                 if (File.Exists(Path.Combine(recordings[i], "index.hrs")))
@@ -208,8 +210,6 @@ namespace Core.Storage
                 }
             }
             _reader.SendStorageReady = true;
-            // An added recording has waited for the first one to load; a single one is reported
-            // ready by the reader once it has loaded.
             if (added)
                 HandleHasFinishedInitialization();
             return opened;

@@ -32,19 +32,22 @@ namespace Tests.MainProgram
             {
                 var controller = program.Controller;
                 var play = RecordingMenuTests.Button((Control)controller.Display, "Play");
+                // Timed from the second frame to the third: the reader counts the time it spent
+                // on a frame against the wait before the next one.
                 Func<long> playToTheEnd = () =>
                 {
                     controller.GotoFrame(0);
                     Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0));
-                    var watch = Stopwatch.StartNew();
                     play.PerformClick();
+                    Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex >= 1), "playing did not start");
+                    var watch = Stopwatch.StartNew();
                     Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "playing did not reach the end");
                     return watch.ElapsedMilliseconds;
                 };
                 RecordingMenuTests.Click(program, "Options", "Time-based Playback");
-                Assert.InRange(playToTheEnd(), 1500, 10000);
+                Assert.InRange(playToTheEnd(), 500, 10000);
                 RecordingMenuTests.Click(program, "Options", "Time-based Playback");
-                Assert.InRange(playToTheEnd(), 0, 1500);
+                Assert.InRange(playToTheEnd(), 0, 500);
             }
         }
 
