@@ -53,8 +53,16 @@ namespace WorkFlow.Operators.Vision
             Text = "Chessboard calibration" + (configuration != null ? " - " + configuration.Name : "");
         }
 
+        /// <summary>
+        /// The operator calls this and Input from the workflow's thread; they run on the window's.
+        /// </summary>
         public void SetCamsToSelect(List<int> cams)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke((MethodInvoker)(() => SetCamsToSelect(cams)));
+                return;
+            }
             _cameras.Items.Clear();
             _cameras.Items.AddRange(cams.OrderBy(c => c).Cast<object>().ToArray());
             _cameras.SelectedItem = cams.Contains(CameraID) ? (object)CameraID : null;
@@ -65,6 +73,11 @@ namespace WorkFlow.Operators.Vision
         /// </summary>
         public void Input(Image<Gray, byte> frame)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke((MethodInvoker)(() => Input(frame)));
+                return;
+            }
             _frame = frame;
             _picture.Image = frame.Bitmap;
         }

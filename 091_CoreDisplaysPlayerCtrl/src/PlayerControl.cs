@@ -779,10 +779,12 @@ namespace Core.Displays.PlayerCtrl
         /// <param name="nmea"></param>
         public void UpdateStatusStrip(double latitude, double longitude, double altitude, DateTime travelDate, int frameNr, string nmea, double roll, double pitch, double yaw, Dictionary<int, String> errors)
         {
-            // The delegate is invoked directly on the calling thread, not marshalled, so callers
-            // off the UI thread reach UpdateStatusStripImpl and set label text from that thread.
+            // Off the UI thread the delegate is queued on it with BeginInvoke.
             PlayerControl.UpdateStatusStripDelegate d = new PlayerControl.UpdateStatusStripDelegate(UpdateStatusStripImpl); // Kies functie (synchroon).
-            d.Invoke(latitude, longitude, altitude, travelDate, frameNr, nmea, roll, pitch, yaw, errors);
+            if (this.InvokeRequired)
+                this.BeginInvoke(d, latitude, longitude, altitude, travelDate, frameNr, nmea, roll, pitch, yaw, errors);
+            else
+                d.Invoke(latitude, longitude, altitude, travelDate, frameNr, nmea, roll, pitch, yaw, errors);
         }
 
         /// <summary>

@@ -198,7 +198,8 @@ namespace Tests.MainProgram
 
         /// <summary>
         /// Ends the recording's reader thread through its own quit flag, pumping the frames it still
-        /// hands to the window, so that none renders into a view freed here. (Closing the client
+        /// hands to the window, and waits for the workflows to draw them, so that none renders into
+        /// a view freed here. (Closing the client
         /// aborts the thread, which may leave the GL context's producer count raised.)
         /// </summary>
         private void StopReader()
@@ -212,6 +213,18 @@ namespace Tests.MainProgram
                 return;
             typeof(Core.Storage.StorageReader).GetField("_QuitPlayer", flags).SetValue(reader, true);
             WaitFor(() => !reader.player.IsAlive, 5000);
+            foreach (var name in new[] { "_workflowImageData", "_workflowGPSData" })
+            {
+                // Only a workflow with threads (SimpleFlow) has a mediator.
+                var flow = typeof(Core.Controllers.AlsaLia.AlsaLia).GetField(name, flags).GetValue(Controller);
+                var field = flow == null ? null : flow.GetType().GetField("_mediator", flags);
+                var mediator = field == null ? null : field.GetValue(flow);
+                if (mediator == null)
+                    continue;
+                var scheduler = (WorkFlow.Interfaces.IScheduler)mediator.GetType().GetField("_scheduler", flags).GetValue(mediator);
+                var worker = (WorkFlow.Interfaces.IWorker)mediator.GetType().GetField("_worker", flags).GetValue(mediator);
+                WaitFor(() => scheduler.Count() == 0 && worker.AllDone(), 5000);
+            }
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
