@@ -1,8 +1,10 @@
 #!/bin/bash
 # The tests, after `dotnet build All.slnx`: the parts' tests in one run, then the program's tests
 # (trait Program=ObneNex) one class a run. Each of those starts the whole program; runs that started
-# some forty programs in one Mono process died at times of a native crash (SIGSEGV in malloc), so a
-# class whose run ends by a signal is run once more. A failed test is never run again.
+# some forty programs in one Mono process died at times of a native crash (SIGSEGV in malloc), and
+# Mono can deadlock while it unloads the tests' domain at the end of a run (its timer thread, aborted
+# in a sort, raises an exception that exits the runner meanwhile). A class whose run ends by a signal
+# or hangs for five minutes is run once more; a failed test is never run again.
 set -e
 cd "$(dirname "$0")/.."
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
@@ -10,10 +12,10 @@ xvfb-run -a mono $runner tests/bin/Debug/Tests.dll -parallel none -noappdomain -
 for file in $(grep -rl 'Trait("Program", "ObneNex")' tests --include=*.cs); do
     class="Tests.$(basename "$(dirname "$file")").$(basename "$file" .cs)"
     status=0
-    xvfb-run -a mono $runner tests/bin/Debug/Tests.dll -parallel none -noshadow -class "$class" || status=$?
-    if [ $status -gt 128 ]; then
-        echo "$class: the run ended by signal $((status - 128)); running it once more"
-        xvfb-run -a mono $runner tests/bin/Debug/Tests.dll -parallel none -noshadow -class "$class"
+    xvfb-run -a timeout -k 10 300 mono $runner tests/bin/Debug/Tests.dll -parallel none -noshadow -class "$class" || status=$?
+    if [ $status -gt 128 ] || [ $status -eq 124 ]; then
+        echo "$class: the run ended by signal or timed out ($status); running it once more"
+        xvfb-run -a timeout -k 10 300 mono $runner tests/bin/Debug/Tests.dll -parallel none -noshadow -class "$class"
     elif [ $status -ne 0 ]; then
         exit $status
     fi
