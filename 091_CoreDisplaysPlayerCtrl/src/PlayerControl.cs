@@ -780,7 +780,7 @@ namespace Core.Displays.PlayerCtrl
         public void UpdateStatusStrip(double latitude, double longitude, double altitude, DateTime travelDate, int frameNr, string nmea, double roll, double pitch, double yaw, Dictionary<int, String> errors)
         {
             // Off the UI thread the delegate is queued on it with BeginInvoke.
-            PlayerControl.UpdateStatusStripDelegate d = new PlayerControl.UpdateStatusStripDelegate(UpdateStatusStripImpl); // Kies functie (synchroon).
+            PlayerControl.UpdateStatusStripDelegate d = new PlayerControl.UpdateStatusStripDelegate(UpdateStatusStripImpl); // Kies functie.
             if (this.InvokeRequired)
                 this.BeginInvoke(d, latitude, longitude, altitude, travelDate, frameNr, nmea, roll, pitch, yaw, errors);
             else
