@@ -1285,6 +1285,8 @@ namespace Core.Views.OpenGL
         /// </summary>
         /// <param name="camID"></param>
         /// <param name="quads"></param>
+        // Applied from the storage reader's thread and the window's thread, one at a time.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public void SetQuadsForCamID(int camID, List<Quad> quads)
         {
             // Only a camera that already had quads has its mesh updated at once; a camera new to
