@@ -1,8 +1,9 @@
 // Stand-in for Emgu CV 2.x: the CvInvoke functions the project calls. The IntPtr arguments are
 // the Ptr handles of stand-in images and matrices; resize, remap, normalise and text drawing are
-// done in managed code, SURF extraction finds nothing.
+// done in managed code, SURF extraction hands on to OpenCvSharp4 (SURFDetector).
 using System;
 using System.Drawing;
+using System.Linq;
 using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
 using Emgu.Util;
@@ -53,12 +54,20 @@ namespace Emgu.CV
         }
 
         /// <summary>
-        /// Stand-in: finds no SURF points; keypoints and descriptors are set to IntPtr.Zero, which
-        /// a Seq reads as empty.
+        /// Finds the SURF points of a Gray byte image (where the mask, if any, is not 0): keypoints
+        /// becomes a sequence of MCvSURFPoint kept in the storage. Descriptors are not made (the
+        /// project's calls ask for none) and stay IntPtr.Zero, which a Seq reads as empty.
         /// </summary>
         public static void cvExtractSURF(IntPtr image, IntPtr mask, ref IntPtr keypoints, ref IntPtr descriptors, IntPtr storage, MCvSURFParams parameters, int useProvidedKeyPoints)
         {
-            keypoints = IntPtr.Zero;
+            Features2D.ImageFeature<float>[] found;
+            using (var surf = new Features2D.SURFDetector(parameters))
+            {
+                found = surf.DetectFeatures((Image<Gray, byte>)UnmanagedObject.FromPtr(image), mask == IntPtr.Zero ? null : (Image<Gray, byte>)UnmanagedObject.FromPtr(mask));
+            }
+            var seq = new SeqData { Elements = found.Select(f => new MCvSURFPoint { pt = f.KeyPoint.Point }).ToArray() };
+            ((MemStorage)UnmanagedObject.FromPtr(storage)).Sequences.Add(seq);
+            keypoints = seq.Ptr;
             descriptors = IntPtr.Zero;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Emgu CV 2.x: optical flow. Plain: no point is tracked.
+// Stand-in for Emgu CV 2.x: optical flow, handed on to OpenCvSharp4 (OpenCv.cs).
 using System.Drawing;
 using Emgu.CV.Structure;
 
@@ -10,18 +10,18 @@ namespace Emgu.CV
     public static class OpticalFlow
     {
         /// <summary>
-        /// Pyramidal Lucas-Kanade tracking. Stand-in: no point is found; currFeatures repeats
-        /// prevFeatures, every status is 0 and every error is float.MaxValue.
+        /// Pyramidal Lucas-Kanade tracking of prevFeatures from prev into curr: currFeatures are
+        /// the found positions, status is 1 where a point was found and trackError its error.
         /// </summary>
         public static void PyrLK(Image<Gray, byte> prev, Image<Gray, byte> curr, PointF[] prevFeatures, Size winSize, int level, MCvTermCriteria criteria, out PointF[] currFeatures, out byte[] status, out float[] trackError)
         {
-            currFeatures = (PointF[])prevFeatures.Clone();
-            status = new byte[prevFeatures.Length];
-            trackError = new float[prevFeatures.Length];
-            for (int i = 0; i < trackError.Length; i++)
+            var found = new OpenCvSharp.Point2f[0];
+            using (var from = OpenCv.Mat(prev))
+            using (var to = OpenCv.Mat(curr))
             {
-                trackError[i] = float.MaxValue;
+                OpenCvSharp.Cv2.CalcOpticalFlowPyrLK(from, to, OpenCv.Points(prevFeatures), ref found, out status, out trackError, OpenCv.Size(winSize), level, OpenCv.Criteria(criteria));
             }
+            currFeatures = OpenCv.Points(found);
         }
     }
 }

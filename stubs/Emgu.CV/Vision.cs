@@ -1,12 +1,13 @@
 // Stand-in for Emgu CV 2.x: Haar cascades, chessboard calibration, native sequences and video
-// writing (VideoWriter.cs). These are plain: no detection, no chessboard found, calibration leaves the parameters
-// as they are, sequences are empty. Only the undistortion map
-// of given camera parameters is computed.
+// writing (VideoWriter.cs). Cascades, the chessboard search and the calibration hand on to
+// OpenCvSharp4 (OpenCv.cs); the undistortion map of given camera parameters is computed here, and
+// a sequence holds what cvExtractSURF found.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
 using Emgu.Util;
@@ -14,12 +15,15 @@ using Emgu.Util;
 namespace Emgu.CV
 {
     /// <summary>
-    /// A Haar classifier cascade (stand-in: only checks that the file exists).
+    /// A Haar classifier cascade.
     /// </summary>
     public class HaarCascade : UnmanagedObject
     {
+        internal readonly OpenCvSharp.CascadeClassifier Classifier;
+
         /// <summary>
-        /// Opens a cascade file; throws FileNotFoundException when it is missing.
+        /// Loads a cascade file; throws FileNotFoundException when it is missing and
+        /// ArgumentException when it holds no cascade.
         /// </summary>
         public HaarCascade(string fileName)
         {
@@ -27,6 +31,21 @@ namespace Emgu.CV
             {
                 throw new FileNotFoundException("The Haar cascade file does not exist.", fileName);
             }
+            Classifier = new OpenCvSharp.CascadeClassifier(fileName);
+            if (Classifier.Empty())
+            {
+                Classifier.Dispose();
+                throw new ArgumentException("The file holds no Haar cascade: " + fileName);
+            }
+        }
+
+        /// <summary>
+        /// Releases the classifier.
+        /// </summary>
+        protected override void DisposeObject()
+        {
+            Classifier?.Dispose();
+            base.DisposeObject();
         }
     }
 
@@ -36,25 +55,37 @@ namespace Emgu.CV
     public static class CameraCalibration
     {
         /// <summary>
-        /// Stand-in: never finds the chessboard and returns null.
+        /// The inner corners of the chessboard, row by row, or null when it is not found.
         /// </summary>
         public static PointF[] FindChessboardCorners(Image<Gray, byte> image, Size patternSize, CALIB_CB_TYPE flags)
         {
-            return null;
+            OpenCvSharp.Point2f[] corners;
+            using (var mat = OpenCv.Mat(image))
+            {
+                return OpenCvSharp.Cv2.FindChessboardCorners(mat, OpenCv.Size(patternSize), out corners, (OpenCvSharp.ChessboardFlags)flags) ? OpenCv.Points(corners) : null;
+            }
         }
 
         /// <summary>
-        /// Stand-in: leaves the intrinsic parameters as they are, gives default extrinsic
-        /// parameters for each view and returns a reprojection error of 0.
+        /// Computes the camera matrix and distortion coefficients into
+        /// <paramref name="intrinsicParam"/> from the views of a known pattern; returns the
+        /// reprojection error.
         /// </summary>
         public static double CalibrateCamera(MCvPoint3D32f[][] objectPoints, PointF[][] imagePoints, Size imageSize, IntrinsicCameraParameters intrinsicParam, CALIB_TYPE flags, MCvTermCriteria termCriteria, out ExtrinsicCameraParameters[] extrinsicParams)
         {
-            extrinsicParams = new ExtrinsicCameraParameters[objectPoints.Length];
-            for (int i = 0; i < extrinsicParams.Length; i++)
+            double[,] camera = intrinsicParam.IntrinsicMatrix.Data;
+            double[] distortion = new double[5];
+            OpenCvSharp.Vec3d[] rotations, translations;
+            double error = OpenCvSharp.Cv2.CalibrateCamera(
+                objectPoints.Select(view => view.Select(p => new OpenCvSharp.Point3f(p.x, p.y, p.z))),
+                imagePoints.Select(OpenCv.Points), OpenCv.Size(imageSize), camera, distortion,
+                out rotations, out translations, (OpenCvSharp.CalibrationFlags)flags, OpenCv.Criteria(termCriteria));
+            for (int i = 0; i < distortion.Length; i++)
             {
-                extrinsicParams[i] = new ExtrinsicCameraParameters();
+                intrinsicParam.DistortionCoeffs.Data[i, 0] = distortion[i];
             }
-            return 0;
+            extrinsicParams = rotations.Select(r => new ExtrinsicCameraParameters()).ToArray();
+            return error;
         }
     }
 
@@ -125,32 +156,43 @@ namespace Emgu.CV
     }
 
     /// <summary>
-    /// Storage for native sequences.
+    /// Storage for native sequences: keeps the sequences made in it.
     /// </summary>
     public class MemStorage : UnmanagedObject
     {
+        internal readonly List<object> Sequences = new List<object>();
     }
 
     /// <summary>
-    /// A native sequence of <typeparamref name="T"/>. The stand-in never creates native
-    /// sequences, so every sequence is empty.
+    /// The elements of a sequence made by CvInvoke, kept by its storage.
+    /// </summary>
+    internal sealed class SeqData : UnmanagedObject
+    {
+        internal Array Elements;
+    }
+
+    /// <summary>
+    /// A native sequence of <typeparamref name="T"/>; IntPtr.Zero is an empty one.
     /// </summary>
     public class Seq<T> : IEnumerable<T>
         where T : struct
     {
+        private readonly T[] _elements;
+
         /// <summary>
         /// Wraps the sequence at <paramref name="seq"/> kept in <paramref name="storage"/>.
         /// </summary>
         public Seq(IntPtr seq, MemStorage storage)
         {
+            _elements = seq == IntPtr.Zero ? new T[0] : (T[])((SeqData)UnmanagedObject.FromPtr(seq)).Elements;
         }
 
         /// <summary>
-        /// Enumerates the elements (none).
+        /// Enumerates the elements.
         /// </summary>
         public IEnumerator<T> GetEnumerator()
         {
-            yield break;
+            return ((IEnumerable<T>)_elements).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

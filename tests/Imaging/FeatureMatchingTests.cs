@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -16,62 +17,63 @@ namespace Tests.Imaging
 {
     public class FeatureMatchingTests
     {
-        private static LordeTec Frame(Color color)
+        /// <summary>
+        /// The 320 x 240 part from (x, y) on of one picture of random grey blobs.
+        /// </summary>
+        private static LordeTec Textured(int x, int y)
         {
-            using (var bmp = new Bitmap(32, 24))
+            var random = new Random(1);
+            using (var bmp = new Bitmap(320, 240))
             {
                 using (var g = Graphics.FromImage(bmp))
                 {
-                    g.Clear(color);
-                    g.FillRectangle(Brushes.Black, 8, 8, 8, 8);
+                    g.Clear(Color.Gray);
+                    for (int i = 0; i < 150; i++)
+                    {
+                        int level = random.Next(256);
+                        using (var brush = new SolidBrush(Color.FromArgb(level, level, level)))
+                            g.FillEllipse(brush, random.Next(-20, 360) - x, random.Next(-20, 280) - y, random.Next(5, 30), random.Next(5, 30));
+                    }
                 }
                 return LordeTecTools.FromBitmap(bmp);
             }
         }
 
         [Fact]
-        public void FeaturesOfTwoImagesAreMatchedAndStoredWithTheirKeys()
+        public void FeaturesOfAPictureAndItsShiftedCopyAreMatchedAndStoredWithTheirKeys()
         {
             var extractor = new SURFHelper(500);
-            var imageFeatures = new List<List<IFeature>> { extractor.Extract(Frame(Color.White)), extractor.Extract(Frame(Color.Gray)) };
+            // The second frame shows the picture 12 pixels further right and 7 further down.
+            var imageFeatures = new[] { extractor.Extract(Textured(20, 20)), extractor.Extract(Textured(8, 13)) };
 
             using (var provider = new SQLitePersistenceProvider())
             {
                 provider.OpenInMemory();
                 provider.PrepareForType<PersistableSurfFeature>();
+                var stored = new Dictionary<long, PersistableSurfFeature>();
                 for (int frame = 1; frame <= 2; frame++)
                 {
-                    // The SURF stand-in finds nothing, so two features per image are added as the
-                    // detector would hand them over.
-                    imageFeatures[frame - 1].Add(new SURFFeature { Location = new PointF(frame, 5), Descriptor = new float[] { frame, 0 }, Red = 255 });
-                    imageFeatures[frame - 1].Add(new SURFFeature { Location = new PointF(frame, 9), Descriptor = new float[] { frame, 1 }, Size = 3 });
                     foreach (IFeature feature in imageFeatures[frame - 1])
                     {
-                        provider.Insert(feature.ConvertTo(0, frame));
+                        PersistableSurfFeature row = provider.Insert(feature.ConvertTo(0, frame));
+                        stored[row.Id] = row;
                     }
                 }
                 var matcher = new FeatureMatchAndStore { DataHandler = provider, StartFrame = 1, StopFrame = 2, NrOfComparisons = 1 };
                 var compared = new List<int>();
                 matcher.NotifySubMatch = compared.Add;
 
-                // Frame 1 against frame 2: the tracker stand-in matches nothing, so nothing is stored.
                 matcher.Process();
                 Assert.Equal(new[] { 1 }, compared);
                 Assert.True(matcher.Stop);
 
-                matcher.CurrentFrame = 1;
-                List<IFeature> first = matcher.GetFeatures(1, 0);
-                List<IFeature> second = matcher.GetFeatures(2, 0);
-                Assert.Equal(255, first[0].Red);
-                Assert.Equal(new float[] { 2, 1 }, second[1].Descriptor);
-                matcher.Store(new List<IFeatureMatch> { new SURFFeatureMatch((SURFFeature)first[1], (SURFFeature)second[0], 0.25) }, 2);
-
-                PersistableFeatureMatch stored = provider.CreateCriteria<PersistableFeatureMatch>().List().Single();
-                Assert.Equal(2, stored.FirstKey);
-                Assert.Equal(1, stored.FirstFrameId);
-                Assert.Equal(3, stored.SecondKey);
-                Assert.Equal(2, stored.SecondFrameId);
-                Assert.Equal(0.25, stored.Distance);
+                // Frame 1 against frame 2: nearly every stored match joins a feature to the same
+                // spot of the picture, moved by (12, 7).
+                var matches = provider.CreateCriteria<PersistableFeatureMatch>().List().ToList();
+                Assert.True(matches.Count > 20, matches.Count + " matches");
+                Assert.All(matches, m => Assert.Equal(new long[] { 1, 2 }, new[] { stored[m.FirstKey].FrameId, stored[m.SecondKey].FrameId }));
+                int shifted = matches.Count(m => Math.Abs(stored[m.SecondKey].X - stored[m.FirstKey].X - 12) < 1 && Math.Abs(stored[m.SecondKey].Y - stored[m.FirstKey].Y - 7) < 1);
+                Assert.True(shifted >= 0.9 * matches.Count, shifted + " of " + matches.Count + " matches moved by (12, 7)");
             }
         }
 

@@ -282,8 +282,7 @@ namespace Tests.MainProgram
                 Assert.Equal(Path.GetDirectoryName(recording), calibration.RecordingLocation);
                 var window = Application.OpenForms.OfType<WorkFlow.Operators.Vision.ChessBoardCalibrationForm>().Single();
 
-                // The next frame's camera is offered and its picture shown for calibration (finding
-                // the corners is the Emgu.CV stand-in's, which finds none).
+                // The next frame's camera is offered and its picture shown for calibration.
                 Step(program, 1);
                 Assert.Equal(new object[] { 1 }, All(window).OfType<ComboBox>().Single().Items.Cast<object>());
                 Assert.NotNull(All(window).OfType<PictureBox>().Single().Image);

@@ -300,6 +300,41 @@ namespace Tests.Operators
         }
 
         [Fact]
+        public void FaceDetectionFindsTheFaceInAFrameWithTheCascadeOfOpencvData()
+        {
+            // A Bgr frame of camera 3 with a drawn face centred at (160, 120): a light oval with
+            // dark brows, eyes and mouth.
+            var frame = new LordeTec { Width = 320, Height = 240, Stride = 960, Format = LordeTecFormat.Bgr, BytesPerChannel = 1 };
+            using (var bitmap = new Bitmap(320, 240))
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                using (var brow = new Pen(Color.Black, 7))
+                {
+                    g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                    g.Clear(Color.DimGray);
+                    g.FillEllipse(Brushes.LightGray, 100, 40, 120, 160);
+                    g.DrawLine(brow, 115, 85, 148, 83);
+                    g.DrawLine(brow, 172, 83, 205, 85);
+                    g.FillEllipse(Brushes.Black, 120, 96, 26, 12);
+                    g.FillEllipse(Brushes.Black, 174, 96, 26, 12);
+                    g.FillEllipse(Brushes.Black, 135, 155, 50, 12);
+                }
+                frame.Data = new Emgu.CV.Image<Emgu.CV.Structure.Bgr, byte>(bitmap).Bytes;
+            }
+            var wf = new ThreadlessWorkFlowFactory(new Services()).CreateWorkFlow(Data.Flow(
+                new[,] { { "Begin", "WorkFlow.Operators.BasicStates.BeginState" }, { "Faces", "WorkFlow.Operators.MachineLearning.FaceDetection" } },
+                new[,] { { "Begin", "Faces" } }));
+
+            wf.Insert(new Packet(new List<Pair<int, LordeTec>> { new Pair<int, LordeTec>(3, frame) }, Packet.DISPOSE_TYPE.DISPOSABLE, "List<Pair<int, LordeTec>>"));
+
+            // The operator loads the cascade beside its assembly, where the build copies
+            // opencv-data's haarcascade_frontalface_alt2.xml.
+            var faces = (Dictionary<int, List<Rectangle>>)WorkFlowModifier.GetOperatorBy<IBaseOperator>(wf, "Faces").Result().Data();
+            Rectangle face = faces[3].Single();
+            Assert.True(face.Contains(160, 120) && face.Width > 100 && face.Width < 200, face.ToString());
+        }
+
+        [Fact]
         public void ShippedConfigurationsHoldTheOperatorsTheControllerConfiguresByName()
         {
             var lookups = new[]
