@@ -90,13 +90,7 @@ namespace Emgu.CV
         internal static Cv.Mat Descriptors(IList<float[]> rows)
         {
             var mat = new Cv.Mat(rows.Count, rows.Count == 0 ? 0 : rows[0].Length, Cv.MatType.CV_32FC1);
-            for (int i = 0; i < rows.Count; i++)
-            {
-                using (Cv.Mat row = mat.Row(i))
-                {
-                    row.SetArray(rows[i]);
-                }
-            }
+            mat.SetArray(rows.SelectMany(row => row).ToArray());
             return mat;
         }
 
