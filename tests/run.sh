@@ -7,6 +7,9 @@
 # or hangs for five minutes is run once more; a failed test is never run again.
 set -e
 cd "$(dirname "$0")/.."
+# Mono keeps user settings under XDG_DATA_HOME; a run that died while it wrote them left an empty
+# user.config that failed every later run, so each run starts with settings of its own.
+export XDG_DATA_HOME=$(mktemp -d)
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 xvfb-run -a mono $runner tests/bin/Debug/Tests.dll -parallel none -noappdomain -notrait Program=ObneNex
 for file in $(grep -rl 'Trait("Program", "ObneNex")' tests --include=*.cs); do
