@@ -16,9 +16,10 @@ using System.Linq;
 
 namespace ObneNex
 {
-    public class ObneNexDisplay : PlayerControl, IObneNexDisplay, IGraphicsContextProvider
+    public class ObneNexDisplay : PlayerControl, IObneNexDisplay, IGraphicsContextProvider, Core.Displays.Interfaces.ISupportShowFrame
     {
         private IView _activeView;
+        private readonly IPositionProvider _positionProvider;
 
         public IView View
         {
@@ -36,6 +37,7 @@ namespace ObneNex
             : base(toolBarsManager, selectionManager, cursorManager, optionsProvider, transformation, toolsManager, positionProvider, glInitializer)
         {
             InitializeComponent();
+            _positionProvider = positionProvider;
 
             // The 3D view is the only active view. Render modes and visible-camera events are
             // wired only if it supports those interfaces.
@@ -138,6 +140,50 @@ namespace ObneNex
             // Returns null, not an empty list, when there is no 3D view, so callers must check for
             // it.
             return null;
+        }
+
+        public int FrameCount
+        {
+            get { return tbVideoIndex.Maximum + 1; }
+        }
+
+        /// <summary>
+        /// Moves the slider to the frame as a user does, then pumps the window's messages until the
+        /// controller has set the frame's position and the view has its images.
+        /// </summary>
+        public Display3DFrame ShowFrame(int frameNr, int waitTime)
+        {
+            if (frameNr == _currentFrameNr && _positionProvider.GPSInfo != null && _positionProvider.GPSInfo.index == frameNr)
+                return Frame(_positionProvider.GPSInfo, frameNr);
+            bool imagesShown = false;
+            NewImagesUploadedDelegate shown = () => imagesShown = true;
+            _activeView.NewImagesUploadedEvent += shown;
+            try
+            {
+                _updateVideoIndexValue = false;
+                tbVideoIndex.Value = frameNr;
+                _updateVideoIndexValue = true;
+                var until = DateTime.Now.AddMilliseconds(waitTime);
+                while (!(imagesShown && _currentFrameNr == frameNr))
+                {
+                    if (DateTime.Now > until)
+                        return null;
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                return Frame(_positionProvider.GPSInfo, frameNr);
+            }
+            finally
+            {
+                _updateVideoIndexValue = true;
+                _activeView.NewImagesUploadedEvent -= shown;
+            }
+        }
+
+        private static Display3DFrame Frame(SerializebleGPSInfo gps, int frameNr)
+        {
+            return new Display3DFrame { Latitude = gps.lattitude, Longitude = gps.longtitude, Altitude = gps.altitude, Heading = gps.heading,
+                Roll = gps.roll, Pitch = gps.pitch, TravelDate = gps.stamp, FrameNr = frameNr };
         }
 
         private void InitializeComponent()

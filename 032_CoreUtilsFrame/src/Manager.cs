@@ -277,7 +277,73 @@ namespace Core.Utils.Frame
         /// <param name="filename">second dir</param>
         public void Upload(String projectname, String filename, IPlayerControl display)
         {
-            
+            // The display shows each frame of its recording in turn and the view's picture of it
+            // is sent with the frame's position.
+            ISupportShowFrame frames = display as ISupportShowFrame;
+            ISupportCaptureScreen capture = display as ISupportCaptureScreen;
+            if (frames == null || capture == null)
+                throw new Exception("the display cannot show its frames one by one");
+            try
+            {
+                if (LogMessage != null)
+                    LogMessage("=== Starting Upload website: " + Webserver + " ===");
+                if (log.IsInfoEnabled)
+                    log.Info("=== Starting Upload website: " + Webserver + " ===");
+                if (LogMessage != null)
+                    LogMessage("=== Server version: " + upload.getServerVersion(System.Reflection.Assembly.GetExecutingAssembly().GetName().Name, System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString()) + " ===");
+
+                // A file the server does not know yet is made known first, with the recording
+                // kind as the projection's display; a known one goes on after its last frame.
+                fileInformation fileInformation = getFileInformation(projectname, filename, projectname + "/" + filename);
+                projectionInformation projectionInformation = getProjectionInformation(projectname, "upload", recordingtype.Name);
+                if (fileInformation.lastLegacyNumer < 0)
+                {
+                    fileInformation.frameDistance = exportdistance;
+                    fileInformation = upload.setInformation(Settings.Default.WEBSERVICE_USERNAME, Settings.Default.WEBSERVICE_PASSWORD, fileInformation, projectionInformation);
+                    projectionInformation = getProjectionInformation(projectname, "upload", recordingtype.Name);
+                }
+
+                Display3DFrame last = null;
+                int count = frames.FrameCount, sent = 0;
+                for (int nr = (int)fileInformation.lastLegacyNumer + 1; nr < count; nr++)
+                {
+                    Display3DFrame frame = frames.ShowFrame(nr, waittime);
+                    if (frame == null)
+                        throw new Exception("frame " + nr + " was not shown within " + waittime + " ms");
+
+                    // Frames closer than the export distance to the last one sent are left out.
+                    if (last == null || Core.Utils.Gis.Calculations.GetDistance(last.Latitude, last.Longitude, frame.Latitude, frame.Longitude) >= exportdistance)
+                    {
+                        using (System.Drawing.Bitmap bitmap = capture.CaptureScreen())
+                        using (Image<Bgr, byte> image = new Image<Bgr, byte>(bitmap))
+                            fileInformation = Upload(fileInformation, projectionInformation, frame, image, (long)exportformat, nr);
+                        last = frame;
+                        sent++;
+                    }
+
+                    if (ProgressChanged != null)
+                        ProgressChanged("Upload", count, nr + 1);
+                }
+
+                if (LogMessage != null)
+                    LogMessage("=== Upload finished: " + sent + " of " + count + " frames sent ===");
+            }
+            catch (WebException web)
+            {
+                if (LogMessage != null)
+                    LogMessage("WEB ERROR:" + web);
+                if (log.IsErrorEnabled)
+                    log.Error(web);
+                throw new System.Exception("error in communicating with the server url:" + Webserver + "\nerror" + web);
+            }
+            catch (SoapException soap)
+            {
+                if (LogMessage != null)
+                    LogMessage("SOAP ERROR:" + soap);
+                if (log.IsErrorEnabled)
+                    log.Error(soap);
+                throw new System.Exception("error in communicating with the server url:" + Webserver + "\nerror" + soap);
+            }
         }
 
         /// <summary>

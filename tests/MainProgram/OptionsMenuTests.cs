@@ -178,20 +178,20 @@ namespace Tests.MainProgram
         }
 
         [Fact]
-        public void UploadOffersOnlyTheServerOfTheSettingsAndSendsItNothing()
+        public void UploadSendsEachFrameOfTheRecordingToTheServerOfTheSettings()
         {
-            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
-            using (var listener = new HttpListener())
+            string folder = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera(colour: Color.Red)))
+            using (var service = new UploadWebService.UploadWebService("http://127.0.0.1:8084/geoviewer/", folder))
             {
-                listener.Prefixes.Add("http://127.0.0.1:8084/geoviewer/");
-                listener.Start();
-                var request = listener.GetContextAsync();
                 string offered = null, log = null;
                 Func<Form, bool> upload = form =>
                 {
                     var all = Tests.Visualizers.Ui.All(form).ToList();
                     var server = all.OfType<ComboBox>().Single(c => c.Name == "cmbWebserverUrl");
                     offered = string.Join(" ", server.Items.Cast<object>()) + " | " + server.Text;
+                    all.OfType<TextBox>().Single(t => t.Name == "txtProjectName").Text = "H-1-2";
+                    all.OfType<TextBox>().Single(t => t.Name == "txtFilename").Text = "drive";
                     all.OfType<Button>().Single(b => b.Text == "Upload").PerformClick();
                     log = all.OfType<TextBox>().Single(t => t.Name == "txtLog").Text;
                     form.Close();
@@ -199,11 +199,18 @@ namespace Tests.MainProgram
                 };
                 var shown = RunningProgram.AnswerMessageBoxes(() => MainWindowTests.Menu(program.Form, "File", "Upload file...").PerformClick(), DialogResult.None, upload);
                 Assert.Equal("http://127.0.0.1:8084/geoviewer | http://127.0.0.1:8084/geoviewer", offered);
-
-                // The upload of the opened recording (Manager.Upload) is empty: no request, no error.
                 Assert.Equal(new[] { "UploadFile: " }, shown);
-                Assert.Equal("", log);
-                Assert.False(request.Wait(500));
+
+                // The three frames (111 m apart, more than the 5 m chosen) reach the service as
+                // pictures of the red recording.
+                Assert.Contains("3 of 3 frames sent", log);
+                var sent = Directory.GetFiles(Path.Combine(folder, "H-1-2", "drive")).Select(Path.GetFileName).OrderBy(f => f);
+                Assert.Equal(new[] { "0.jpg", "1.jpg", "2.jpg" }, sent);
+                using (var picture = new Bitmap(Path.Combine(folder, "H-1-2", "drive", "2.jpg")))
+                {
+                    var centre = picture.GetPixel(picture.Width / 2, picture.Height / 2);
+                    Assert.True(centre.R > 200 && centre.G < 60 && centre.B < 60, "not the recording's picture: " + centre);
+                }
             }
         }
 

@@ -115,10 +115,11 @@ namespace Tests.MainProgram
             {
                 timer.Tick += (s, e) =>
                 {
-                    // Only the topmost dialog, once shown (one may pump messages while it loads).
+                    // Only the topmost dialog, once shown (one may pump messages while it loads) and
+                    // while it takes input (one may pump them while it works, disabled).
                     Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                     var shown = typeof(Form).GetField("shown_raised", flags);
-                    if (answering || box == null || (shown != null && !(bool)shown.GetValue(box)))
+                    if (answering || box == null || (shown != null && !(bool)shown.GetValue(box)) || !box.Enabled)
                         return;
                     var text = box.GetType().GetField("msgbox_text", flags);
                     texts.Add(box.Text + ": " + (text == null ? "" : text.GetValue(box)));
