@@ -26,6 +26,28 @@ namespace Tests.MainProgram
         }
 
         [Fact]
+        public void OpenStreamConnectsToTheStorageServerAtTheAddressEntered()
+        {
+            var told = new System.Collections.Concurrent.BlockingCollection<string>();
+            using (new StorageServer.StorageServer("127.0.0.1") { Log = told.Add })
+            using (var program = new RunningProgram())
+            {
+                Func<Form, bool> address = form =>
+                {
+                    Tests.Visualizers.Ui.All(form).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    return true;
+                };
+                RunningProgram.AnswerMessageBoxes(() => MainWindowTests.Menu(program.Form, "File", "Open stream...").PerformClick(), DialogResult.None, address);
+
+                // The dialog offers 127.0.0.1; the program's storage client is connected there.
+                var client = Assert.IsType<Core.Storage.StorageServerClient>(program.Controller.StorageClient);
+                Assert.False(client.ConnectionIsClosed());
+                string line;
+                Assert.True(told.TryTake(out line, 10000) && line.StartsWith("client connected from 127.0.0.1"), "the server saw no client");
+            }
+        }
+
+        [Fact]
         public void TimeBasedPlaybackWaitsTheRecordedSecondBetweenFrames()
         {
             using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
