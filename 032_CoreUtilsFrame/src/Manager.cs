@@ -279,10 +279,8 @@ namespace Core.Utils.Frame
         {
             // The display shows each frame of its recording in turn and the view's picture of it
             // is sent with the frame's position.
-            ISupportShowFrame frames = display as ISupportShowFrame;
-            ISupportCaptureScreen capture = display as ISupportCaptureScreen;
-            if (frames == null || capture == null)
-                throw new Exception("the display cannot show its frames one by one");
+            ISupportShowFrame frames = (ISupportShowFrame)display;
+            ISupportCaptureScreen capture = (ISupportCaptureScreen)display;
             try
             {
                 if (LogMessage != null)
