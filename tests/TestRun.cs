@@ -28,6 +28,10 @@ namespace Tests
                 Console.SetOut(System.IO.TextWriter.Null);
             AppDomain.CurrentDomain.DomainUnload += (s, e) =>
                 Console.SetOut(System.IO.TextWriter.Null);
+            // Mono's Windows Forms starts GTK+ 2 with its first control; OpenCV's GTK+ 3, loaded
+            // before that by a vision test, aborts the process then. The program makes its
+            // windows first; so do the tests.
+            new System.Windows.Forms.Control().Dispose();
         }
     }
 }
