@@ -58,7 +58,16 @@ namespace Core.Layers.Interfaces
         GEOJSON,
         MET,
         GEOTIFF,
-        DRONE
+        DRONE,
+        Fdo_ArcSDE_Reader,
+        Fdo_Wfs_Reader,
+        Fdo_Oracle_Reader,
+        Fdo_WfsOverHttp_Reader,
+        Fdo_WmsOverHttp_Reader,
+        Fdo_EaglePoint_Reader,
+        OSM,
+        OsmLocal,
+        NTv2GRD
     }
 
     public interface ILayerFactory

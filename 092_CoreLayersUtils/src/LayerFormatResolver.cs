@@ -58,7 +58,7 @@ namespace Core.Layers.Utils
 
         public static LayerDataProviderFormat ResolveExtension(string extension)
         {
-            // Unknown extensions, and an empty one, give UNKNOWN.
+            // Unknown extensions, and an empty one, fall back to the NetTopologySuite provider.
             switch (extension.ToLower())
             {
                 case ".shp":
@@ -78,7 +78,7 @@ namespace Core.Layers.Utils
                 case ".dat":
                     return LayerDataProviderFormat.HORUSDATAFILE;
                 default:
-                    return LayerDataProviderFormat.UNKNOWN;
+                    return LayerDataProviderFormat.GEOJSON;
             }
         }
 

@@ -19,8 +19,13 @@ namespace Core.Layers.DataProviders
                 return new List<LayerDataProviderFormat>
                 {
                     LayerDataProviderFormat.SPATIALITE,
-                    LayerDataProviderFormat.FDO,
-                    LayerDataProviderFormat.WFS_V1_0
+                    LayerDataProviderFormat.Fdo_Wfs_Reader,
+                    LayerDataProviderFormat.Fdo_Oracle_Reader,
+                    LayerDataProviderFormat.Fdo_WfsOverHttp_Reader,
+                    LayerDataProviderFormat.WFS_V1_0,
+                    LayerDataProviderFormat.Fdo_WmsOverHttp_Reader,
+                    LayerDataProviderFormat.OSM,
+                    LayerDataProviderFormat.OsmLocal
                 };
             }
         }  
@@ -60,6 +65,26 @@ namespace Core.Layers.DataProviders
                     {
                         result = CreateFdoLayerProvider(settings);
                     }
+                    break;
+                case LayerDataProviderFormat.Fdo_ArcSDE_Reader:
+                case LayerDataProviderFormat.Fdo_Wfs_Reader:
+                case LayerDataProviderFormat.Fdo_Oracle_Reader:
+                case LayerDataProviderFormat.Fdo_WfsOverHttp_Reader:
+                case LayerDataProviderFormat.Fdo_WmsOverHttp_Reader:
+                case LayerDataProviderFormat.Fdo_EaglePoint_Reader:
+                case LayerDataProviderFormat.OSM:
+                case LayerDataProviderFormat.OsmLocal:
+                case LayerDataProviderFormat.NTv2GRD:
+                case LayerDataProviderFormat.LAS:
+                case LayerDataProviderFormat.DWG:
+                case LayerDataProviderFormat.DXF:
+                case LayerDataProviderFormat.HORUSPROJECT:
+                case LayerDataProviderFormat.PLY:
+                case LayerDataProviderFormat.CSV:
+                case LayerDataProviderFormat.HORUSDATAFILE:
+                case LayerDataProviderFormat.GEOJSON:
+                case LayerDataProviderFormat.MET:
+                    result = CreateFeatureProvider(settings, layerFormat);
                     break;
                 case LayerDataProviderFormat.WFS_V1_0:
                     result = CreateWfsLayerProvider(layerManager, settings);
