@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -11,7 +12,8 @@ namespace Core.Controllers.AlsaLia
     /// <summary>
     /// Asks how a layer is exported: the format, the target file or folder, the coordinate system
     /// and, when the layer has an original data source, whether that or the layer as shown is
-    /// exported. OK is refused while no target is chosen.
+    /// exported, with the chosen format's own options where its factory has them. OK is refused
+    /// while no target is chosen.
     /// </summary>
     public class ExportLayerDialog : Form
     {
@@ -24,6 +26,7 @@ namespace Core.Controllers.AlsaLia
         private readonly ComboBox _formats = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 260 };
         private readonly ComboBox _coordinateSystems = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 260 };
         private readonly TextBox _fileName = new TextBox { Width = 200 };
+        private readonly PropertyGrid _options = new PropertyGrid { Width = 260, Height = 100, ToolbarVisible = false, HelpVisible = false };
         private readonly CheckBox _original = new CheckBox { Text = "Export the original data source", AutoSize = true };
         private readonly List<ExportFormat> _exportFormats = new List<ExportFormat>
         {
@@ -39,17 +42,18 @@ namespace Core.Controllers.AlsaLia
 
         /// <summary>
         /// Offers the formats that the writer provider writes by their name, then the given writer
-        /// factories, each named as its factory.
+        /// factories, each named as its factory, with the options object it makes as its tag.
         /// </summary>
         public ExportLayerDialog(List<IFeatureWriterFactory> factories, bool canExportOriginal)
         {
             Text = "Export layer";
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(300, 200);
+            ClientSize = new Size(300, 320);
 
             foreach (IFeatureWriterFactory factory in factories)
-                _exportFormats.Add(new ExportFormat(factory.LayerDataProviderFormat, factory.Filter, factory.BrowseType));
+                _exportFormats.Add(new ExportFormat(factory.LayerDataProviderFormat, factory.Filter, factory.BrowseType) { Tag = factory.CreateOptionsObject() });
+            _formats.SelectedIndexChanged += (s, e) => _options.Visible = (_options.SelectedObject = SelectedFormat.Tag) != null;
             foreach (ExportFormat format in _exportFormats)
                 _formats.Items.Add(format.Name);
             if (_formats.Items.Count > 0)
@@ -61,7 +65,7 @@ namespace Core.Controllers.AlsaLia
             var ok = new Button { Text = "OK" };
             ok.Click += OkClick;
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown };
-            panel.Controls.AddRange(new Control[] { _formats, _coordinateSystems, _fileName, browse, _original, ok });
+            panel.Controls.AddRange(new Control[] { _formats, _options, _coordinateSystems, _fileName, browse, _original, ok });
             Controls.Add(panel);
             AcceptButton = ok;
         }
@@ -86,10 +90,16 @@ namespace Core.Controllers.AlsaLia
             get { return _fileName.Text; }
         }
 
-        /// <summary>Further writer options; this dialog asks for none.</summary>
+        /// <summary>The values of the chosen format's options object by name; none without one.</summary>
         public IEnumerable<KeyValuePair<string, object>> Options
         {
-            get { return Enumerable.Empty<KeyValuePair<string, object>>(); }
+            get
+            {
+                object options = SelectedFormat != null ? SelectedFormat.Tag : null;
+                if (options == null)
+                    return Enumerable.Empty<KeyValuePair<string, object>>();
+                return TypeDescriptor.GetProperties(options).Cast<PropertyDescriptor>().Select(p => new KeyValuePair<string, object>(p.Name, p.GetValue(options)));
+            }
         }
 
         /// <summary>Transforms applied to the features on export; this dialog chooses none.</summary>
