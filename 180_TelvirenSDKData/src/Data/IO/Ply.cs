@@ -83,7 +83,7 @@ namespace Telviren.SDK.Data.IO.Ply
         {
             var first = layer.Features.FirstOrDefault();
             var names = first == null ? new List<string>() :
-                first.Attributes.Where(a => a.Value is IConvertible && !(a.Value is string)).Select(a => a.Name).ToList();
+                first.Attributes.Where(a => a.Value != null && Type.GetTypeCode(a.Value.GetType()) >= TypeCode.SByte && Type.GetTypeCode(a.Value.GetType()) <= TypeCode.Decimal).Select(a => a.Name).ToList();
             var ply = new PlyObject(new[] { "x", "y", "z" }.Concat(names));
             var reader = new WKTReader();
             foreach (var feature in layer.Features)
