@@ -31,7 +31,8 @@ namespace Core.Utils.UserControls
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // Not the text box cell's: Mono's puts a text box of its own in the place of this
+            // cell's editing control, which the grid has already made and shown.
             var control = (TrackBarEditingControl)DataGridView.EditingControl;
             int value;
             if (Value != null && int.TryParse(Convert.ToString(Value), out value))

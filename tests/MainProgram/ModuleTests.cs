@@ -113,13 +113,39 @@ namespace Tests.MainProgram
             }
         }
 
+        /// <summary>Whether the file reads as written; false while it is still being written.</summary>
+        private static bool Written(Func<string, bool> check, string file)
+        {
+            try
+            {
+                return check(file);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         [Fact]
         public void LayerManagerImportsExportsShowsAndDeletesALayerOfTheProgram()
         {
             string recording = PanoramaTests.WriteRecordingWithCamera();
-            string source = Path.Combine(Path.GetDirectoryName(recording), "poles.shp");
-            string target = Path.Combine(Path.GetDirectoryName(recording), "poles.json");
-            NetTopologySuite.IO.Esri.Shapefile.WriteAllFeatures(new NetTopologySuite.Features.IFeature[] { GisData.GisTestData.Feature(6.0, 52.0001, "pole", 3.0) }, source);
+            string folder = Path.GetDirectoryName(recording);
+            string source = Path.Combine(folder, "poles.shp");
+            var pole = GisData.GisTestData.Feature(6.0, 52.0001, "pole", 3.0);
+            pole.Attributes.Add("placed", new DateTime(2020, 5, 1));
+            NetTopologySuite.IO.Esri.Shapefile.WriteAllFeatures(new NetTopologySuite.Features.IFeature[] { pole }, source);
+            // The reader formats: CSV, DXF, and GeoJSON, which any other extension is read as.
+            File.WriteAllText(Path.Combine(folder, "signs.csv"), "geometry;name\nPOINT (6.0001 52.0001);stop\n");
+            File.WriteAllText(Path.Combine(folder, "kerb.dxf"), "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n10\n6\n20\n52\n11\n6.0001\n21\n52.0001\n0\nENDSEC\n0\nEOF\n");
+            File.WriteAllText(Path.Combine(folder, "trees.geojson"), "{\"type\":\"FeatureCollection\",\"features\":[{\"type\":\"Feature\"," +
+                "\"geometry\":{\"type\":\"Point\",\"coordinates\":[6.0002,52.0002]},\"properties\":{\"name\":\"oak\"}}]}");
+            string template = Path.Combine(folder, "template.xlsx");
+            using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(template)))
+            {
+                package.Workbook.Worksheets.Add("Poles").Cells[1, 1].Value = "{name}";
+                package.Save();
+            }
             using (var program = PanoramaTests.Open(recording))
             {
                 GiveTheDomainAnEntryAssembly();
@@ -128,14 +154,18 @@ namespace Tests.MainProgram
                 var control = program.Controller.VisualizersManager.Visualizers.OfType<LayerManagerControl>().Single();
                 var grid = Ui.Field<DataGridView>(control, "dgLayers");
 
-                // Import: the file as a new layer of the program, drawn by the panorama view.
-                Ui.Answer<Core.Layers.DataProviders.Controls.ConnectionDialog>(dialog =>
+                // Import: each file as a new layer of the program, drawn by the panorama view.
+                foreach (var file in new[] { "signs.csv", "kerb.dxf", "trees.geojson", "poles.shp" })
                 {
-                    Ui.All(dialog).OfType<TextBox>().Single().Text = source;
-                    Ui.Find<Button>(dialog, "okButton").PerformClick();
-                    return true;
-                });
-                Ui.Field<ToolStripButton>(control, "addLayerButton").PerformClick();
+                    Ui.Answer<Core.Layers.DataProviders.Controls.ConnectionDialog>(dialog =>
+                    {
+                        Ui.All(dialog).OfType<TextBox>().Single().Text = Path.Combine(folder, file);
+                        Ui.Find<Button>(dialog, "okButton").PerformClick();
+                        return true;
+                    });
+                    Ui.Field<ToolStripButton>(control, "addLayerButton").PerformClick();
+                    Assert.Single(program.Controller.LayerManager.CopyLayers().Single(l => !l.Hidden && l.Name == Path.GetFileNameWithoutExtension(file)).FeatureCollection.Features);
+                }
                 var layer = program.Controller.LayerManager.CopyLayers().Single(l => !l.Hidden && l.FeatureCollection.Features.Any(f => Equals(f.Attributes.GetOptionalValue("name"), "pole")));
                 using (var renderers = program.Controller.LayerRendererManager.Get(layer))
                     Assert.NotEmpty(renderers.Renderers);
@@ -144,16 +174,55 @@ namespace Tests.MainProgram
                 grid.ClearSelection();
                 row.Selected = true;
 
-                // Export, through the controller's dialog, as GeoJSON.
-                Ui.Answer<Core.Controllers.AlsaLia.ExportLayerDialog>(dialog =>
+                // Opacity: the cell's slider sets the renderers' transparency; the other cells with
+                // editors of their own open them too.
+                grid.CurrentCell = row.Cells["transparency"];
+                Assert.True(grid.BeginEdit(true));
+                ((TrackBar)grid.EditingControl).Value = 40;
+                grid.EndEdit();
+                using (var renderers = program.Controller.LayerRendererManager.Get(layer))
+                    Assert.All(renderers.Renderers, r => Assert.Equal(0.4, r.Options["transparency-percentage"]));
+                foreach (var cell in new[] { Tuple.Create("color", typeof(ComboBox)), Tuple.Create("selectionRange", typeof(NumericUpDown)) })
                 {
-                    Ui.All(dialog).OfType<ComboBox>().Single(c => c.Items.Contains("GEOJSON")).SelectedItem = "GEOJSON";
-                    Ui.All(dialog).OfType<TextBox>().Single().Text = target;
-                    Ui.All(dialog).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-                    return true;
-                });
-                Ui.Field<ToolStripButton>(control, "exportButton").PerformClick();
-                Assert.True(Ui.WaitFor(() => File.Exists(target) && File.ReadAllText(target).Contains("pole")), "nothing exported");
+                    grid.CurrentCell = row.Cells[cell.Item1];
+                    Assert.True(grid.BeginEdit(true));
+                    Assert.IsAssignableFrom(cell.Item2, grid.EditingControl);
+                    grid.EndEdit();
+                }
+
+                // Export, through the controller's dialog: as GeoJSON, to Excel from a template
+                // given in the format's options, and to PLY, which takes the numbers alone.
+                var written = new[]
+                {
+                    Tuple.Create("GEOJSON", "poles.json", (Func<string, bool>)(file => File.ReadAllText(file).Contains("pole"))),
+                    Tuple.Create("EXCEL", "poles.xlsx", (Func<string, bool>)(file =>
+                    {
+                        using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
+                            return package.Workbook.Worksheets[1].Cells[1, 1].Text == "pole";
+                    })),
+                    Tuple.Create("PLY", "poles.ply", (Func<string, bool>)(file =>
+                        File.ReadAllText(file).Contains("property double height\nend_header\n6 52.0001 0 ") && !File.ReadAllText(file).Contains("placed"))),
+                };
+                foreach (var format in written)
+                {
+                    string target = Path.Combine(folder, format.Item2);
+                    // A failed export reports in a message box.
+                    var shown = RunningProgram.AnswerMessageBoxes(() =>
+                    {
+                        Ui.Field<ToolStripButton>(control, "exportButton").PerformClick();
+                        Ui.WaitFor(() => File.Exists(target) && Written(format.Item3, target));
+                    }, DialogResult.None, dialog =>
+                    {
+                        Ui.All(dialog).OfType<ComboBox>().Single(c => c.Items.Contains(format.Item1)).SelectedItem = format.Item1;
+                        var options = Ui.All(dialog).OfType<PropertyGrid>().Single();
+                        if (options.SelectedObject != null)
+                            System.ComponentModel.TypeDescriptor.GetProperties(options.SelectedObject)["Template"].SetValue(options.SelectedObject, template);
+                        Ui.All(dialog).Except(Ui.All(options)).OfType<TextBox>().Single().Text = target;
+                        Ui.All(dialog).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                        return true;
+                    });
+                    Assert.True(File.Exists(target) && Written(format.Item3, target), format.Item1 + " not exported: " + string.Join(" ", shown));
+                }
 
                 // Properties: name, kind and the one feature.
                 var properties = new System.Collections.Generic.List<string>();
