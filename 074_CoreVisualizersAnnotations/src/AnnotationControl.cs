@@ -290,7 +290,12 @@ namespace Core.Visualizers.Annotations
 
         public void Close()
         {
+            var layerManager = _mediator.LayerManager;
 
+            layerManager.LayerAddedEvent -= _layermanager_LayerAddedEvent;
+            layerManager.LayerRemovedEvent -= _layermanager_LayerRemovedEvent;
+
+            layerManager.EditLayerEvent -= _layermanager_EditLayerEvent;
         }
 
         private void btAddAnnotation_Click(object sender, EventArgs e)
@@ -388,7 +393,10 @@ namespace Core.Visualizers.Annotations
                 // attachments with the same file name therefore share one entry and one file.
                 File.Copy(source, Path.Combine(directory, filename), true);
 
-                this._EditAnnotation.Attachments.Add(filename);
+                // Kept in the edit feature's attachments attribute, from which every annotation is
+                // made: _EditAnnotation is a new copy on every read.
+                var attachments = (string)this._AnnotationLayer.EditFeature.Attributes[AnnotationLayer.FIELD_ATTACHMENTS];
+                this._AnnotationLayer.EditFeature.Attributes[AnnotationLayer.FIELD_ATTACHMENTS] = attachments == "" ? filename : attachments + AnnotationLayer.FIELD_ATTACHMENTS_SEPERATOR + filename;
             }
         }
 

@@ -90,8 +90,6 @@ namespace Tests.MainProgram
                     Tuple.Create(typeof(OrthoProjectionControl), "Telviren.MoviePlayer.Core"),
                     Tuple.Create(typeof(RecordingMergerControl), "Telviren.MoviePlayer.RecordingMerging"),
                 };
-                // The annotations list the icons of the folder beside the program.
-                Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icons"));
                 foreach (var visualizer in licensed)
                 {
                     Assert.Empty(RunningProgram.AnswerMessageBoxes(() => visualizers.ShowHideVisualizer(visualizer.Item1, visualizer.Item2, true)));

@@ -1,88 +1,86 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Core.Layers.Types;
-using Core.Utils.Types;
 using Core.Utils.UserControls;
 using Core.Visualizers.Annotations;
-using Core.Visualizers.Interfaces;
-using Ninject;
+using Tests.MainProgram;
 using Xunit;
 
 namespace Tests.Visualizers
 {
-    [Collection("Visualizers")]
-    public class AnnotationTests : VisualizerTest
+    [Collection("ObneNex"), Trait("Program", "ObneNex")]
+    public class AnnotationTests
     {
-        private static void Icon(string folder, string name, Color color)
-        {
-            using (var bitmap = new Bitmap(24, 24))
-            {
-                using (var graphics = Graphics.FromImage(bitmap))
-                    graphics.Clear(color);
-                bitmap.Save(Path.Combine(folder, name), System.Drawing.Imaging.ImageFormat.Png);
-            }
-        }
-
         [Fact]
-        public void AnnotationsAreAddedEditedRemovedAndExported()
+        public void AnnotationsOfTheProgramAreAddedEditedSteppedRemovedAndExportedUntilTheModuleCloses()
         {
-            // The icons lie in the icons folder beside the program.
-            var icons = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icons")).FullName;
-            Icon(icons, "snapshot.png", Color.Blue);
-            Icon(icons, "flag.png", Color.Red);
-            var recording = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "annotated-" + Guid.NewGuid().ToString("N")));
-            var export = Directory.CreateDirectory(Path.Combine(recording.FullName, "export"));
-
-            using (var host = new Host(new AnnotationModule()))
+            string recording = PanoramaTests.WriteRecordingWithCamera();
+            var export = Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(recording), "export"));
+            using (var program = PanoramaTests.Open(recording))
             {
-                var layer = new AnnotationLayer(new FileInfo(Path.Combine(recording.FullName, "index.hrs")), host.Mediator);
-                host.LayerManager.Add(layer);
-                host.Mediator.Gps = new SerializebleGPSInfo { lattitude = 52.1, longtitude = 6.2, stamp = new DateTime(2020, 2, 3, 4, 5, 6) };
+                // What the Annotations menu item runs (it needs a licence): no error, as the icons it
+                // lists ship beside the program.
+                Assert.Empty(RunningProgram.AnswerMessageBoxes(() => program.Controller.VisualizersManager.ShowHideVisualizer(typeof(AnnotationControl), "Telviren.MoviePlayer.Annotations", true)));
+                var control = program.Controller.VisualizersManager.Visualizers.OfType<AnnotationControl>().Single();
+                var layer = (AnnotationLayer)program.Controller.LayerManager.LayerByName(AnnotationLayer.LAYERNAME);
+                var title = Ui.Field<TextBox>(control, "txtTitel");
+                var icon = Ui.Field<ImageComboBox>(control, "icbIcons");
 
-                var control = (AnnotationControl)host.Kernel.Get<IVisualizer>();
-                using (var form = Ui.Show(control))
-                {
-                    control.Init();
-                    var title = Ui.Field<TextBox>(control, "txtTitel");
-                    var icon = Ui.Field<ImageComboBox>(control, "icbIcons");
+                // Adding makes an annotation at the current GPS fix and opens it for editing.
+                Ui.Field<ToolStripButton>(control, "btAddAnnotation").PerformClick();
+                Assert.True(title.Enabled);
+                title.Text = "Pothole";
+                Ui.Field<TextBox>(control, "txtDescription").Text = "Deep one";
+                icon.SelectedIndex = icon.Items.Cast<ImageComboBoxItem>().ToList().FindIndex(i => i.Text == "pin_orange.png");
+                // An attachment, chosen in the file dialog, is copied to the annotation's folder.
+                var photo = Path.Combine(Path.GetDirectoryName(recording), "photo.txt");
+                File.WriteAllText(photo, "a photo");
+                var attach = Ui.Field<LinkLabel>(control, "lbAddAttachment");
+                RunningProgram.AnswerMessageBoxes(() => typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(attach, new object[] { new LinkLabelLinkClickedEventArgs(attach.Links[0]) }), DialogResult.None, RunningProgram.Choose(photo));
+                Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
+                var annotation = Assert.Single(layer.Annotations);
+                Assert.Equal("Pothole", annotation.Title);
+                Assert.Equal("pin_orange", annotation.Icon);
+                Assert.Equal(new[] { "photo.txt" }, annotation.Attachments);
+                Assert.Equal(52.0, annotation.GpsInfo.lattitude, 6);
+                Assert.False(title.Enabled);
 
-                    // Adding makes an annotation at the current GPS fix and opens it for editing.
-                    Ui.Field<ToolStripButton>(control, "btAddAnnotation").PerformClick();
-                    Assert.True(title.Enabled);
-                    title.Text = "Pothole";
-                    Ui.Field<TextBox>(control, "txtDescription").Text = "Deep one";
-                    icon.SelectedIndex = icon.Items.Cast<ImageComboBoxItem>().ToList().FindIndex(i => i.Text == "flag.png");
-                    Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
-                    var annotation = Assert.Single(layer.Annotations);
-                    Assert.Equal("Pothole", annotation.Title);
-                    Assert.Equal("flag", annotation.Icon);
-                    Assert.Equal(52.1, annotation.GpsInfo.lattitude);
-                    Assert.False(title.Enabled);
+                // Editing changes it in place.
+                Ui.Field<ToolStripButton>(control, "btEditAnnotation").PerformClick();
+                title.Text = "Pothole, repaired";
+                Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
+                Assert.Equal("Pothole, repaired", Assert.Single(layer.Annotations).Title);
 
-                    // Editing changes it in place.
-                    Ui.Field<ToolStripButton>(control, "btEditAnnotation").PerformClick();
-                    title.Text = "Pothole, repaired";
-                    Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
-                    Assert.Equal("Pothole, repaired", Assert.Single(layer.Annotations).Title);
+                // A second one; the steps go from one to the other.
+                Ui.Field<ToolStripButton>(control, "btAddAnnotation").PerformClick();
+                title.Text = "Sign";
+                Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
+                Ui.Field<ToolStripButton>(control, "btPreviousAnnotation").PerformClick();
+                Assert.Equal("Pothole, repaired", title.Text);
+                Ui.Field<ToolStripButton>(control, "btNextAnnotation").PerformClick();
+                Assert.Equal("Sign", title.Text);
 
-                    // A second one, then exporting sorts them by type (icon) into folders.
-                    Ui.Field<ToolStripButton>(control, "btAddAnnotation").PerformClick();
-                    title.Text = "Sign";
-                    Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
-                    // The export menu asks for a folder (Mono's folder dialog only browses below its
-                    // root folder) and hands the layer's annotations to the export.
-                    Core.Utils.Gis.AnnotationExport.AnnotationExportHelper.SortByType(layer.Annotations, export.FullName, layer.Path);
-                    Assert.Equal("Pothole, repaired", Assert.Single(Core.Utils.Annotation.Annotation.ReadFromXMLFile(new DirectoryInfo(Path.Combine(export.FullName, "flag")))).Title);
-                    Assert.Equal("Sign", Assert.Single(Core.Utils.Annotation.Annotation.ReadFromXMLFile(new DirectoryInfo(Path.Combine(export.FullName, "snapshot")))).Title);
+                // Exporting sorts them by type (icon) into folders, with their attachments. (The
+                // export menu asks for a folder and hands the layer's annotations to the export.)
+                Core.Utils.Gis.AnnotationExport.AnnotationExportHelper.SortByType(layer.Annotations, export.FullName, layer.Path);
+                var exported = Assert.Single(Core.Utils.Annotation.Annotation.ReadFromXMLFile(new DirectoryInfo(Path.Combine(export.FullName, "pin_orange"))));
+                Assert.Equal("Pothole, repaired", exported.Title);
+                Assert.True(File.Exists(Path.Combine(export.FullName, "pin_orange", exported.Directory, "photo.txt")));
+                Assert.Equal("Sign", Assert.Single(Core.Utils.Annotation.Annotation.ReadFromXMLFile(new DirectoryInfo(Path.Combine(export.FullName, "snapshot")))).Title);
 
-                    // Removing the selected one, the last made.
-                    Ui.Field<ToolStripButton>(control, "btDeleteAnnotation").PerformClick();
-                    Assert.Equal("Pothole, repaired", Assert.Single(layer.Annotations).Title);
-                    control.Close();
-                }
+                // Removing the selected one, the last made.
+                Ui.Field<ToolStripButton>(control, "btDeleteAnnotation").PerformClick();
+                Assert.Equal("Pothole, repaired", Assert.Single(layer.Annotations).Title);
+
+                // Closed, the module leaves the layer manager's events: another recording opens.
+                program.Controller.VisualizersManager.ShowHideVisualizer(typeof(AnnotationControl), "Telviren.MoviePlayer.Annotations", false);
+                bool ready = false;
+                program.Controller.StorageHasFinishedInitialization += (s, e) => ready = true;
+                Assert.Empty(RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(PanoramaTests.WriteRecordingWithCamera())));
+                Assert.True(RunningProgram.WaitFor(() => ready), "the other recording was not loaded");
             }
         }
     }
