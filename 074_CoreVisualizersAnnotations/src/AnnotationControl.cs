@@ -372,7 +372,10 @@ namespace Core.Visualizers.Annotations
             // Files are removed from disk before the attachment names are removed from the list.
             // If File.Delete throws partway through, the list still names files that are already
             // gone.
-            this._EditAnnotation.Attachments.RemoveAll(at => itemsToDelete.Contains(at));
+            // Kept in the edit feature's attachments attribute, as adding does.
+            var attachments = this._EditAnnotation.Attachments;
+            attachments.RemoveAll(at => itemsToDelete.Contains(at));
+            this._AnnotationLayer.EditFeature.Attributes[AnnotationLayer.FIELD_ATTACHMENTS] = string.Join(AnnotationLayer.FIELD_ATTACHMENTS_SEPERATOR.ToString(), attachments.ToArray());
         }
 
         private void lbAddAttachment_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -75,6 +75,15 @@ namespace Tests.Visualizers
                 Ui.Field<ToolStripButton>(control, "btDeleteAnnotation").PerformClick();
                 Assert.Equal("Pothole, repaired", Assert.Single(layer.Annotations).Title);
 
+                // An attachment deleted while editing is gone from the annotation.
+                Ui.Field<ToolStripButton>(control, "btEditAnnotation").PerformClick();
+                Ui.Field<ListView>(control, "lvAttachments").Items.Cast<ListViewItem>().Single(i => i.Text == "photo.txt").Selected = true;
+                var delete = Ui.Field<LinkLabel>(control, "lbDeleteAttachment");
+                typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(delete, new object[] { new LinkLabelLinkClickedEventArgs(delete.Links[0]) });
+                Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
+                Assert.DoesNotContain("photo.txt", Assert.Single(layer.Annotations).Attachments);
+
                 // Closed, the module leaves the layer manager's events: another recording opens.
                 program.Controller.VisualizersManager.ShowHideVisualizer(typeof(AnnotationControl), "Telviren.MoviePlayer.Annotations", false);
                 bool ready = false;
