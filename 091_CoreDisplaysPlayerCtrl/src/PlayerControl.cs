@@ -222,7 +222,9 @@ namespace Core.Displays.PlayerCtrl
             IToolsManager toolsManager, IPositionProvider positionProvider, IGLInitializer glInitializer)
         {
             InitializeComponent();
-
+            // Mono's tool strip panel sizes itself as a flow of its strips at the current width,
+            // while it keeps them in the rows of its first layout: it takes the height of its rows.
+            toolStripContainer1.TopToolStripPanel.AutoSize = false;
 
             GenerateGenericView(selectionManager, cursorManager, optionsProvider, transformation, toolsManager, positionProvider, glInitializer);
         

@@ -94,5 +94,29 @@ namespace Tests.Controls
                 Assert.Equal(42, display.Position);
             }
         }
+
+        [Fact]
+        public void ToolStripsJoinedToThePlayerStayAboveTheViewWhenTheWindowGrows()
+        {
+            var toolBars = new ToolBars();
+            using (var form = new Form())
+            {
+                var display = new Display(toolBars) { Dock = DockStyle.Fill };
+                form.Controls.Add(display);
+                form.Show();
+                // The module strips, joined at row 1 as the program does, in a small window.
+                var strips = new[] { new ToolStrip(new ToolStripButton("Modules")), new ToolStrip(new ToolStripButton("Measure on surfaces")) };
+                foreach (var strip in strips)
+                    display.ShowToolStrip(strip, 1);
+                // (The pointer is kept off the view, which needs the program's tools to follow it.)
+                Cursor.Position = System.Drawing.Point.Empty;
+                form.Size = new System.Drawing.Size(1500, 950);
+                Application.DoEvents();
+
+                var container = Tests.Visualizers.Ui.All(display).OfType<ToolStripContainer>().Single();
+                foreach (var strip in strips.Concat(new[] { toolBars.PlayerControlToolBar }))
+                    Assert.True(strip.Bottom <= container.ContentPanel.Top, strip.Items[0].Text + " is under the view");
+            }
+        }
     }
 }
