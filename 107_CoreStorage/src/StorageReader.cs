@@ -92,6 +92,8 @@ namespace Core.Storage
             _normalPlay = direction;
 
             _QuitPlayer = false;
+            // Set again by the thread once it holds the lock in which it loads the recording.
+            _mayBeRecording = false;
 
             player = new Thread(RecordPlayer);
             player.Start();
@@ -106,7 +108,7 @@ namespace Core.Storage
             }
 
             // make sure the thread has completed its initialization before giving control back to the main thread.
-            while (!player.IsAlive && player.ThreadState != System.Threading.ThreadState.Stopped)
+            while ((!player.IsAlive || !_mayBeRecording) && player.ThreadState != System.Threading.ThreadState.Stopped)
                 Thread.Sleep(TimeSpan.FromMilliseconds(100));
         }
 

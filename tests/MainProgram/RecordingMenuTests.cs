@@ -115,24 +115,30 @@ namespace Tests.MainProgram
         }
 
         [Fact]
-        public void OpenDirectoryOpensTheRecordingInItAndAddFileAddsAnotherOneToTheTravelPath()
+        public void OpenDirectoryPlaysTheRecordingsInItAsOneAndAddFileAddsAnotherOneToTheTravelPath()
         {
             var parent = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
-            WriteLegacyRecording(parent, "day1", 52.0);
+            var first = new[] { WriteLegacyRecording(parent, "day1", 52.0), WriteLegacyRecording(parent, "day3", 54.0) };
             var other = Path.Combine(WriteLegacyRecording(parent + "-more", "day2", 53.0), "index.hrs");
             using (var program = new RunningProgram())
             {
                 // A recording is added with the frames list that playing it once has saved.
-                Assert.True(WaitForReady(program, () => program.Form.OpenFile(other)));
+                foreach (var recording in first.Concat(new[] { Path.GetDirectoryName(other) }))
+                    Assert.True(WaitForReady(program, () => program.Form.OpenFile(Path.Combine(recording, "index.hrs"))));
 
-                Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Open directory..."),
-                    DialogResult.None, RunningProgram.Choose(parent))), "the directory was not opened");
-                Assert.Equal(new[] { 52.0, 52.002, 52.004 }, TravelPathLatitudes(program));
-                Assert.Equal(Path.Combine(parent, "day1", "index.hrs"), program.Controller.CurrentFile);
+                // Two recordings, opened while another one plays (a few times: the second is added
+                // while the reader may still be loading the first).
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Open directory..."),
+                        DialogResult.None, RunningProgram.Choose(parent))), "the directory was not opened");
+                    Assert.Equal(new[] { 52.0, 52.002, 52.004, 54.0, 54.002, 54.004 }, TravelPathLatitudes(program).OrderBy(l => l));
+                }
+                Assert.Contains(Path.GetDirectoryName(program.Controller.CurrentFile), first);
 
                 Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Add file..."),
                     DialogResult.None, RunningProgram.Choose(other))), "the recording was not added");
-                Assert.Equal(new[] { 52.0, 52.002, 52.004, 53.0, 53.002, 53.004 }, TravelPathLatitudes(program));
+                Assert.Equal(new[] { 52.0, 52.002, 52.004, 53.0, 53.002, 53.004, 54.0, 54.002, 54.004 }, TravelPathLatitudes(program).OrderBy(l => l));
             }
         }
 
