@@ -206,11 +206,11 @@ namespace Core.Visualizers.RecordingMerger
         {// Write frames.xml
             if (!_destinationDir.Exists)
                 _destinationDir.Create();
-            _master.WriteXml(_destinationDir.FullName + "\\frames.xml");
+            _master.WriteXml(Path.Combine(_destinationDir.FullName, "frames.xml"));
 
             // create other files.merged.dat,merged.idx
-            FileInfo idx = new FileInfo(_destinationDir.FullName + "\\merged.idx");
-            FileInfo dat = new FileInfo(_destinationDir.FullName + "\\merged.dat");
+            FileInfo idx = new FileInfo(Path.Combine(_destinationDir.FullName, "merged.idx"));
+            FileInfo dat = new FileInfo(Path.Combine(_destinationDir.FullName, "merged.dat"));
             // Empty merged.dat and merged.idx are created only when absent, and existing ones are
             // kept. Create returns an open stream that is not disposed here.
             if (!dat.Exists)
@@ -222,7 +222,7 @@ namespace Core.Visualizers.RecordingMerger
             if (_setup != null && _setup.Exists)
             {
                 // This overwrites any existing setup.hsf in the destination.
-                _setup.CopyTo(_destinationDir.FullName + "\\setup.hsf", true);
+                _setup.CopyTo(Path.Combine(_destinationDir.FullName, "setup.hsf"), true);
                 // Any failure while reading the setup or copying linked files is swallowed.
                 // setup.hsf has already been copied at that point.
                 try
@@ -236,12 +236,12 @@ namespace Core.Visualizers.RecordingMerger
                             if (cw.URL != null)
                             {
                                 // URLs are treated as paths relative to the setup file's folder.
-                                FileInfo u = new FileInfo(_setup.Directory + "\\" + cw.URL);
+                                FileInfo u = new FileInfo(Path.Combine(_setup.Directory.ToString(), cw.URL));
                                 if (u.Exists)
                                 {
                                     // CopyTo without overwrite throws if the file already exists.
                                     // The catch below then ends the remaining copies.
-                                    u.CopyTo(_destinationDir + "\\" + u.Name);
+                                    u.CopyTo(Path.Combine(_destinationDir.ToString(), u.Name));
                                 }
                             }
                         }
@@ -275,13 +275,13 @@ namespace Core.Visualizers.RecordingMerger
             _master = new FramesDataSet();
             _master.RemotingFormat = SerializationFormat.Binary;
             // Each recording folder must contain frames.xml, or XmlReader.Create throws.
-            using (XmlReader reader = XmlReader.Create(_sourceDir.FullName + "\\frames.xml", settings))
+            using (XmlReader reader = XmlReader.Create(Path.Combine(_sourceDir.FullName, "frames.xml"), settings))
                 _master.ReadXml(reader);
 
             // Read merge
             _slave = new FramesDataSet();
             _slave.RemotingFormat = SerializationFormat.Binary;
-            using (XmlReader reader = XmlReader.Create(_mergeDir.FullName + "\\frames.xml", settings))
+            using (XmlReader reader = XmlReader.Create(Path.Combine(_mergeDir.FullName, "frames.xml"), settings))
                 _slave.ReadXml(reader);
 
         }

@@ -47,7 +47,7 @@ namespace Tests.MainProgram
             }
             var objects = new List<KeyValuePair<string, TelvirenObject>>();
             for (int k = 0; k < 6; k++)
-                objects.Add(new KeyValuePair<string, TelvirenObject>("GPS", new SerializebleGPSInfo { stamp = t0.AddSeconds(k * 0.5), lattitude = latitude + 0.001 * k, longtitude = 6.0, NMEA = "$GPGGA,120000.00,5200.000,N,00600.000,E,1,08,1.0,0.0,M,0.0,M,,*00" }));
+                objects.Add(new KeyValuePair<string, TelvirenObject>("GPS", new SerializebleGPSInfo { stamp = t0.AddSeconds(k * 0.5), lattitude = latitude + 0.001 * k, longtitude = 6.0, NMEA = "$GPGGA,1200" + (k * 0.5).ToString("00.00", System.Globalization.CultureInfo.InvariantCulture) + ",5200.000,N,00600.000,E,1,08,1.0,0.0,M,0.0,M,,*00" }));
             for (int k = 0; k < 3; k++)
             {
                 objects.Add(new KeyValuePair<string, TelvirenObject>("RawGPS", new SerializebleRawGPS { stamp = t0.AddSeconds(k), NMEA = "$EVT,1".ToCharArray() }));
@@ -139,6 +139,34 @@ namespace Tests.MainProgram
                 Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Add file..."),
                     DialogResult.None, RunningProgram.Choose(other))), "the recording was not added");
                 Assert.Equal(new[] { 52.0, 52.002, 52.004, 53.0, 53.002, 53.004, 54.0, 54.002, 54.004 }, TravelPathLatitudes(program).OrderBy(l => l));
+            }
+        }
+
+        [Fact]
+        public void TwoRecordingsMergedByTheirGpsSentencesOpenAndPlayFromTheMergedFramesList()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
+            var master = WriteLegacyRecording(root, "front", 52.0);
+            var slave = WriteLegacyRecording(root, "back", 53.0);
+            using (var program = new RunningProgram())
+            {
+                // The merger reads the frames list that playing each recording once has saved.
+                foreach (var recording in new[] { master, slave })
+                    Assert.True(WaitForReady(program, () => program.Form.OpenFile(Path.Combine(recording, "index.hrs"))));
+                // What the Recording Merger's Merge button runs, into the output folder "merged" with
+                // the front recording's setup.
+                var merged = new DirectoryInfo(Path.Combine(root, "merged", "front"));
+                new Core.Visualizers.RecordingMerger.FramesDatasetMerger(merged, new DirectoryInfo(master), new DirectoryInfo(slave),
+                    Core.Visualizers.RecordingMerger.FramesDatasetMerger.MergeStyle.AS_IS, new FileInfo(Path.Combine(master, "setup.hsf"))).Merge();
+                Assert.Equal(new[] { "frames.xml", "merged.dat", "merged.idx", "setup.hsf" }, merged.GetFiles().Select(f => f.Name).OrderBy(n => n));
+
+                Assert.True(WaitForReady(program, () => program.Form.OpenFile(Path.Combine(merged.FullName, "frames.xml"))), "the merged recording was not loaded");
+                Assert.Equal(new[] { 52.0, 52.002, 52.004 }, TravelPathLatitudes(program));
+                // Each frame brings the images of both recordings.
+                var frames = new System.Collections.Concurrent.ConcurrentQueue<List<TelvirenObject>>();
+                program.Controller.StorageClient.NewFrameEvent += frames.Enqueue;
+                program.Controller.GotoFrame(2);
+                Assert.True(RunningProgram.WaitFor(() => frames.Any(f => f.OfType<SerializebleImage>().Count() == 2)), "no frame with both images");
             }
         }
 

@@ -84,6 +84,27 @@ namespace Tests.Storage
         }
 
         [Fact]
+        public void FramesCarryNoGpsSentenceSoTheRecordingMergerPairsNoneOfThem()
+        {
+            var dirs = new[] { StorageFiles.NewFolder(), StorageFiles.NewFolder() };
+            foreach (var dir in dirs)
+            {
+                StorageFiles.WriteStream(Path.Combine(dir, "cam1.dat"), Image(0, 1, 52.0), Image(1, 2, 52.001));
+                using (var ladybug = new TestLadybugContextProvider())
+                using (var ready = new ManualResetEventSlim())
+                    Open(dir, ready, ladybug).Close();
+            }
+
+            // The merger pairs frames with equal sentences, from the frames lists the reader saved.
+            var merged = new DirectoryInfo(Path.Combine(dirs[0], "merged"));
+            new Core.Visualizers.RecordingMerger.FramesDatasetMerger(merged, new DirectoryInfo(dirs[0]), new DirectoryInfo(dirs[1]),
+                Core.Visualizers.RecordingMerger.FramesDatasetMerger.MergeStyle.AS_IS).Merge();
+            var set = new Core.Models.FramesDataSet();
+            set.ReadXml(Path.Combine(merged.FullName, "frames.xml"));
+            Assert.Equal(2, set.Image.Rows.Count);
+        }
+
+        [Fact]
         public void FramesJoinCamerasAndTakePositionsAlongTheTrack()
         {
             var dir = StorageFiles.NewFolder();

@@ -32,10 +32,7 @@ namespace Tests.Visualizers
             return dir;
         }
 
-        /// <summary>
-        /// The merged frames.xml, where the merger writes it: the destination's path and
-        /// "\frames.xml" (a file name with a backslash, away from Windows).
-        /// </summary>
+        /// <summary>The merged frames.xml.</summary>
         private static FramesDataSet Read(string path)
         {
             var set = new FramesDataSet();
@@ -89,7 +86,7 @@ namespace Tests.Visualizers
                 control.Close();
             }
 
-            var merged = Read(Path.Combine(output.FullName, "master") + "\\frames.xml");
+            var merged = Read(Path.Combine(output.FullName, "master", "frames.xml"));
             Assert.Equal(3, merged.Location.Rows.Count);
             // The slave's images join the master locations with the same NMEA sentence; the
             // slave location without a match adds nothing.
@@ -116,7 +113,7 @@ namespace Tests.Visualizers
             merger.Merge();
 
             Assert.Equal(new double[] { 10, 20, 30, 70, 100 }, progress);
-            var merged = Read(destination.FullName + "\\frames.xml");
+            var merged = Read(Path.Combine(destination.FullName, "frames.xml"));
             // The second frame has no image in the slave, so it takes the first frame's position
             // and sentence; the others keep their own.
             Assert.Equal(new[] { "$GPGGA,1", "$GPGGA,1", "$GPGGA,3" }, merged.Location.Select(l => l.NMEA));

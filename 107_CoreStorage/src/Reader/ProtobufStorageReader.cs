@@ -98,7 +98,7 @@ namespace Core.Storage.Reader
             row.Stamp = stamp;
             row.Heading = row.Azimuth = row.Quality = row.Roll = row.Pitch = 0;
             row.NumberOfSatallites = 0;
-            row.NMEA = "";
+            // The messages hold no NMEA sentence, so a frame has none (and is merged with no other).
             framesDataSet.Location.Rows.Add(row);
 
             foreach (var image in frame)
