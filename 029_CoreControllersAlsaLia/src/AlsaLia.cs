@@ -559,7 +559,7 @@ namespace Core.Controllers.AlsaLia
             {
                 _playDirection = value;
                 if (_mediator != null)
-                    _mediator.SetPlayDirection((int)_playDirection);
+                    _mediator.SetPlayDirection((int)(IPlayDirection)Enum.Parse(typeof(IPlayDirection), _playDirection.ToString()));
             }
         }
 
@@ -893,10 +893,10 @@ namespace Core.Controllers.AlsaLia
         /// </summary>
         public virtual void display_ReversePlayEvent()
         {
-            _playDirection = PlayDirection.PlayReverse;
+            PlayDirection = PlayDirection.PlayReverse;
             if (RecorderActive && !_reversePlayButtonPressedInRecordingMode) {
                 _reversePlayButtonPressedInRecordingMode = true;
-                _playDirection = PlayDirection.PlayForward;
+                PlayDirection = PlayDirection.PlayForward;
                 _display.EnableButtonStatus4LiveStreamMode(true);
                 Switch2PlayMode(true);
             } else {
@@ -913,7 +913,7 @@ namespace Core.Controllers.AlsaLia
         public virtual void display_PlayEvent()
         {
             if (log.IsDebugEnabled) log.Debug("display_PlayEvent");
-            _playDirection = PlayDirection.PlayForward;
+            PlayDirection = PlayDirection.PlayForward;
             _storageClient.StartPlaying(true);
         }
 
@@ -952,7 +952,7 @@ namespace Core.Controllers.AlsaLia
             if (index >= _locationTable.Rows.Count)
                 return;
             if (index < 0) return;
-            _playDirection = PlayDirection.PlayStopped;
+            PlayDirection = PlayDirection.PlayStopped;
 
             FramesDataSet.LocationRow lblock = _locationTable.Rows[index] as FramesDataSet.LocationRow;
             AckAllCamerasInConfiguration();

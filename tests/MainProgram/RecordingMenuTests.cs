@@ -109,8 +109,12 @@ namespace Tests.MainProgram
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "no frame 2");
                 Button(player, "Step backward").PerformClick();
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "no step back");
+                // The play direction reaches the mediator, whose listeners feed it on (Frame Feed).
+                var directions = new List<IPlayDirection>();
+                controller.Mediator.NewPlayDirection += (s, e) => directions.Add(e.Direction);
                 Button(player, "Reverse play").PerformClick();
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0), "no reverse play");
+                Assert.Equal(new[] { IPlayDirection.PlayReverse }, directions.ToArray());
             }
         }
 
