@@ -97,7 +97,6 @@ namespace Core.Visualizers.SensorData
             this.zedGraphControl1.ScrollMinY2 = 0D;
             this.zedGraphControl1.Size = new System.Drawing.Size(768, 352);
             this.zedGraphControl1.TabIndex = 0;
-            this.zedGraphControl1.Visible = false;
             // 
             // SensorDataControl
             // 

@@ -233,6 +233,7 @@ namespace Core.Visualizers.SensorData
 
         private void ClearData()
         {
+            zedGraphControl1.Visible = false;
             seriesListView.Items.Clear();
             zedGraphControl1.GraphPane.CurveList.Clear();
             zedGraphControl1.GraphPane.GraphObjList.Clear();

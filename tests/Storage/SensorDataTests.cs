@@ -88,6 +88,7 @@ namespace Tests.Storage
             double[][] accCurves = null;
             int curvesWithSpeed = 0;
             double speedAxisMax = 0;
+            bool chartOnScreen = false;
             var context = SynchronizationContext.Current;
             // Kept through the modal loops, which would otherwise install Mono's.
             var windowThread = new WindowThreadContext();
@@ -95,7 +96,7 @@ namespace Tests.Storage
             SynchronizationContext.SetSynchronizationContext(windowThread);
             try
             {
-                using (var form = new Form())
+                using (var form = new Form { ClientSize = new System.Drawing.Size(768, 433) })
                 {
                     var control = new SensorDataControl((IMediator)mediator.GetTransparentProxy(), null);
                     form.Controls.Add(control);
@@ -107,6 +108,15 @@ namespace Tests.Storage
 
                     list.Items.Cast<ListViewItem>().Single(i => i.Text == "Speed").Checked = true;
                     speedAxisMax = pane.YAxis.Scale.Max;
+                    // The chart is drawn on the screen: its white pane where it stands.
+                    var chart = All(control).OfType<ZedGraphControl>().Single();
+                    Application.DoEvents();
+                    using (var shot = new System.Drawing.Bitmap(chart.Width, chart.Height))
+                    {
+                        using (var graphics = System.Drawing.Graphics.FromImage(shot))
+                            graphics.CopyFromScreen(chart.PointToScreen(System.Drawing.Point.Empty), System.Drawing.Point.Empty, chart.Size);
+                        chartOnScreen = shot.GetPixel(chart.Width / 2, chart.Height / 2).ToArgb() == System.Drawing.Color.White.ToArgb();
+                    }
                     list.Items.Cast<ListViewItem>().Single(i => i.Text == "Acc").Checked = true;
                     curvesWithSpeed = pane.CurveList.Count;
                     list.Items.Cast<ListViewItem>().Single(i => i.Text == "Speed").Checked = false;
@@ -122,6 +132,7 @@ namespace Tests.Storage
 
             Assert.Equal(new[] { "Acc", "Compass", "Speed" }, names.OrderBy(n => n));
             Assert.Equal(100, speedAxisMax);
+            Assert.True(chartOnScreen, "the chart is not on the screen");
             Assert.Equal(4, curvesWithSpeed);
             // One curve per component, x in seconds from the first reading of the folder.
             Assert.Equal(new[]
