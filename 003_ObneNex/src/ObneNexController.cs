@@ -43,7 +43,7 @@ namespace ObneNex
         private GroupedLabelledKnobControl _inmeterControls;
         private CheckBox _cbShowAxis;
         private IDockContent _inMeterDockContent;
-        private DockState _inMeterDockState;
+        private DockState _inMeterDockState = DockState.DockBottom;
         private InMeterSettings _inmeterSettings;
         private readonly IInMeterOptionsProvider _inmeterOptionsProvider;
         #endregion

@@ -97,6 +97,10 @@ namespace Tests.MainProgram
                 }
                 // The menu ticks the ones it names.
                 Assert.True(MainWindowTests.Menu(program.Form, "Modules", "Layer Manager").Checked);
+                // Modules > Inmeter (licensed too) docks its configuration panel at the bottom.
+                program.Controller.SetInmeter(true);
+                var inmeter = program.Form.Controls.OfType<DockPanel>().Single().Contents.OfType<DockContent>().Single(c => c.Text == "Inmeter Configuration");
+                Assert.Equal(DockState.DockBottom, inmeter.DockState);
 
                 // The recorder, which the controller's recorder switch docks on the left.
                 program.Controller.SetRecorderStatus(true);
