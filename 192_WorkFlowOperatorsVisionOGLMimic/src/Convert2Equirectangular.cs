@@ -89,12 +89,13 @@ namespace WorkFlow.Operators.Vision.OGLMimic
         }
 
         /// <summary>
-        /// Panorama position of a mesh point: its longitude (atan2 of X over Z, Z looking forward)
-        /// across the width and its latitude (Y up) down the height.
+        /// Panorama position of a mesh point: its longitude (atan2 of -X over Z: the view looks
+        /// along Z with Y up, so X is on its left) across the width and its latitude (Y up) down
+        /// the height.
         /// </summary>
         private double[] Project(Vertex v)
         {
-            double longitude = System.Math.Atan2(v.X, v.Z);
+            double longitude = System.Math.Atan2(-v.X, v.Z);
             double latitude = System.Math.Atan2(v.Y, System.Math.Sqrt(v.X * v.X + v.Z * v.Z));
             return new[] { (longitude / (2 * System.Math.PI) + 0.5) * _width, (0.5 - latitude / System.Math.PI) * _height, v.S, v.T };
         }

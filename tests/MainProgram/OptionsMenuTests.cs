@@ -43,10 +43,18 @@ namespace Tests.MainProgram
             }
         }
 
+        /// <summary>Red just left of the picture's middle, blue just right of it.</summary>
+        private static void AssertRedLeftBlueRight(Bitmap picture)
+        {
+            Color left = picture.GetPixel(picture.Width / 2 - picture.Width / 32, picture.Height / 2), right = picture.GetPixel(picture.Width / 2 + picture.Width / 32, picture.Height / 2);
+            Assert.True(left.R > 200 && left.B < 60 && right.B > 200 && right.R < 60, "left " + left + ", right " + right);
+        }
+
         [Fact]
         public void SnapshotSavesTheViewAndPanoramaSavesTheFrameAsAPanoramaInTheAnnotationLayer()
         {
-            string recording = PanoramaTests.WriteRecordingWithCamera();
+            // The camera's picture is red on its left and blue on its right.
+            string recording = PanoramaTests.WriteRecordingWithCamera(colour: Color.Red, right: Color.Blue);
             string dir = Path.GetDirectoryName(recording);
             using (var program = PanoramaTests.Open(recording))
             {
@@ -57,7 +65,10 @@ namespace Tests.MainProgram
                 var shown = RunningProgram.AnswerMessageBoxes(button.PerformButtonClick, DialogResult.None, RunningProgram.Choose(snapshot));
                 Assert.Single(shown);
                 using (var picture = new Bitmap(snapshot))
+                {
                     Assert.Equal(size, picture.Size);
+                    AssertRedLeftBlueRight(picture);
+                }
 
                 // Its panorama button saves the frame shown as one equirectangular picture and
                 // marks it at the frame's position in the annotation layer.
@@ -67,6 +78,9 @@ namespace Tests.MainProgram
                 Size saved = Size.Empty;
                 Assert.True(RunningProgram.WaitFor(() => (saved = SizeOf(panorama)) != Size.Empty, 10000), "no panorama: " + string.Join("; ", shown));
                 Assert.Equal(2 * saved.Height, saved.Width);
+                // Ahead in its middle, as the view shows it: red left of the middle, blue right.
+                using (var picture = new Bitmap(panorama))
+                    AssertRedLeftBlueRight(picture);
                 var annotation = program.Controller.LayerManager.CopyLayers().OfType<AnnotationLayer>().Single();
                 Assert.True(RunningProgram.WaitFor(() => annotation.FeatureCollection.Features.Count == 1, 5000), "no mark");
                 var marked = annotation.FeatureCollection.Features.First();

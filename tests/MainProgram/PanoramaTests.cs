@@ -22,7 +22,7 @@ namespace Tests.MainProgram
         /// camera (stream 1) on the sphere, looking ahead with a 90 x 60 degree field of view, 2.2 m
         /// above the ground (a setup without a height puts the camera on the ground).
         /// </summary>
-        internal static string WriteRecordingWithCamera(bool renderExternally = false, System.Drawing.Color? colour = null)
+        internal static string WriteRecordingWithCamera(bool renderExternally = false, System.Drawing.Color? colour = null, System.Drawing.Color? right = null)
         {
             var window = CameraWindow.CreateSpherical(16, 16, 8, 8, 0, 0, 0, 90, 60, 0, 0, false, false, 0, 0, 0, 0);
             window.StreamIndex = 1;
@@ -31,7 +31,7 @@ namespace Tests.MainProgram
             windows.CameraWindows.Add(window);
             var config = new CameraServerConfiguration { Name = "rig", CameraHeight = 2.2m };
             config.CameraServers.Add(new CameraServer { CameraWindowConfiguration = windows });
-            return PlayerTests.WriteRecording(setup: config, colour: colour);
+            return PlayerTests.WriteRecording(setup: config, colour: colour, right: right);
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace Tests.MainProgram
         /// A protobuf recording (cam1.dat) of three frames of one camera along a short track, with its
         /// setup (empty unless given); the frame <paramref name="withoutVideoAt"/> has no image.
         /// </summary>
-        internal static string WriteRecording(int withoutVideoAt = -1, CameraServerConfiguration setup = null, System.Drawing.Color? colour = null)
+        internal static string WriteRecording(int withoutVideoAt = -1, CameraServerConfiguration setup = null, System.Drawing.Color? colour = null, System.Drawing.Color? right = null)
         {
             var dir = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -31,7 +31,13 @@ namespace Tests.MainProgram
             {
                 if (colour != null)
                     using (var graphics = System.Drawing.Graphics.FromImage(picture))
+                    {
                         graphics.Clear(colour.Value);
+                        // The picture's right half in another colour, if given.
+                        if (right != null)
+                            using (var brush = new System.Drawing.SolidBrush(right.Value))
+                                graphics.FillRectangle(brush, 8, 0, 8, 16);
+                    }
                 picture.Save(bytes, System.Drawing.Imaging.ImageFormat.Jpeg);
                 jpeg = bytes.ToArray();
             }
