@@ -574,6 +574,8 @@ namespace ObneNex
             else
                 Display.HideToolStrip(ToolBarsManager.AnnotationsToolBar);
         }
+        private ExternalRenderWindow _externalWindow;
+
         public bool SetExternalWindow(bool enable)
         {
             // Any failure shows a warning box before false is returned.
@@ -613,6 +615,10 @@ namespace ObneNex
                     // false is returned.
                     var operatorModification = WorkFlow.Utils.WorkFlowModifier.WorkFlowModifier.GetOperatorBy<IHasCameraServerConfiguration>(workFlow, "ExternalWindow");
                     ((IHasCameraServerConfiguration)operatorModification).Set<CameraServerConfiguration>(_cameraServerConfiguration);
+                    // Its pictures are shown in a window of their own.
+                    _externalWindow = new ExternalRenderWindow { Text = "External camera" };
+                    ((IHasWorkFlowView)WorkFlow.Utils.WorkFlowModifier.WorkFlowModifier.GetOperatorBy<IHasWorkFlowView>(workFlow, "ExternalView")).Set<IWorkFlowView>(_externalWindow);
+                    _externalWindow.Show(_mainform);
                 }
                 catch (Exception)
                 {
@@ -624,6 +630,8 @@ namespace ObneNex
                 // Disabling removes whatever the same config file merged in. This path is not
                 // inside the try, so its exceptions reach the caller.
                 WorkFlow.Utils.WorkFlowModifier.WorkFlowModifier.RemoveWorkFlow(workFlow, config);
+                if (_externalWindow != null)
+                    _externalWindow.Close();
             }
 
             return true;

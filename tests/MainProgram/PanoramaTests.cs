@@ -258,14 +258,16 @@ namespace Tests.MainProgram
                 Assert.Empty(RunningProgram.AnswerMessageBoxes(() => external.PerformClick()));
                 Assert.True(external.Checked);
 
-                // The decoded frame goes through the camera layout into one equirectangular image.
+                // The decoded frame goes through the camera layout into one equirectangular image,
+                // shown in a window of its own.
                 Step(program, 1);
-                var panorama = (LordeTec)Operator(program, "ExternalWindow").Result().Data();
-                Assert.Equal(2048, panorama.Width);
-                Assert.Equal(1024, panorama.Height);
+                var window = Application.OpenForms.OfType<Core.Utils.GenericHelpForms.ExternalRenderWindow>().Single(f => f.CameraWindow == null);
+                Assert.True(RunningProgram.WaitFor(() => All(window).OfType<PictureBox>().Single().Image != null), "the window shows nothing");
+                Assert.Equal(new System.Drawing.Size(2048, 1024), All(window).OfType<PictureBox>().Single().Image.Size);
 
                 external.PerformClick();
                 Assert.Null(Operator(program, "ExternalWindow"));
+                Assert.True(window.IsDisposed);
             }
         }
 

@@ -2,13 +2,16 @@ using System;
 using System.Windows.Forms;
 using Core.Models.Types;
 using Core.Utils.Types;
+using WorkFlow.Interfaces;
+using WorkFlow.Operators.Interfaces;
 
 namespace Core.Utils.GenericHelpForms
 {
     /// <summary>
-    /// A window of its own that shows the images of one camera.
+    /// A window of its own that shows the images of one camera, or the pictures a workflow hands
+    /// it as its view.
     /// </summary>
-    public class ExternalRenderWindow : Form
+    public class ExternalRenderWindow : Form, IWorkFlowView
     {
         private readonly PictureBox _picture = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom };
 
@@ -31,6 +34,18 @@ namespace Core.Utils.GenericHelpForms
                 BeginInvoke(new Action(() => ShowBitmap(bitmap)));
             else
                 ShowBitmap(bitmap);
+        }
+
+        public void SetWorkFlowResult(IPacket p)
+        {
+            var image = p.Data() as LordeTec;
+            if (image != null)
+                SetImage(image);
+        }
+
+        public IPacket GetWorkFlowResult()
+        {
+            return null;
         }
 
         private void ShowBitmap(System.Drawing.Bitmap bitmap)
