@@ -401,11 +401,13 @@ namespace ObneNex
                 return;
             }
 
-            // Tiles are offered for download into the folder of the currently open recording.
-            var path = Path.GetDirectoryName(CurrentFile);
+            // Tiles are offered for download into the tile cache folder of the currently open
+            // recording, which the map reads from then on.
+            var path = Path.Combine(Path.GetDirectoryName(CurrentFile), "Tiles");
 
             var tilesDialog = new DownloadTilesDialog(downloader, path);
             tilesDialog.ShowDialog();
+            Map.AddPathToCache(path);
         }
 
         private void _mainform_OpenSessionClicked(object sender, EventArgs e)

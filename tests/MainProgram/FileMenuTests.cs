@@ -162,10 +162,17 @@ namespace Tests.MainProgram
                         DialogResult.None, Enumerable.Repeat(step, 100).ToArray());
                     Assert.Equal(new[] { "Download map tiles (Openstreet Map)", "100%" }, steps);
 
-                    // No network: only the tile at hand is stored; the one of zoom 14 is reported failed.
-                    var folder = Path.Combine(Path.GetDirectoryName(recording), "Openstreet Map");
+                    // No network: only the tile at hand is stored, in the recording's tile cache; the
+                    // one of zoom 14 is reported failed.
+                    var folder = Path.Combine(Path.GetDirectoryName(recording), "Tiles", "Openstreet Map");
                     Assert.Equal(new[] { Path.Combine(folder, tile) }, Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
                     Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(folder, tile)));
+
+                    // The map reads it from there when it is nowhere else.
+                    File.Delete(cached);
+                    var layer = ((Core.Maps.SMap.SharpMapControl)program.Controller.Map).Map.Layers["Openstreet Map"];
+                    var source = (BruTile.ITileSource)layer.GetType().GetProperty("TileSource").GetValue(layer);
+                    Assert.Equal(new byte[] { 1, 2, 3 }, source.Provider.GetTile(new BruTile.TileInfo { Index = new BruTile.TileIndex(16930, 10823, 15) }));
                 }
                 finally
                 {
