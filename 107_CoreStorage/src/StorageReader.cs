@@ -740,8 +740,6 @@ namespace Core.Storage
             // wait for everything to be prepared
             if (_locationsTable == null) return;
 
-            _showNextImage = true;
-
             switch (gotoFrame.frameMode)
             {
                 case GotoFrameModes.NextFrame:
@@ -779,6 +777,10 @@ namespace Core.Storage
                     _frameIndex = GotoGuid(gotoFrame);
                     break;
             }
+            // Raised once the index is set: the reader's thread shows the frame of the index it
+            // reads when it sees the flag (raised before, a step could show the old frame again).
+            if (gotoFrame.frameMode != GotoFrameModes.SkipFrames)
+                _showNextImage = true;
 
             if (pausePlayer == true)
                 PausePlayer();
