@@ -121,6 +121,7 @@ namespace BaseApplication
             bestandToolStripMenuItem.DropDownItems.Insert(1, new ToolStripMenuItem("Open directory...", null, openDirectoryToolStripMenuItem_Click));
             optiesToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("Stream to virtual camera device", null, streamToVirtualCameraDeviceToolStripMenuItem_Click) { CheckOnClick = true });
             helpToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("Check for updates", null, checkForUpdatesToolStripMenuItem_Click));
+            gISToolStripMenuItem.DropDownItems.Add(new ToolStripMenuItem("FDO providers...", null, fDOProvidersToolStripMenuItem_Click));
 
             // hide beta menu
             betaToolStripMenuItem.Visible = false;
@@ -690,6 +691,8 @@ namespace BaseApplication
         }
         private void fDOProvidersToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if (_setFDOProviderEvent != null)
+                _setFDOProviderEvent(true);
         }
 
         /// <summary>

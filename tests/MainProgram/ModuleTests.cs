@@ -246,5 +246,26 @@ namespace Tests.MainProgram
                     Assert.Empty(renderers.Renderers);
             }
         }
+
+        [Fact]
+        public void FdoProvidersAddsAShapefileClassAsALayerOfTheMap()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "fdo-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            NetTopologySuite.IO.Esri.Shapefile.WriteAllFeatures(Tests.GisData.GisTestData.Features(), Path.Combine(folder, "points.shp"));
+            using (var program = new RunningProgram())
+            {
+                MainWindowTests.Menu(program.Form, "Modules", "FDO providers...").PerformClick();
+                var form = Application.OpenForms.OfType<Core.Utils.FDO.EasyBuilder.EasyBuilderForm>().Single();
+                Ui.Field<ComboBox>(form, "provider_combobox").SelectedItem = "OSGeo.SHP";
+                Ui.Field<TextBox>(form, "url_textbox").Text = "DefaultFileLocation=" + folder;
+                Assert.Equal(new[] { ": Connect to the feature source" }, RunningProgram.AnswerMessageBoxes(() => Ui.Field<Button>(form, "connect").PerformClick()));
+                foreach (var button in new[] { "getFeatures_button", "prop_button", "query_button" })
+                    Ui.Field<Button>(form, button).PerformClick();
+                var layer = (SharpMap.Layers.VectorLayer)((Core.Maps.SMap.SharpMapControl)program.Controller.Map).Map.Layers["FDO"];
+                Assert.Equal("DefaultFileLocation=" + folder, layer.DataSource.ConnectionID);
+                form.Close();
+            }
+        }
     }
 }
