@@ -1175,7 +1175,7 @@ namespace BaseApplication
         private void updateWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             bool Is64BitProcess = (System.IntPtr.Size == 8);
-            AutoUpdater.Start("http://localhost/update/" + (Is64BitProcess?"64":"32") + "/update.xml", true);
+            AutoUpdater.Start(Properties.Settings.Default.UpdateURL + (Is64BitProcess?"64":"32") + "/update.xml", true);
 
             while (!AutoUpdater.CheckIsReady) ;
         }
@@ -1189,6 +1189,8 @@ namespace BaseApplication
             _updateProgressForm.Close();
             if (AutoUpdater.UpdateIsAvailable == false)
                 MessageBox.Show("No update available", "No update available", MessageBoxButtons.OK);
+            else
+                MessageBox.Show(AutoUpdater.Status, "Update available", MessageBoxButtons.OK);
         }
 
         private void userHelpToolStripMenuItem_Click(object sender, EventArgs e)

@@ -20,7 +20,7 @@ namespace BaseApplication
             {
                 Dock = DockStyle.Fill,
                 TextAlign = ContentAlignment.MiddleCenter,
-                Text = "Checking for updates. No update server can be reached from here, so nothing will be downloaded."
+                Text = "Checking for updates..."
             });
         }
     }

@@ -116,19 +116,50 @@ namespace Tests.MainProgram
         }
 
         [Fact]
-        public void UpdateCheckDownloadsNothingAndReportsNoUpdate()
+        public void UpdateCheckReadsTheFeedOfTheSettingAndTellsANewerVersion()
         {
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            string version = "99.1";
+            var feed = new System.Net.HttpListener();
+            feed.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            feed.Start();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = feed.GetContext();
+                        var xml = System.Text.Encoding.UTF8.GetBytes("<item><version>" + version + "</version><url>http://127.0.0.1/ObneNex.zip</url></item>");
+                        context.Response.OutputStream.Write(xml, 0, xml.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                    // The feed was closed.
+                }
+            }) { IsBackground = true }.Start();
             using (var program = new RunningProgram())
             {
-                var shown = RunningProgram.AnswerMessageBoxes(() =>
+                var settings = typeof(BaseApplication.BaseApplicationForm).Assembly.GetType("BaseApplication.Properties.Settings");
+                ((System.Configuration.ApplicationSettingsBase)settings.GetProperty("Default").GetValue(null))["UpdateURL"] = "http://127.0.0.1:" + port + "/update/";
+                Func<string[]> check = () => RunningProgram.AnswerMessageBoxes(() =>
                 {
                     Menu(program.Form, "Help", "Check for updates").PerformClick();
                     RunningProgram.WaitFor(() => !System.Windows.Forms.Application.OpenForms.OfType<BaseApplication.CheckingForUpdateForm>().Any(), 5000);
                     RunningProgram.Pump();
                 });
-                Assert.Contains("No update available: No update available", shown);
+                Assert.Equal(new[] { "Update available: Version 99.1 is available at http://127.0.0.1/ObneNex.zip" }, check());
+                Assert.True(Telviren.AutoUpdater.AutoUpdater.UpdateIsAvailable);
+                version = "0.0";
+                Assert.Equal(new[] { "No update available: No update available" }, check());
                 Assert.False(Telviren.AutoUpdater.AutoUpdater.UpdateIsAvailable);
             }
+            feed.Close();
         }
     }
 }

@@ -56,6 +56,18 @@ namespace BaseApplication.Properties {
         }
         
         /// <summary>
+        /// The address of the update feeds, followed by "64/update.xml" or "32/update.xml".
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost/update/")]
+        public string UpdateURL {
+            get {
+                return ((string)(this["UpdateURL"]));
+            }
+        }
+        
+        /// <summary>
         /// The mapping server that files are uploaded to.
         /// </summary>
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
