@@ -26,7 +26,10 @@ namespace Core.Utils.UserControls
         public Dictionary<string, decimal> Values { get; private set; }
 
         /// <summary>
-        /// Makes one knob per setting, <paramref name="columns"/> to a row, in the given order.
+        /// Makes one knob per setting, side by side in one row in the given order: the callers
+        /// give each group one row's height (groups stacked 110 apart, the inmeter's check box at
+        /// 115 below its five knobs), so <paramref name="columns"/> (3 for every caller) does not
+        /// wrap the row.
         /// </summary>
         public void Init(List<LabelledKnobControlSettings> settings, int columns)
         {
@@ -44,7 +47,7 @@ namespace Core.Utils.UserControls
                     MouseResolution = setting.MouseResolution,
                     TickSize = setting.TickSize,
                     Value = setting.InitialValue,
-                    Location = new Point((i % columns) * KnobWidth, (i / columns) * KnobHeight),
+                    Location = new Point(i * KnobWidth, 0),
                     Size = new Size(KnobWidth, KnobHeight)
                 };
                 _knobs[setting.Label] = knob;
@@ -52,7 +55,7 @@ namespace Core.Utils.UserControls
                 knob.ValueChanged += sender => OnKnobChanged(setting.Label);
                 Controls.Add(knob);
             }
-            Size = new Size(columns * KnobWidth, ((settings.Count + columns - 1) / columns) * KnobHeight);
+            Size = new Size(settings.Count * KnobWidth, KnobHeight);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the DockPanelSuite 3.x theme package ThemeVS2005 (not served): a plain theme whose
-// panes draw their tabs and captions as flat boxes with text. Splitters and drag indicators are
-// present but inert, so windows can't be resized or re-docked by dragging.
+// panes draw their tabs and captions as flat boxes with text. A dock window's splitter resizes the
+// window when dragged; the drag indicators are inert, so windows can't be re-docked by dragging.
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -44,7 +45,7 @@ namespace WeifenLuo.WinFormsUI.Docking
         public AutoHideStripBase CreateAutoHideStrip(DockPanel panel) => new PlainAutoHideStrip(panel);
         public DockPanel.AutoHideWindowControl CreateAutoHideWindow(DockPanel panel) => new DockPanel.AutoHideWindowControl(panel);
         public DockWindow CreateDockWindow(DockPanel panel, DockState state) => new PlainDockWindow(panel, state);
-        public SplitterBase CreateSplitterControl(ISplitterHost host) => new PlainSplitter();
+        public SplitterBase CreateSplitterControl(ISplitterHost host) => new PlainSplitter(host);
         public DockPane.SplitterControlBase CreateSplitterControl(DockPane pane) => new DockPane.SplitterControlBase(pane);
         public DockPanel.DockDragHandler.DockIndicator CreateDockIndicator(DockPanel.DockDragHandler handler) => new DockPanel.DockDragHandler.DockIndicator(handler);
         public DockOutlineBase CreateDockOutline() => new PlainOutline();
@@ -57,9 +58,41 @@ namespace WeifenLuo.WinFormsUI.Docking
         public PlainDockWindow(DockPanel panel, DockState state) : base(panel, state) { }
     }
 
+    /// <summary>
+    /// A splitter that moves its window's edge to where the mouse lets it go: the offset, kept
+    /// within the window's drag limits, goes to the window's MoveSplitter, which sets the dock
+    /// panel's portion of that side (as DockPanelSuite's own themes do after their drag outline).
+    /// </summary>
     internal sealed class PlainSplitter : SplitterBase
     {
+        private readonly ISplitterHost host;
+        private Point pressed;
+
+        public PlainSplitter(ISplitterHost host)
+        {
+            this.host = host;
+        }
+
         protected override int SplitterSize => 4;
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            pressed = e.Location;
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            Rectangle limit = host.DragLimitBounds, bounds = RectangleToScreen(ClientRectangle);
+            if (e.Button != MouseButtons.Left || limit.Width <= 0 || limit.Height <= 0)
+                return;
+            int offset = host.IsVertical
+                ? Math.Max(limit.Left, Math.Min(limit.Right - bounds.Width, bounds.X + e.X - pressed.X)) - bounds.X
+                : Math.Max(limit.Top, Math.Min(limit.Bottom - bounds.Height, bounds.Y + e.Y - pressed.Y)) - bounds.Y;
+            if (offset != 0)
+                host.MoveSplitter(offset);
+        }
     }
 
     internal sealed class PlainOutline : DockOutlineBase

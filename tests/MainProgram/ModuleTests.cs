@@ -102,6 +102,23 @@ namespace Tests.MainProgram
                 var inmeter = program.Form.Controls.OfType<DockPanel>().Single().Contents.OfType<DockContent>().Single(c => c.Text == "Inmeter Configuration");
                 Assert.Equal(DockState.DockBottom, inmeter.DockState);
 
+                // At 1500 x 950 the lower buttons and knobs of the bottom panels are reached by
+                // dragging the bottom dock's splitter up: none is cut off by a panel around it.
+                program.Form.Size = new System.Drawing.Size(1500, 950);
+                var bottom = program.Form.Controls.OfType<DockPanel>().Single().DockWindows[DockState.DockBottom];
+                var lower = new Control[] { Ui.Field<Button>(shown(typeof(RecordingMergerControl)), "Merge"), Ui.Field<Button>(shown(typeof(FrameFeedControl)), "buttonCreate"),
+                    Ui.All(inmeter).OfType<Core.Utils.UserControls.LabelledKnobControl>().Single(k => k.Label == "time shift") };
+                var splitter = bottom.Controls.OfType<SplitterBase>().Single();
+                foreach (var mouse in new[] { Tuple.Create("OnMouseDown", 2), Tuple.Create("OnMouseUp", -298) })
+                    typeof(Control).GetMethod(mouse.Item1, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(splitter, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 600, mouse.Item2, 0) });
+                foreach (var control in lower)
+                {
+                    DockedIn(program, control).Activate();
+                    RunningProgram.Pump();
+                    for (var parent = control.Parent; parent != null; parent = parent.Parent)
+                        Assert.True(parent.RectangleToScreen(parent.ClientRectangle).Contains(control.RectangleToScreen(control.ClientRectangle)), control.GetType().Name + " " + control.Text + " cut off by " + parent.GetType().Name);
+                }
+
                 // The recorder, which the controller's recorder switch docks on the left.
                 program.Controller.SetRecorderStatus(true);
                 Assert.NotNull(DockedIn(program, Ui.All(program.Form).OfType<Core.Visualizers.Recorder.RecorderControl>().Single()));
