@@ -43,6 +43,7 @@ namespace ObneNex
             AppDomain.CurrentDomain.SetData("System.Data.DataSetDefaultAllowedTypes", acceptedDataSetTypes);
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.AddMessageFilter(new TypedNumberFilter());
 
             NinjectSettings ninjectSettings = new NinjectSettings { LoadExtensions = true };
             StandardKernel kernel = new StandardKernel(ninjectSettings);

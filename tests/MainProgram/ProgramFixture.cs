@@ -28,6 +28,7 @@ namespace Tests.MainProgram
         // The last program started; a test that failed before its using began left it running.
         private static RunningProgram last;
         private bool disposed;
+        private readonly IMessageFilter typedNumbers;
 
         // The program keeps shaders and textures of its first start in static fields; every GL
         // context shares them with this one, which lives as long as the tests.
@@ -38,6 +39,9 @@ namespace Tests.MainProgram
             if (last != null && !last.disposed)
                 last.Dispose();
             shared.CreateControl();
+            // Program.Main's message filter, which lets a number typed into a number box count.
+            typedNumbers = (IMessageFilter)Activator.CreateInstance(typeof(Program).Assembly.GetType("ObneNex.TypedNumberFilter"), true);
+            System.Windows.Forms.Application.AddMessageFilter(typedNumbers);
             // Mono rewrites user.config in place when the main window saves its recent files; a
             // settings class that the storage reader's thread reads first at that moment finds the
             // file empty, and the thread dies. Its settings are read here, before any recording.
@@ -146,6 +150,23 @@ namespace Tests.MainProgram
         }
 
         /// <summary>
+        /// Types digits and Enter ('\r') into the control as a keyboard does: each key's key down,
+        /// character and key up go into Mono's message queue for the message loop of the window
+        /// shown (Mono's SendKeys types only into the active window, which Xvfb without a window
+        /// manager never has).
+        /// </summary>
+        public static void Type(Control control, string keys)
+        {
+            var assembly = typeof(Control).Assembly;
+            var msg = assembly.GetType("System.Windows.Forms.Msg");
+            var post = assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static,
+                null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            foreach (char key in keys)
+                foreach (int message in key == '\r' ? new[] { 0x100, 0x101 } : new[] { 0x100, 0x102, 0x101 })
+                    post.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, message), (IntPtr)key, IntPtr.Zero });
+        }
+
+        /// <summary>
         /// Answers Mono's file or folder dialog with the given path, as a user typing it and
         /// pressing Open/Save/OK would; false for any other dialog.
         /// </summary>
@@ -175,6 +196,7 @@ namespace Tests.MainProgram
         public void Dispose()
         {
             disposed = true;
+            System.Windows.Forms.Application.RemoveMessageFilter(typedNumbers);
             StopReader();
             var views = Application.OpenForms.Cast<Control>().SelectMany(Descendants)
                 .Concat(new[] { Controller.ThumbnailDisplay, Controller.Display.View as Control })

@@ -104,8 +104,14 @@ namespace Tests.MainProgram
                 Assert.Equal(recording, controller.CurrentFile);
                 Assert.Equal(new[] { 52.0, 52.001, 52.002 }, TravelPathLatitudes(program));
 
-                RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Go to frame"), DialogResult.None,
-                    f => { f.Controls.OfType<NumericUpDown>().Single().Value = 2; f.AcceptButton.PerformClick(); return true; });
+                // The number typed over the box's text, and Enter.
+                RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Go to frame"), DialogResult.None, f =>
+                {
+                    var number = f.Controls.OfType<NumericUpDown>().Single();
+                    number.Select(0, number.Text.Length);
+                    RunningProgram.Type(Tests.Visualizers.Ui.All(number).OfType<TextBox>().Single(), "2\r");
+                    return true;
+                });
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "no frame 2");
                 Button(player, "Step backward").PerformClick();
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "no step back");
