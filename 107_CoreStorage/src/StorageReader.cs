@@ -200,7 +200,14 @@ namespace Core.Storage
 
                 // load new framesDataSet (from xml)
                 FramesDataSet fds = new FramesDataSet();
-                _fileReader.RetrieveSavedFrameDataSets(path, out fds);
+                if (!_fileReader.RetrieveSavedFrameDataSets(path, out fds))
+                {
+                    // built from its index as StartPlayer does, with the file reader in its folder
+                    _fileReader.CloseAllStreams();
+                    _fileReader.SetFilePath(path);
+                    GenerateFramesList(path, out fds, true);
+                    _fileReader.SetFilePath(oldPath);
+                }
 
                 // replace all paths in new framesDataSet
                 foreach (FramesDataSet.ImageRow row in fds.Image.Rows)

@@ -132,12 +132,9 @@ namespace Tests.MainProgram
             var other = Path.Combine(WriteLegacyRecording(parent + "-more", "day2", 53.0), "index.hrs");
             using (var program = new RunningProgram())
             {
-                // A recording is added with the frames list that playing it once has saved.
-                foreach (var recording in first.Concat(new[] { Path.GetDirectoryName(other) }))
-                    Assert.True(WaitForReady(program, () => program.Form.OpenFile(Path.Combine(recording, "index.hrs"))));
-
-                // Two recordings, opened while another one plays (a few times: the second is added
-                // while the reader may still be loading the first).
+                // Two recordings never opened before (the added one's frames list is built from
+                // its index), then again while they play (a few times: the second is added while
+                // the reader may still be loading the first).
                 for (int i = 0; i < 3; i++)
                 {
                     Assert.True(WaitForReady(program, () => RunningProgram.AnswerMessageBoxes(() => Click(program, "File", "Open directory..."),
