@@ -38,6 +38,9 @@ namespace Core.Controllers.AlsaLia
             {
                 if (log.IsDebugEnabled)
                     log.Debug("EditLayer Get");
+                // A layer the manager no longer holds (replaced by another recording's) is let go.
+                if (_editlayer != null && !Contains(_editlayer))
+                    _editlayer = null;
                 return _editlayer;
             }
         }

@@ -88,8 +88,19 @@ namespace Tests.Visualizers
                 program.Controller.VisualizersManager.ShowHideVisualizer(typeof(AnnotationControl), "Telviren.MoviePlayer.Annotations", false);
                 bool ready = false;
                 program.Controller.StorageHasFinishedInitialization += (s, e) => ready = true;
-                Assert.Empty(RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(PanoramaTests.WriteRecordingWithCamera())));
+                string other = PanoramaTests.WriteRecordingWithCamera();
+                Assert.Empty(RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(other)));
                 Assert.True(RunningProgram.WaitFor(() => ready), "the other recording was not loaded");
+
+                // Opened again, the module adds to the other recording's annotations.
+                program.Controller.VisualizersManager.ShowHideVisualizer(typeof(AnnotationControl), "Telviren.MoviePlayer.Annotations", true);
+                control = program.Controller.VisualizersManager.Visualizers.OfType<AnnotationControl>().Single();
+                Ui.Field<ToolStripButton>(control, "btAddAnnotation").PerformClick();
+                Ui.Field<TextBox>(control, "txtTitel").Text = "Kerb";
+                Ui.Field<ToolStripButton>(control, "btSaveEdit").PerformClick();
+                var saved = Core.Utils.Annotation.Annotation.ReadFromXMLFile(new DirectoryInfo(Path.Combine(Path.GetDirectoryName(other), "annotations")));
+                Assert.Equal("Kerb", Assert.Single(saved).Title);
+                Assert.Equal("Pothole, repaired", Assert.Single(layer.Annotations).Title);
             }
         }
     }
