@@ -1564,7 +1564,7 @@ namespace Core.Controllers.AlsaLia
             }
 
             //WorkFlow needs SnahsotEquiRect configurationfile;
-            if (!hasConfiguration && !wfNull) {
+            if (!wfNull) {
                 hasConfiguration = ConfigureSnapShotEquiRectangular(wfImageData, config);
             }
 
@@ -1642,7 +1642,8 @@ namespace Core.Controllers.AlsaLia
             }
 
             try {
-                wf.MergeWorkFlow(config);
+                if (!wf.HasConfiguration(config))
+                    wf.MergeWorkFlow(config);
                 wf.SetOperatorBy<IHasCameraServerConfiguration, CameraServerConfiguration>(csc, "ERSNAPSHOT_Convert2equirectangular");
 
                 wf.SetOperatorBy<IHasDictionary, IDictionary<string, object>>(wf.GetConfiguration(), "ERSNAPSHOT_GPS");

@@ -86,6 +86,16 @@ namespace Tests.MainProgram
                 var marked = annotation.FeatureCollection.Features.First();
                 Assert.Equal(52.0, marked.Geometry.Coordinate.Y, 3);
                 Assert.True(RunningProgram.WaitFor(() => Directory.GetFiles(dir, "panorama.jpg", SearchOption.AllDirectories).Any(), 5000), "the mark has no picture");
+
+                // With another recording opened, a panorama is marked in that recording.
+                string other = Path.GetDirectoryName(PanoramaTests.WriteRecordingWithCamera());
+                bool ready = false;
+                program.Controller.StorageHasFinishedInitialization += (s, e) => ready = true;
+                RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(Path.Combine(other, "cam1.dat")));
+                Assert.True(RunningProgram.WaitFor(() => ready), "the other recording was not loaded");
+                RunningProgram.AnswerMessageBoxes(() => PlayerButton(program, "Take panorama").PerformClick(), DialogResult.None, RunningProgram.Choose(Path.Combine(other, "pano.jpeg")));
+                Assert.True(RunningProgram.WaitFor(() => Directory.GetFiles(other, "panorama.jpg", SearchOption.AllDirectories).Any(), 5000), "no mark in the other recording");
+                Assert.Single(annotation.FeatureCollection.Features);
                 // The operator then redraws the view, through the window's messages.
                 RunningProgram.Pump();
             }
