@@ -76,6 +76,9 @@ namespace WorkFlow.Operators.Annotations
                     _annotationlayer.Selected(new List<Feature>() { f.Feature});
                 }
             }
+            // Each annotation waits for a picture and a position of its own.
+            _telvirenImg = null;
+            _gps = null;
         }
         public override IPacket Result()
         {

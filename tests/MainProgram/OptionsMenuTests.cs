@@ -96,6 +96,9 @@ namespace Tests.MainProgram
                 RunningProgram.AnswerMessageBoxes(() => PlayerButton(program, "Take panorama").PerformClick(), DialogResult.None, RunningProgram.Choose(Path.Combine(other, "pano.jpeg")));
                 Assert.True(RunningProgram.WaitFor(() => Directory.GetFiles(other, "panorama.jpg", SearchOption.AllDirectories).Any(), 5000), "no mark in the other recording");
                 Assert.Single(annotation.FeatureCollection.Features);
+                var second = program.Controller.LayerManager.CopyLayers().OfType<AnnotationLayer>().Single();
+                Assert.True(RunningProgram.WaitFor(() => second.FeatureCollection.Features.Count == 1, 5000), "no mark in the other layer");
+                Assert.False(RunningProgram.WaitFor(() => second.FeatureCollection.Features.Count > 1, 2000), "a second mark with the first picture");
                 // The operator then redraws the view, through the window's messages.
                 RunningProgram.Pump();
             }
