@@ -427,10 +427,9 @@ namespace Core.Layers.Interfaces
                 }
             }
 
-            // With no features, or none with a geometry, the min values stay at double.MaxValue
-            // and the max values at double.MinValue. The envelope constructor orders each pair, so
-            // the result spans the whole double range instead of being empty.
-            Extent = new Envelope(minlon, maxlon, minlat, maxlat);
+            // With no features, or none with a geometry, the min values stay above the max
+            // values and the extent is empty (a null envelope).
+            Extent = minlon <= maxlon ? new Envelope(minlon, maxlon, minlat, maxlat) : new Envelope();
         }
 
         /// <summary>

@@ -2,9 +2,10 @@
 // the StorageServerAddress setting on port 4603. It speaks the project's own messages through its
 // DataHandler and answers what the clients send: a recording opened (ready), the recording mode
 // and path (a recording started is a new folder under the chosen path, and every viewer is told
-// the mode the server switches to), the camera and sensor setups it was given, and it hands frames
-// and images on: raw Ladybug images to a registered convertor (to the viewers when there is
-// none), all others to the viewers. It records no camera data and plays no recording itself.
+// the mode the server switches to), the camera and sensor setups it was given, the positions of
+// the GPS fixes handed on through it (until the storage is reset), and it hands frames and images
+// on: raw Ladybug images to a registered convertor (to the viewers when there is none), all others
+// to the viewers. It records no camera data and plays no recording itself.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +13,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Core.Models;
 using Core.Storage;
 using Core.Utils.Types;
 
@@ -32,6 +34,7 @@ namespace StorageServer
         private string _current;
         private SerializebleCompressedCameraServerConfig _cameraSetup;
         private SerializebleCompressedSensorServerConfig _sensorSetup;
+        private readonly FramesDataSet _frames = new FramesDataSet();
 
         /// <summary>Tells what the server does, one line each; nothing when null.</summary>
         public Action<string> Log { get; set; }
@@ -125,14 +128,30 @@ namespace StorageServer
                     from.SendData(_cameraSetup);
                 else if (data is GetSensorServerConfiguration && _sensorSetup != null)
                     from.SendData(_sensorSetup);
+                else if (data is ResetStorage)
+                    _frames.Clear();
+                else if (data is GetGPSPositions)
+                    from.SendData(new GPSPositions(0, _frames.Tables["Location"].Rows.Count) { GPSListByteArray = new StorageClient().CompressDataTable(_frames) });
                 else if (data is SerializableLadybugImage && _convertors.Count > 0 && !_convertors.Contains(from))
                     _convertors[0].SendData(data);
                 else if (data is TelvirenObject || data is FrameObject)
                 {
+                    KeepPositions(data);
                     foreach (var viewer in _viewers.Where(v => v != from))
                         viewer.SendData(data);
                 }
             }
+        }
+
+        /// <summary>
+        /// Keeps the position of each GPS fix handed on, alone or in a frame, as a Location row.
+        /// </summary>
+        private void KeepPositions(object data)
+        {
+            var frame = data as FrameObject;
+            var objects = frame != null ? frame.FrameObjects ?? new List<TelvirenObject>() : new List<TelvirenObject> { (TelvirenObject)data };
+            foreach (var gps in objects.OfType<SerializebleGPSInfo>())
+                _frames.Tables["Location"].Rows.Add(Guid.NewGuid(), gps.lattitude, gps.longtitude, gps.stamp, gps.heading, gps.altitude, null, gps.quality, gps.numberOfSatallites, gps.roll, gps.pitch, gps.NMEA);
         }
 
         /// <summary>

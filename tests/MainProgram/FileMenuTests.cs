@@ -48,6 +48,46 @@ namespace Tests.MainProgram
         }
 
         [Fact]
+        public void SetupOpenedWithTheStorageServerRunningShowsTheLiveFramesItHandsOn()
+        {
+            // A recording's setup: one camera looking ahead, on stream 1.
+            string setup = Path.Combine(Path.GetDirectoryName(PanoramaTests.WriteRecordingWithCamera()), "setup.hsf");
+            byte[] jpeg;
+            using (var picture = new System.Drawing.Bitmap(16, 16))
+            using (var graphics = System.Drawing.Graphics.FromImage(picture))
+            using (var bytes = new MemoryStream())
+            {
+                graphics.Clear(System.Drawing.Color.Red);
+                picture.Save(bytes, System.Drawing.Imaging.ImageFormat.Jpeg);
+                jpeg = bytes.ToArray();
+            }
+            var told = new System.Collections.Concurrent.BlockingCollection<string>();
+            using (new StorageServer.StorageServer("127.0.0.1") { Log = told.Add })
+            using (var program = new RunningProgram())
+            {
+                var controller = program.Controller;
+                bool ready = false;
+                controller.StorageHasFinishedInitialization += (s, e) => ready = true;
+                RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(setup));
+                // The live stream starts with the server's empty travel path; the program registers as a viewer.
+                Assert.True(RunningProgram.WaitFor(() => ready && told.Contains("received SetIDAsViewer")), "the live stream was not opened");
+                Assert.Empty(controller.LayerManager.CopyLayers().OfType<TravelPath>().Single().FeatureCollection.Features);
+
+                // A camera server's frame, handed on by the server, is shown.
+                var camera = new Core.Storage.StorageServerClient();
+                try
+                {
+                    camera.SendMessage(new FrameObject { FrameObjects = new List<TelvirenObject> { new SerializebleGPSInfo { index = 5, lattitude = 52, longtitude = 6 }, new SerializebleImage { cam = 1, index = 5, imageData = jpeg } } });
+                    Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 5 && PanoramaTests.Middle(PanoramaTests.Screen(PanoramaTests.View(program))).R > 200), "the frame was not shown");
+                }
+                finally
+                {
+                    camera.Close();
+                }
+            }
+        }
+
+        [Fact]
         public void TimeBasedPlaybackWaitsTheRecordedSecondBetweenFrames()
         {
             using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))

@@ -69,7 +69,7 @@ namespace Tests.MainProgram
         }
 
         /// <summary>The view drawn anew; bottom row first, BGR, rows padded to four bytes.</summary>
-        private static LordeTec Screen(GenericView view)
+        internal static LordeTec Screen(GenericView view)
         {
             view.RenderDisplay();
             return view.GetScreenBuffer();
@@ -224,7 +224,7 @@ namespace Tests.MainProgram
         }
 
         /// <summary>The colour at the middle of a screen buffer (bottom row first, BGR, rows padded to four bytes).</summary>
-        private static System.Drawing.Color Middle(LordeTec screen)
+        internal static System.Drawing.Color Middle(LordeTec screen)
         {
             int i = screen.Height / 2 * ((screen.Width * 3 + 3) / 4 * 4) + screen.Width / 2 * 3;
             return System.Drawing.Color.FromArgb(screen.Data[i + 2], screen.Data[i + 1], screen.Data[i]);
