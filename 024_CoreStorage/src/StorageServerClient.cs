@@ -40,6 +40,9 @@ namespace Core.Storage
         bool isMarkUser = false;
 		bool connected = false;
 		string storageHostName;
+        // Where the setup given to the server was read from; the setup sent leaves its
+        // FileLocation behind (not serialized), so the one asked back gets it again.
+        string cameraConfigLocation;
 
 		#region PublicFunctions				//StorageAutonomousClientFunctions
 
@@ -139,7 +142,9 @@ namespace Core.Storage
                 try
                 {
                     SerializebleCompressedCameraServerConfig returnConf = _recievedObject as SerializebleCompressedCameraServerConfig;
-                    return CameraServerConfiguration.DecompressCameraConfig(returnConf);
+                    CameraServerConfiguration config = CameraServerConfiguration.DecompressCameraConfig(returnConf);
+                    config.FileLocation = cameraConfigLocation;
+                    return config;
                 }
                 catch (Exception) { return null; }
             }
@@ -473,6 +478,7 @@ namespace Core.Storage
 
         public override void SetCameraServerConfig(CameraServerConfiguration conf)
 		{
+            cameraConfigLocation = conf.FileLocation;
             SendMessage(CameraServerConfiguration.CompressCameraConfig(conf));
         }
 

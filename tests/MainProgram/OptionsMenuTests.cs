@@ -124,13 +124,18 @@ namespace Tests.MainProgram
             }
         }
 
-        [Fact]
-        public void NewCameraConfigurationSavesTheCamerasAddedAndOpensTheSetup()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void NewCameraConfigurationSavesTheCamerasAddedAndOpensTheSetup(bool serverRuns)
         {
             string setup = Path.Combine(Path.GetTempPath(), "obnenex-test-" + Guid.NewGuid().ToString("N"), "setup.hsf");
             Directory.CreateDirectory(Path.GetDirectoryName(setup));
+            using (serverRuns ? new StorageServer.StorageServer("127.0.0.1") : null)
             using (var program = new RunningProgram())
             {
+                bool live = false;
+                program.Controller.StorageHasFinishedInitialization += (s, e) => live = true;
                 Func<Form, bool> configure = dialog =>
                 {
                     if (!(dialog is Core.Utils.Streaming.CameraConfigDialog))
@@ -151,8 +156,9 @@ namespace Tests.MainProgram
                 var server = saved.CameraServers.Single();
                 Assert.Equal(new[] { "127.0.0.1", "Mobotix" }, new[] { server.Address, server.Type });
                 Assert.Equal(2, server.CameraWindowConfiguration.CameraWindows.Count);
-                // Then it is opened: with no storage server here, from the player's list of views.
-                Assert.True(RunningProgram.WaitFor(() => program.Controller.CameraServerConfig != null, 5000), string.Join("; ", shown));
+                // Then it is opened: with no storage server, from the player's list of views; with
+                // one, as its live stream, once the server has given the setup back.
+                Assert.True(RunningProgram.WaitFor(() => program.Controller.CameraServerConfig != null && live == serverRuns), string.Join("; ", shown));
                 Assert.Equal("Mobotix", program.Controller.CameraServerConfig.CameraServers.Single().Type);
             }
         }
