@@ -334,6 +334,12 @@ namespace Core.Visualizers.Recorder
             btnMark.Enabled = true;
           }
           ));
+
+          // A recording just started gets the summary, saved into its folder by the server.
+          if (mode == RecordingMode.Running && _recordingMode != RecordingMode.Running)
+          {
+            CopyRecordingSummary(_storageClient.GetCurrentRecordingPath());
+          }
           
           _recordingMode = RecordingMode.Running;
 

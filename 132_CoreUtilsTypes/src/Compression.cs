@@ -26,6 +26,8 @@ namespace Core.Utils.Types
     [ProtoInclude(97, typeof(GrabberAnswer))]
     [ProtoInclude(95, typeof(CurrentRecordingPath))]
     [ProtoInclude(99, typeof(GetRecordingPath))]
+    [ProtoInclude(86, typeof(SaveRecordingSummary))]
+    [ProtoInclude(87, typeof(EventMarker))]
     public class SerializableObject
     {
     }

@@ -8,13 +8,14 @@ namespace Core.Utils.Types
     public class EventMarker : SerializableObject
     {
         /// <summary>
-        /// None of these members has a ProtoMember and the class is not in any ProtoInclude, so
-        /// protobuf serialization keeps nothing.
+        /// The delegate is not sent.
         /// </summary>
+        [ProtoMember(1)]
         public int ID { get; set; }
 
         public Delegate function { get; set; }
 
+        [ProtoMember(2)]
         public string iconName { get; set; }
 
         public EventMarker()

@@ -5,13 +5,15 @@ using log4net;
 namespace Core.Utils.Types
 {
     /// <summary>
-    /// Pairs a save path with a summary. Neither property is tagged for protobuf-net.
+    /// Pairs a save path with a summary.
     /// </summary>
     [Serializable]
-    [ProtoContract]
+    [ProtoContract(SkipConstructor = true)]
     public class SaveRecordingSummary : SerializableObject
     {
+        [ProtoMember(1)]
         public string SavePath { get; set; }
+        [ProtoMember(2)]
         public RecordingSummaryConfiguration RecSummary { get; set; }
 
         public SaveRecordingSummary(string path, RecordingSummaryConfiguration summary)

@@ -3,9 +3,10 @@
 // DataHandler and answers what the clients send: a recording opened (ready), the recording mode
 // and path (a recording started is a new folder under the chosen path, and every viewer is told
 // the mode the server switches to), the camera and sensor setups it was given, the positions of
-// the GPS fixes handed on through it (until the storage is reset), and it hands frames and images
-// on: raw Ladybug images to a registered convertor (to the viewers when there is none), all others
-// to the viewers. It records no camera data and plays no recording itself.
+// the GPS fixes handed on through it (until the storage is reset), it saves a recording summary
+// sent where it is told (as the summary dialog saves one), and it hands frames and images on:
+// raw Ladybug images to a registered convertor (to the viewers when there is none), all others to
+// the viewers. It records no camera data and plays no recording itself.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +17,7 @@ using System.Threading;
 using Core.Models;
 using Core.Storage;
 using Core.Utils.Types;
+using Core.Utils.UserControls;
 
 namespace StorageServer
 {
@@ -128,6 +130,12 @@ namespace StorageServer
                     from.SendData(_cameraSetup);
                 else if (data is GetSensorServerConfiguration && _sensorSetup != null)
                     from.SendData(_sensorSetup);
+                else if (data is SaveRecordingSummary)
+                {
+                    var save = (SaveRecordingSummary)data;
+                    RecordingSummary.SaveConfiguration(save.SavePath, save.RecSummary);
+                    Tell("recording summary saved beside " + save.SavePath);
+                }
                 else if (data is ResetStorage)
                     _frames.Clear();
                 else if (data is GetGPSPositions)
