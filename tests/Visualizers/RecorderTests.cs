@@ -46,7 +46,7 @@ namespace Tests.Visualizers
                     var recording = Assert.Single(System.IO.Directory.GetDirectories(folder));
                     Assert.StartsWith("north_", System.IO.Path.GetFileName(recording));
                     var summary = System.IO.Path.Combine(recording, "defaultRecordingSummary.info");
-                    Assert.True(Ui.WaitFor(() => System.IO.File.Exists(summary)), "no summary in the recording");
+                    Assert.True(Ui.WaitFor(() => told.Any(m => m.StartsWith("recording summary saved"))) && System.IO.File.Exists(summary), "no summary in the recording");
                     Assert.Equal("north_", RecordingSummary.GetFilePrefix(summary));
 
                     // The I/O board's marker button (bit 4 low) sends a marker; the connection stays.
