@@ -29,7 +29,7 @@ namespace Core.Utils.MeshGenerators
             // tx, ty and tz are added after every rotation, so they move the finished patch in
             // world axes and are not turned by yaw, pitch or roll.
             var mapped_grid = MapTo3D(deformed_planar_grid, sphereRadius, yaw, pitch, roll, horizontal_fov, vertical_fov, tx, ty, tz);
-            var quads = GenerateQuads(mapped_grid, horizontal_segments, vertical_segments);
+            var quads = GenerateQuads(mapped_grid, horizontal_segments + 1, vertical_segments + 1);
 
             return quads;
         }
@@ -278,13 +278,12 @@ namespace Core.Utils.MeshGenerators
         private static List<PointF> CreateUniformGrid(int horizontal_segments, int vertical_segments)
         {
             var result = new List<PointF>();
-            // Only segments points per axis, so the grid stops at 1 - step; with 4 segments that
-            // is 0.5.
+            // segments + 1 points per axis, so the grid runs from -1 to +1.
             float horizontal_step = 2.0f / ((float)horizontal_segments);
             float vertical_step = 2.0f / ((float)vertical_segments);
-            for (int j = 0; j < vertical_segments; j++)
+            for (int j = 0; j <= vertical_segments; j++)
             {
-                for (int k = 0; k < horizontal_segments; k++)
+                for (int k = 0; k <= horizontal_segments; k++)
                 {
                     // Row-major order here must match r*cols+c in GetRowColumnVertex.
                     result.Add(new PointF(-1.0f + horizontal_step * k, -1.0f + vertical_step * j));

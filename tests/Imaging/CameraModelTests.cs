@@ -126,10 +126,12 @@ namespace Tests.Imaging
 
             window.ResetMesh(10);
 
-            // (4 - 1) x (4 - 1) quads of four vertices; quad (1, 1) ends on the grid centre, which
-            // lies on the sphere in the direction of the summed yaw 60 + 20 + 10.
-            Assert.Equal(36, window.Mesh.Count);
-            Vertex centre = window.Mesh[(1 * 3 + 1) * 4 + 2];
+            // 4 x 4 quads of four vertices, covering the whole picture; quad (1, 1) ends on the
+            // grid centre, which lies on the sphere in the direction of the summed yaw 60 + 20 + 10.
+            Assert.Equal(64, window.Mesh.Count);
+            Assert.Equal(new[] { 0f, 1f }, new[] { window.Mesh.Min(v => v.S), window.Mesh.Max(v => v.S) });
+            Assert.Equal(new[] { 0f, 1f }, new[] { window.Mesh.Min(v => v.T), window.Mesh.Max(v => v.T) });
+            Vertex centre = window.Mesh[(1 * 4 + 1) * 4 + 2];
             Assert.Equal(10, centre.X, 4);
             Assert.Equal(0, centre.Y, 4);
             Assert.Equal(0, centre.Z, 4);
@@ -138,7 +140,7 @@ namespace Tests.Imaging
 
             var defaults = new CameraWindow();
             defaults.ResetMesh(0);
-            Assert.Equal(38 * 29 * 4, defaults.Mesh.Count);
+            Assert.Equal(39 * 30 * 4, defaults.Mesh.Count);
         }
 
         [Fact]
