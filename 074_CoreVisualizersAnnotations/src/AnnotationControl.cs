@@ -253,11 +253,11 @@ namespace Core.Visualizers.Annotations
         {
             this._controlonchange = false;
 
-            // Icons are loaded from an "icons" folder next to the running executable. GetFiles
+            // Icons are loaded from an "Icons" folder next to the running executable. GetFiles
             // throws if that folder is missing, and FromFile throws on any file that is not an
             // image.
             var path = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-            var icondir = path + Path.DirectorySeparatorChar + "icons";
+            var icondir = path + Path.DirectorySeparatorChar + "Icons";
 
             var files = Directory.GetFiles(icondir);
 

@@ -121,7 +121,10 @@ namespace Tests.MainProgram
 
                 // The recorder, which the controller's recorder switch docks on the left.
                 program.Controller.SetRecorderStatus(true);
-                Assert.NotNull(DockedIn(program, Ui.All(program.Form).OfType<Core.Visualizers.Recorder.RecorderControl>().Single()));
+                var recorder = Ui.All(program.Form).OfType<Core.Visualizers.Recorder.RecorderControl>().Single();
+                Assert.NotNull(DockedIn(program, recorder));
+                // Its icon panel lists the icons shipped beside the program.
+                Assert.Equal(new[] { "pin_orange.png", "snapshot.png" }, Ui.All(recorder).OfType<Core.Utils.UserControls.IconPanel>().Single().Controls.Cast<Control>().Select(b => b.Name));
 
                 // Switched off again, a visualizer is closed; the layer manager is only hidden.
                 MainWindowTests.Menu(program.Form, "Modules", "Frame Feed").PerformClick();
@@ -208,6 +211,23 @@ namespace Tests.MainProgram
                     Assert.IsAssignableFrom(cell.Item2, grid.EditingControl);
                     grid.EndEdit();
                 }
+
+                // The Options cell's Icon item: the icon choice lists the icons shipped beside the
+                // program, and the one picked is drawn for the layer's points.
+                var icons = new System.Collections.Generic.List<string>();
+                Ui.Answer<IconSelectForm>(dialog =>
+                {
+                    var panel = Ui.Find<Core.Utils.UserControls.IconPanel>(dialog, "icons");
+                    icons.AddRange(panel.Controls.Cast<Control>().Select(b => b.Name));
+                    Ui.Find<Button>(panel, "pin_orange.png").PerformClick();
+                    Ui.All(dialog).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    return true;
+                });
+                typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["Options"].Index, row.Index) });
+                Ui.Field<ContextMenuStrip>(control, "OptionsColumnContextMenu").Items[0].PerformClick();
+                Assert.Equal(new[] { "pin_orange.png", "snapshot.png" }, icons);
+                using (var renderers = program.Controller.LayerRendererManager.Get(layer))
+                    Assert.All(renderers.Renderers, r => Assert.EndsWith(Path.Combine("Icons", "pin_orange.png"), (string)r.Options["layer-icon"]));
 
                 // Export, through the controller's dialog: as GeoJSON, to Excel from a template
                 // given in the format's options, and to PLY, which takes the numbers alone.

@@ -107,10 +107,12 @@ namespace Tests.MainProgram
                 var point = Assert.Single(annotation.FeatureCollection.Features).Geometry;
                 Assert.True(point.Coordinate.Y > 52.0 && point.Coordinate.Y < 52.002, "not ahead: " + point);
 
-                // The layer's renderer draws it there: a small marker round the click.
+                // The layer's renderer draws it there: a small marker round the click, and the
+                // point's icon (pin_orange, shipped beside the program) standing on it.
                 var changed = Changed(before, Screen(view));
                 Assert.NotEmpty(changed);
-                Assert.All(changed, p => Assert.True(Math.Abs(p.X - x) < 8 && Math.Abs(p.Y - y) < 8, "drawn at " + p));
+                Assert.True(changed.Min(p => p.Y) < y - 15, "no icon above the point");
+                Assert.All(changed, p => Assert.True(Math.Abs(p.X - x) < 12 && p.Y - y < 8 && y - p.Y < 30, "drawn at " + p));
             }
         }
 
