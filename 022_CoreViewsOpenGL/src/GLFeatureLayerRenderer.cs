@@ -638,9 +638,9 @@ namespace Core.Views.OpenGL
                 {
                     // Hit-testing uses the outlines captured during the most recent Render, so
                     // results match what was last drawn rather than the current feature set. A
-                    // point inside several outlines yields every matching feature, and a feature
-                    // with several outlines can appear more than once.
-                    if (PointInPolygon(point, featureScreenCoordinate.first))
+                    // point inside several outlines yields every matching feature, each once (a
+                    // point feature has the outlines of its icon and of its marker).
+                    if (PointInPolygon(point, featureScreenCoordinate.first) && !result.Contains(featureScreenCoordinate.second))
                     {
                         result.Add(featureScreenCoordinate.second);
                     }
