@@ -36,7 +36,8 @@ namespace Tests.GisData
             {
                 exporter.RunWorkerCompleted += (sender, e) => done.Set();
                 exporter.Start();
-                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)), "the export did not end");
+                // The end is posted to this thread when it holds the Windows Forms context.
+                Assert.True(Tests.Visualizers.Ui.WaitFor(() => done.WaitOne(0), 60000), "the export did not end");
             }
         }
 
