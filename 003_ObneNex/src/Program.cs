@@ -44,6 +44,7 @@ namespace ObneNex
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.AddMessageFilter(new TypedNumberFilter());
+            Application.ThreadException += ShowThreadException;
 
             NinjectSettings ninjectSettings = new NinjectSettings { LoadExtensions = true };
             StandardKernel kernel = new StandardKernel(ninjectSettings);
@@ -154,6 +155,16 @@ namespace ObneNex
             }
         }
 
+        /// <summary>
+        /// An exception in an event handler shows the exception dialog and the program goes on,
+        /// as .NET does when no handler is set; Abort ends the program. Mono would end it at once.
+        /// </summary>
+        private static void ShowThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+        {
+            using (var dialog = new ThreadExceptionDialog(e.Exception))
+                if (dialog.ShowDialog() == DialogResult.Abort)
+                    Application.Exit();
+        }
 
         /// <summary>
         /// Returns null when the license tool check fails, no license file is found, or the user

@@ -77,6 +77,45 @@ namespace Tests.MainProgram
         }
 
         [Fact]
+        public void AMistakeRefusedWithAnExceptionIsShownAndTheProgramGoesOn()
+        {
+            using (var program = new RunningProgram())
+            {
+                // Program.Main's handler of exceptions in the window messages.
+                var handler = (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(System.Threading.ThreadExceptionEventHandler),
+                    typeof(ObneNex.Program).GetMethod("ShowThreadException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+                Application.ThreadException += handler;
+                try
+                {
+                    // File > Upload file... with no recording open: the dialog tells the exception; Ignore goes on.
+                    string shown = null;
+                    RunningProgram.AnswerMessageBoxes(() =>
+                    {
+                        // Clicked with the mouse, through the window messages.
+                        Menu(program.Form, "File").ShowDropDown();
+                        var item = Menu(program.Form, "File", "Upload file...");
+                        var at = (IntPtr)(item.Bounds.Y + 5 << 16 | item.Bounds.X + 5);
+                        RunningProgram.Post(item.Owner, 0x200, IntPtr.Zero, at);
+                        RunningProgram.Post(item.Owner, 0x201, (IntPtr)1, at);
+                        RunningProgram.Post(item.Owner, 0x202, IntPtr.Zero, at);
+                        Assert.True(RunningProgram.WaitFor(() => shown != null), "no exception dialog");
+                    }, DialogResult.None, f =>
+                    {
+                        shown = f.GetType().Name;
+                        f.DialogResult = DialogResult.Ignore;
+                        return true;
+                    });
+                    Assert.Equal("ThreadExceptionDialog", shown);
+                    Assert.Equal(new[] { "License: " }, RunningProgram.AnswerMessageBoxes(() => Menu(program.Form, "Help", "License information").PerformClick()));
+                }
+                finally
+                {
+                    Application.ThreadException -= handler;
+                }
+            }
+        }
+
+        [Fact]
         public void LicenceInformationOpensTheLicenceFormWithNoModulesListed()
         {
             using (var program = new RunningProgram())

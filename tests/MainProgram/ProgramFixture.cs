@@ -157,13 +157,19 @@ namespace Tests.MainProgram
         /// </summary>
         public static void Type(Control control, string keys)
         {
+            foreach (char key in keys)
+                foreach (int message in key == '\r' ? new[] { 0x100, 0x101 } : new[] { 0x100, 0x102, 0x101 })
+                    Post(control, message, (IntPtr)key, IntPtr.Zero);
+        }
+
+        /// <summary>Puts a window message into Mono's message queue for the control.</summary>
+        public static void Post(Control control, int message, IntPtr wParam, IntPtr lParam)
+        {
             var assembly = typeof(Control).Assembly;
             var msg = assembly.GetType("System.Windows.Forms.Msg");
             var post = assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static,
                 null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
-            foreach (char key in keys)
-                foreach (int message in key == '\r' ? new[] { 0x100, 0x101 } : new[] { 0x100, 0x102, 0x101 })
-                    post.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, message), (IntPtr)key, IntPtr.Zero });
+            post.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, message), wParam, lParam });
         }
 
         /// <summary>
