@@ -730,6 +730,8 @@ namespace Core.Controllers.AlsaLia
         {
             if (log.IsDebugEnabled) log.Debug("ConnectToServer:" + url);
             CloseStorageConnection();
+            _useStorageServer = true;
+            _recordingType = RecordingType.Legacy;
             _storageClient = new StorageServerClient(url);
             ConfigureStorageClient();
         }

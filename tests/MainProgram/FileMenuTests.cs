@@ -26,24 +26,31 @@ namespace Tests.MainProgram
         }
 
         [Fact]
-        public void OpenStreamConnectsToTheStorageServerAtTheAddressEntered()
+        public void OpenStreamConnectsToTheStorageServerAtTheAddressEnteredAndTheSetupOpenedAfterIsItsLiveView()
         {
             var told = new System.Collections.Concurrent.BlockingCollection<string>();
-            using (new StorageServer.StorageServer("127.0.0.1") { Log = told.Add })
+            string setup = Path.Combine(Path.GetDirectoryName(PanoramaTests.WriteRecordingWithCamera()), "setup.hsf");
+            // Not the StorageServerAddress setting's 127.0.0.1.
+            using (new StorageServer.StorageServer("127.0.0.2") { Log = told.Add })
             using (var program = new RunningProgram())
             {
                 Func<Form, bool> address = form =>
                 {
+                    Tests.Visualizers.Ui.All(form).OfType<TextBox>().Single().Text = "127.0.0.2";
                     Tests.Visualizers.Ui.All(form).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                     return true;
                 };
                 RunningProgram.AnswerMessageBoxes(() => MainWindowTests.Menu(program.Form, "File", "Open stream...").PerformClick(), DialogResult.None, address);
 
-                // The dialog offers 127.0.0.1; the program's storage client is connected there.
                 var client = Assert.IsType<Core.Storage.StorageServerClient>(program.Controller.StorageClient);
                 Assert.False(client.ConnectionIsClosed());
                 string line;
-                Assert.True(told.TryTake(out line, 10000) && line.StartsWith("client connected from 127.0.0.1"), "the server saw no client");
+                Assert.True(told.TryTake(out line, 10000) && line.StartsWith("client connected from"), "the server saw no client");
+
+                // The setup opened next is the live view of that server.
+                RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(setup));
+                Assert.True(RunningProgram.WaitFor(() => told.Contains("received SetIDAsViewer")), "the live stream was not opened on the server entered");
+                Assert.DoesNotContain("client left", told);
             }
         }
 
