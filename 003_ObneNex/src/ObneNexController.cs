@@ -555,7 +555,7 @@ namespace ObneNex
                     _storageClient.GotoFrame(GotoFrameModes.CurrentFrame);
                     break;
             }
-            Display.View.RenderDisplay();
+            ReloadCameraServerConfigurationGlobalParameters();
         }
 
         #endregion

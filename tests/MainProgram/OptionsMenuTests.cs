@@ -191,7 +191,7 @@ namespace Tests.MainProgram
         [Fact]
         public void InmeterControlsTurnTheCameraSetupOfTheOpenedRecording()
         {
-            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera(colour: System.Drawing.Color.Red, right: System.Drawing.Color.Blue)))
             {
                 // The Inmeter item of the Modules menu needs a licence; its handler docks the controls.
                 Assert.False(MainWindowTests.Menu(program.Form, "Modules", "Inmeter").Enabled);
@@ -200,9 +200,13 @@ namespace Tests.MainProgram
                 var knobs = Tests.Visualizers.Ui.All(dock).OfType<Core.Utils.UserControls.LabelledKnobControl>().ToList();
                 Assert.Equal(new[] { "yaw", "pitch", "roll", "cam height", "time shift" }, knobs.Select(k => k.Label));
 
+                PanoramaTests.Step(program, 1);
+                var before = PanoramaTests.Screen(PanoramaTests.View(program)).Data.ToArray();
                 knobs.Single(k => k.Label == "yaw").Value = 12m;
                 knobs.Single(k => k.Label == "cam height").Value = 3m;
                 Assert.Equal(12m, program.Controller.CameraServerConfig.GlobalYaw);
+                // The view is turned with the camera.
+                Assert.NotEqual(before, PanoramaTests.Screen(PanoramaTests.View(program)).Data);
                 Assert.Equal(3m, program.Controller.CameraServerConfig.CameraHeight);
 
                 program.Controller.SetInmeter(false);

@@ -179,7 +179,7 @@ namespace Tests.MainProgram
             return WorkFlowModifier.GetOperatorBy<IBaseOperator>(program.Controller.ImageDataWorkflow, id);
         }
 
-        private static void Step(RunningProgram program, int frame)
+        internal static void Step(RunningProgram program, int frame)
         {
             program.Controller.GotoFrame(frame);
             Assert.True(RunningProgram.WaitFor(() => program.Controller.CurrentFrameIndex == frame), "no frame " + frame);
