@@ -1,6 +1,7 @@
 // Stand-in for System.Data.SQLite: the connection, command and exception types that the project
 // calls, handing on to Mono.Data.Sqlite. Extension loading is enabled on open, as the project
-// loads SpatiaLite with load_extension.
+// loads SpatiaLite with load_extension. A column declared REAL is read as Double, as the package
+// reads it (Mono.Data.Sqlite reads it as Single).
 using System.Data.Common;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -14,6 +15,17 @@ namespace System.Data.SQLite
     public class SQLiteConnection : DbConnection
     {
         private readonly SqliteConnection _inner;
+
+        /// <summary>
+        /// Sets Mono.Data.Sqlite's entry for the declared type REAL (Single there) to Double.
+        /// </summary>
+        static SQLiteConnection()
+        {
+            var names = (Array)typeof(SqliteConnection).Assembly.GetType("Mono.Data.Sqlite.SqliteConvert").GetField("_typeNames", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Func<DbType, object> real = dataType => Activator.CreateInstance(names.GetType().GetElementType(),
+                BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { "REAL", dataType }, null);
+            names.SetValue(real(DbType.Double), Array.IndexOf(names, real(DbType.Single)));
+        }
 
         public SQLiteConnection(string connectionString)
         {

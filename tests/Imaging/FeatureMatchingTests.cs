@@ -78,6 +78,37 @@ namespace Tests.Imaging
         }
 
         [Fact]
+        public void CameraEstimationReadsTheMatchesOfAFrameAndComesBackTwiceWithoutCameras()
+        {
+            var extractor = new SURFHelper(500);
+            using (var provider = new SQLitePersistenceProvider())
+            {
+                provider.OpenInMemory();
+                provider.PrepareForType<PersistableSurfFeature>();
+                // Five frames, each showing the picture 4 pixels further right.
+                for (int frame = 1; frame <= 5; frame++)
+                    foreach (IFeature feature in extractor.Extract(Textured(24 - 4 * frame, 20)))
+                        provider.Insert(feature.ConvertTo(0, frame));
+                // Frame 1 against the next four: its features are matched four times each.
+                new FeatureMatchAndStore { DataHandler = provider, StartFrame = 1, StopFrame = 2, NrOfComparisons = 4 }.Process();
+
+                // Camera Estimation's Start, twice, on frames 1-1 with a match length of 4.
+                for (int start = 0; start < 2; start++)
+                {
+                    var done = new List<int>();
+                    var chain = new DBMatchChain { PersistenceProvider = provider, FrameDone = done.Add };
+                    chain.SetCamProperties(new CameraProperties { Width = 320, Height = 240, FocalLength = 300, id = 0 });
+                    chain.MatchLength(4);
+                    chain.From(1);
+                    chain.To(1);
+                    chain.EstimateCameras();
+                    Assert.Equal(new[] { 1 }, done);
+                    Assert.Empty(chain.CameraPositions().viewpoints.cameras);
+                }
+            }
+        }
+
+        [Fact]
         public void FrameWithoutFeaturesEndsTheRun()
         {
             var matcher = new FeatureMatchAndStore();
