@@ -1335,7 +1335,12 @@ namespace Core.Displays.PlayerCtrl
             // ToolStripToggled again.
             if (!this.toolStripContainer1.TopToolStripPanel.Contains(toolStrip))
             {
+                // The panel lays out its rows once the strip is in its row, as .NET's does after a
+                // join: Mono's row, sizing the strip it takes, laid the panel out in between and then
+                // put the strip back where the new row began (the panel's top, under the first bar).
+                this.toolStripContainer1.TopToolStripPanel.SuspendLayout();
                 this.toolStripContainer1.TopToolStripPanel.Join(toolStrip, index);
+                this.toolStripContainer1.TopToolStripPanel.ResumeLayout();
             }
             toolStrip.Visible = true;
             this.toolStripFloater1.SetCanFloat(toolStrip, true);

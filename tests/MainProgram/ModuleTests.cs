@@ -135,6 +135,34 @@ namespace Tests.MainProgram
             }
         }
 
+        [Fact]
+        public void LayerEditModuleShowsItsToolBarInARowOfItsOwnThatTakesClicksAtOnce()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                program.Form.Size = new System.Drawing.Size(1500, 950);
+                RunningProgram.Pump();
+                // What the Layer Edit module button (licensed) runs when it is turned on.
+                typeof(ObneNex.ObneNexController).GetMethod("modules_EditLayerActiveChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(program.Controller, new object[] { null, new Core.Utils.UserControls.ModuleActiveChangedEventArgs(true) });
+                var bar = program.Controller.ToolBarsManager.AnnotationsToolBar;
+                foreach (Control other in bar.Parent.Controls)
+                    Assert.True(other == bar || !other.Bounds.IntersectsWith(bar.Bounds), other.Text + " lies over the Layer Edit tool bar");
+
+                // The window's control at Add point's place on the screen is the bar, and a click
+                // there turns the point tool on.
+                var button = bar.Items.Cast<ToolStripItem>().Single(b => b.Text == "Add point");
+                var at = bar.PointToScreen(new System.Drawing.Point(button.Bounds.X + button.Width / 2, button.Bounds.Y + button.Height / 2));
+                Control target = program.Form;
+                for (Control child; (child = target.GetChildAtPoint(target.PointToClient(at))) != null; target = child) ;
+                Assert.Same(bar, target);
+                foreach (var name in new[] { "MouseMove", "MouseDown", "MouseUp" })
+                    PanoramaTests.Mouse(bar, name, name == "MouseMove" ? MouseButtons.None : MouseButtons.Left, bar.PointToClient(at).X, bar.PointToClient(at).Y);
+                Assert.True(((ToolStripButton)button).Checked);
+                Assert.IsNotType<ObneNex.Tools.SelectionTool>(program.Controller.ToolsManager.ActiveTool);
+            }
+        }
+
         /// <summary>Whether the file reads as written; false while it is still being written.</summary>
         private static bool Written(Func<string, bool> check, string file)
         {
