@@ -85,9 +85,10 @@ namespace Tests.MainProgram
                 Assert.True(RunningProgram.WaitFor(() => annotation.FeatureCollection.Features.Count == 1, 5000), "no mark");
                 var marked = annotation.FeatureCollection.Features.First();
                 Assert.Equal(52.0, marked.Geometry.Coordinate.Y, 3);
-                // Its icon is one the view draws, from the Icons folder beside the program.
-                Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons", marked.Attributes["icon"] + ".png")), "no icon " + marked.Attributes["icon"]);
                 Assert.True(RunningProgram.WaitFor(() => Directory.GetFiles(dir, "panorama.jpg", SearchOption.AllDirectories).Any(), 5000), "the mark has no picture");
+                // Its icon is one the view draws, from the Icons folder beside the program.
+                Assert.True(RunningProgram.WaitFor(() => "panoramic".Equals(marked.Attributes["icon"]), 5000), "the mark has no panorama icon");
+                Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons", "panoramic.png")), "no panorama icon");
 
                 // With another recording opened, a panorama is marked in that recording.
                 string other = Path.GetDirectoryName(PanoramaTests.WriteRecordingWithCamera());
