@@ -247,7 +247,8 @@ namespace ObneNex
 
             UpdatePositionProvider();
 
-            foreach (GLFeatureLayerRenderer renderer in _glFeatureLayerRenderers)
+            using (var renderers = LayerRendererManager.Get(_display.RendererProvider))
+            foreach (GLFeatureLayerRenderer renderer in renderers.Renderers.OfType<GLFeatureLayerRenderer>())
             {
                 UpdateLayerRenderer(renderer);
             }

@@ -330,11 +330,11 @@ namespace Core.Controllers.AlsaLia
             ILayer layer = LayerFactory.CreateLayer(settings);
 
             var providerLayer = layer as IProviderLayer;
-            Add(providerLayer, settings);
             if (providerLayer != null)
             {
                 providerLayer.Refresh();
             }
+            Add(providerLayer, settings);
             
             return layer;
         }

@@ -116,6 +116,46 @@ namespace Tests.MainProgram
             }
         }
 
+        [Fact]
+        public void APointLayerImportedInTheLayerManagerIsDrawnInThePanoramaViewAlongTheTrack()
+        {
+            string recording = WriteRecordingWithCamera();
+            string points = Path.Combine(Path.GetDirectoryName(recording), "points.csv");
+            // A sign 10 m ahead of the first frame, 3 m to the right and 1.5 m high; a manhole
+            // 10 m ahead of the second frame, 3 m to the left, on the ground (the camera is 2.2 m up).
+            File.WriteAllText(points, "X,Y,Z,Name,Height:d\n6.00004,52.00009,1.5,sign,1.5\n5.99996,52.00109,-2.2,manhole,0\n");
+            using (var program = Open(recording))
+            {
+                ModuleTests.GiveTheDomainAnEntryAssembly();
+                // The Layer Manager, docked beside the view (its menu item needs a licence).
+                program.Controller.VisualizersManager.ShowHideVisualizer(typeof(Core.Visualizers.LayerManager.LayerManagerControl), "Telviren.MoviePlayer.LayerManager", true);
+                var control = program.Controller.VisualizersManager.Visualizers.OfType<Core.Visualizers.LayerManager.LayerManagerControl>().Single();
+                var view = View(program);
+                Step(program, 1);
+                var second = Screen(view);
+                Step(program, 0);
+                var first = Screen(view);
+
+                // Imported as a new layer.
+                Visualizers.Ui.Answer<Core.Layers.DataProviders.Controls.ConnectionDialog>(dialog =>
+                {
+                    Visualizers.Ui.All(dialog).OfType<TextBox>().Single().Text = points;
+                    Visualizers.Ui.Find<Button>(dialog, "okButton").PerformClick();
+                    return true;
+                });
+                Visualizers.Ui.Field<ToolStripButton>(control, "addLayerButton").PerformClick();
+                var changed = Changed(first, Screen(view));
+                Assert.NotEmpty(changed);
+                Assert.All(changed, p => Assert.True(p.X > view.Width / 2 && p.Y < view.Height / 2, "sign drawn at " + p));
+
+                // At the next frame the points near it are drawn.
+                Step(program, 1);
+                changed = Changed(second, Screen(view));
+                Assert.NotEmpty(changed);
+                Assert.All(changed, p => Assert.True(p.X < view.Width / 2 && p.Y > view.Height / 2, "manhole drawn at " + p));
+            }
+        }
+
         /// <summary>Drags the panorama view with the left button down, in small steps.</summary>
         private static void Drag(RunningProgram program, int x, int y, int dy)
         {
