@@ -157,13 +157,17 @@ namespace ObneNex
 
         /// <summary>
         /// An exception in an event handler shows the exception dialog and the program goes on,
-        /// as .NET does when no handler is set; Abort ends the program. Mono would end it at once.
+        /// as .NET does when no handler is set; Abort closes the windows and ends the process, also
+        /// from within a dialog's message loop. Mono would end it at once.
         /// </summary>
         private static void ShowThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
             using (var dialog = new ThreadExceptionDialog(e.Exception))
                 if (dialog.ShowDialog() == DialogResult.Abort)
+                {
                     Application.Exit();
+                    Environment.Exit(0);
+                }
         }
 
         /// <summary>

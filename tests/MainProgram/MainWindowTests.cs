@@ -116,6 +116,45 @@ namespace Tests.MainProgram
         }
 
         [Fact]
+        public void AbortAfterAnExceptionInADialogEndsTheProcess()
+        {
+            if (Environment.GetEnvironmentVariable("OBNENEX_ABORT_TEST") == null)
+            {
+                // The program is this test run again in a process of its own, which Abort must end.
+                var run = new System.Diagnostics.ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" -noshadow -method {2}.{3}",
+                    Environment.GetCommandLineArgs()[0], typeof(MainWindowTests).Assembly.Location, typeof(MainWindowTests).FullName,
+                    nameof(AbortAfterAnExceptionInADialogEndsTheProcess))) { UseShellExecute = false, RedirectStandardOutput = true };
+                run.EnvironmentVariables["OBNENEX_ABORT_TEST"] = "1";
+                using (var child = System.Diagnostics.Process.Start(run))
+                {
+                    string output = child.StandardOutput.ReadToEnd();
+                    Assert.True(child.WaitForExit(120000), "the program did not end");
+                    Assert.DoesNotContain("Finished:", output);
+                    Assert.Equal(0, child.ExitCode);
+                }
+                return;
+            }
+            var wrong = Path.GetTempFileName();
+            File.WriteAllText(wrong, "no summary");
+            using (var program = new RunningProgram())
+            {
+                Application.ThreadException += (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(System.Threading.ThreadExceptionEventHandler),
+                    typeof(ObneNex.Program).GetMethod("ShowThreadException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+                // Summary Builder > Open... clicked with the mouse on a file that is no summary, the
+                // message told, then Abort in the exception dialog.
+                RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Summary Builder"), DialogResult.None,
+                    f =>
+                    {
+                        var open = f.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Open...");
+                        RunningProgram.Post(open, 0x201, (IntPtr)1, (IntPtr)(5 << 16 | 5));
+                        RunningProgram.Post(open, 0x202, IntPtr.Zero, (IntPtr)(5 << 16 | 5));
+                        return true;
+                    },
+                    RunningProgram.Choose(wrong), f => (f.DialogResult = DialogResult.OK) != 0, f => (f.DialogResult = DialogResult.Abort) != 0);
+            }
+        }
+
+        [Fact]
         public void LicenceInformationOpensTheLicenceFormWithNoModulesListed()
         {
             using (var program = new RunningProgram())
