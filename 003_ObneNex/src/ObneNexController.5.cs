@@ -498,7 +498,8 @@ namespace ObneNex {
 
 
         private void textColorControlAddPolygon_ColorChanged(object sender) {
-            foreach (GLFeatureLayerRenderer renderer in _glFeatureLayerRenderers) {
+            using (var renderers = LayerRendererManager.Get(_display.RendererProvider))
+            foreach (GLFeatureLayerRenderer renderer in renderers.Renderers.OfType<GLFeatureLayerRenderer>()) {
                 // Renderers without options for this geometry type return null and are skipped.
                 DrawingOptions options = renderer.GetDrawingOptions("Polygon");
                 if (options != null) {
@@ -510,7 +511,8 @@ namespace ObneNex {
         }
 
         private void lineTextColorControlAddLine_ColorChanged(object sender) {
-            foreach (GLFeatureLayerRenderer renderer in _glFeatureLayerRenderers) {
+            using (var renderers = LayerRendererManager.Get(_display.RendererProvider))
+            foreach (GLFeatureLayerRenderer renderer in renderers.Renderers.OfType<GLFeatureLayerRenderer>()) {
                 DrawingOptions options = renderer.GetDrawingOptions("LineString");
                 if (options != null) {
                     options.TextColor = (sender as LabelledColorComboBox).SelectedColorWithAlpha;
@@ -537,7 +539,8 @@ namespace ObneNex {
         }
 
         private void fillColorControlAddPolygon_ColorChanged(object sender) {
-            foreach (GLFeatureLayerRenderer renderer in _glFeatureLayerRenderers) {
+            using (var renderers = LayerRendererManager.Get(_display.RendererProvider))
+            foreach (GLFeatureLayerRenderer renderer in renderers.Renderers.OfType<GLFeatureLayerRenderer>()) {
                 DrawingOptions options = renderer.GetDrawingOptions("Polygon");
                 if (options != null) {
                     options.FillColor = (sender as LabelledColorComboBox).SelectedColorWithAlpha;
@@ -548,7 +551,8 @@ namespace ObneNex {
         }
 
         private void lineColorControlAddPolygon_ColorChanged(object sender) {
-            foreach (GLFeatureLayerRenderer renderer in _glFeatureLayerRenderers) {
+            using (var renderers = LayerRendererManager.Get(_display.RendererProvider))
+            foreach (GLFeatureLayerRenderer renderer in renderers.Renderers.OfType<GLFeatureLayerRenderer>()) {
                 DrawingOptions options = renderer.GetDrawingOptions("Polygon");
                 if (options != null) {
                     options.LineColor = (sender as LabelledColorComboBox).SelectedColorWithAlpha;
@@ -559,7 +563,8 @@ namespace ObneNex {
         }
 
         private void lineColorControlAddLine_ColorChanged(object sender) {
-            foreach (GLFeatureLayerRenderer renderer in _glFeatureLayerRenderers) {
+            using (var renderers = LayerRendererManager.Get(_display.RendererProvider))
+            foreach (GLFeatureLayerRenderer renderer in renderers.Renderers.OfType<GLFeatureLayerRenderer>()) {
                 DrawingOptions options = renderer.GetDrawingOptions("LineString");
                 if (options != null) {
                     options.LineColor = (sender as LabelledColorComboBox).SelectedColorWithAlpha;
@@ -570,7 +575,8 @@ namespace ObneNex {
         }
 
         private void lineColorControlAddMultiline_ColorChanged(object sender) {
-            foreach (GLFeatureLayerRenderer renderer in _glFeatureLayerRenderers) {
+            using (var renderers = LayerRendererManager.Get(_display.RendererProvider))
+            foreach (GLFeatureLayerRenderer renderer in renderers.Renderers.OfType<GLFeatureLayerRenderer>()) {
                 DrawingOptions options = renderer.GetDrawingOptions("MultiLineString");
                 if (options != null) {
                     options.LineColor = (sender as LabelledColorComboBox).SelectedColorWithAlpha;

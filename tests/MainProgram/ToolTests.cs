@@ -96,6 +96,28 @@ namespace Tests.MainProgram
         }
 
         [Fact]
+        public void ALineColourChosenInTheAddLineOptionsIsTheColourTheViewDrawsLinesIn()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                var view = PanoramaTests.View(program);
+                int x = view.Width / 2, y = view.Height * 3 / 4;
+                Draw(program, "Add line", At(x - 40, y), At(x + 40, y));
+
+                // The line colour of the Add line options (on the bar of a licence without the
+                // layer manager), chosen blue.
+                var options = Visualizers.Ui.Field<ToolStripDropDownButton>(program.Controller, "tsbAddLineOptions");
+                var lineColour = (LabelledColorComboBox)((ToolStripControlHost)options.DropDownItems[0]).Control;
+                Visualizers.Ui.All(lineColour).OfType<ComboBox>().Single().SelectedItem = "Blue";
+                // The line, left of its middle, is drawn blue (the screen's bottom row first, BGR).
+                var screen = PanoramaTests.Screen(view);
+                int rowBytes = (screen.Width * 3 + 3) / 4 * 4;
+                Assert.Contains(Enumerable.Range(y - 3, 7).Select(row => (screen.Height - 1 - row) * rowBytes + (x - 20) * 3),
+                    i => screen.Data[i] > 200 && screen.Data[i + 1] < 50 && screen.Data[i + 2] < 50);
+            }
+        }
+
+        [Fact]
         public void RectangleArcAndGridToolsBuildTheirShapesFromTheirClicks()
         {
             using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
