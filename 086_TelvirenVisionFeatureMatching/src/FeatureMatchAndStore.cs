@@ -81,7 +81,10 @@ namespace Telviren.Vision.FeatureMatching
             foreach (int frameKey in _relations.Keys.ToList())
             {
                 if (frameKey + NrOfComparisons < CurrentFrame)
+                {
                     _relations.Remove(frameKey);
+                    _ifeaturesDict.Remove(frameKey);
+                }
             }
         }
 

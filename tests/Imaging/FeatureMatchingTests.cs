@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using Core.Utils.Decoding.Decoders;
 using Core.Utils.Types;
 using Telviren.DataHandling.ORM.BasicTypes;
@@ -105,6 +106,40 @@ namespace Tests.Imaging
                     Assert.Equal(new[] { 1 }, done);
                     Assert.Empty(chain.CameraPositions().viewpoints.cameras);
                 }
+            }
+        }
+
+        [Fact]
+        public void AFrameShownAgainAfterItLeftTheMatchingWindowIsMatchedAndStoredAgain()
+        {
+            var extractor = new SURFHelper(500);
+            using (var provider = new SQLitePersistenceProvider())
+            using (var form = new FeatureMatchingForm())
+            {
+                provider.OpenInMemory();
+                provider.PrepareForType<PersistableSurfFeature>();
+                // Four frames of camera 1, each showing the picture 4 pixels further right.
+                var frames = Enumerable.Range(1, 4).ToDictionary(frame => frame, frame => extractor.Extract(Textured(24 - 4 * frame, 20)).Select(f => provider.Insert(f.ConvertTo(1, frame))).ToList());
+                // The matching tab: camera 1, frames 1-4, each frame matched with the next, enabled.
+                form.Provider = provider;
+                form.Show();
+                Func<string, Control> control = name => form.Controls.Find(name, true).Single();
+                ((TabControl)control("tabControl")).SelectedTab = (TabPage)control("tabPageMatching");
+                control("textBoxMatchCamId").Text = "1";
+                control("textBoxMatchFrames").Text = "1-4";
+                control("textBoxMatchNumFrames").Text = "1";
+                ((Button)control("buttonEnableMatching")).PerformClick();
+
+                // Frames 1 to 4 shown, then frame 1 again (frame 4 against 1) and frame 2 (1 against 2).
+                foreach (int frame in new[] { 1, 2, 3, 4 })
+                    form.Add(new Pair<int, List<PersistableSurfFeature>>(1, frames[frame]));
+                int before = provider.CreateCriteria<PersistableFeatureMatch>().List().Count();
+                form.Add(new Pair<int, List<PersistableSurfFeature>>(1, frames[1]));
+                form.Add(new Pair<int, List<PersistableSurfFeature>>(1, frames[2]));
+
+                var added = provider.CreateCriteria<PersistableFeatureMatch>().List().Skip(before).ToList();
+                Assert.Equal(new[] { "4-1", "1-2" }, added.Select(m => m.FirstFrameId + "-" + m.SecondFrameId).Distinct());
+                Assert.True(added.Count > 40, added.Count + " matches");
             }
         }
 
