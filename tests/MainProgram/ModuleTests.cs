@@ -124,7 +124,7 @@ namespace Tests.MainProgram
                 var recorder = Ui.All(program.Form).OfType<Core.Visualizers.Recorder.RecorderControl>().Single();
                 Assert.NotNull(DockedIn(program, recorder));
                 // Its icon panel lists the icons shipped beside the program.
-                Assert.Equal(new[] { "panoramic.png", "pin_orange.png", "snapshot.png" }, Ui.All(recorder).OfType<Core.Utils.UserControls.IconPanel>().Single().Controls.Cast<Control>().Select(b => b.Name));
+                Assert.Equal(new[] { "panoramic.png", "pin_orange.png", "snapshot.png", "up.png" }, Ui.All(recorder).OfType<Core.Utils.UserControls.IconPanel>().Single().Controls.Cast<Control>().Select(b => b.Name));
 
                 // Switched off again, a visualizer is closed; the layer manager is only hidden.
                 MainWindowTests.Menu(program.Form, "Modules", "Frame Feed").PerformClick();
@@ -253,7 +253,7 @@ namespace Tests.MainProgram
                 });
                 typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["Options"].Index, row.Index) });
                 Ui.Field<ContextMenuStrip>(control, "OptionsColumnContextMenu").Items[0].PerformClick();
-                Assert.Equal(new[] { "panoramic.png", "pin_orange.png", "snapshot.png" }, icons);
+                Assert.Equal(new[] { "panoramic.png", "pin_orange.png", "snapshot.png", "up.png" }, icons);
                 using (var renderers = program.Controller.LayerRendererManager.Get(layer))
                     Assert.All(renderers.Renderers, r => Assert.EndsWith(Path.Combine("Icons", "pin_orange.png"), (string)r.Options["layer-icon"]));
 

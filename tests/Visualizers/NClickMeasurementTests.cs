@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Core.Layers.Interfaces;
+using Core.Layers.Types;
 using Core.Utils.Gis;
 using Core.Utils.Types;
 using Core.Views.OpenGL;
@@ -74,7 +76,9 @@ namespace Tests.Visualizers
                 provider.UpdateLayerRenderer = renderer => renderer.UpdateRenderParameters();
 
                 Host = new Host(provider, new NClickMeasurementModule());
-                Points = Host.AddLayer("points");
+                // The measured points go to the recording's annotation layer, selected.
+                Points = new AnnotationLayer(new FileInfo(Path.Combine(Tests.Layers.FeatureLayerTests.TempDir(), "recording.pgr")), Host.Mediator);
+                Host.LayerManager.Add(Points);
                 Host.LayerManager.Select(Points);
                 Control = (NClickMeasurement)Host.Kernel.Get<IVisualizer>();
                 Form = Ui.Show(Control);
@@ -140,6 +144,7 @@ namespace Tests.Visualizers
                     m.Click(click * stepEast, click * stepNorth, 12, 16);
                 }
                 Assert.True(calculate.Enabled);
+                var before = DateTime.Now;
                 calculate.PerformClick();
 
                 // The rays meet at the post's foot: by hand, sqrt(12^2 + 16^2) = 20 m from the first
@@ -147,6 +152,13 @@ namespace Tests.Visualizers
                 var point = m.Points.FeatureCollection.Features.Single().Geometry.Coordinate;
                 Assert.InRange(Calculations.GetDistance(52, 5, point.Y, point.X), 19.8, 20.2);
                 Assert.InRange(point.Z, -0.1, 0.1);
+                // It carries what the measurement made it with: title, text, icon, the time of the
+                // measurement and its position as gpsinfo (latitude its y, longitude its x).
+                var attributes = m.Points.FeatureCollection.Features.Single().Attributes;
+                Assert.Equal(new object[] { "NCLICK", "NCLICK", "up" }, new[] { attributes["title"], attributes["text"], attributes["icon"] });
+                Assert.InRange((DateTime)attributes["stamp"], before, DateTime.Now);
+                var gps = (SerializebleGPSInfo)attributes["gpsinfo"];
+                Assert.Equal(new[] { point.Y, point.X }, new[] { gps.lattitude, gps.longtitude });
             }
         }
 

@@ -802,6 +802,8 @@ namespace Core.Views.OpenGL.LayerRenderers
                 {
                     newFeature.Geometry = measurementFeature.Geometry;
                     var names = measurementFeature.Attributes.GetNames();
+                    foreach (string name in names)
+                        newFeature.Attributes[name] = measurementFeature.Attributes[name];
 
                     newFeature.Save();
                     _editLayer.Commit();
@@ -819,8 +821,8 @@ namespace Core.Views.OpenGL.LayerRenderers
             SerializebleGPSInfo gpsInfo = new SerializebleGPSInfo();
             // GPS info uses only the first point. point.First() throws on an empty sequence before
             // the null check below is reached.
-            gpsInfo.lattitude = point.First().Y;
-            gpsInfo.longtitude = point.First().X;
+            gpsInfo.lattitude = point.First().X;
+            gpsInfo.longtitude = point.First().Y;
             gpsInfo.altitude = point.First().Z;
 
             AttributesTable attributesTable = new AttributesTable();
