@@ -63,7 +63,7 @@ namespace Tests.Visualizers
             public readonly NClickMeasurement Control;
             public readonly Form Form;
 
-            public Measurement()
+            public Measurement(bool annotations = false)
             {
                 // The panorama view, spherical, with its renderer provider in the renderer manager
                 // as the program's controller puts it there.
@@ -76,9 +76,11 @@ namespace Tests.Visualizers
                 provider.UpdateLayerRenderer = renderer => renderer.UpdateRenderParameters();
 
                 Host = new Host(provider, new NClickMeasurementModule());
-                // The measured points go to the recording's annotation layer, selected.
-                Points = new AnnotationLayer(new FileInfo(Path.Combine(Tests.Layers.FeatureLayerTests.TempDir(), "recording.pgr")), Host.Mediator);
-                Host.LayerManager.Add(Points);
+                // The measured points go to the layer selected: a sketch layer or a recording's
+                // annotation layer.
+                Points = annotations ? new AnnotationLayer(new FileInfo(Path.Combine(Tests.Layers.FeatureLayerTests.TempDir(), "recording.pgr")), Host.Mediator) : Host.AddLayer("points");
+                if (annotations)
+                    Host.LayerManager.Add(Points);
                 Host.LayerManager.Select(Points);
                 Control = (NClickMeasurement)Host.Kernel.Get<IVisualizer>();
                 Form = Ui.Show(Control);
@@ -121,10 +123,10 @@ namespace Tests.Visualizers
             }
         }
 
-        [Fact]
-        public void ThreeClicksFromThreeFramesMeasureThePointTheirRaysMeetAt()
+        [Theory, InlineData(false), InlineData(true)]
+        public void ThreeClicksFromThreeFramesMeasureThePointTheirRaysMeetAt(bool annotations)
         {
-            using (var m = new Measurement())
+            using (var m = new Measurement(annotations))
             {
                 // 3-Click with one point: one point seen from three frames.
                 Ui.Field<ComboBox>(m.Control, "NClickTypeComboBox").SelectedIndex = 1;
@@ -152,13 +154,17 @@ namespace Tests.Visualizers
                 var point = m.Points.FeatureCollection.Features.Single().Geometry.Coordinate;
                 Assert.InRange(Calculations.GetDistance(52, 5, point.Y, point.X), 19.8, 20.2);
                 Assert.InRange(point.Z, -0.1, 0.1);
-                // It carries what the measurement made it with: title, text, icon, the time of the
+                if (!annotations)
+                    return;
+                // In the annotation layer it carries what the measurement made it with: title, text, icon, the time of the
                 // measurement and its position as gpsinfo (latitude its y, longitude its x).
                 var attributes = m.Points.FeatureCollection.Features.Single().Attributes;
                 Assert.Equal(new object[] { "NCLICK", "NCLICK", "up" }, new[] { attributes["title"], attributes["text"], attributes["icon"] });
                 Assert.InRange((DateTime)attributes["stamp"], before, DateTime.Now);
                 var gps = (SerializebleGPSInfo)attributes["gpsinfo"];
                 Assert.Equal(new[] { point.Y, point.X }, new[] { gps.lattitude, gps.longtitude });
+                // It keeps its own folder in the layer: a delete removes only that.
+                Assert.NotEqual("", attributes["directory"]);
             }
         }
 
