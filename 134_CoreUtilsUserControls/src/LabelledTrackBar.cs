@@ -34,6 +34,15 @@ namespace Core.Utils.UserControls
         public event EventHandler ValueChanged;
 
         /// <summary>
+        /// The size set: a ToolStripControlHost takes the preferred size, which Mono otherwise
+        /// makes from the docked children alone (the labels' widths and no height).
+        /// </summary>
+        public override System.Drawing.Size GetPreferredSize(System.Drawing.Size proposedSize)
+        {
+            return Size;
+        }
+
+        /// <summary>
         /// Sets the name, the range from <paramref name="minimum"/> to <paramref name="maximum"/>
         /// in steps of <paramref name="step"/>, and the value (kept within the range).
         /// </summary>

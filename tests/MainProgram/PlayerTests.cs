@@ -94,5 +94,25 @@ namespace Tests.MainProgram
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "playing did not reach the end");
             }
         }
+
+        [Fact]
+        public void SettingsDropDownShowsItsSlidersAndLeverArmZMovesTheCameraSetup()
+        {
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            {
+                // The cog on the player's tool bar drops down its sliders, laid out as it shows them, each at its size.
+                var settings = (System.Windows.Forms.ToolStripDropDownButton)RecordingMenuTests.Button((System.Windows.Forms.Control)program.Controller.Display, "Settings");
+                settings.DropDown.PerformLayout();
+                var sliders = settings.DropDownItems.OfType<System.Windows.Forms.ToolStripControlHost>().Where(h => h.Control is Core.Utils.UserControls.LabelledTrackBar).ToList();
+                Assert.Equal(8, sliders.Count);
+                Assert.All(sliders, h => Assert.Equal(new System.Drawing.Size(240, 30), h.Control.Size));
+
+                // Moving lev.arm Z moves the camera in the setup, and the position the view draws from.
+                double altitude = program.Controller.PositionProvider.CurrentPosition.CurrentAlt;
+                ((Core.Utils.UserControls.LabelledTrackBar)sliders.Last().Control).Value = 1.5m;
+                Assert.Equal(1.5m, program.Controller.CameraServerConfig.LeverArmZ);
+                Assert.Equal(altitude + 1.5, program.Controller.PositionProvider.CurrentPosition.CurrentAlt, 6);
+            }
+        }
     }
 }
