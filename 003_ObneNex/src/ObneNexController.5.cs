@@ -424,6 +424,9 @@ namespace ObneNex {
                 } else {
                     _ltbLeverArmZ.Value = 0;
                 }
+                if (_inmeterControls != null) {
+                    UpdateGlobalYawPitchRoll(_cameraServerConfiguration);
+                }
             }
         }
 

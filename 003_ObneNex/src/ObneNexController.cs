@@ -408,10 +408,13 @@ namespace ObneNex
 
         private void UpdateGlobalYawPitchRoll(CameraServerConfiguration cfg)
         {
+            // Showing the configuration's values writes none of them back into it.
+            _inmeterControls.ValueChanged -= _inmeterControls_ValueChanged;
             _inmeterControls.SetValue("yaw", cfg.GlobalYaw ?? 0.0m);
             _inmeterControls.SetValue("pitch", cfg.GlobalPitch ?? 0.0m);
             _inmeterControls.SetValue("roll", cfg.GlobalRoll ?? 0.0m);
             _inmeterControls.SetValue("cam height", cfg.CameraHeight ?? 0.0m);
+            _inmeterControls.ValueChanged += _inmeterControls_ValueChanged;
         }
 
         public void InitGlobalYawPitchRollPanel()

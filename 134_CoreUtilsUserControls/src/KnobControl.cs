@@ -44,7 +44,7 @@ namespace Core.Utils.UserControls
         /// <summary>The change of the value per pixel of mouse drag.</summary>
         public decimal MouseResolution { get; set; }
 
-        /// <summary>The step of the mouse wheel; values are rounded to it when it is not 0.</summary>
+        /// <summary>The step of the mouse wheel.</summary>
         public decimal TickSize { get; set; }
 
         /// <summary>The value, held between Minimum and Maximum; a change raises ValueChanged.</summary>
@@ -54,10 +54,6 @@ namespace Core.Utils.UserControls
             set
             {
                 decimal v = System.Math.Max(_minimum, System.Math.Min(_maximum, value));
-                if (TickSize > 0)
-                {
-                    v = _minimum + System.Math.Round((v - _minimum) / TickSize) * TickSize;
-                }
                 if (v == _value)
                 {
                     return;

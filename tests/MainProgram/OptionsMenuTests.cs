@@ -202,6 +202,8 @@ namespace Tests.MainProgram
                 var dock = Application.OpenForms.OfType<WeifenLuo.WinFormsUI.Docking.DockContent>().Single(d => d.Text == "Inmeter Configuration");
                 var knobs = Tests.Visualizers.Ui.All(dock).OfType<Core.Utils.UserControls.LabelledKnobControl>().ToList();
                 Assert.Equal(new[] { "yaw", "pitch", "roll", "cam height", "time shift" }, knobs.Select(k => k.Label));
+                // They show the setup's values as they are.
+                Assert.Equal(2.2m, knobs.Single(k => k.Label == "cam height").Value);
 
                 PanoramaTests.Step(program, 1);
                 var before = PanoramaTests.Screen(PanoramaTests.View(program)).Data.ToArray();
@@ -211,6 +213,14 @@ namespace Tests.MainProgram
                 // The view is turned with the camera.
                 Assert.NotEqual(before, PanoramaTests.Screen(PanoramaTests.View(program)).Data);
                 Assert.Equal(3m, program.Controller.CameraServerConfig.CameraHeight);
+
+                // With another recording opened, they show its setup, which showing leaves as it is.
+                bool ready = false;
+                program.Controller.StorageHasFinishedInitialization += (s, e) => ready = true;
+                RunningProgram.AnswerMessageBoxes(() => program.Form.OpenFile(PanoramaTests.WriteRecordingWithCamera()));
+                Assert.True(RunningProgram.WaitFor(() => ready && knobs.Single(k => k.Label == "yaw").Value == 0m), "the knobs kept the first setup");
+                Assert.Equal(2.2m, knobs.Single(k => k.Label == "cam height").Value);
+                Assert.Null(program.Controller.CameraServerConfig.GlobalYaw);
 
                 program.Controller.SetInmeter(false);
                 Assert.False(dock.Visible);
