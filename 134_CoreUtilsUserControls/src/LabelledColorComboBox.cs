@@ -31,6 +31,15 @@ namespace Core.Utils.UserControls
         public event ColorChangedDelegate ColorChanged;
 
         /// <summary>
+        /// The size set: a ToolStripControlHost takes the preferred size, which Mono otherwise
+        /// makes from the docked children alone (the label's and the number box's widths).
+        /// </summary>
+        public override Size GetPreferredSize(Size proposedSize)
+        {
+            return Size;
+        }
+
+        /// <summary>
         /// Sets the name, the colour chosen at first and its transparency.
         /// </summary>
         public void Init(string label, Color color, decimal transparency)

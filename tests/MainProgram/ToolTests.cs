@@ -108,6 +108,9 @@ namespace Tests.MainProgram
                 // layer manager), chosen blue.
                 var options = Visualizers.Ui.Field<ToolStripDropDownButton>(program.Controller, "tsbAddLineOptions");
                 var lineColour = (LabelledColorComboBox)((ToolStripControlHost)options.DropDownItems[0]).Control;
+                // Laid out as the drop-down shows it, at its size.
+                options.DropDown.PerformLayout();
+                Assert.Equal(new System.Drawing.Size(220, 26), lineColour.Size);
                 Visualizers.Ui.All(lineColour).OfType<ComboBox>().Single().SelectedItem = "Blue";
                 // The line, left of its middle, is drawn blue (the screen's bottom row first, BGR).
                 var screen = PanoramaTests.Screen(view);
