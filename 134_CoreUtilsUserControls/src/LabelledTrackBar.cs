@@ -10,7 +10,7 @@ namespace Core.Utils.UserControls
     /// </summary>
     public class LabelledTrackBar : UserControl
     {
-        private readonly Label _label = new Label { Dock = DockStyle.Left, Width = 60, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
+        private readonly Label _label = new Label { Dock = DockStyle.Left, Width = 80, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
         private readonly Label _valueLabel = new Label { Dock = DockStyle.Right, Width = 55, TextAlign = System.Drawing.ContentAlignment.MiddleRight };
         private readonly TrackBar _trackBar = new TrackBar { Dock = DockStyle.Fill, TickStyle = TickStyle.None };
         private decimal _minimum;
