@@ -150,8 +150,17 @@ namespace Tests.MainProgram
                         RunningProgram.Post(open, 0x202, IntPtr.Zero, (IntPtr)(5 << 16 | 5));
                         return true;
                     },
-                    RunningProgram.Choose(wrong), f => (f.DialogResult = DialogResult.OK) != 0, f => (f.DialogResult = DialogResult.Abort) != 0);
+                    RunningProgram.Choose(wrong), Answer(DialogResult.OK), Answer(DialogResult.Abort));
             }
+        }
+
+        private static Func<Form, bool> Answer(DialogResult answer)
+        {
+            return f =>
+            {
+                f.DialogResult = answer;
+                return true;
+            };
         }
 
         [Fact]

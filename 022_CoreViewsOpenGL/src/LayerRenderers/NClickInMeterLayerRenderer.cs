@@ -802,7 +802,8 @@ namespace Core.Views.OpenGL.LayerRenderers
                 {
                     newFeature.Geometry = measurementFeature.Geometry;
                     var names = measurementFeature.Attributes.GetNames();
-                    // Those that the layer's feature has, but its own folder (the measurement's is empty).
+                    // Those that the layer's feature has, but not the folder: the layer made one
+                    // for it, and the measurement's is empty.
                     foreach (string name in names.Where(name => name != FIELD_DIRECTORY && newFeature.Attributes.Exists(name)))
                         newFeature.Attributes[name] = measurementFeature.Attributes[name];
 
