@@ -23,14 +23,17 @@ namespace Core.Utils.UserControls
             Controls.Add(_trackBar);
             Controls.Add(_label);
             Controls.Add(_valueLabel);
-            _trackBar.ValueChanged += (s, e) =>
+            _trackBar.ValueChanged += (s, e) => ShowValue();
+            _trackBar.Scroll += (s, e) =>
             {
-                ShowValue();
                 if (ValueChanged != null)
                     ValueChanged(this, EventArgs.Empty);
             };
         }
 
+        /// <summary>
+        /// Raised when the user moves the slider, not when <see cref="Value"/> is set.
+        /// </summary>
         public event EventHandler ValueChanged;
 
         /// <summary>

@@ -18,18 +18,18 @@ namespace Tests.MainProgram
     public class PanoramaTests
     {
         /// <summary>
-        /// The recording of <see cref="PlayerTests.WriteRecording"/> with a setup that holds its
-        /// camera (stream 1) on the sphere, looking ahead with a 90 x 60 degree field of view, 2.2 m
-        /// above the ground (a setup without a height puts the camera on the ground).
+        /// The recording of <see cref="PlayerTests.WriteRecording"/> with a setup (<paramref name="config"/>,
+        /// else one 2.2 m above the ground) that holds its camera (stream 1) on the sphere, looking
+        /// ahead with a 90 x 60 degree field of view.
         /// </summary>
-        internal static string WriteRecordingWithCamera(bool renderExternally = false, System.Drawing.Color? colour = null, System.Drawing.Color? right = null)
+        internal static string WriteRecordingWithCamera(bool renderExternally = false, System.Drawing.Color? colour = null, System.Drawing.Color? right = null, CameraServerConfiguration config = null)
         {
             var window = CameraWindow.CreateSpherical(16, 16, 8, 8, 0, 0, 0, 90, 60, 0, 0, false, false, 0, 0, 0, 0);
             window.StreamIndex = 1;
             window.RenderOnExternalWindow = renderExternally;
             var windows = new CameraWindowConfiguration();
             windows.CameraWindows.Add(window);
-            var config = new CameraServerConfiguration { Name = "rig", CameraHeight = 2.2m };
+            config = config ?? new CameraServerConfiguration { Name = "rig", CameraHeight = 2.2m };
             config.CameraServers.Add(new CameraServer { CameraWindowConfiguration = windows });
             return PlayerTests.WriteRecording(setup: config, colour: colour, right: right);
         }

@@ -98,7 +98,8 @@ namespace Tests.MainProgram
         [Fact]
         public void SettingsDropDownShowsItsSlidersAndLeverArmZMovesTheCameraSetup()
         {
-            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera()))
+            var setup = new CameraServerConfiguration { Name = "rig", GlobalYaw = 12.345m, LeverArmX = 0.1234m, LeverArmY = -0.0005m, LeverArmZ = 0.4567m };
+            using (var program = PanoramaTests.Open(PanoramaTests.WriteRecordingWithCamera(config: setup)))
             {
                 // The cog on the player's tool bar drops down its sliders, laid out as it shows them, each at its size.
                 var settings = (System.Windows.Forms.ToolStripDropDownButton)RecordingMenuTests.Button((System.Windows.Forms.Control)program.Controller.Display, "Settings");
@@ -107,11 +108,18 @@ namespace Tests.MainProgram
                 Assert.Equal(8, sliders.Count);
                 Assert.All(sliders, h => Assert.Equal(new System.Drawing.Size(240, 30), h.Control.Size));
 
-                // Moving lev.arm Z moves the camera in the setup, and the position the view draws from.
+                // Showing the setup in the sliders leaves it as loaded: no camera height, nothing rounded to the sliders' steps.
+                var config = program.Controller.CameraServerConfig;
+                Assert.Equal(0.457m, ((Core.Utils.UserControls.LabelledTrackBar)sliders.Last().Control).Value);
+                Assert.Null(config.CameraHeight);
+                Assert.Equal(new decimal?[] { 12.345m, 0.1234m, -0.0005m, 0.4567m }, new[] { config.GlobalYaw, config.LeverArmX, config.LeverArmY, config.LeverArmZ });
+
+                // Moving lev.arm Z to its end (the End key) moves the camera in the setup, and the position the view draws from.
                 double altitude = program.Controller.PositionProvider.CurrentPosition.CurrentAlt;
-                ((Core.Utils.UserControls.LabelledTrackBar)sliders.Last().Control).Value = 1.5m;
-                Assert.Equal(1.5m, program.Controller.CameraServerConfig.LeverArmZ);
-                Assert.Equal(altitude + 1.5, program.Controller.PositionProvider.CurrentPosition.CurrentAlt, 6);
+                var trackBar = sliders.Last().Control.Controls.OfType<System.Windows.Forms.TrackBar>().Single();
+                typeof(System.Windows.Forms.Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(trackBar, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.End) });
+                Assert.Equal(5m, config.LeverArmZ);
+                Assert.Equal(altitude + 5 - 0.4567, program.Controller.PositionProvider.CurrentPosition.CurrentAlt, 6);
             }
         }
     }
