@@ -47,18 +47,20 @@ namespace Core.Visualizers.NClickMeasurement
             }
         }
 
-        protected override void OnControlRemoved(ControlEventArgs e)
+        protected override void Dispose(bool disposing)
         {
-            base.OnControlRemoved(e);
-
-            // Drop subscribers so this box no longer references them.
-            this.SelectedChanged = null;
-
-            if (_imageOwned && this.Image != null)
+            if (disposing)
             {
-                this.Image.Dispose();
-                this.Image = null;
+                // Drop subscribers so this box no longer references them.
+                this.SelectedChanged = null;
+
+                if (_imageOwned && this.Image != null)
+                {
+                    this.Image.Dispose();
+                    this.Image = null;
+                }
             }
+            base.Dispose(disposing);
         }
 
         protected override void OnClick(EventArgs e)
