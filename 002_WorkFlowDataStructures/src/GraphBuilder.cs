@@ -199,8 +199,12 @@ namespace WorkFlow.DataStructures
 
 					if (from != null && to != null)
 					{
-						var ed = new EDGE();
-						ed.Construct(from, to);
+						var match = conn.Keys.Where(c => c.From().Id() == from.Id() && c.To().Id() == to.Id()).ToList();
+						var ed = match.Count > 0 ? match[0] : new EDGE();
+						if (match.Count == 0)
+						{
+							ed.Construct(from, to);
+						}
 						int k;
 
 						if (HasOrderIndex(edge, out k))
@@ -212,9 +216,8 @@ namespace WorkFlow.DataStructures
 							graph.AddEdge(from, to);
 						}
 												
-						// ed is a new instance each time, so ContainsKey only finds it if the edge
-						// type overrides equality. With reference equality every merge adds a key
-						// with count 1.
+						// ed reuses the existing key with the same endpoints when there is one, so
+						// an edge shared by several merged files is counted under a single key.
 						conn[ed] = conn.ContainsKey(ed) ? conn[ed] + 1 : 1;
 					}
 					else

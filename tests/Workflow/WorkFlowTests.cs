@@ -151,6 +151,22 @@ namespace Tests.Workflow
         }
 
         [Fact]
+        public void AConnectionSharedByTwoMergedFilesGoesWithTheLastOfThem()
+        {
+            IWorkFlow wf = new ThreadlessWorkFlowFactory(new Services()).CreateWorkFlow(BasicConfig);
+            var first = Xml(Node("End", Nop) + Node("Extra", Nop), Edge("End", "Extra"));
+            var second = Xml(Node("End", Nop) + Node("Extra", Nop), Edge("End", "Extra"));
+
+            wf.MergeWorkFlow(first);
+            wf.MergeWorkFlow(second);
+            wf.RemoveWorkFlow(first);
+            Assert.NotNull(WorkFlowModifier.GetOperatorBy<IBaseOperator>(wf, "Extra"));
+
+            wf.RemoveWorkFlow(second);
+            Assert.Null(WorkFlowModifier.GetOperatorBy<IBaseOperator>(wf, "Extra"));
+        }
+
+        [Fact]
         public void GateIsClosedUntilConfiguredAndSingleShotPassesOnce()
         {
             IWorkFlow wf = new ThreadlessWorkFlowFactory(new Services()).CreateWorkFlow(Xml(
