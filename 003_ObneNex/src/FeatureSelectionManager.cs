@@ -172,7 +172,7 @@ namespace ObneNex
             try
             {
                 // Matches on both layer and feature through SelectedFeature equality.
-                removed = _selectedFeatures.RemoveAll(x => featuresList.Contains(x)) > 0;
+                removed = _selectedFeatures.RemoveAll(x => featuresList.Any(f => f != null && x.Equals(f))) > 0;
             }
             finally
             {
