@@ -27,6 +27,7 @@ namespace ObneNex.Ladybug
                 var err = Core.Utils.LadyBug.Ladybug.CreateContext(out _ladybugContext);
                 if (err != LadybugError.LADYBUG_OK)
                 {
+                    Monitor.Exit(_lock);
                     throw new InvalidOperationException("Could not create ladybug context");
                 }
             }
