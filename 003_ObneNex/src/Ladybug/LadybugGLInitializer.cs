@@ -20,7 +20,7 @@ namespace ObneNex.Ladybug
 
         /// <summary>
         /// The flag is set before any work and all exceptions below are caught. After the first
-        /// call, later calls return at once even if configuration failed.
+        /// call, later calls return at once unless configuration failed, in which case it is tried again.
         /// </summary>
         public void Initialize()
         {
@@ -58,6 +58,8 @@ namespace ObneNex.Ladybug
                 }
                 catch (Exception e)
                 {
+                    _initialized = false;
+                    System.Diagnostics.Trace.TraceError(e.ToString());
                 }
             }
 
