@@ -26,9 +26,10 @@ namespace ObneNex
         private string _currentRecordingPath;
 
         /// <summary>
-        /// Always records the recording path so that Save can create the file later. The collection
-        /// and path are only replaced when the XML file already exists; otherwise the previous
-        /// collection stays.
+        /// Records the recording path so that Save can create the file later. The collection is
+        /// loaded when the XML file already exists; otherwise an empty collection is used and Save
+        /// creates the file next to the recording. An existing file that cannot be read clears the
+        /// path, so it is not overwritten.
         /// </summary>
         public void LoadLayerEntities(string currentRecordingPath)
         {
@@ -42,8 +43,8 @@ namespace ObneNex
 
                 try
                 {
-                    // A file that cannot be read still sets the path, so the next Save writes the
-                    // empty collection over it.
+                    // A file that cannot be read leaves no path to save to, so Save does not write
+                    // the empty collection over it.
                     try
                     {
                         _layerEntityDescriptions = EntityDescriptionCollection.FromXmlFile(descriptionsPath);
@@ -52,8 +53,23 @@ namespace ObneNex
                     catch (Exception)
                     {
                         _layerEntityDescriptions = new EntityDescriptionCollection();
-                        _layerEntityDescriptionsPath = descriptionsPath;
+                        _layerEntityDescriptionsPath = null;
+                        _currentRecordingPath = null;
                     }
+                }
+                finally
+                {
+                    _lock.ExitWriteLock();
+                }
+            }
+            else
+            {
+                _lock.EnterWriteLock();
+
+                try
+                {
+                    _layerEntityDescriptions = new EntityDescriptionCollection();
+                    _layerEntityDescriptionsPath = null;
                 }
                 finally
                 {
