@@ -71,7 +71,7 @@ namespace ObneNex
 		/// </summary>
 		private unsafe float IntPtrToFloat(System.IntPtr ptr)
 		{
-			int lparam = (int)ptr;
+			int lparam = unchecked((int)ptr.ToInt64());
 
 			return *(float*)&lparam;
 		}
