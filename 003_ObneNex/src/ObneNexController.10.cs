@@ -92,10 +92,11 @@ namespace ObneNex
 
         public void EnableCompass(bool visible)
         {
-            // Single throws unless exactly one CompassLayerRenderer is in the list.
+            // Nothing is changed unless exactly one CompassLayerRenderer is in the list.
             if ((_glFeatureLayerRenderers == null) || (_glFeatureLayerRenderers.Count < 1))
                 return;
-            var c = _glFeatureLayerRenderers.Single(T => T is CompassLayerRenderer) as CompassLayerRenderer;
+            var compasses = _glFeatureLayerRenderers.OfType<CompassLayerRenderer>().ToList();
+            var c = compasses.Count == 1 ? compasses[0] : null;
             if (c != null)
                 c.Visible = visible;
         }
@@ -639,7 +640,8 @@ namespace ObneNex
                     // entries from the dictionary.
                     lock (_externalRenderWindows)
                     {
-                        _externalRenderWindows[cw].SetImage(element.second);
+                        if (_externalRenderWindows.ContainsKey(cw))
+                            _externalRenderWindows[cw].SetImage(element.second);
                     }
                 }
             }
