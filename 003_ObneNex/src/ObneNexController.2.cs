@@ -82,8 +82,8 @@ namespace ObneNex
 				break;
 			}
 			// Annotation layers store the name as generated (".\snapshot-N.png", relative to the
-			// snapshot folder); other layers store the snapshot folder joined with the name.
-			string fileName = (layer is AnnotationLayer) ? snapshotFileName : Path.Combine(snapshotPath, snapshotFileName);
+			// snapshot folder); other layers store the full path the image was saved to.
+			string fileName = (layer is AnnotationLayer) ? snapshotFileName : snapshotFileNameFull;
 
 			// update snapshot
 			(sender as ConfigurableGUIForm).SetValue(ad, fileName);
@@ -323,7 +323,7 @@ namespace ObneNex
             {
                 var gp = geometry as IPolygon;
                 var gisCollection = new List<GisPoint>();
-                foreach (var tcoord in gp.Coordinates)
+                foreach (var tcoord in gp.ExteriorRing.Coordinates)
                 {
                     gisCollection.Add(new GisPoint
                     {
@@ -332,11 +332,24 @@ namespace ObneNex
                     }
                     );
                 }
-                // The polygon's coordinates, exterior and any holes, are passed to GetArea3D as
-                // one list without Z.
-                return gisCollection.GetArea3D().ToString("F4") + " m²";
+                // The exterior ring is passed to GetArea3D without Z; the areas of any holes are
+                // subtracted.
+                return (gisCollection.GetArea3D() - GetHolesArea(gp)).ToString("F4") + " m²";
             }
             return "niet beschikbaar";
+        }
+
+        /// <summary>
+        /// Sum of the areas of the polygon's interior rings.
+        /// </summary>
+        private static double GetHolesArea(IPolygon polygon)
+        {
+            double area = 0;
+            foreach (var hole in polygon.InteriorRings)
+            {
+                area += hole.Coordinates.Select(c => new GisPoint { Lat = c.Y, Lon = c.X }).ToList().GetArea3D();
+            }
+            return area;
         }
 
         /// <summary>
@@ -354,7 +367,7 @@ namespace ObneNex
             {
                 var gp = geometry as IPolygon;
                 var gisCollection = new List<GisPoint>();
-                foreach (var tcoord in gp.Coordinates)
+                foreach (var tcoord in gp.ExteriorRing.Coordinates)
                 {
                     gisCollection.Add(
                     new GisPoint()
@@ -364,7 +377,7 @@ namespace ObneNex
                     }
                     );
                 }
-                return gisCollection.GetArea3D().ToString("F4");
+                return (gisCollection.GetArea3D() - GetHolesArea(gp)).ToString("F4");
             }
             else if (geometry is ILineString)
             {
@@ -416,9 +429,8 @@ namespace ObneNex
             foreach (Feature feature in features)
             {
                 var title = feature.Attributes["title"] as string;
-                // A feature whose title is not a string yields a null key, and ContainsKey throws
-                // on null.
-                if (coll.ContainsKey(title))
+                // A feature whose title is not a string yields a null key and is skipped.
+                if (title != null && coll.ContainsKey(title))
                 {
                     this.UpdateAnnotationFeatureWithEntity(feature, coll[title]);
                 }
@@ -604,11 +616,11 @@ namespace ObneNex
             {
                 description.RecordingTimeStamp = LastGPSPosition.stamp;
             }
-            description.Attributes.RemoveAll(x => x.Hidden); //do not include hidden attributes
-
             // A copy is returned, so form edits do not change the layer's own description; hidden
-            // attributes, though, were already removed from the layer's description above.
-            return new EntityDescription(description);
+            // attributes are removed from the copy only.
+            var copy = new EntityDescription(description);
+            copy.Attributes.RemoveAll(x => x.Hidden); //do not include hidden attributes
+            return copy;
         }
 
         private void form_FormClosed(object sender, FormClosedEventArgs e)
