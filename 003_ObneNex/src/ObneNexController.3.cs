@@ -146,8 +146,9 @@ namespace ObneNex
                         + "of native type " + (ad.Value == null ? "NULL" : ad.Value.GetType().ToString())
                         + "\n";
                     errorMessage += "Stacktrace [" + ex.ToString() + "]";
-                    // After a conversion error the attribute is still written, with a null value.
+                    // After a conversion error the attribute is skipped and keeps its old value.
                     MessageBox.Show(errorMessage,"Error occured while saving Feature Data.");
+                    continue;
                 }
 
                 // if feature does not have the attribute, 
