@@ -144,7 +144,7 @@ namespace ObneNex
                     {
                         var str = Temp2String(min + i * step);
                         size = gr.MeasureString(str, defaultFont);
-                        pt = new PointF(rect.Left - size.Width, rect.Bottom - size.Height / 2 - i * rect.Height / 9);
+                        pt = new PointF(rect.Left - size.Width, rect.Bottom - size.Height / 2 - i * rect.Height / 10);
                         gr.FillRectangle(Brushes.Black, pt.X, pt.Y, size.Width, size.Height);
                         gr.DrawString(str, defaultFont, Brushes.White, pt);
                     }
