@@ -54,6 +54,9 @@ namespace ObneNex {
         #region events
         private void TelvirenProjectDrawItems(object sender, DrawItemEventArgs e) {
             e.DrawBackground();
+            if (e.Index < 0) {
+                return;
+            }
             Feature f = (Feature)((ComboBox)sender).Items[e.Index];
             IAttributesTable attributes = f.Attributes;
             string directory = (string)attributes["Directory"];
