@@ -282,7 +282,6 @@ namespace ObneNex
                 this.tsbShowCurrentSelection,
                 this.toolStripSeparator3,
                 this.tsbExport,
-                new ToolStripDropDownButton(),
                 this.toolStripSeparator4});
             this.toolStrip1.Name = "toolStrip1";
             
