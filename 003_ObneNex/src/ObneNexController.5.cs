@@ -129,10 +129,11 @@ namespace ObneNex {
                         UpdateMask(windows[j], _cameraServerConfiguration);
                         // The mask is handed over as raw image data with its width and height.
                         // UpdateMask must have run first, so the blender gets the current mask.
-                        blendingSupporter.SetMask(windows[j].StreamIndex,
-                            windows[j].Mask.MIplImage.imageData,
-                            windows[j].Mask.Width,
-                            windows[j].Mask.Height);
+                        if (blendingSupporter != null)
+                            blendingSupporter.SetMask(windows[j].StreamIndex,
+                                windows[j].Mask.MIplImage.imageData,
+                                windows[j].Mask.Width,
+                                windows[j].Mask.Height);
                         // Each window gets a 32 x 32 grid mesh produced by the Hugin transform for
                         // its camera index.
                         windows[j].Mesh = mesher.Generate(j, 32, 32);

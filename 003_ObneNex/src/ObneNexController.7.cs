@@ -260,7 +260,8 @@ namespace ObneNex
                         UpdateBlendingParameters(cw);
                     }
                     UpdateMask(cw, _cameraServerConfiguration);
-                    blendingview.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Mask.Width, cw.Mask.Height);
+                    if (blendingview != null)
+                        blendingview.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Mask.Width, cw.Mask.Height);
                 }
             }
             // A configuration whose description ends with " - stitched by hugin" keeps the yaw,
