@@ -66,10 +66,10 @@ namespace ObneNex {
             try {
                 int ca, cr, cg, cb;
                 ca = cr = cg = cb = -1;
-                int.TryParse(attributes["COLOR_A"].ToString(), out ca);
-                int.TryParse(attributes["COLOR_R"].ToString(), out cr);
-                int.TryParse(attributes["COLOR_G"].ToString(), out cg);
-                int.TryParse(attributes["COLOR_B"].ToString(), out cb);
+                if (!int.TryParse(attributes["COLOR_A"].ToString(), out ca)) ca = -1;
+                if (!int.TryParse(attributes["COLOR_R"].ToString(), out cr)) cr = -1;
+                if (!int.TryParse(attributes["COLOR_G"].ToString(), out cg)) cg = -1;
+                if (!int.TryParse(attributes["COLOR_B"].ToString(), out cb)) cb = -1;
                 if (ca != -1 && cr != -1 && cg != -1 && cb != -1) {
                     col = Color.FromArgb(ca, cr, cg, cb);
                 }

@@ -56,19 +56,19 @@ namespace ObneNex.Renderer.Sharpmap
 
                 if (!(row[pre + "_A"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_A"] as string, out alpha);
+                    if (!Int32.TryParse(row[pre + "_A"] as string, out alpha)) alpha = -1;
                 }
                 if (!(row[pre + "_R"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_R"] as string, out red);
+                    if (!Int32.TryParse(row[pre + "_R"] as string, out red)) red = -1;
                 }
                 if (!(row[pre + "_G"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_G"] as string, out green);
+                    if (!Int32.TryParse(row[pre + "_G"] as string, out green)) green = -1;
                 }
                 if (!(row[pre + "_B"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_B"] as string, out blue);
+                    if (!Int32.TryParse(row[pre + "_B"] as string, out blue)) blue = -1;
                 }
 
                 if (alpha != -1 && blue != -1 && red != -1 && green != -1)
