@@ -113,11 +113,17 @@ namespace ObneNex.Renderer.Sharpmap
         public VectorStyle PointStyle(FeatureDataRow row)
         {
             Pair<VectorStyle, VectorStyle> styles;
-            // Cached per GUID, so colour columns are read only once for each feature.
-            if (!_mapping.TryGetValue(row["GUID"] as string, out styles))
+            // Cached per GUID, so colour columns are read only once for each feature. A row
+            // whose GUID is not a string gives a null key; its styles are built without caching.
+            string key = row["GUID"] as string;
+            if (key == null)
             {
                 styles = CreateStyles(row);
-                _mapping.Add(row["GUID"] as string, styles);
+            }
+            else if (!_mapping.TryGetValue(key, out styles))
+            {
+                styles = CreateStyles(row);
+                _mapping.Add(key, styles);
             }
 
             bool selected = false;

@@ -64,12 +64,17 @@ namespace ObneNex.Renderer.Sharpmap
         public VectorStyle MyLineStyle(FeatureDataRow row)
         {
             Pair<VectorStyle, VectorStyle> styles;
-            // A row whose Directory is not a string gives a null key, and Dictionary throws
-            // ArgumentNullException.
-            if (!_mapping.TryGetValue(row["Directory"] as string, out styles))
+            // A row whose Directory is not a string gives a null key; its style is built
+            // without caching.
+            string key = row["Directory"] as string;
+            if (key == null)
+            {
+                return CreateStyles(row).First;
+            }
+            if (!_mapping.TryGetValue(key, out styles))
             {
                 styles = CreateStyles(row);
-                _mapping.Add(row["Directory"] as string, styles);
+                _mapping.Add(key, styles);
             }
 
             return styles.First;
@@ -85,7 +90,7 @@ namespace ObneNex.Renderer.Sharpmap
 
         /// <summary>
         /// Reads &lt;pre&gt;_A/_R/_G/_B as strings. The default colour is returned unless all four
-        /// parse; for example, COLOR_R = "abc" leaves red at 0 rather than -1.
+        /// parse; for example, COLOR_R = "abc" leaves red at -1.
         /// </summary>
         private Color GetColor(string pre, FeatureDataRow row)
         {
@@ -98,19 +103,19 @@ namespace ObneNex.Renderer.Sharpmap
 
                 if (!(row[pre + "_A"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_A"] as string, out alpha);
+                    if (!Int32.TryParse(row[pre + "_A"] as string, out alpha)) alpha = -1;
                 }
                 if (!(row[pre + "_R"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_R"] as string, out red);
+                    if (!Int32.TryParse(row[pre + "_R"] as string, out red)) red = -1;
                 }
                 if (!(row[pre + "_G"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_G"] as string, out green);
+                    if (!Int32.TryParse(row[pre + "_G"] as string, out green)) green = -1;
                 }
                 if (!(row[pre + "_B"] is System.DBNull))
                 {
-                    Int32.TryParse(row[pre + "_B"] as string, out blue);
+                    if (!Int32.TryParse(row[pre + "_B"] as string, out blue)) blue = -1;
                 }
 
                 // Color.FromArgb throws outside 0..255; the catch then turns that into the default
