@@ -123,13 +123,18 @@ namespace ObneNex
 
                 var control = (Control)visualizer;
                 // Matching is by runtime type, so a second request for a loaded type reuses its
-                // panel rather than opening another; in practice only the reused layer manager
-                // passes this check.
+                // panel rather than opening another; a fresh instance made for it is disposed.
                 var exists = Visualizers.Any(
                         v => v.GetType() == visualizer.GetType());
 
                 if (exists)
                 {
+                    if (!Visualizers.Contains(visualizer))
+                    {
+                        control.Dispose();
+                        return true;
+                    }
+
                     // A loaded visualizer with no parent has no panel to show, so this counts as
                     // success without raising VisualizerToggled.
                     if (control.Parent == null)
