@@ -31,8 +31,8 @@ namespace Core.Utils.FDO.EasyBuilder
         FeatureClass _featureClass;
 
         /// <summary>
-        /// Only updated when Open() returns, so after a failed attempt it still holds the state of
-        /// the previous connection.
+        /// Set from Open(), and reset to Closed when a connection attempt throws, so it never keeps
+        /// the state of the previous connection.
         /// </summary>
         ConnectionState _connState;
 
@@ -67,9 +67,9 @@ namespace Core.Utils.FDO.EasyBuilder
                 _connection.ConnectionString = url_textbox.Text;
                 _connState = _connection.Open();
             }
-            catch (Exception e) { Console.WriteLine(e); }
-            // If CreateConnection or Open throws, _connState keeps its earlier value, so a stale
-            // Open can pass this check.
+            catch (Exception e) { Console.WriteLine(e); _connState = ConnectionState.ConnectionState_Closed; }
+            // If CreateConnection or Open throws, _connState is reset to Closed, so this check
+            // fails.
             if(_connState != ConnectionState.ConnectionState_Open)
             {
                 MessageBox.Show("Can't Connect to the feature source");
@@ -185,6 +185,8 @@ namespace Core.Utils.FDO.EasyBuilder
         private void getFeatures_button_Click(object sender, EventArgs e)
         {
             string selectedschema = schema_box.SelectedItem as string;
+            if (_schemaCollection == null)
+                return;
             foreach (FeatureSchema s in _schemaCollection)
             {
                 if (s.Name.Equals(selectedschema))
