@@ -37,9 +37,9 @@ namespace Core.Utils.VideoWriter
             
             try
             {
-                // The fourcc argument is stored but -1 is passed instead of it, so the codec is
-                // not chosen from _fourcc.
-                _writer = new Emgu.CV.VideoWriter(_filename, -1, _fps, _size.Width, _size.Height, _isColor);
+                // The fourcc argument is stored and passed on, so the codec is
+                // chosen from _fourcc.
+                _writer = new Emgu.CV.VideoWriter(_filename, _fourcc, _fps, _size.Width, _size.Height, _isColor);
             }
             catch (Exception)
             {
