@@ -170,6 +170,7 @@ namespace WorkFlow.Operators.Vision
                             {
                                 Image<Bgr, byte> color = new Image<Bgr, byte>(bitmap);
                                 Image<Gray, byte> grey = color.Convert<Gray, byte>();
+                                color.Dispose();
                                 _calibWindow.Input(grey);
                                 bitmap.Dispose();
                             }
