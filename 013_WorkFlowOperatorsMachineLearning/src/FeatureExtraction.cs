@@ -94,8 +94,8 @@ namespace WorkFlow.Operators.MachineLearning
                 _frames = new HashSet<int>();
                 foreach (var frame in framesToBeExtracted)
                 {
-                    // The range end is exceeded by one: (10, 12) adds frames 10, 11, 12 and 13.
-                    for (var i = frame.first; i <= frame.second + 1; i++)
+                    // The range end is inclusive: (10, 12) adds frames 10, 11 and 12.
+                    for (var i = frame.first; i <= frame.second; i++)
                     {
                         _frames.Add(i);
                     }
