@@ -57,9 +57,9 @@ namespace Core.Utils.Gis
                 Features.Add(new Feature(polygon, CreateAttributes(entity, drawContext)));
                 return;
             }
-            // Lightweight polylines get their first point appended, so each of their line strings
+            // Closed lightweight polylines get their first point appended, so each of their line strings
             // ends where it began.
-            var lwPolyline = entity is DxfLwPolyline;
+            var lwPolyline = entity is DxfLwPolyline && ((DxfLwPolyline)entity).Closed;
             var multiLineString = CreateMultiLineString(polylines, lwPolyline);
             if (multiLineString != null)
                 Features.Add(new Feature(multiLineString, CreateAttributes(entity, drawContext)));
