@@ -207,6 +207,19 @@ namespace Tests.Views
         }
 
         [Fact]
+        public void ATrackThatEndsWhereItBeganKeepsItsShapeWhenReduced()
+        {
+            // A square of 0.001 degree driven round, back to its first point.
+            var track = new[] { 0, 0, 0.001, 0, 0.001, 0.001, 0, 0.001, 0, 0 };
+            var points = Enumerable.Range(0, 5).Select(i => new Feature(new Point(track[2 * i], track[2 * i + 1]), new AttributesTable())).ToList();
+
+            var lines = DouglasPeucker.ReduceFromPointToLine(points, 0.5);
+
+            Assert.True(lines.Count > 1);
+            Assert.All(lines, l => Assert.True(l.Geometry.Length > 0));
+        }
+
+        [Fact]
         public void GpsFixesAreInterpolatedIntoFrames()
         {
             // Four fixes along the equator, 0.001 degree and one second apart, each covering two

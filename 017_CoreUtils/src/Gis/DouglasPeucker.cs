@@ -41,10 +41,10 @@ namespace Core.Utils.Gis
             pointIndexsToKeep.Add(firstPoint);
             pointIndexsToKeep.Add(lastPoint);
 
-            // Walks the end index back past trailing features equal to the first one, so a closed
+            // Walks the end index back past trailing features at the same coordinate as the first one, so a closed
             // track does not give a zero-length baseline. The original last index is still kept
             // above.
-            while (pointlist[firstPoint].Equals(pointlist[lastPoint]))
+            while (lastPoint > firstPoint && pointlist[firstPoint].Geometry.Coordinate.Equals2D(pointlist[lastPoint].Geometry.Coordinate))
             {
                 --lastPoint;
             }
