@@ -21,8 +21,8 @@ namespace Core.Utils.Gis
     public class InMeter
     {
         // http://de.wikipedia.org/wiki/Erde
-        public static double EARTH_EQUATORIAL_RADIUS_IN_METER = 6378137 * 1e1;
-        public static double EARTH_POLAR_RADIUS_IN_METER = 6356752.3 * 1e1;
+        public static double EARTH_EQUATORIAL_RADIUS_IN_METER = 6378137;
+        public static double EARTH_POLAR_RADIUS_IN_METER = 6356752.3;
         public static double EARTH_MEAN_RADIUS_IN_METER = 6371009.0;
 
 
