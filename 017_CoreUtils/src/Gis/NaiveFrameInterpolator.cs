@@ -63,9 +63,8 @@ namespace Core.Utils.Gis
                 Frame frame = cleanFrames[cleanFrames.Count - 1];
                 outFrames.Add(frame.Clone() as Frame);
             }
-            // The returned list is ignored; the Clean result used by the backward-moving check
-            // does not reach outFrames, only the heading changes do.
-            RecalculateTravelCourse(outFrames);
+            // The returned list replaces outFrames, so frames dropped by Clean are left out.
+            outFrames = RecalculateTravelCourse(outFrames);
 
             return outFrames;
         }
