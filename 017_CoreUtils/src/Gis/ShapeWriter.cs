@@ -88,7 +88,7 @@ namespace Core.Utils.Gis
                 // "elevation_".
                 var shapeName = entry.Key.Length > 10 ? entry.Key.Substring(0, 10) : entry.Key;
                 int i = 1;
-                while (fixedSchema.ContainsKey(shapeName))
+                while (fixedSchema.Values.Any(x => x.ShapeName.Equals(shapeName)))
                 {
                     var digit = i.ToString();
                     // Overwrites as many trailing characters as the counter has digits, so the
