@@ -153,6 +153,7 @@ namespace Core.Utils.NetTopologySuite.IO.KML
 			this.drawOrderField = 0;
 		}
 
+		[XmlElement( DataType = "hexBinary" )]
 		public byte[] color
 		{
 			get { return this.colorField; }
