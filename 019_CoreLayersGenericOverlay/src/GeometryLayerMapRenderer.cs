@@ -69,9 +69,9 @@ namespace Core.Layers.GenericOverlay
                 // Subscribes before Layer is replaced by the new layer just below, so the handler
                 // stays on the original layer.
                 Layer.LayerChangedEvent += Layer_LayerChanged;
-                // With a null source the new layer starts with no features, and it is then
+                // The new layer starts with the source layer's features, and it is then
                 // assigned to Layer itself.
-                _geometryLayer = CreateGeometryLayer(null, Layer.Name);
+                _geometryLayer = CreateGeometryLayer(Layer, Layer.Name);
                 // Adds it only when no layer of that name exists yet, so calling Init again does
                 // not register a duplicate.
                 if (_layers.LayerByName(_geometryLayer.Name) == null)
