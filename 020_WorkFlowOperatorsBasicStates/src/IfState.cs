@@ -37,7 +37,7 @@ namespace WorkFlow.Operators.BasicStates
         {
             // The passed-on packet gets one more reference, since it leaves this operator while
             // still held in PacketList.
-            if (_condition) {
+            if (_condition && _p != null) {
                 _p.IncRefCountBy(1);
                 return _p;
             }
