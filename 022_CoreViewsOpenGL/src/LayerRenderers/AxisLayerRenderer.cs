@@ -234,7 +234,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
         public double CurrentHeading
         {
-            get { return _positionProvider.CurrentPosition.CurrentAlt; }
+            get { return _positionProvider.CurrentPosition.CurrentHeading; }
         }
 
         public double MaxVisibleDistance { get; set; }
@@ -292,7 +292,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             // colour set before they are called.
             _horizontalCircleDisplayListId = GL.GenLists(1);
             GL.NewList(_horizontalCircleDisplayListId, ListMode.Compile);
-            GL.Begin(BeginMode.LineStrip);
+            GL.Begin(BeginMode.LineLoop);
 
             foreach (var v in _zyCircle)
             {
@@ -305,7 +305,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             _verticalCircleDisplayListId = GL.GenLists(1);
             GL.NewList(_verticalCircleDisplayListId, ListMode.Compile);
 
-            GL.Begin(BeginMode.LineStrip);
+            GL.Begin(BeginMode.LineLoop);
             foreach (var v in _xzCircle)
             {
                 GL.Vertex3(v);
