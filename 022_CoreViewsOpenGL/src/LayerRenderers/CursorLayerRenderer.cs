@@ -259,9 +259,9 @@ namespace Core.Views.OpenGL.LayerRenderers
 				{
 					double displayedRadius = _display.Transform(_coneRadius);
 					double displayedDiameter = _display.Transform(2.0 * _coneRadius);
-					// This is the base area πr², e.g. r = 2 gives about 12.57, shown with a cubed
+					// Cone volume πr²h/3 from the converted radius and height, shown with a cubed
 					// unit symbol.
-					double displayedVolume = _display.Transform((_coneRadius * _coneRadius) * Math.PI);
+					double displayedVolume = Math.PI * displayedRadius * displayedRadius * _display.Transform(_coneHeight) / 3.0;
                     string r = displayedRadius.ToString("F2") + _display.SISymbol;
 					string d2 = displayedDiameter.ToString("F2") + _display.SISymbol;
 					string v = displayedVolume.ToString("F2") + _display.SISymbol + "³";
