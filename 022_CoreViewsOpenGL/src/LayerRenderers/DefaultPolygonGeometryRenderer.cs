@@ -35,9 +35,9 @@ namespace Core.Views.OpenGL.LayerRenderers
             WindowsDrawRegion = new Region();
             
             
-            // Coordinates include holes, so inner rings are drawn as part of the same vertex
-            // sequence.
-            List<Vector3d> glPoints = layerRenderer.CalculateGLPoint(p.Coordinates);
+            // The outer ring and each inner ring (hole) are kept as separate vertex sequences.
+            List<Vector3d> glPoints = layerRenderer.CalculateGLPoint(p.ExteriorRing.Coordinates);
+            List<List<Vector3d>> glHoles = p.InteriorRings.Select(r => layerRenderer.CalculateGLPoint(r.Coordinates)).ToList();
             if (selected)
             {
                 GL.LineWidth(_selectedLineWidth);
@@ -49,12 +49,44 @@ namespace Core.Views.OpenGL.LayerRenderers
                     GL.Vertex3(point.X, point.Y, point.Z);
                 }
                 GL.End();
+                foreach (var hole in glHoles)
+                {
+                    GL.Begin(BeginMode.LineLoop);
+                    foreach (var point in hole)
+                    {
+                        GL.Vertex3(point.X, point.Y, point.Z);
+                    }
+                    GL.End();
+                }
             }
            
             // Blending is on only for the fill so the semi-transparent colour mixes with what is
             // behind it; it is switched off before the outline.
             GL.Enable(EnableCap.Blend);
             GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
+            if (glHoles.Count > 0)
+            {
+                // Mark hole areas in the stencil buffer so the fill skips them.
+                GL.Enable(EnableCap.StencilTest);
+                GL.Clear(ClearBufferMask.StencilBufferBit);
+                GL.ColorMask(false, false, false, false);
+                GL.DepthMask(false);
+                GL.StencilFunc(StencilFunction.Always, 0, 1);
+                GL.StencilOp(StencilOp.Keep, StencilOp.Keep, StencilOp.Invert);
+                foreach (var hole in glHoles)
+                {
+                    GL.Begin(BeginMode.TriangleFan);
+                    foreach (var point in hole)
+                    {
+                        GL.Vertex3(point.X, point.Y, point.Z);
+                    }
+                    GL.End();
+                }
+                GL.ColorMask(true, true, true, true);
+                GL.DepthMask(true);
+                GL.StencilFunc(StencilFunction.Equal, 0, 1);
+                GL.StencilOp(StencilOp.Keep, StencilOp.Keep, StencilOp.Keep);
+            }
             GL.Begin(BeginMode.Polygon);
             SetFill_GLCOLOR(attributesTable);
 
@@ -64,6 +96,10 @@ namespace Core.Views.OpenGL.LayerRenderers
             }
            
             GL.End();
+            if (glHoles.Count > 0)
+            {
+                GL.Disable(EnableCap.StencilTest);
+            }
 
 
             GL.Disable(EnableCap.Blend);
@@ -79,6 +115,15 @@ namespace Core.Views.OpenGL.LayerRenderers
                 GL.Vertex3(point.X, point.Y, point.Z);
             }
             GL.End();
+            foreach (var hole in glHoles)
+            {
+                GL.Begin(BeginMode.LineLoop);
+                foreach (Vector3d point in hole)
+                {
+                    GL.Vertex3(point.X, point.Y, point.Z);
+                }
+                GL.End();
+            }
  
             GL.Disable(EnableCap.LineSmooth);
 

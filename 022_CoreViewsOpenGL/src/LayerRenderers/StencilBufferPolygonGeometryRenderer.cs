@@ -87,6 +87,11 @@ namespace Core.Views.OpenGL.LayerRenderers
             EnableStencilBuffer();
             GL.Color3(0, 255, 0);
             DrawPoly(vertices);
+            // Each hole toggles the parity bit back, so the fill leaves it open.
+            foreach (var hole in p.InteriorRings)
+            {
+                DrawPoly(layerRenderer.CalculateGLPoint(hole.Coordinates));
+            }
             FillRegion(attributesTable);
 
             GL.Enable(EnableCap.Blend);
