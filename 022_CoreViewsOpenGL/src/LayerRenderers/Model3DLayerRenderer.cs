@@ -57,7 +57,8 @@ namespace Core.Views.OpenGL.LayerRenderers
             double aspect = (double)_ctrl.Width / _ctrl.Height;
             // The negative aspect mirrors the cloud horizontally; this call multiplies into
             // whatever matrix is current.
-            Glu.Perspective(90, -1.0 / aspect, 0.00001, 1.0E7);
+            GL.PushMatrix();
+            Glu.Perspective(90, -aspect, 0.00001, 1.0E7);
 
             // Only Y is stretched by 1.2.
             float scale = 1.2f;
@@ -75,9 +76,8 @@ namespace Core.Views.OpenGL.LayerRenderers
             }
 
             GL.End();
-            // Applied after drawing with the current FOV, and it multiplies onto the mirrored
-            // projection set above.
-            Glu.Perspective(CurrentFovY, aspect, 0.00001, 1.0E7);
+            // Restores the matrix saved before the projection was applied.
+            GL.PopMatrix();
         }
     }
 }
