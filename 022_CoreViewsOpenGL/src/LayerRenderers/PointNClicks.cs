@@ -76,8 +76,8 @@ namespace Core.Views.OpenGL.LayerRenderers
         {
             // Indices wrap, e.g. 5 with 3 points selects point 2; a zero count throws
             // DivideByZeroException.
-            CurrentPoint = currentpoint % NumberOfPoints;
-            CurrentClick = currentclick % NumberOfClicks;
+            CurrentPoint = (currentpoint % NumberOfPoints + NumberOfPoints) % NumberOfPoints;
+            CurrentClick = (currentclick % NumberOfClicks + NumberOfClicks) % NumberOfClicks;
         }
         #endregion
         #region accessors
