@@ -123,7 +123,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
         /// <summary>
         /// This is a plain mean of every coordinate in every array. With no coordinates cnt stays 0
-        /// and each axis becomes NaN. A 2D coordinate has Z = NaN, which makes the mean Z NaN.
+        /// and each axis becomes NaN. A 2D coordinate has Z = NaN and counts as Z 0 in the mean.
         /// </summary>
         public NetTopologySuite.Geometries.Point Centroid(List<Coordinate[]> coorsList)
         {
@@ -135,7 +135,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                 {
                     cw.X = cw.X + coord.X;
                     cw.Y = cw.Y + coord.Y;
-                    cw.Z = cw.Z + coord.Z;
+                    cw.Z = cw.Z + (double.IsNaN(coord.Z) ? 0d : coord.Z);
                     cnt = cnt + 1;
                 }
             }
@@ -163,7 +163,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             var verts = new List<OpenTK.Vector3>();
             var colors = new List<OpenTK.Vector4>();
 
-            // Each feature adds two RenderData entries, FILL then BORDER, over the same projected
+            // Each feature, or each part of a MultiLineString, adds two RenderData entries, FILL then BORDER, over the same projected
             // coordinates, so every coordinate is stored twice. A closed triangle ring of 4 points
             // gives 8 vertices, in ranges 0-3 and 4-7.
             _renderData = new List<RenderData>(); //Elimina antiguos render data
@@ -171,6 +171,10 @@ namespace Core.Views.OpenGL.LayerRenderers
 
             foreach (var f in feats)
             {
+                var parts = f.Feature.Geometry.OgcGeometryType == OgcGeometryType.MultiLineString
+                    ? Enumerable.Range(0, f.Feature.Geometry.NumGeometries).Select(i => f.Feature.Geometry.GetGeometryN(i)).ToList()
+                    : new List<IGeometry> { f.Feature.Geometry };
+                foreach (var g in parts)
                 foreach (var s in _styles)
                 {
                     RenderData rd = new RenderData();
@@ -181,10 +185,10 @@ namespace Core.Views.OpenGL.LayerRenderers
                     rd.Style = s;
 
                     var col = GetColor(f.ContainingLayer, drOpt, s);
-                    rd.Mode = GetMode(s, f.Feature.Geometry);
+                    rd.Mode = GetMode(s, g);
                     rd.PointSize = GetPointSize(f.ContainingLayer, drOpt, s);
 
-                    var coors = fpm.Project(f.Feature.Geometry.Coordinates.ToList().OfType<Coordinate>());
+                    var coors = fpm.Project(g.Coordinates.Select(c => double.IsNaN(c.Z) ? new CoordinateZ(c.X, c.Y, 0d) : c));
                     foreach (var coord in coors)
                         verts.Add(new OpenTK.Vector3((float)(coord).X, (float)(coord).Y, (float)(coord).Z));
 
@@ -231,8 +235,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
         /// <summary>
         /// Unlisted geometry types, such as MultiPolygon or MultiPoint, fall through to Points.
-        /// MultiLineString uses Lines, which pairs consecutive vertices of the flattened coordinate
-        /// list: 0-1, 2-3 and so on.
+        /// A MultiLineString reaches here part by part from LoadFeatures, each part a LineString.
         /// </summary>
         private BeginMode GetMode(DrawingStyle style, IGeometry iGeometry)
         {
