@@ -41,6 +41,7 @@ namespace Core.Views.OpenGL.LayerRenderers
             GL.Disable(EnableCap.DepthTest);
             GL.ClearStencil(0);
             GL.StencilMask(1);
+            GL.Clear(ClearBufferMask.StencilBufferBit);
             GL.ColorMask(false, false, false, false);
             // With Never, every fragment fails the test. The Invert on fail then toggles bit 0 for
             // each fan triangle that covers a pixel, while colour writes stay masked off.
