@@ -80,7 +80,7 @@ namespace Telviren.DataHandling.ORM.BasicQueries
             ICriteria<PersistableLocationRow> c = _provider.CreateCriteria<PersistableLocationRow>();
             
             c.SetProjection(
-                Projections<PersistableSurfFeature>.Count<IdCountGroup>(
+                Projections<PersistableLocationRow>.Count<IdCountGroup>(
                 x => x.Id,
                 y => y.Count)
             );
