@@ -58,8 +58,8 @@ namespace Core.Layers.DataProviders.Controls
         /// </summary>
         public object Clone()
         {
-            // Only attribute definitions and options are copied; InputFormat and OutputFormat are
-            // not carried into the clone.
+            // Attribute definitions and options are copied; InputFormat and OutputFormat are
+            // carried into the clone.
             var list = new List<KeyValuePair<string, Type>>();
             if (AtrributeDefinitions != null)
             {
@@ -81,7 +81,7 @@ namespace Core.Layers.DataProviders.Controls
                 dictionary.Add((string)item.Key.Clone(), (string)item.Value.Clone());
             }
 
-            return new LayerDataIOSettings(list,dictionary);                   
+            return new LayerDataIOSettings(list,dictionary) { InputFormat = InputFormat, OutputFormat = OutputFormat };
         }
     }
 }

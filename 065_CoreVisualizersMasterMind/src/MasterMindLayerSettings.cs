@@ -63,7 +63,7 @@ namespace Core.Visualizers.MasterMind {
 			foreach (var item in Options) {
 				d.Add((string)item.Key.Clone(), (string)item.Value.Clone());
 			}
-			return new MasterMindLayerSettings(l, d);
+			return new MasterMindLayerSettings(l, d) { InputFormat = InputFormat, OutputFormat = OutputFormat };
 		}
 	}
 }
