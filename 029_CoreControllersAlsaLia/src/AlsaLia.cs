@@ -216,13 +216,13 @@ namespace Core.Controllers.AlsaLia
             if (sso != null)
                 bool.TryParse(sso, out _skipOnError);
 
+            _mediator = mediator;
             InitStorage();
             InitializeWorkFlow();
             _thumbnailDisplay = new ThumbnailView(glInitializer) {
                                                                      Dock = DockStyle.Fill
                                                                  };
             _thumbnailDisplay.NewCameraSelectedEvent += _thumbnailDisplay_NewCameraSelectedEvent;
-            _mediator = mediator;
         }
 
         public abstract Form MainForm { get; }
@@ -733,6 +733,9 @@ namespace Core.Controllers.AlsaLia
             _useStorageServer = true;
             _recordingType = RecordingType.Legacy;
             _storageClient = new StorageServerClient(url);
+            _storageClient.ProgressChanged += OnStorageClientProgressChanged;
+            if (_mediator != null)
+                _storageClient.PlayModeEvent += _mediator.SetPlayMode;
             ConfigureStorageClient();
         }
 
@@ -1209,9 +1212,11 @@ namespace Core.Controllers.AlsaLia
                 _map.Extent = newGPSPath.FeatureCollection.Extent;
             }
 
-            // CurrentFile must already be set, because FileInfo throws on a null path.
-            AnnotationLayer annotation = new AnnotationLayer(new FileInfo(CurrentFile), _mediator);
-            _layerManager.Replace(annotation);
+            // The annotation layer is only created once CurrentFile is set, because FileInfo throws on a null path.
+            if (!string.IsNullOrEmpty(CurrentFile)) {
+                AnnotationLayer annotation = new AnnotationLayer(new FileInfo(CurrentFile), _mediator);
+                _layerManager.Replace(annotation);
+            }
 
             _workflowGPSData.SetOperatorBy<IHasMap, IMap>(_map);
 
@@ -1521,7 +1526,7 @@ namespace Core.Controllers.AlsaLia
             try {
                 document.Load(ifile.FullName);
                 XmlNodeList nodes = document.SelectNodes(xmlPath);
-                foreach (XmlNode node in nodes) {
+                foreach (XmlNode node in nodes.Cast<XmlNode>().ToList()) {
                     string nodeId = node.Attributes.GetNamedItem(id).InnerText;
                     if (nodeId != null && !filterIds.Contains(nodeId))
                         node.ParentNode.RemoveChild(node);
