@@ -107,7 +107,7 @@ namespace Core.Controllers.AlsaLia
                         var displayAttribute = layerProperty.GetCustomAttributes(typeof(DisplayAttribute), false).FirstOrDefault() as DisplayAttribute;
                         string optionName = displayAttribute != null ? displayAttribute.Name : layerProperty.Name;
                         object value = layerProperty.GetValue(configurableLayer.Configuration, null);
-                        layerDetail.Settings.Options[optionName] = value.ToString();
+                        layerDetail.Settings.Options[optionName] = value != null ? value.ToString() : null;
                     }
                 }
 
@@ -325,8 +325,8 @@ namespace Core.Controllers.AlsaLia
 
         public ILayer Insert(ILayerIOSettings settings)
         {
-            // When the factory returns a layer that is not a provider layer, Add receives null and
-            // no refresh follows.
+            // When the factory returns a layer that is not a provider layer, it is added and no
+            // refresh follows.
             ILayer layer = LayerFactory.CreateLayer(settings);
 
             var providerLayer = layer as IProviderLayer;
@@ -334,7 +334,7 @@ namespace Core.Controllers.AlsaLia
             {
                 providerLayer.Refresh();
             }
-            Add(providerLayer, settings);
+            Add(layer, settings);
             
             return layer;
         }
