@@ -71,7 +71,7 @@ namespace Core.Layers.DataProviders
 
             //Remove all features which have been scheduled for deletion.
             //Call the (optional) callback for each removal.
-            lock (_editFeatureStates)
+            lock (_editFeatureStatesLock)
             {
                 // Materialised so the later event loop does not re-query the list while it is
                 // cleared.
