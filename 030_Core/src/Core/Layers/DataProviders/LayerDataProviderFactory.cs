@@ -178,6 +178,7 @@ namespace Core.Layers.DataProviders
             catch (Exception ex)
             {
                 Console.WriteLine(ex); 
+                return null;
             }
             var fdoLayerProvider = new FdoLayerProvider(connectionString) {Connection = connection};
             if (settings.Options.ContainsKey(Constants.SCHEMA) && settings.Options.ContainsKey(Constants.FEATURE_CLASS_NAME))
