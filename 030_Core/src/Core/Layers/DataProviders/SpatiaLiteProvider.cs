@@ -222,11 +222,11 @@ namespace Core.Layers.DataProviders
             var w = new WKBReader();
             var w2 = new WKTReader();
 
-            // Any failure ends the loop silently and returns the features converted so far, so one
-            // bad geometry can drop every feature after it.
-            try
+            // A feature whose conversion fails is logged and skipped; the remaining features are
+            // still converted.
+            foreach (IFeature f2 in _layer.Features)
             {
-                foreach (IFeature f2 in _layer.Features)
+                try
                 {
                     var geom = w2.Read((f2.Geometry.ToString()));
                     geom.SRID = f2.Geometry.SRID;
@@ -242,11 +242,10 @@ namespace Core.Layers.DataProviders
 
                     result.Add(feature);
                 }
-
-            }
-            catch (Exception e)
-            {
-
+                catch (Exception e)
+                {
+                    Console.WriteLine(e);
+                }
             }
 
             return result;
@@ -530,7 +529,10 @@ namespace Core.Layers.DataProviders
                                 l1.Attributes.Remove(Constants.ID_FIELD);
                             }
                             int newId = _spatialLayer.Insert(l1);
-                            feature.Attributes.AddAttribute(Constants.ID_FIELD, newId);
+                            if (feature.Attributes.Exists(Constants.ID_FIELD))
+                                feature.Attributes[Constants.ID_FIELD] = newId;
+                            else
+                                feature.Attributes.AddAttribute(Constants.ID_FIELD, newId);
                             break;
                         case EditFeatureState.UPDATE:
                             // Updates without an ID field are skipped silently, because the row
