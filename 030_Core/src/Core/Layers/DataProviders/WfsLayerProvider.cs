@@ -160,6 +160,8 @@ namespace Core.Layers.DataProviders
             // the layer is filled and redrawn from that thread.
             System.Threading.ThreadPool.QueueUserWorkItem(state =>
             {
+                try
+                {
                     var featureCollection = _client.RetrieveFeatures(new List<FeatureType> { _selectedFeatureType}, null, boundingBox, MapMaximumFeatures(_configuration.MaximumFeatures)).ToList();
 
                 // Results from an RD source are converted to latitude/longitude in place before
@@ -175,6 +177,11 @@ namespace Core.Layers.DataProviders
                 layer.ReplaceFeatures(featureCollection);
                 layer.FeatureCollection.RefreshExtent();
                 layer.Invalidate();
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debug.WriteLine(ex);
+                }
                     });
             return true;
         }
