@@ -103,7 +103,7 @@ namespace WFSClient
 
         private void ParseComplexField(System.Xml.XmlElement fieldElement, FeatureType featureType, Feature feature)
         {
-            var gmlReader = GMLReaderFactory.CreateReader("1.0.0");
+            var gmlReader = GMLReaderFactory.CreateReader(_wfsVersion);
             if (gmlReader == null)
                 return;
             // The field's inner XML is the shape element itself. A later shape field replaces an
