@@ -100,7 +100,7 @@ namespace WFSClient
             // Only use filter if it is specified
             if (!String.IsNullOrEmpty(filter))
             {
-                url = String.Format(CultureInfo.InvariantCulture, "{0}&Filter={1}", url, filter);
+                url = String.Format(CultureInfo.InvariantCulture, "{0}&Filter={1}", url, Uri.EscapeDataString(filter));
             }
 
             // Only use the maximum number of features if it is specified
@@ -284,9 +284,10 @@ namespace WFSClient
             catch
             {
                 System.Console.WriteLine("Error connecting through proxy");
+                throw;
             }
 
-            // Any download failure above is swallowed. The parser then gets an empty document.
+            // Any download failure above is logged and rethrown.
             if (reader != null) doc.Load(reader);
 
             CreateNamespaceManager(doc);
@@ -386,14 +387,14 @@ namespace WFSClient
 
             try
             {
-                // As with DescribeFeatureType, failures here are only logged. An empty document
-                // reaches the parser.
+                // As with DescribeFeatureType, failures here are logged and rethrown.
                 _ms = new MemoryStream(_webClient.DownloadData(GetGetFeatureUrl(featureTypes, filter, boundingBox, maxResults).AbsoluteUri));
                 reader = new XmlTextReader(_ms) { XmlResolver = null };
             }
             catch
             {
                 System.Console.WriteLine("Error connecting through proxy");
+                throw;
             }
             
             if (reader != null) doc.Load(reader);
