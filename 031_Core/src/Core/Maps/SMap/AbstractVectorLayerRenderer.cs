@@ -73,7 +73,10 @@ namespace Core.Maps.SMap
         {
             _rebuildLayer = true;
             // Called before the first build, _vlayer is still null and SetStyle would fail on it.
-            SetStyle(_vlayer);
+            if (_vlayer != null)
+            {
+                SetStyle(_vlayer);
+            }
         }
 
         #region Ilayer Event Functions
