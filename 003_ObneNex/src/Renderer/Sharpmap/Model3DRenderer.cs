@@ -31,7 +31,8 @@ namespace ObneNex.Renderer.Sharpmap
         public VectorStyle PointStyle(FeatureDataRow row)
         {
             VectorStyle s;
-            if (_mapping.TryGetValue(row["GUID"] as string, out s))
+            string guid = row["GUID"] as string;
+            if (guid != null && _mapping.TryGetValue(guid, out s))
             {
                 return s;
             }
@@ -79,8 +80,9 @@ namespace ObneNex.Renderer.Sharpmap
             s.Symbol = img;
             s.Enabled = Visible;
 
-            // A non-string GUID gives a null key, and Add throws on it.
-            _mapping.Add(row["GUID"] as string, s);
+            // A non-string GUID gives no key, so its style is not cached.
+            if (guid != null)
+                _mapping.Add(guid, s);
             return s;
         }
 

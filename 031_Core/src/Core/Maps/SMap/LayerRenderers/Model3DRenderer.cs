@@ -29,7 +29,8 @@ namespace Core.Maps.SMap.LayerRenderers
         public VectorStyle PointStyle(SharpMap.Data.FeatureDataRow row)
         {
             VectorStyle style = null;
-            if (_mapping.TryGetValue(row["GUID"] as string, out style))
+            string guid = row["GUID"] as string;
+            if (guid != null && _mapping.TryGetValue(guid, out style))
             {
                 return style;
             }
@@ -72,7 +73,8 @@ namespace Core.Maps.SMap.LayerRenderers
             style.Enabled = Visible;
             // Add throws on a duplicate key, so this relies on the earlier lookup having missed
             // for this GUID.
-            _mapping.Add(row["GUID"] as string, style);
+            if (guid != null)
+                _mapping.Add(guid, style);
             return style;
         }
 
