@@ -162,7 +162,8 @@ namespace Core.Maps.SMap.LayerRenderers
                     style = defaultStyle.Clone();
                 }
                 style.Outline = style.Line = _selectedFeaturePen;
-                style.Symbol = null;
+                if (style.Symbol != _selectedLayerIcon)
+                    style.Symbol = null;
             }
             else
             {
@@ -319,11 +320,10 @@ namespace Core.Maps.SMap.LayerRenderers
                             defaultSharpStyle.Line.Color = ColorTranslator.FromHtml(strokeNode.InnerText);
                         }
                     }
-                    else
+                    else if (layerColor)
                     {
-                        // With no SLD stroke this casts "layer-color" directly; if the option is
-                        // absent the lookup throws and the catch below falls back to an empty
-                        // style.
+                        // With no SLD stroke the line pen is taken from "layer-color" when that
+                        // option is set.
                         defaultSharpStyle.Line = new Pen((Color) Options["layer-color"]);
                     }
 
