@@ -122,10 +122,11 @@ namespace Core.Maps.SMap.LayerRenderers
         public VectorStyle MyLineStyle(SharpMap.Data.FeatureDataRow row)
         {
             Pair<VectorStyle, VectorStyle> style;
-            if(!_mapping.TryGetValue(row["Directory"] as string, out style))
+            string key = row["Directory"] as string ?? string.Empty;
+            if(!_mapping.TryGetValue(key, out style))
             {
                 style = CreateStyles(row);
-                _mapping.Add(row["Directory"] as string, style);
+                _mapping.Add(key, style);
             }
             return style.First;
         }
@@ -151,19 +152,19 @@ namespace Core.Maps.SMap.LayerRenderers
                 int b = -1;
                 if (!((row[pre + "_A"] is DBNull)))
                 {
-                    int.TryParse(row[pre + "_A"] as string, out a);
+                    if (!int.TryParse(row[pre + "_A"] as string, out a)) a = -1;
                 }
                 if (!((row[pre + "_R"] is DBNull)))
                 {
-                    int.TryParse(row[pre + "_R"] as string, out r);
+                    if (!int.TryParse(row[pre + "_R"] as string, out r)) r = -1;
                 }
                 if (!((row[pre + "_G"] is DBNull)))
                 {
-                    int.TryParse(row[pre + "_G"] as string, out g);
+                    if (!int.TryParse(row[pre + "_G"] as string, out g)) g = -1;
                 }
                 if (!((row[pre + "_B"] is DBNull)))
                 {
-                    int.TryParse(row[pre + "_B"] as string, out b);
+                    if (!int.TryParse(row[pre + "_B"] as string, out b)) b = -1;
                 }
                 if (a != -1 && b != -1 && r != -1 && g != -1)
                 {
