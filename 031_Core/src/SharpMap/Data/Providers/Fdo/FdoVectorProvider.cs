@@ -231,7 +231,7 @@ namespace SharpMap.Data.Providers.Fdo
 			if (minx.HasValue && miny.HasValue && maxx.HasValue && maxy.HasValue)
 				return new Core.Utils.TypesSharpMap.TelvirenBoundingBox(minx.Value, miny.Value, maxx.Value, maxy.Value);
 
-			return new Core.Utils.TypesSharpMap.TelvirenBoundingBox(extents.MinX, extents.MinY, extents.MaxX, extents.MaxY);
+			return null;
         }
 
         /// <summary>
