@@ -432,10 +432,11 @@ namespace Core.Utils.Frame
             // below uses "P1/F2" instead.
             String fileDescription = projectname + identifiername;
 
+            bool fileKnown = upload.getFileInformation(Settings.Default.WEBSERVICE_USERNAME, Settings.Default.WEBSERVICE_PASSWORD, projectname + "/" + identifiername) != null;
             fileInformation fileInformation = getFileInformation(projectname, identifiername, projectname + "/" + identifiername);
             projectionInformation projectionInformation = getProjectionInformation(projectname, "upload", "panorama");
 
-            if (fileInformation == null || projectionInformation == null)
+            if (!fileKnown || projectionInformation == null)
             {
                 fileInformation = upload.setInformation(Settings.Default.WEBSERVICE_USERNAME, Settings.Default.WEBSERVICE_PASSWORD, fileInformation, projectionInformation);
                 projectionInformation = getProjectionInformation(projectname, "upload", "panorama");
@@ -629,10 +630,10 @@ namespace Core.Utils.Frame
         {
             string upcasepath = path.ToUpper();
             int pos = upcasepath.IndexOf(projectname);
-            // The check is pos > 0, so a match at the very start of the path is treated like no
-            // match. In both cases the whole path is returned, uppercased.
-            if (pos > 0)
-                return upcasepath.Substring(pos + projectname.Length + 1);
+            // A match anywhere, including the very start of the path, is used. With no match the
+            // whole path is returned, uppercased.
+            if (pos >= 0)
+                return upcasepath.Substring(System.Math.Min(pos + projectname.Length + 1, upcasepath.Length));
             return upcasepath;
         }
         #endregion
