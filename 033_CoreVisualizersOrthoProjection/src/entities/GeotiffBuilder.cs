@@ -27,6 +27,7 @@ namespace Core.Visualizers.OrthoProjection.entities
         private OrthoNormalizationRenderer _orthoRenderer;
         private ISupportOffScreenRendering _offscreenRenderer;
         private System.Drawing.Size _size;
+        private System.Drawing.Size _requestedSize;
 
         public GeotiffBuilder()
         {
@@ -61,6 +62,7 @@ namespace Core.Visualizers.OrthoProjection.entities
         public void SetSize(System.Drawing.Size size)
         {
             _size = size;
+            _requestedSize = size;
             IsConfigured();
         }
 
@@ -81,15 +83,15 @@ namespace Core.Visualizers.OrthoProjection.entities
 
                     //StretchingSize according to Aspect Ratio
                     if (ctrl.Height > ctrl.Width)
-                        _size = new System.Drawing.Size(_size.Width * ctrl.Width / ctrl.Height, _size.Width);
+                        _size = new System.Drawing.Size(_requestedSize.Width * ctrl.Width / ctrl.Height, _requestedSize.Width);
                     else
-                        _size = new System.Drawing.Size(_size.Width, (_size.Width * ctrl.Height / ctrl.Width));
+                        _size = new System.Drawing.Size(_requestedSize.Width, (_requestedSize.Width * ctrl.Height / ctrl.Width));
 
                     //Not making much sense, but to proceed I need to reduce the size
                     _size.Height = (_size.Height >> 3) << 3;
                     // Both sides are rounded down to a multiple of 8, for example 1000x563 becomes
-                    // 1000x560. _size is overwritten here, so each call starts from the size the
-                    // previous call left.
+                    // 1000x560. _size is overwritten here, but each call starts again from the
+                    // size given to SetSize.
                     _size.Width = (_size.Width >> 3) << 3;
 
                     List<System.Drawing.Point> sc = null;
