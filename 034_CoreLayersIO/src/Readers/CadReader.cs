@@ -35,7 +35,7 @@ namespace Core.Layers.IO.Readers
             : base(settings)
         {
             // The file is opened in the constructor and stays open until Dispose.
-            _stream = new FileStream(ConnectionString, FileMode.Open);
+            _stream = new FileStream(ConnectionString, FileMode.Open, FileAccess.Read);
 
             // Without configured attributes, only a Geometry attribute is declared; duplicate keys
             // keep the first type.
@@ -104,9 +104,9 @@ namespace Core.Layers.IO.Readers
             {
                 foreach (var name in f.Attributes.GetNames())
                 {
-                    if (!_ad.ContainsKey(name))
+                    if (!_ad.ContainsKey(name) && f.Attributes[name] != null)
                     {
-                        // A null attribute value throws here.
+                        // A null attribute value is skipped, as its type is unknown.
                         _ad.Add(name, f.Attributes[name].GetType());
                     }
                 }

@@ -32,7 +32,7 @@ namespace Core.Layers.IO.Readers
             if (CanRead())
                 lock (_stream)
                 {
-                    _stream = new FileStream(ConnectionString, FileMode.Open);
+                    _stream = new FileStream(ConnectionString, FileMode.Open, FileAccess.Read);
                 }
 
         }

@@ -23,7 +23,7 @@ namespace Core.Layers.IO.Readers
         /// </summary>
         public LasReader(ILayerIOSettings settings) : base(settings)
         {
-            _stream = new FileStream(ConnectionString, FileMode.Open);
+            _stream = new FileStream(ConnectionString, FileMode.Open, FileAccess.Read);
             _reader = new LASReader(_stream);
             _ad.Add(new KeyValuePair<string, Type>("Geometry", typeof(IGeometry)));
             settings.AtrributeDefinitions = _ad;
