@@ -34,7 +34,7 @@ namespace Core.Layers.IO.Readers
         {
             _ad.Add(new KeyValuePair<string, Type>("Geometry", typeof(IGeometry)));
             settings.AtrributeDefinitions = _ad;
-            _stream = File.Open(ConnectionString, FileMode.Open);
+            _stream = File.Open(ConnectionString, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             _reader = new StreamReader(_stream);
             //some detection stuff for CSV settings
             string header = _reader.ReadLine();
@@ -130,6 +130,7 @@ namespace Core.Layers.IO.Readers
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                throw;
             }
             return features;
         }
