@@ -65,6 +65,23 @@ namespace Tests.GisData
         }
 
         [Fact]
+        public void GeoJsonFeaturesWithNullPropertiesOrALargeIdAreRead()
+        {
+            var file = _data.PathOf("ids.json");
+            File.WriteAllText(file, "{\"type\":\"FeatureCollection\",\"features\":[" +
+                "{\"type\":\"Feature\",\"geometry\":{\"type\":\"Point\",\"coordinates\":[4.5,52.1]},\"properties\":null}," +
+                "{\"type\":\"Feature\",\"geometry\":{\"type\":\"Point\",\"coordinates\":[4.6,52.2]},\"properties\":{\"id\":4294967296}}]}");
+
+            using (var reader = ReaderProvider.Get(GisTestData.Settings(file, "GEOJSON")))
+            {
+                var features = GisTestData.ReadAll(reader);
+
+                Assert.Equal(2, features.Count);
+                Assert.Equal(4294967296L, Convert.ToInt64(features[1].Attributes["id"]));
+            }
+        }
+
+        [Fact]
         public void KmlProjectPlacemarksAreRead()
         {
             var file = _data.PathOf("project.kml");

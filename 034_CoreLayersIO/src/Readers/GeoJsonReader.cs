@@ -164,6 +164,9 @@ namespace Core.Layers.IO.Readers
         {
             AttributesTable attributes = new AttributesTable();
 
+            if (obj == null)
+                return attributes;
+
             foreach (var kvp in obj)
             {
                 // Writes the key again if it already exists instead of adding it twice.
@@ -177,7 +180,8 @@ namespace Core.Layers.IO.Readers
         }
 
         /// <summary>
-        /// JSON numbers become float or int, so large integers or precise decimals may not fit.
+        /// JSON numbers become float or int (an integer beyond int's range keeps its parsed value),
+        /// so precise decimals may not fit.
         /// Every other token type, nested objects and arrays included, is stored as its text.
         /// </summary>
         private object Transform(JToken token)
@@ -191,7 +195,10 @@ namespace Core.Layers.IO.Readers
                 case JTokenType.Guid:
                     return (Guid)token;
                 case JTokenType.Integer:
-                    return (int)token;
+                    object value = ((JValue)token).Value;
+                    if (value is long l && l >= int.MinValue && l <= int.MaxValue)
+                        return (int)l;
+                    return value;
                 // Null tokens come back as their text form, not as null, so UpdateSchema types
                 // such columns as string.
                 case JTokenType.Null:
