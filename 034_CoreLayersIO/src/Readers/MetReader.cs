@@ -79,8 +79,7 @@ namespace Core.Layers.IO.Readers
 
         /// <summary>
         /// Only the first recordsToScan features are inspected. An attribute first seen later is
-        /// not listed. The first type seen for a name wins, and a null value would throw on
-        /// GetType.
+        /// not listed. The first type seen for a name wins, and a null value is skipped.
         /// </summary>
         public void ScanForAttributes(int recordsToScan)
         {
@@ -88,7 +87,7 @@ namespace Core.Layers.IO.Readers
             {
                 foreach (var attr in feature.Attributes)
                 {
-                    if (!_ad.ContainsKey(attr.Name))
+                    if (attr.Value != null && !_ad.ContainsKey(attr.Name))
                         _ad.Add(attr.Name, attr.Value.GetType());
                 }
             }

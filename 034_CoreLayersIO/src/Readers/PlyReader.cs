@@ -55,7 +55,7 @@ namespace Core.Layers.IO.Readers
 
         /// <summary>
         /// Only the first recordsToScan features are examined. The first value's runtime type fixes
-        /// each attribute's type, and a null value throws.
+        /// each attribute's type, and a null value is skipped.
         /// </summary>
         public void ScanForAttributes(int recordsToScan)
         {
@@ -63,7 +63,7 @@ namespace Core.Layers.IO.Readers
             {
                 foreach (var attr in feature.Attributes)
                 {
-                    if (!_ad.ContainsKey(attr.Name))
+                    if (attr.Value != null && !_ad.ContainsKey(attr.Name))
                         _ad.Add(attr.Name, attr.Value.GetType());
                 }
             }
