@@ -18,8 +18,8 @@ namespace Core.Layers.IO.Readers
         private int _read;
         private Dictionary<string, Type> _att = new Dictionary<string, Type>();
         /// <summary>
-        /// Any failure here is swallowed. If the file is missing or fails to open, _layer stays
-        /// null and only the "Geometry" column is defined.
+        /// Failures to open the file are passed on to the caller, and a missing file throws
+        /// FileNotFoundException. An empty layer defines only the "Geometry" column.
         /// </summary>
         public TelvirenProjectReader(ILayerIOSettings iooptions) : base(iooptions)
         {
@@ -33,20 +33,22 @@ namespace Core.Layers.IO.Readers
                     _projectReader.OpenDocument(f);
                     _layer = _projectReader.Layer;
                     // Columns come from the first feature only: names that only appear on later
-                    // features are not listed. A null value there throws, and the catch then drops
-                    // the rest of the columns.
+                    // features are not listed. A null value there is typed as object.
                     var test = TelvirenSDKReader.Read(_layer, 0, 1).FirstOrDefault();
-                    foreach (var at in test.Attributes.GetNames())
+                    foreach (var at in test?.Attributes?.GetNames() ?? new string[0])
                     {
                         if (!_att.ContainsKey(at))
-                            _att.Add(at, test.Attributes[at].GetType());
+                            _att.Add(at, test.Attributes[at]?.GetType() ?? typeof(object));
 
                     }
 
                 }
+                else
+                    throw new FileNotFoundException("Project file not found.", f.FullName);
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
