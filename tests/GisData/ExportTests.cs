@@ -94,6 +94,25 @@ namespace Tests.GisData
         }
 
         [Fact]
+        public void GeoJsonExportKeepsTheHoleOfAPolygon()
+        {
+            var source = _data.PathOf("park.csv");
+            File.WriteAllText(source, "geometry,name\n\"POLYGON ((4 52, 5 52, 5 53, 4 53, 4 52), (4.2 52.2, 4.2 52.4, 4.4 52.4, 4.4 52.2, 4.2 52.2))\",Park\n");
+            var file = _data.PathOf("park.json");
+            var exporter = new Exporter(new ExportRequest(
+                ReaderProvider.Get(GisTestData.Settings(source)), WriterProvider.Get(GisTestData.Settings(file, "GEOJSON")), new ProjectionTransformProvider()));
+            Run(exporter);
+            Assert.False(exporter.Error, exporter.Report.Report);
+
+            using (var reader = ReaderProvider.Get(GisTestData.Settings(file, "GEOJSON")))
+            {
+                var polygon = Assert.IsType<Polygon>(Assert.Single(GisTestData.ReadAll(reader)).Geometry);
+                Assert.Equal(1, polygon.NumInteriorRings);
+                Assert.Equal(0.96, polygon.Area, 6);
+            }
+        }
+
+        [Fact]
         public void KmlExportHoldsOnePlacemarkPerFeature()
         {
             var file = _data.PathOf("out.kml");

@@ -129,16 +129,12 @@ namespace Core.Layers.IO.Writers
                     Where(x => !x.k.StartsWith("TELVIREN_DB")).
                     ToDictionary(x => x.k, x => x.v);
 
-                JArray coords = new JArray();
-
-                foreach (Coordinate c in feature.Geometry.Coordinates)
-                {
-                    // Every coordinate is written as [x, y, z], so Z is included even for 2D data.
-                    coords.Add(new JArray() { ((double)c.X), ((double)c.Y), ((double)c.Z) });
-                }
+                // Every coordinate is written as [x, y, z], or as [x, y] when it has no Z value.
+                JArray coords = ToPositions(feature.Geometry.Coordinates);
 
                 // The coordinates are a flat list of positions. A Point takes the first position;
-                // a Polygon wraps every ring's points into one ring, e.g. [[[x,y,z],...]]. Other
+                // a Polygon is a list of rings (shell first, then holes), e.g. [[[x,y,z],...]];
+                // a MultiLineString or MultiPolygon nests one list per part. Other
                 // geometry types keep the flat list.
                 switch (feature.Geometry.GeometryType)
                 {
@@ -146,13 +142,44 @@ namespace Core.Layers.IO.Writers
                         coords = coords.First() as JArray;
                         break;
                     case "Polygon":
-                        coords = new JArray() { coords };
+                        coords = ToRings((IPolygon)feature.Geometry);
+                        break;
+                    case "MultiLineString":
+                        coords = new JArray();
+                        for (int i = 0; i < feature.Geometry.NumGeometries; i++)
+                            coords.Add(ToPositions(feature.Geometry.GetGeometryN(i).Coordinates));
+                        break;
+                    case "MultiPolygon":
+                        coords = new JArray();
+                        for (int i = 0; i < feature.Geometry.NumGeometries; i++)
+                            coords.Add(ToRings((IPolygon)feature.Geometry.GetGeometryN(i)));
                         break;
                 }
 
                 Feature f = new Feature() { type = "Feature", properties = dict, geometry = new Geometry() { type = feature.Geometry.GeometryType, coordinates = coords } };
                 _featureCollection.features.Add(f);
             }
+        }
+
+        private static JArray ToPositions(Coordinate[] coordinates)
+        {
+            JArray positions = new JArray();
+            foreach (Coordinate c in coordinates)
+            {
+                JArray position = new JArray() { ((double)c.X), ((double)c.Y) };
+                if (!double.IsNaN(c.Z))
+                    position.Add((double)c.Z);
+                positions.Add(position);
+            }
+            return positions;
+        }
+
+        private static JArray ToRings(IPolygon polygon)
+        {
+            JArray rings = new JArray() { ToPositions(polygon.ExteriorRing.Coordinates) };
+            foreach (ILineString hole in polygon.InteriorRings)
+                rings.Add(ToPositions(hole.Coordinates));
+            return rings;
         }
 
         public void Dispose()
