@@ -61,7 +61,11 @@ namespace Core.Layers.IO.Writers
                 {
                     // A feature whose directory cannot be created is skipped rather than failing
                     // the whole export.
-                    Directory.CreateDirectory(Path.GetDirectoryName(outputFile));
+                    var directory = Path.GetDirectoryName(outputFile);
+                    if (!string.IsNullOrEmpty(directory))
+                    {
+                        Directory.CreateDirectory(directory);
+                    }
                 }
                 catch (IOException)
                 {
