@@ -150,12 +150,17 @@ namespace Core.Visualizers.RecordingMerger
             
             //create merger
             CreateMerger();
+            Merge.Enabled = false;
             _worker.RunWorkerAsync();
         }
 
         void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            MessageBox.Show("Merging Completed");
+            TestSettings();
+            if (e.Error != null)
+                MessageBox.Show("Merging Failed: " + e.Error.Message);
+            else
+                MessageBox.Show("Merging Completed");
         }
 
         /// <summary>
