@@ -32,11 +32,10 @@ namespace Core.Models.Types
                 return false;              
             }
 
-            // Throws if the other info's SensorInfo is null, because SensorInfo is excluded from
-            // XML and may be unset.
+            // SensorInfo is excluded from XML and may be unset, so it is compared null-safely.
             return info.Name == this.Name &&
                     info.SensorInfoName == this.SensorInfoName &&
-                        info.SensorInfo.Equals(this.SensorInfo);
+                        object.Equals(info.SensorInfo, this.SensorInfo);
         }
 
         /// <summary>
