@@ -51,9 +51,15 @@ namespace Core.Models.Types
 
         public override int GetHashCode()
         {
-            // Reference-based hash, so two items that are Equal can still hash differently in a
-            // dictionary or set.
-            return base.GetHashCode();
+            // Hash built from the name fields that Equals compares, so equal items hash alike.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 23 + (this.Name != null ? this.Name.GetHashCode() : 0);
+                hash = hash * 23 + (this.CameraInfoName != null ? this.CameraInfoName.GetHashCode() : 0);
+                hash = hash * 23 + (this.LensInfoName != null ? this.LensInfoName.GetHashCode() : 0);
+                return hash;
+            }
         }
 
         #endregion
