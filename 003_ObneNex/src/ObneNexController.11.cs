@@ -476,7 +476,7 @@ namespace ObneNex
             InMeterSettings _settings = null;
 
             XmlSerializer xs = new XmlSerializer(typeof(InMeterSettings));
-            FileStream fs = new FileStream(fileName, FileMode.Open);
+            FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
             _settings = xs.Deserialize(fs) as InMeterSettings;
             fs.Dispose();
 

@@ -32,7 +32,7 @@ namespace Core.Models.CameraWindow
         {
             if (File.Exists(fileName))
             {
-                FileStream fs = new FileStream(fileName, FileMode.Open);
+                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(CameraLensRepository));
                 CameraLensRepository repository = serializer.Deserialize(fs) as CameraLensRepository;

@@ -40,7 +40,7 @@ namespace Core.Visualizers.OrthoProjection {
             try {
                 XmlSerializer xmlSer = new XmlSerializer(typeof(OrthoProjectionSettings));
 
-                FileStream fs = new FileStream(fileName, FileMode.Open);
+                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 
                 result = xmlSer.Deserialize(fs) as OrthoProjectionSettings;
 

@@ -136,7 +136,7 @@ namespace Core.Convertors.LadybugConvertor
 			try
 			{
 				XmlSerializer reader = new XmlSerializer(typeof(TelvirenLadybugFullAdjustmentParameters));
-				FileStream stream = new FileStream(fileName, FileMode.Open);
+				FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 				// When the root element is the wrong type, `as` yields null, and the next line
 				// throws inside the try, so the error is swallowed.
 				TelvirenLadybugFullAdjustmentParameters parameters = reader.Deserialize(stream) as TelvirenLadybugFullAdjustmentParameters;

@@ -18,7 +18,7 @@ namespace Core.Utils.Types
             if (!File.Exists(startupSettingsFileName))
                 return null;
 
-            FileStream fs = new FileStream(startupSettingsFileName, FileMode.Open);
+            FileStream fs = new FileStream(startupSettingsFileName, FileMode.Open, FileAccess.Read);
             XmlSerializer serializer = new XmlSerializer(typeof(StartupSettings));
             // DTD processing is prohibited and no resolver is used, so the settings file cannot
             // pull in external entities.

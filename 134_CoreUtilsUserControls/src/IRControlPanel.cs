@@ -581,7 +581,7 @@ namespace Core.Utils.UserControls
             try {
                 System.Xml.Serialization.XmlSerializer readerSettings =
                     new System.Xml.Serialization.XmlSerializer(typeof(IRControlPanelCustomRangeSettings));
-                FileStream fileStreamSettings = new FileStream(fileName, FileMode.Open);
+                FileStream fileStreamSettings = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 // Any read or parse error is swallowed, and the caller gets a new, empty settings
                 // object.
                 retVal = readerSettings.Deserialize(fileStreamSettings) as IRControlPanelCustomRangeSettings;

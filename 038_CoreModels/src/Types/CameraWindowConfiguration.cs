@@ -66,7 +66,7 @@ namespace Core.Models.Types
 
             try
             {
-                fs = new FileStream(path, FileMode.Open);
+                fs = new FileStream(path, FileMode.Open, FileAccess.Read);
                 CameraWindowConfiguration cfg = null;
                 try
                 {
