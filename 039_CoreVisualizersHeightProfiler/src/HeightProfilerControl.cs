@@ -420,7 +420,8 @@ namespace Core.Visualizers.HeightProfiler
                 // is one past that frame's position. Without a start marker minIndex is 1, so the
                 // first frame is always dropped. When the finish lies at or before the start, the
                 // range runs to the end of the path.
-                this._frames = this._frames.GetRange(this.minIndex, this.maxIndex > minIndex ? this.maxIndex - this.minIndex : this._frames.Count - this.minIndex);
+                if (this._frames.Count > 0)
+                    this._frames = this._frames.GetRange(this.minIndex, this.maxIndex > minIndex ? this.maxIndex - this.minIndex : this._frames.Count - this.minIndex);
 
                 BindChart();
             }

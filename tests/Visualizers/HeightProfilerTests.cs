@@ -139,6 +139,22 @@ namespace Tests.Visualizers
         }
 
         [Fact]
+        public void TravelPathWithoutFramesGivesNoProfile()
+        {
+            using (var host = new Host(new HeightProfilerModule()))
+            {
+                AddClimb(host, 0);
+                var control = (HeightProfilerControl)host.Kernel.Get<IVisualizer>();
+                using (var form = Ui.Show(control))
+                {
+                    control.Init();
+                    Assert.Empty(Ui.Field<Chart>(control, "HeightChart").Series["HeightSeries"].Points);
+                    control.Close();
+                }
+            }
+        }
+
+        [Fact]
         public void ZoomedProfileFollowsTheMarkerUntilTheZoomIsReset()
         {
             using (var host = new Host(new HeightProfilerModule()))
