@@ -135,6 +135,11 @@ namespace WorkFlow.Operators.IO
                 }
             }
 
+            if (bmp != null)
+            {
+                bmp.Dispose();
+            }
+
             this._counter++;
         }
 
