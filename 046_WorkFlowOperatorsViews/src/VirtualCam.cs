@@ -134,7 +134,7 @@ namespace WorkFlow.Operators.Views
 
             // Flipo la imagen que me llega verticalmente.
 
-            (PacketList.Last().Data() as LordeTec).EmguFlipVertical();
+            if (PacketList.Last().Data() is LordeTec) (PacketList.Last().Data() as LordeTec).EmguFlipVertical();
 
             switch (_dataTypes)
             {
@@ -213,6 +213,7 @@ namespace WorkFlow.Operators.Views
             position = 5760;
 
             int cnt = 0;
+            int nextOffset = 0;
 
             for (cnt = 0; cnt != outList.Count; cnt++)
             {
@@ -227,13 +228,13 @@ namespace WorkFlow.Operators.Views
 
                 int offset;
 
-                // Each image starts totalSize bytes after the previous one; e.g. 640x480 gives
-                // 1920 * 480 = 921,600 bytes per image.
-                offset = cnt * totalSize;
+                // Each image starts on the output row after the previous one; e.g. 640x480 takes
+                // 480 rows of 5760 bytes = 2,764,800 bytes per image.
+                offset = nextOffset;
 
                 int dest_finish_offset;
 
-                dest_finish_offset = (cnt + 1) * totalSize;
+                dest_finish_offset = offset + (height - 1) * position + width;
 
                 // Stops at the first image whose end would pass the 6,220,800-byte frame; later
                 // images are dropped.
@@ -244,6 +245,8 @@ namespace WorkFlow.Operators.Views
                 {
                     System.Buffer.BlockCopy(buffAux, y * width , out1, y * position + offset, width);
                 }
+
+                nextOffset = offset + height * position;
 
             }
             
