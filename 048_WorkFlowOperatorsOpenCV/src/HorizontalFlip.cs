@@ -55,7 +55,7 @@ namespace WorkFlow.Operators.OpenCV
                     // Wraps the pinned source buffer without copying. Flip returns a new image, so
                     // the source frame is left untouched.
                     Image<Bgr, byte> src = new Image<Bgr, byte>(_flipped.Width, _flipped.Height, _flipped.Stride, (IntPtr)m);
-                    Image<Bgr, byte> dst = src.Flip(Emgu.CV.CvEnum.FLIP.VERTICAL);
+                    Image<Bgr, byte> dst = src.Flip(Emgu.CV.CvEnum.FLIP.HORIZONTAL);
                     // Bytes copies the pixels out of the managed image, so the result stays valid
                     // after the pin ends.
                     _flipped.Data = dst.Bytes;

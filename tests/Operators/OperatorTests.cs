@@ -409,6 +409,28 @@ namespace Tests.Operators
         }
 
         [Fact]
+        public void HorizontalFlipMirrorsTheImageLeftToRight()
+        {
+            var wf = new ThreadlessWorkFlowFactory(new Services()).CreateWorkFlow(Data.Flow(
+                new[,] { { "Begin", "WorkFlow.Operators.BasicStates.BeginState" }, { "Flip", "WorkFlow.Operators.OpenCV.HorizontalFlip" }, { "End", "WorkFlow.Operators.Basic.NOP" } },
+                new[,] { { "Begin", "Flip" }, { "Flip", "End" } }));
+            // Blue everywhere but a red left column.
+            var image = Data.LordeTec(4, 2, 255, 0, 0);
+            for (int y = 0; y < 2; y++)
+            {
+                image.Data[y * 12] = 0;
+                image.Data[y * 12 + 2] = 255;
+            }
+
+            wf.Insert(new Packet(image, Packet.DISPOSE_TYPE.DISPOSABLE, "LordeTec"));
+
+            var flipped = (LordeTec)WorkFlowModifier.GetOperatorBy<IBaseOperator>(wf, "Flip").Result().Data();
+            // The red column is now on the right, in both rows.
+            Assert.Equal(new byte[] { 255, 0, 0, 255, 0, 0, 255, 0, 0, 0, 0, 255 }, flipped.Data.Take(12).ToArray());
+            Assert.Equal(flipped.Data.Take(12), flipped.Data.Skip(12).Take(12));
+        }
+
+        [Fact]
         public void BitmapSaverWritesTheFirstBitmapAndSkipsPacketsWithoutOne()
         {
             var cwd = Environment.CurrentDirectory;
