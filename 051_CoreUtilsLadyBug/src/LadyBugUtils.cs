@@ -25,7 +25,7 @@ namespace Core.Utils.LadyBug
 
         #region Kernel 32
         // use this Win32 method directly to copy unmanaged pointers
-        [DllImport("kernel32.dll", EntryPoint = "CopyMemory")]
+        [DllImport("kernel32.dll", EntryPoint = "RtlMoveMemory")]
         public static extern void CopyMemory(IntPtr dest, IntPtr src, uint count);
         #endregion
 
