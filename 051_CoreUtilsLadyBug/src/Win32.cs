@@ -8,7 +8,7 @@ namespace Core.Utils.LadyBug
     /// </summary>
     public class Win32
     {
-        [DllImport("kernel32.dll")]
+        [DllImport("kernel32.dll", EntryPoint = "RtlMoveMemory")]
         public static extern void CopyMemory(IntPtr dest, IntPtr src, uint len);
 
         [DllImport("kernel32.dll")]
