@@ -117,6 +117,8 @@ namespace Core.Utils
                 {
                     lock ( _lockObject )
                     {
+                        if ( _packets.Count == 0 )
+                            break;
                         pckt = _packets.Dequeue();
                         // The event is reset after each dequeue, so the outer wait blocks again
                         // until the next AddPacket or Stop.
