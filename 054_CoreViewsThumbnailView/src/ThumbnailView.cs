@@ -116,24 +116,23 @@ namespace Core.Views.ThumbnailView
             if (nCams > 1)
             {
                 // Spreads cameras 45 degrees apart, centred on the middle index. With 5 cameras,
-                // left is 2 and leftb is -90, so keys 0..2 get -90, -45 and 0, and keys 3..5 get
-                // 45, 90 and 135.
+                // left is 2 and leftb is -90, so positions 0..2 get -90, -45 and 0, and positions
+                // 3..4 get 45 and 90.
+                var streamIndices = cameraWindows.Select(cw => cw.StreamIndex).ToList();
                 var left = nCams / 2;
                 var leftb = left * -45;
 
                 for (var i = 0; i <= left; i++)
                 {
-                    // These writes are keyed by position from 0, not by StreamIndex, so they add
-                    // new keys when stream indices do not start at zero.
-                    _camAzimuth[i] = (leftb - i * (-45));
+                    // Positions are mapped to the StreamIndex of the camera at that position.
+                    _camAzimuth[streamIndices[i]] = (leftb - i * (-45));
                 }
 
                 var right = left + 1;
                 var rigtb = 1;
-                // The bound is inclusive, so this writes one key more than nCams.
-                for (int i = right; i <= nCams; i++)
+                for (int i = right; i < nCams; i++)
                 {
-                    _camAzimuth[i] = (rigtb * 45);
+                    _camAzimuth[streamIndices[i]] = (rigtb * 45);
                     rigtb++;
                 }
             }
@@ -325,12 +324,10 @@ namespace Core.Views.ThumbnailView
             if (_camAzimuth == null || _camAzimuth.Count == 0)
                 return 0;
 
-            // Returns 0 when there are no cameras, or when the active camera ID is not below the
-            // azimuth count or has no entry.
-            if (_activeCamera < _camAzimuth.Count)
+            // Returns 0 when there are no cameras, or when the active camera ID has no entry.
+            if (_camAzimuth.ContainsKey(_activeCamera))
             {
-                if (_camAzimuth.ContainsKey(_activeCamera))
-                    return (_camAzimuth[_activeCamera]);
+                return (_camAzimuth[_activeCamera]);
             }
 
             return 0;
