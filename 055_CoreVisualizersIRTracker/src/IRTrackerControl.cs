@@ -92,11 +92,15 @@ namespace Core.Visualizers.IRTracker
                 int height = pbArrow.Height;
                 // Example: a 40x80 arrow in a 129 high box gives width 129*40/80 = 64 (integer
                 // division).
-                int width = height * Resources.Arrow.Width / Resources.Arrow.Height;
+                Image arrow = Resources.Arrow;
+                int width = height * arrow.Width / arrow.Height;
 
                 var bm = new Bitmap(width, height);
-                var gr = Graphics.FromImage(bm);
-                gr.DrawImage(Resources.Arrow, 0, 0, width, height);
+                using (var gr = Graphics.FromImage(bm))
+                {
+                    gr.DrawImage(arrow, 0, 0, width, height);
+                }
+                arrow.Dispose();
                 pbArrow.Image = RotateImage.Rotate(
                     bm,
                     (float)angle);
