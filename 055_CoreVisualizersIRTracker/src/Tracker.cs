@@ -79,6 +79,10 @@ namespace Core.Visualizers.IRTracker
                 log.Debug("Start");
             }
             stop = false;
+            if (!port.IsOpen)
+            {
+                port.Open();
+            }
             _workerthread = new Thread(Work);
             _workerthread.Start();
         }
@@ -134,6 +138,10 @@ namespace Core.Visualizers.IRTracker
                     if( log.IsWarnEnabled )
                     {
                         log.Warn( "error reading line from port:" + port.PortName, e );
+                    }
+                    if( !port.IsOpen )
+                    {
+                        break;
                     }
                     continue;
                 }
