@@ -146,8 +146,8 @@ namespace Core.Utils.Geocoding
 
         public GeocodingAddress ReverseGeocode(IPoint point)
         {
-            // Only points with SRID 1234 are accepted; Y is passed as latitude and X as longitude.
-            if (point.SRID != 1234)
+            // Only WGS84 points (SRID 4326) are accepted; Y is passed as latitude and X as longitude.
+            if (point.SRID != 4326)
             {
                 //-- can do this when needed. http://en.wikipedia.org/wiki/WGS_84#Datum_transformation 
                 throw new NotImplementedException("projection transformations are not supported");

@@ -42,7 +42,7 @@ namespace Core.Utils.Geocoding
 
         public GeocodingAddress ReverseGeocode(IPoint point)
         {
-            if (point.SRID != 1234)
+            if (point.SRID != 4326)
             {
                 //-- can do this when needed. http://en.wikipedia.org/wiki/WGS_84#Datum_transformation 
                 throw new NotImplementedException("projection transformations are not supported");

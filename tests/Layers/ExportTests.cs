@@ -65,11 +65,11 @@ namespace Tests.Layers
         }
 
         [Fact]
-        public void MapPointGeocodingTakesOnlyItsOwnPoints()
+        public void MapPointGeocodingTakesOnlyWgs84Points()
         {
             var service = new MappointGeocodingService();
-            Assert.Null(service.ReverseGeocode(new Point(5, 52) { SRID = 1234 }));
-            Assert.Throws<NotImplementedException>(() => service.ReverseGeocode(new Point(5, 52) { SRID = 4326 }));
+            Assert.Null(service.ReverseGeocode(new Point(5, 52) { SRID = 4326 }));
+            Assert.Throws<NotImplementedException>(() => service.ReverseGeocode(new Point(5, 52) { SRID = 28992 }));
             Assert.Throws<NotImplementedException>(() => service.Geocode("Main Street 1", new Envelope(4, 6, 51, 53)));
         }
     }
