@@ -180,9 +180,9 @@ namespace Core.Utils.Algorithms.GISInterpolation
 
             // now create timed output..
             int crIndex = 0;
-            // Covers fixes 0..key-3, so the last fix's NextFrame frames never receive speed,
-            // acceleration or time stamps.
-            for (var i = 0; i != key - 2; i++)
+            // Covers fixes 0..key-2, so every segment's frames receive speed, acceleration and
+            // time stamps.
+            for (var i = 0; i != key - 1; i++)
             {
                 var frame = data[i];
                 var key1 = data[i].stamp;
