@@ -241,11 +241,11 @@ namespace Core.Utils.MeshGenerators
         private static List<PointF> CreateUniformGrid(int horizontal_segments, int vertical_segments)
         {
             var result = new List<PointF>();
-            // Steps are 2/segments while only segments points are laid per axis, so the last point
-            // is at 1 - step and never reaches +1; with 4 segments X takes the values -1, -0.5, 0
-            // and 0.5.
-            float horizontal_step = 2.0f / ((float)horizontal_segments);
-            float vertical_step = 2.0f / ((float)vertical_segments);
+            // Steps are 2/(segments-1) with segments points laid per axis, so the points run from
+            // -1 to +1; with 4 segments X takes the values -1, -1/3, 1/3
+            // and 1.
+            float horizontal_step = 2.0f / ((float)(horizontal_segments - 1));
+            float vertical_step = 2.0f / ((float)(vertical_segments - 1));
             // Row-major order, with Y outer and X inner, matches the index r*cols+c used by
             // GetRowColumnVertex.
             for (int j = 0; j < vertical_segments; j++)
