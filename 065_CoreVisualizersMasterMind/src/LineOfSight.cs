@@ -74,8 +74,8 @@ namespace Core.Visualizers.MasterMind
       {
         Tuple<int, double> los = GetMaxHeightLineOfSight(sequenceRev, i);
         // This maps an index in the reversed list back to the forward order. For a count of 10 and
-        // a reversed index of 3 the result is 7, whereas the strict mirror would be 10-1-3=6.
-        visible.Add(new Tuple<int, double>(sequence.Count - (los.Item1), los.Item2));
+        // a reversed index of 3 the result is the strict mirror 10-1-3=6.
+        visible.Add(new Tuple<int, double>(sequence.Count - 1 - (los.Item1), los.Item2));
       }
       visible.Add(new Tuple<int, double>(sequence.Count - 1, 0));
       visible.Add(new Tuple<int, double>(sequence.Count - 1, 0));
