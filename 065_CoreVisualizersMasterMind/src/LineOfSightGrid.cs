@@ -41,10 +41,12 @@ namespace Core.Visualizers.MasterMind
 
     public Tuple<int, int> GetRowCol(double lat, double lon)
     {
-      // Cells are found by truncation. A value equal to the maximum maps to Rows or Cols, which is
-      // out of range for Data.
+      // Cells are found by truncation. A value equal to the maximum is kept in the last row or
+      // column.
       int i = (int) ((Rows*(lat - MinLat))*_latScaleFac);
       int j = (int) ((Cols*(lon - MinLon))*_lonScaleFac);
+      if (i == Rows) i = Rows - 1;
+      if (j == Cols) j = Cols - 1;
 
       return new Tuple<int, int>(i,j);
     }
@@ -63,12 +65,15 @@ namespace Core.Visualizers.MasterMind
       // the path that is higher than this mean blocks the view.
       double keyHeight = (srcHeight + destHeight)/2;
 
-      // The path includes both end cells, and an end cell higher than the mean also makes the
-      // result false.
+      // The path includes both end cells, which are not checked against the mean.
       var points = GetBresenhamLine(src, dest);
 
       foreach (var p in points)
       {
+        if (p.Equals(src) || p.Equals(dest))
+        {
+          continue;
+        }
         double height = Data[p.Item1, p.Item2];
         if (height > keyHeight)
         {
