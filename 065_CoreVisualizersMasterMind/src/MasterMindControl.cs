@@ -393,7 +393,7 @@ namespace Core.Visualizers.MasterMind
             // from BindDistanceChart.
             _currentDistance.Points.Clear();
             _currentDistance.Points.Add(new ScatterPoint(frameNr, dist));
-            _currentDistance.MarkerFill = col;
+            _currentDistance.MarkerFill = _lineOfSight.Color;
 
             _currentDistanceReverse.Points.Clear();
             _currentDistanceReverse.Points.Add(new ScatterPoint(frameNr, distReverse));
