@@ -160,7 +160,7 @@ namespace Core.Visualizers.MasterMind.Visualization
 
           if (NewLayerReady != null)
           {
-            NewLayerReady(this, new LayerReadyEventArgs(LayerType.FRAME, layer as IEditLayer));
+            NewLayerReady(this, new LayerReadyEventArgs(LayerType.MARKER, layer as IEditLayer));
           }
         }
       }
