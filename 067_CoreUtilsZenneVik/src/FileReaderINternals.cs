@@ -31,7 +31,15 @@ namespace Core.Utils.ZenneVik
                 {
                     if (sublst.Count > 0)
                     {
-                        listsByDevice.Add(sublst[0].device, sublst.OrderBy(x => x.seqNo).ToList());
+                        List<SerializebleIndexEntry> existing;
+                        if (listsByDevice.TryGetValue(sublst[0].device, out existing))
+                        {
+                            listsByDevice[sublst[0].device] = existing.Concat(sublst).OrderBy(x => x.seqNo).ToList();
+                        }
+                        else
+                        {
+                            listsByDevice.Add(sublst[0].device, sublst.OrderBy(x => x.seqNo).ToList());
+                        }
                     }
                 }
             }
