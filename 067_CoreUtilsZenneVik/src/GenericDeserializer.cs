@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Core.Utils.ZenneVik
@@ -16,6 +18,50 @@ namespace Core.Utils.ZenneVik
 
     public static class GenericDeserializer<T>
     {
+        private sealed class RestrictedBinder : SerializationBinder
+        {
+            private readonly HashSet<Type> allowed = new HashSet<Type>();
+
+            public RestrictedBinder()
+            {
+                Collect(typeof(T));
+            }
+
+            private void Collect(Type type)
+            {
+                if (type == null || !allowed.Add(type))
+                {
+                    return;
+                }
+                if (type.IsArray)
+                {
+                    Collect(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    foreach (Type arg in type.GetGenericArguments())
+                    {
+                        Collect(arg);
+                    }
+                }
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    Collect(field.FieldType);
+                }
+                Collect(type.BaseType);
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !allowed.Contains(type))
+                {
+                    throw new SerializationException("Type not permitted: " + typeName);
+                }
+                return type;
+            }
+        }
+
         public static List<T> Deserialize(string filename)
         {
             if (!File.Exists(filename))
@@ -26,6 +72,7 @@ namespace Core.Utils.ZenneVik
             using (Stream stream = File.Open(filename, FileMode.Open))
             {
                 BinaryFormatter bin = new BinaryFormatter();
+                bin.Binder = new RestrictedBinder();
 
                 List<T> myList = new List<T>();
 
