@@ -1012,6 +1012,9 @@ namespace Core.Visualizers.LayerManager {
                 return;
             }
 
+            if (dgLayers.SelectedRows.Count == 0)
+                return;
+
             Core.Layers.Interfaces.ILayer layer = FindLayer(dgLayers.SelectedRows[0]);
             if (layer == null)
                 return;
@@ -1021,6 +1024,9 @@ namespace Core.Visualizers.LayerManager {
 
         private void buttonLayerProperties_Click(object sender, EventArgs e)
         {
+            if (dgLayers.SelectedRows.Count == 0)
+                return;
+
             Core.Layers.Interfaces.ILayer layer = FindLayer(dgLayers.SelectedRows[0]);
             if (layer == null)
                 return;

@@ -66,5 +66,25 @@ namespace Tests.Visualizers
                 }
             }
         }
+
+        [Fact]
+        public void LayerPropertiesWithoutASelectedLayerDoNothing()
+        {
+            var settings = typeof(LayerManagerControl).Assembly.GetType("Core.Visualizers.LayerManager.Properties.Settings");
+            var stored = settings.GetProperty("Default").GetValue(null);
+            settings.GetProperty("LayerManager").SetValue(stored, "");
+
+            using (var host = new Host(new LayerManagerModule()))
+            {
+                var control = (LayerManagerControl)host.Kernel.Get<IVisualizer>();
+                using (var form = Ui.Show(control))
+                {
+                    control.Init();
+                    Assert.Equal(0, Ui.Field<DataGridView>(control, "dgLayers").SelectedRows.Count);
+                    Ui.Field<ToolStripButton>(control, "buttonLayerProperties").PerformClick();
+                    control.Close();
+                }
+            }
+        }
     }
 }
