@@ -50,6 +50,8 @@ namespace Core.Visualizers.LayerManager
         public void Clear()
         {
             _table = new DataTable();
+            _isValid = false;
+            _isTested = false;
             // Only the in-memory setting is emptied; nothing is persisted until Save runs.
             Properties.Settings.Default.LayerManager = "";
         }
@@ -182,10 +184,10 @@ namespace Core.Visualizers.LayerManager
                         {
                             var dict = new Dictionary<string, object>();
                             var s = oldRow[column.ColumnName] as string;
-                            // Blank entries are dropped before pairing, and entries are read as
-                            // key then value. Values come back as strings.
-                            var split = s.Split(';').Where(x => !string.IsNullOrWhiteSpace(x)).ToList();
-                            for (int i = 0; i < split.Count; i += 2)
+                            // Entries are read as key then value; the trailing empty entry is
+                            // left unpaired. Values come back as strings.
+                            var split = s.Split(';').ToList();
+                            for (int i = 0; i + 1 < split.Count; i += 2)
                                 dict[split[i]] = split[i + 1];
                             newRow[column.ColumnName] = dict;
                         }
