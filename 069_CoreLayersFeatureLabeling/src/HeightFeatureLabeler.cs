@@ -31,7 +31,7 @@ namespace Core.Layers.FeatureLabeling
             if (multiPolygon != null)
             {
                 // Sorting the Z values puts the smallest first and the largest last.
-                var orderedValues = multiPolygon.Coordinates.Select(x => x.Z).OrderBy(x => x).ToList();
+                var orderedValues = multiPolygon.Coordinates.Select(x => x.Z).Where(z => !double.IsNaN(z)).OrderBy(x => x).ToList();
                 // The span is the largest Z minus the smallest Z. For Z values 3, 10 and 7, the
                 // span is 7.
                 var height = orderedValues.Any() ? orderedValues[orderedValues.Count - 1] - orderedValues[0] : 0;
