@@ -40,6 +40,7 @@ namespace Core.Layers.DataProviders.Fdo
         private BackgroundWorker _worker;
         private IProviderLayer _layer;
         private Guid _guid = Guid.NewGuid();
+        private HashSet<Feature> _transformedCADFeatures = new HashSet<Feature>();
 
         // used to keep track of the Features per CAD layer if the SplitCADLayers property is set (otherwise features are stored per CAD instance)
         public Dictionary<string, List<Feature>> _featuresPerCADLayer =
@@ -223,7 +224,8 @@ namespace Core.Layers.DataProviders.Fdo
                 {
                     foreach (NetTopologySuite.Features.Feature feature in layer.FeatureCollection.Features)
                     {
-                        feature.Geometry = Transform(feature.Geometry, null);
+                        if (_transformedCADFeatures.Add(feature))
+                            feature.Geometry = Transform(feature.Geometry, null);
                     }
                 }
                 layer.FeatureCollection.RefreshExtent();
@@ -232,6 +234,8 @@ namespace Core.Layers.DataProviders.Fdo
             }
             else
             {
+                if (_worker != null && _worker.IsBusy)
+                    return true;
                 // A new worker is built for each fetch, so handlers are not stacked on a worker
                 // that already has a DoWork handler attached.
                 _worker = new BackgroundWorker();
@@ -351,9 +355,9 @@ namespace Core.Layers.DataProviders.Fdo
                                                         case FdoDataType.DataType_DateTime:
                                                             val = reader.GetDateTime(propDef.Name);
                                                             break;
-                                                        // Decimal columns are read as a 32-bit integer.
+                                                        // Decimal columns are read as a double.
                                                         case FdoDataType.DataType_Decimal:
-                                                            val = reader.GetInt32(propDef.Name);
+                                                            val = reader.GetDouble(propDef.Name);
                                                             break;
                                                         // Unlisted data types are still added as attributes,
                                                         // with the value null.
