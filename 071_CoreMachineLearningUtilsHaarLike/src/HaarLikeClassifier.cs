@@ -52,13 +52,15 @@ namespace Core.MachineLearning.Utils.HaarLike
         {
             try
             {
-                // If loading fails the exception is only written to the console, so _haar keeps
-                // its previous value, or null if nothing was loaded before.
+                // If loading fails the exception is written to the console and rethrown,
+                // and _haar is left null.
                 _haar = new HaarCascade(filename);
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                _haar = null;
+                throw;
             }
         }
         #endregion
