@@ -352,7 +352,6 @@ namespace Core.Visualizers.Annotations
 
         private void lvAttachments_SelectedIndexChanged(object sender, EventArgs e)
         {
-            UpdateAnnotationData();
         }
 
         private void lbDeleteAttachment_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
