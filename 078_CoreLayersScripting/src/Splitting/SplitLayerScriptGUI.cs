@@ -66,7 +66,7 @@ namespace Core.Layers.Scripting.Splitting
                 var items = _splitTypes.Where(x => x.Supports == type).ToList();
                 
                 if (items.Count == 0)
-                    propertyGrid1.SelectedObject = 0;
+                    propertyGrid1.SelectedObject = null;
 
                 comboBoxSplitType.DataSource = items;
             }
@@ -115,6 +115,8 @@ namespace Core.Layers.Scripting.Splitting
 
         private void buttonInitial_Click(object sender, EventArgs e)
         {
+            if (propertyGrid1.SelectedObject == null)
+                return;
             ((ISplitType)propertyGrid1.SelectedObject).Initial(_layer, comboBoxProperty.Text);
             // Assigning the same object again makes the grid show the Start and Stop that Initial
             // just computed.
