@@ -93,6 +93,19 @@ namespace Tests.GisData
         }
 
         [Fact]
+        public void SplitByDateWithTheDefaultBinSizeNamesNoLayers()
+        {
+            var features = GisTestData.Features();
+            foreach (var feature in features)
+                feature.Attributes.Add("seen", new DateTime(2019, 3, 2));
+            var split = new DateTimeBin();
+            var layer = StaticLayer("source", features.ToArray());
+            split.Initial(layer, "seen");
+
+            Assert.Empty(split.NewLayersNames(layer, "seen"));
+        }
+
+        [Fact]
         public void GeocodingRunsToTheServiceAndAddsNoAddressWithoutAnswer()
         {
             var main = EditLayer("main", GisTestData.Features());

@@ -33,9 +33,9 @@ namespace Core.Layers.Scripting.Splitting.Types
             DateTime current = Start;
             _bins = new Dictionary<System.DateTime, int>();
             
-            // BinSize must be positive, or current never passes Stop. Example: Start 1 Jan, Stop 4
+            // A BinSize that is not positive builds no bins. Example: Start 1 Jan, Stop 4
             // Jan and BinSize one day give bins for 1, 2 and 3 Jan.
-            while (current < Stop)
+            while (current < Stop && this.BinSize > TimeSpan.Zero)
             {
                 _bins.Add(current, 0);
                 current += this.BinSize;
@@ -44,7 +44,11 @@ namespace Core.Layers.Scripting.Splitting.Types
             DateTime value;
             foreach (Feature feature in layer.FeatureCollection.Features)
             {
-                value = (DateTime)(feature.Attributes[attribute]);
+                try
+                {
+                    value = (DateTime)(feature.Attributes[attribute]);
+                }
+                catch (Exception) { continue; }
                 
                 // Each feature is checked against the bins in turn. A value outside every bin is
                 // not counted.

@@ -70,8 +70,9 @@ namespace Core.Layers.Scripting.Splitting.Types
             NumericalBin<T, PolicyImplementation> tmp;
 
             // Within(current, current, Stop) means current < Stop. Example: Start 0, Stop 25 and
-            // BinSize 10 give [0,10), [10,20) and [20,30). BinSize must be positive.
-            while (_policy.Within(current, current, Stop))
+            // BinSize 10 give [0,10), [10,20) and [20,30). A BinSize that is not positive builds
+            // no bins.
+            while (_policy.Within(current, current, Stop) && _policy.CompareTo(BinSize, default(T)) > 0)
             {
                 // Bins are dictionary keys by reference, since equality is not overridden.
                 tmp = new NumericalBin<T, PolicyImplementation>(current, _policy.Add(current, BinSize));
