@@ -1,3 +1,4 @@
+using System;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.IO;
@@ -28,9 +29,20 @@ namespace Telviren.SystemInfo.SystemAccess
             // A null di throws a NullReferenceException here, before any permission is built.
             string path = di.FullName;
             // Constructing the permission validates the path. A malformed path makes the
-            // constructor throw, and that exception reaches the caller. Any path it accepts yields
-            // true.
+            // constructor throw, and that exception reaches the caller. A path it accepts yields
+            // true unless listing the directory is refused.
             new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Read, path);
+            try
+            {
+                using (var entries = Directory.EnumerateFileSystemEntries(path).GetEnumerator())
+                {
+                    entries.MoveNext();
+                }
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
             return true;
         }
 
@@ -42,9 +54,19 @@ namespace Telviren.SystemInfo.SystemAccess
         public static bool IsWritable(DirectoryInfo di)
         {
             string path = di.FullName;
-            // This follows the same rule as the read check: only the path's validity affects the
-            // outcome.
+            // This validates the path like the read check, then tries to create a temporary file
+            // in the directory.
             new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Write, path);
+            try
+            {
+                using (File.Create(Path.Combine(path, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose))
+                {
+                }
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
             return true;
         }
 
