@@ -171,7 +171,7 @@ namespace BaseApplication
             _videoContainer.Display = display;
             _mapContainer.Map = map;
             // _startupSettings must be set before ShowRecorderContent runs below, because that
-            // method reads it unguarded when it creates the recorder.
+            // method reads it when it creates the recorder.
             _startupSettings = _controller.StartupSettings;
             if (_startupSettings != null && _startupSettings.ShowRecorder)
             {
@@ -494,11 +494,11 @@ namespace BaseApplication
             if (_recorderContainer == null)
             {
                 _recorderContainer = new RecorderControl();
-                if (_startupSettings.UseDefaultRecordingSummaryConfiguration)
+                if (_startupSettings != null && _startupSettings.UseDefaultRecordingSummaryConfiguration)
                 {
                     _recorderContainer.SetDefaultRecordingSummary(_startupSettings.DefaultRecordingSummaryConfiguration);
                 }
-                if (_startupSettings.GPSPort != "")
+                if (_startupSettings != null && _startupSettings.GPSPort != "")
                 {
                     int baud = _startupSettings.BaudRate;
                 }
