@@ -31,6 +31,14 @@ namespace BaseApplication
       this.cmbPorts.DataSource = ports;
 
       this.Load += StartupConfigDialog_Load;
+      this.FormClosing += (s, e) =>
+      {
+        if (this.DialogResult == DialogResult.OK)
+        {
+          ipStreamServer_Leave(this, EventArgs.Empty);
+          txtBroadcast_Leave(this, EventArgs.Empty);
+        }
+      };
     }
 
     /// <summary>
@@ -125,8 +133,7 @@ namespace BaseApplication
     /// </summary>
     private void ipStreamServer_Leave(object sender, EventArgs e)
     {
-      // Addresses are stored on Leave only, so an edit still focused when OK is pressed by
-      // keyboard may not be saved.
+      // Addresses are stored on Leave, and again when the dialog closes with OK.
       Settings.StreamServerAddress = ipStreamServer.Text;
     }
 
