@@ -134,7 +134,7 @@ namespace Telviren.Vision.FeatureMatching
         private bool GetNewConnection()
         {
             if (GetConnection != null)
-                _provider = GetConnection();
+                Provider = GetConnection();
             return HasConnection();
         }
 
@@ -412,15 +412,16 @@ namespace Telviren.Vision.FeatureMatching
                 return;
             // Only the entry whose key equals CurrentCam is passed on. Features of all other
             // cameras in the batch are ignored.
-            Add(newFeatures.Where(x => x.first == CurrentCam).First());
+            var current = newFeatures.Where(x => x.first == CurrentCam);
+            if (current.Any())
+                Add(current.First());
         }
 
         public void Add(Pair<int, List<PersistableSurfFeature>> newFeatures)
         {
-            // Nothing is queued until matching has been enabled once, because _data stays null
-            // until UpdateMatching runs. Frames without features are skipped so they never take a
-            // window slot.
-            if (_data == null || newFeatures.second.Count == 0)
+            // Nothing is queued while matching is off, and _data stays null until UpdateMatching
+            // runs. Frames without features are skipped so they never take a window slot.
+            if (_data == null || !_matchingEnabled || newFeatures.second.Count == 0)
                 return;
             // The window holds at most NrOfFrameComparisons + 1 feature sets, so the oldest is
             // dropped before the new one is added. With NrOfFrameComparisons = 5, a seventh set
@@ -503,7 +504,7 @@ namespace Telviren.Vision.FeatureMatching
             // Colors are handed out in the dictionary's order, one entry of _colors per camera.
             foreach (var pair in data)
             {
-                myPane.AddCurve("CamId :" + pair.Key, pair.Value, _colors[cnt], SymbolType.None);
+                myPane.AddCurve("CamId :" + pair.Key, pair.Value, _colors[cnt % _colors.Count], SymbolType.None);
                 cnt++;
             }
 
@@ -526,7 +527,7 @@ namespace Telviren.Vision.FeatureMatching
             {
                 // Each slice is the sum of that camera's per-frame feature counts, that is, its
                 // total number of features.
-                myPane.AddPieSlice(pair.Value.Sum(x => x.Y), _colors[cnt], 0, "CamId :" + pair.Key);
+                myPane.AddPieSlice(pair.Value.Sum(x => x.Y), _colors[cnt % _colors.Count], 0, "CamId :" + pair.Key);
                 cnt++;
             }
             
