@@ -86,7 +86,7 @@ namespace Telviren.Vision.FeatureMatching
                         // Pads the finished camera with zeros until it holds one point per frame.
                         while (ppl.Count != camFrames)
                         {
-                            ppl.Add(ppl.Count, 0);
+                            ppl.Add(ppl.Count + 1, 0);
                         }
                     }
                     //First frame in a new camera
@@ -109,7 +109,7 @@ namespace Telviren.Vision.FeatureMatching
             {
                 while (ppl.Count != camFrames)
                 {
-                    ppl.Add(ppl.Count, 0);
+                    ppl.Add(ppl.Count + 1, 0);
                 }
             }
 
@@ -117,6 +117,13 @@ namespace Telviren.Vision.FeatureMatching
             // or the series is rejected.
             foreach (KeyValuePair<int, ZedGraph.PointPairList> graphData in _dppl)
             {
+                if (graphData.Value.Count == 0)
+                {
+                    while (graphData.Value.Count < camFrames)
+                    {
+                        graphData.Value.Add(graphData.Value.Count + 1, 0);
+                    }
+                }
                 if (graphData.Value.Count != camFrames)
                 {
                     throw new Exception("Exception during signal construction");
