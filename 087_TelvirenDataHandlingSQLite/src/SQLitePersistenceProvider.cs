@@ -33,6 +33,7 @@ namespace Telviren.DataHandling.SQLite
         {
             try
             {
+                ((SQLiteConnection)Connection).EnableExtensions(true);
                 ExecuteNonQuery("select load_extension('mod_spatialite.dll')");
             }
             catch (SQLiteException ex)

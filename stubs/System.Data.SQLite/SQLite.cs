@@ -1,7 +1,7 @@
 // Stand-in for System.Data.SQLite: the connection, command and exception types that the project
-// calls, handing on to Mono.Data.Sqlite. Extension loading is enabled on open, as the project
-// loads SpatiaLite with load_extension. A column declared REAL is read as Double, as the package
-// reads it (Mono.Data.Sqlite reads it as Single).
+// calls, handing on to Mono.Data.Sqlite. As in the package, load_extension is refused until
+// EnableExtensions(true) is called on the open connection. A column declared REAL is read as
+// Double, as the package reads it (Mono.Data.Sqlite reads it as Single).
 using System.Data.Common;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -56,16 +56,20 @@ namespace System.Data.SQLite
             _inner.Close();
         }
 
-        /// <summary>
-        /// Opens the database and allows load_extension on it.
-        /// </summary>
         public override void Open()
         {
             _inner.Open();
+        }
+
+        /// <summary>
+        /// Allows or refuses load_extension on the open database.
+        /// </summary>
+        public void EnableExtensions(bool enable)
+        {
             var sql = typeof(SqliteConnection).GetField("_sql", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_inner);
             var handle = sql.GetType().GetField("_sql", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sql);
             var db = (IntPtr)handle.GetType().GetField("handle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handle);
-            sqlite3_enable_load_extension(db, 1);
+            sqlite3_enable_load_extension(db, enable ? 1 : 0);
         }
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)

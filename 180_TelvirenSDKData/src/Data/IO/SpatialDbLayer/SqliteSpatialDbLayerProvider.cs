@@ -40,6 +40,7 @@ namespace Telviren.SDK.Data.IO.SpatialDbLayer.SpatiaLite
             Close();
             _connection = new SQLiteConnection("Data Source=" + file.FullName);
             _connection.Open();
+            _connection.EnableExtensions(true);
             Execute("SELECT load_extension('mod_spatialite.dll')");
             if (Convert.ToInt64(Scalar("SELECT count(*) FROM sqlite_master")) == 0)
             {
