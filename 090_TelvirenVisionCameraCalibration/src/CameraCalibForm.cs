@@ -41,7 +41,8 @@ namespace Telviren.Vision.CameraCalibration
             _calib.ChessBoardRows = height;
             _calib.ChessBoardCols = width;
             _calib.Input(new DirectoryInfo(url));
-			_calib.Calibrate();
+			if (!_calib.Calibrate())
+				return;
 			// Input has already run and GetFiles does not recurse, so files in the results folder
 			// are never read as boards here.
 			_calib.Process(new DirectoryInfo(url), new DirectoryInfo(url + @"\results"));
