@@ -180,7 +180,11 @@ namespace ObneNex.Tools.Drawing
 
         private IEditFeature InitializeEditFeature()
         {
-            // Assumes an edit layer has been selected; with none, SelectedEditLayer is null here.
+            // With no edit layer selected there is nothing to create a feature in.
+            if (SelectedEditLayer == null)
+            {
+                return null;
+            }
             var result = SelectedEditLayer.New(PositionProvider.GPSInfo);
             if (result == null)
             {

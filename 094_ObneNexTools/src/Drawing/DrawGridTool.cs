@@ -223,7 +223,7 @@ namespace ObneNex.Tools.Drawing
         public override void OnMapMouseDown(IPoint point, MouseEventArgs e)
         {
             base.OnMapMouseDown(point, e);
-            if (point == null)
+            if (point == null || CurrentEditFeature == null)
                 return;
             GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
             ExtendGridFeature(p);

@@ -62,7 +62,7 @@ namespace ObneNex.Tools.Drawing
 		public override void OnMapMouseDown(IPoint point, MouseEventArgs e)
 		{
             base.OnMapMouseDown(point, e);
-            if(point == null)
+            if(point == null || CurrentEditFeature == null)
 				return;
 			
 			FinalizeCurrentLineFeature(point);

@@ -90,7 +90,7 @@ namespace ObneNex.Tools.Drawing
 		{
             // Control with middle/left button
             base.OnMapMouseDown(point, e);
-            if (point == null)
+            if (point == null || CurrentEditFeature == null)
                 return;
             GisPoint p = new GisPoint { Lon = point.Coordinate.X, Lat = point.Coordinate.Y, Alt = point.Coordinate.Z };
             if (p == null)

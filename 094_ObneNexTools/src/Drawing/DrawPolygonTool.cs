@@ -65,6 +65,8 @@ namespace ObneNex.Tools.Drawing
 
         public override void OnMapMouseDown(IPoint point, System.Windows.Forms.MouseEventArgs e) {
             base.OnMapMouseDown(point, e);
+            if (CurrentEditFeature == null)
+                return;
 
             switch (e.Button) {
                 case System.Windows.Forms.MouseButtons.Left:
