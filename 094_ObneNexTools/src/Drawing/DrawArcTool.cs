@@ -126,8 +126,9 @@ namespace ObneNex.Tools.Drawing
         {
             if (e.Button == MouseButtons.Right)
             {
-                // Right click ends drawing at any step, saving whatever is previewed.
-                FinalizeGeometry();
+                // Right click ends drawing at any step after the centre is placed, saving whatever is previewed.
+                if (CurrentEditFeature != null && CurrentEditFeature.Geometry != null)
+                    FinalizeGeometry();
             }
             else
             {
