@@ -167,8 +167,8 @@ namespace ObneNex.Tools.Drawing
         #region Map
 
         public override void OnMapMouseMove(IPoint point, System.Windows.Forms.MouseEventArgs e) {
-            // Forwards to the base class's mouse-down handler, not its mouse-move handler.
-            base.OnMapMouseDown(point, e);
+            // Forwards to the base class's mouse-move handler.
+            base.OnMapMouseMove(point, e);
             if ((point == null) || (CurrentEditFeature == null) || (CurrentEditFeature.Geometry == null))
             {
                 return;
@@ -179,6 +179,10 @@ namespace ObneNex.Tools.Drawing
         }
 
         public override void OnMapMouseDown(IPoint point, System.Windows.Forms.MouseEventArgs e) {
+            base.OnMapMouseDown(point, e);
+            if (CurrentEditFeature == null) {
+                return;
+            }
             // Position
             GisPoint p = new GisPoint { Lon = point.X, Lat = point.Y, Alt = point.Z };
             if (p == null) {
