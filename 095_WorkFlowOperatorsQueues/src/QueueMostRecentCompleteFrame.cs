@@ -62,14 +62,20 @@ namespace WorkFlow.Operators.Queues
                 {
                     // A slot counts as filled unless its type is the "Null image" marker.
                     int numOfImagesInFrame = _siArr.images.Where(si => si.type != "Null image").Count();
-                    // _numOfImagesInFrame is never assigned here, so it stays 0 and each new frame
-                    // with images replaces the held one; the >= lets a later frame with an equal
-                    // count win.
+                    // _numOfImagesInFrame holds the image count of the kept frame; a new frame
+                    // replaces it only if it has at least as many images; the >= lets a later
+                    // frame with an equal count win.
                     if (numOfImagesInFrame >= _numOfImagesInFrame)
                     {
                         //release old packet
                         if (_MostComplete != null) _MostComplete.Release();
                         _MostComplete = _current;
+                        _numOfImagesInFrame = numOfImagesInFrame;
+                    }
+                    else
+                    {
+                        // The kept frame has more images, so this one is not held.
+                        _current.Release();
                     }
                 }
             }//if
