@@ -45,11 +45,14 @@ namespace Core.Views.OpenGL
         {
             lock (syncRoot)
             {
-                if (_form == null)
+                if (_form == null || _form.IsDisposed)
                 {
                     _form = new GPSPathCreator(mediator);
                 }
-                _form.Show(owner);
+                if (_form.Visible)
+                    _form.Activate();
+                else
+                    _form.Show(owner);
             }
         }
 
