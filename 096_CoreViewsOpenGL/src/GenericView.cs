@@ -750,6 +750,7 @@ namespace Core.Views.OpenGL
 
                 // The buffer is pinned so GL can write straight into the managed array. It must
                 // hold at least ClientSize.Width * ClientSize.Height * 3 bytes in BGR order.
+                GL.PixelStore(PixelStoreParameter.PackAlignment, 1);
                 fixed (byte* screenData = bufferToUse.Data)
                 {
                     try
@@ -766,6 +767,8 @@ namespace Core.Views.OpenGL
                     {
                     }
                 }
+
+                GL.PixelStore(PixelStoreParameter.PackAlignment, 4);
 
                 // GL returns rows bottom-up; the flip puts the first row at the top, as the image
                 // format expects.
@@ -1700,6 +1703,7 @@ namespace Core.Views.OpenGL
 
             // Uses the strategy for _offscreenRenderMode, independent of the mode shown on screen.
             _renderStrategies[_offscreenRenderMode].Render();
+            GL.PixelStore(PixelStoreParameter.PackAlignment, 1);
             fixed (byte* imageData = imageToFill.Data)
             {
                 GL.ReadPixels(0,
@@ -1710,6 +1714,7 @@ namespace Core.Views.OpenGL
                 PixelType.UnsignedByte,
                 (IntPtr)imageData);
             }
+            GL.PixelStore(PixelStoreParameter.PackAlignment, 4);
             UnbindOffscreenBuffer();
         }
 
