@@ -333,7 +333,8 @@ namespace Core.Views.OpenGL
                     foreach (int id in _renderConfiguration.CamIdMaskTextures.Keys)
                     {
                         _renderStrategy.SetMaskId(id, _renderConfiguration.CamIdMaskTextures[id].TextureID);
-                        _renderStrategy.UpdateMesh(id, _renderConfiguration.CamIdQuads[id]);
+                        if (_renderConfiguration.CamIdQuads.ContainsKey(id))
+                            _renderStrategy.UpdateMesh(id, _renderConfiguration.CamIdQuads[id]);
 
                         //ensure that there is a mesh ready for rendering when a new image brightness shader is loaded (which requires a repaint of the screen).
                         QuadMesh topQuad = _renderStrategy.GetMesh(id);
