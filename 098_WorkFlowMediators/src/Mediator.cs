@@ -50,7 +50,8 @@ namespace WorkFlow.Mediators
 				{
 					lock(_threadLock)
 					{
-						Monitor.Wait(_threadLock);
+						while(_pause)
+							Monitor.Wait(_threadLock);
 					}
 				}
 
