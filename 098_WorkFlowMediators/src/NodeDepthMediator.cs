@@ -42,7 +42,10 @@ namespace WorkFlow.Mediators
 				{
 				    lock(_threadLock)
 					{
-						System.Threading.Monitor.Wait(_threadLock);
+						while(_pause)
+						{
+							System.Threading.Monitor.Wait(_threadLock);
+						}
 					}
 				}
 
