@@ -225,9 +225,9 @@ namespace Core.Storage
                 meanZ += Convert.ToDouble(row["Z"]);
             }
 
-            meanX /= this.cameraConfigTable.Count();
-            meanY /= this.cameraConfigTable.Count();
-            meanZ /= this.cameraConfigTable.Count();
+            meanX /= Math.Max(1, this.cameraConfigTable.Count());
+            meanY /= Math.Max(1, this.cameraConfigTable.Count());
+            meanZ /= Math.Max(1, this.cameraConfigTable.Count());
             
             Telviren.SDK.Data.Types.CameraServerConfiguration configuration =
                 CameraServerConfigurationFactory.CreateCameraServerConfiguration(cameraTable);
