@@ -72,8 +72,8 @@ namespace Telviren.MachineLearning.SURFTracking
 
             Features2DTracker<float> tracker = new Features2DTracker<float>(lhsImageFeatures);
 
-            // Asks for the single nearest model feature for each observed feature.
-            Features2DTracker<float>.MatchedImageFeature[] matchedFeatures = tracker.MatchFeature(rhsImageFeatures, 1);
+            // Asks for the two nearest model features for each observed feature.
+            Features2DTracker<float>.MatchedImageFeature[] matchedFeatures = tracker.MatchFeature(rhsImageFeatures, 2);
 
             // Keeps a match only if its best distance is clearly below the next best, using a
             // ratio of 0.8.
@@ -84,7 +84,8 @@ namespace Telviren.MachineLearning.SURFTracking
 
             foreach (Features2DTracker<float>.MatchedImageFeature matchedFeature in matchedFeatures)
             {
-                foreach (Features2DTracker<float>.SimilarFeature similarFeature in matchedFeature.SimilarFeatures)
+                // Only the nearest model feature is a match; the second served the ratio test.
+                foreach (Features2DTracker<float>.SimilarFeature similarFeature in matchedFeature.SimilarFeatures.Take(1))
                 {
                     // The source is the left-hand feature and the match is the right-hand one. If
                     // either is not a SURFFeature, the as cast gives null.
