@@ -116,8 +116,11 @@ namespace WorkFlow.DataStructures
 
         public void IncRefCountBy(int inc)
         {
-            // Not taken under _lock, so increments racing with Release can lose updates.
-            _refCount += inc;
+            // Taken under _lock, so increments and Release see a consistent count.
+            lock (_lock)
+            {
+                _refCount += inc;
+            }
         }
 
         public void AddHistory(string name)
