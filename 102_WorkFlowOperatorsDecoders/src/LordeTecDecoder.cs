@@ -99,12 +99,13 @@ namespace WorkFlow.Operators.Decoders
                 _converter.SetCompressionMode(_compress == COMPRESS.TRUE);
                 STATE_CHANGED = false;
             }
-            // A reset disposes both decoder dictionaries but does not recreate them. Later Work
-            // calls then use the disposed instances.
+            // A reset disposes both decoder dictionaries and creates fresh ones for later Work
+            // calls.
             if (RESET)
             {
                 _decodeJPG.Dispose();
                 _decodeFFMpeg.Dispose();
+                Create();
                 RESET = false;
             }
 
