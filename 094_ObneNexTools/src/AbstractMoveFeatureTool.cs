@@ -46,6 +46,8 @@ namespace ObneNex.Tools
         {
             if (_isDraggingFeature && _geomTranslater != null)
             {
+                // Cleared first, so a failed commit does not leave the drag running.
+                _isDraggingFeature = false;
                 _geomTranslater.Layer.Invalidate();
                 _geomTranslater.Layer.Commit();
                 _geomTranslater.Commit();

@@ -183,9 +183,10 @@ namespace Core.Layers.GeometryEditing
             }
             catch (Exception ex)
             {
-                // A failure is only recorded here, so neither the caller nor the layer learns that
-                // the commit did not happen.
+                // A failure is recorded here and passed on, so the caller learns that the commit
+                // did not happen.
                 _exceptions.Add(ex);
+                throw;
             }
         }
 
