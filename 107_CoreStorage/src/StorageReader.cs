@@ -163,15 +163,22 @@ namespace Core.Storage
             if (!File.Exists(Path.Combine(path, "index.hrs")))
                 return;
 
+            // if no recording was loaded before, just start the new path. The check waits for a
+            // recording still loading; the start runs outside the lock, which the new player
+            // thread takes while it loads the recording.
+            bool noRecording;
             lock (changeRecordingLock)
             {
-                // if no recording was loaded before, just start the new path
-                if (_locationsTable.Rows.Count == 0)
-                {
-                    StartPlayer(path);
-                    return;
-                }
+                noRecording = _locationsTable == null || _locationsTable.Rows.Count == 0;
+            }
+            if (noRecording)
+            {
+                StartPlayer(path);
+                return;
+            }
 
+            lock (changeRecordingLock)
+            {
                 // otherwise, send live mode back on pause.
                 PausePlayer();
 
@@ -605,8 +612,8 @@ namespace Core.Storage
                 }
             }
 
-            // delay processing like it was recorded, if the playbackspeed manipulator ( 0 >= x < 1 ) is used.
-            if (oldFrameIndex != _frameIndex && PlaybackSpeed >= 0 && PlaybackSpeed < 1)
+            // delay processing like it was recorded, if the playbackspeed manipulator ( 0 < x < 1 ) is used.
+            if (oldFrameIndex != _frameIndex && PlaybackSpeed > 0 && PlaybackSpeed < 1)
             {
                 var stamp1 = Convert.ToDateTime(_locationsTable.Rows[oldFrameIndex]["Stamp"]);
                 // Time between the two frames just stepped over, always non-negative whichever way
@@ -616,8 +623,7 @@ namespace Core.Storage
                 stamp2 = stamp2.TotalSeconds > 1 ? TimeSpan.FromSeconds(1) : stamp2;
                 // Slower speeds stretch the wait. Example: a 200 ms gap at PlaybackSpeed 0.5 gives
                 // t_ms = 400, and the thread then sleeps 200 ms, half of that. A speed of exactly
-                // 0 never reaches this line, because the range check above only admits 0 together
-                // with a changed index and the division by zero yields infinity before the cast.
+                // 0 never reaches this line, because the range check above excludes it.
                 double t_ms = stamp2.TotalMilliseconds * (1.0 / PlaybackSpeed);
                 Thread.Sleep((int)(t_ms * 0.50));
             }
@@ -970,7 +976,10 @@ namespace Core.Storage
                         if (_QuitPlayer)
                             return;
 
-                        RetrieveFrame(_frameIndex);
+                        lock (changeRecordingLock)
+                        {
+                            RetrieveFrame(_frameIndex);
+                        }
 
                         if (IsPlaying)
                         {

@@ -88,5 +88,34 @@ namespace Tests.Storage
                 client.Close();
             }
         }
+
+        [Fact]
+        public void AddingARecordingWhenNoneIsOpenStartsIt()
+        {
+            var dir = StorageFiles.NewFolder();
+            var objects = new List<KeyValuePair<string, TelvirenObject>>();
+            for (int k = 0; k < 6; k++)
+            {
+                objects.Add(Item("GPS", new SerializebleGPSInfo { stamp = T0.AddSeconds(k * 0.5), lattitude = 52.0 + 0.001 * k, longtitude = 6.0, NMEA = "$GPGGA,080000.00,5200.000,N,00600.000,E,1,08,1.0,0.0,M,0.0,M,,*00" }));
+            }
+            for (int k = 0; k < 3; k++)
+            {
+                objects.Add(Item("RawGPS", new SerializebleRawGPS { stamp = T0.AddSeconds(k), NMEA = "$EVT,1".ToCharArray() }));
+                objects.Add(Item("cam1", new SerializebleImage { stamp = T0.AddSeconds(k).AddMilliseconds(20), cam = 1, imageData = new[] { (byte)k } }));
+            }
+            WriteRecording(dir, objects);
+
+            using (var ladybug = new TestLadybugContextProvider())
+            using (var ready = new ManualResetEventSlim())
+            {
+                var client = new StorageReaderClient(new StorageReader(), ladybug, null);
+                client.StorageReadyEvent += ready.Set;
+                // As File > Add does before any recording was opened.
+                Assert.True(System.Threading.Tasks.Task.Run(() => client.AddRecording(dir)).Wait(20000), "adding did not return");
+                Assert.True(ready.Wait(20000), "the recording was not loaded");
+                Assert.Equal(3, client.GetGPSPositions().Rows.Count);
+                client.Close();
+            }
+        }
     }
 }
