@@ -563,6 +563,7 @@ namespace Core.Utils.OpenGL
                 // restore last context
                 this._pbuffer.SwapBuffers();
                 this._pbuffer.MakeCurrent(null);
+                this.CoreContext._context.MakeCurrent(this.CoreContext._windowInfo);
 
                 GL.PopAttrib();
             }
@@ -665,10 +666,10 @@ namespace Core.Utils.OpenGL
                 GL.ReadBuffer(ReadBufferMode.ColorAttachment0);
                 GL.BindFramebuffer(FramebufferTarget.Framebuffer, this._osFrameBuffer);
 
-                // The pixels are packed three bytes each into an array before the copy; the
-                // bitmap's rows are padded to four bytes, so with a width that is not a multiple
-                // of four a single flat copy does not match the row layout.
-                var pixels = new byte[b.Width * b.Height * 3];
+                // The pixels are read three bytes each into an array before the copy, with rows
+                // padded to four bytes like the bitmap's rows, so a single flat copy matches the
+                // row layout.
+                var pixels = new byte[data.Stride * b.Height];
 
                 GL.ReadPixels(0, 0, b.Width, b.Height, OpenTK.Graphics.OpenGL.PixelFormat.Bgr, OpenTK.Graphics.OpenGL.PixelType.UnsignedByte, pixels);
 
