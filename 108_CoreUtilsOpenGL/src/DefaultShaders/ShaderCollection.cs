@@ -230,7 +230,7 @@ namespace Core.Utils.OpenGL.DefaultShaders
 
             void main()
             {
-                float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256);
+                float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256.0);
                 bool is_ir = (texture2D(texture, gl_TexCoord[0].st).a > 0.0 && texture2D(texture, gl_TexCoord[0].st).a < 1.0 && 
                         texture2D(texture, gl_TexCoord[0].st).r == texture2D(texture, gl_TexCoord[0].st).g && 
                         texture2D(texture, gl_TexCoord[0].st).g == texture2D(texture, gl_TexCoord[0].st).b && temp > 0.34 && temp < 0.72);           
@@ -282,7 +282,7 @@ namespace Core.Utils.OpenGL.DefaultShaders
 
             void main()
             {
-                float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256);
+                float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256.0);
                 gl_FragColor = vec4((texture2D(texture, gl_TexCoord[0].st)).r, (texture2D(texture, gl_TexCoord[0].st)).a, 1.0, 1.0);
             }
             ");
@@ -551,8 +551,8 @@ namespace Core.Utils.OpenGL.DefaultShaders
 
                 void main(void)   
                 {  
-                   float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256);
-                   bool is_ir = (texture2D(texture, gl_TexCoord[0].st).a > 0 && texture2D(texture, gl_TexCoord[0].st).a < 1 && 
+                   float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256.0);
+                   bool is_ir = (texture2D(texture, gl_TexCoord[0].st).a > 0.0 && texture2D(texture, gl_TexCoord[0].st).a < 1.0 && 
                         texture2D(texture, gl_TexCoord[0].st).r == texture2D(texture, gl_TexCoord[0].st).g && 
                         texture2D(texture, gl_TexCoord[0].st).g == texture2D(texture, gl_TexCoord[0].st).b && temp > 0.34 && temp < 0.72);
                    float px = clamp((temp - colorMin) / (colorMax - colorMin) , -0.05, 1.05);
@@ -654,7 +654,7 @@ namespace Core.Utils.OpenGL.DefaultShaders
 
                 void main(void)   
                 {  
-                   float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256);
+                   float temp = texture2D(texture, gl_TexCoord[0].st).a + (texture2D(texture, gl_TexCoord[0].st).r / 256.0);
                    float px = clamp((temp - colorMin) / (colorMax - colorMin) , -0.05, 1.05);
                    vec4 color  = vec4(px, px, px, 1.0);
                    vec4 colorm = texture2D(mask, gl_TexCoord[0].st);
