@@ -232,16 +232,20 @@ namespace Core.Utils.OpenGL
             res.Stride = width;
 
            
-            // ReadPixels writes rows with the default pack alignment of 4, so this size is exact
-            // only when width * 3 is a multiple of 4 or the alignment is changed.
+            // ReadPixels below uses a pack alignment of 1, so rows are unpadded and this size is
+            // exact.
             res.Data = new byte[res.Stride * res.Height * 3];
 
             unsafe
             {
                 // Rows come back bottom-up from OpenGL, so the first row in Data is the bottom of
                 // the screen.
+                int packAlignment;
+                GL.GetInteger(GetPName.PackAlignment, out packAlignment);
+                GL.PixelStore(PixelStoreParameter.PackAlignment, 1);
                 fixed (byte* pdata = res.Data)
                     GL.ReadPixels(0, 0, res.Width, res.Height, PixelFormat.Bgr, PixelType.UnsignedByte, (IntPtr)pdata);
+                GL.PixelStore(PixelStoreParameter.PackAlignment, packAlignment);
             }
 
             return res;
