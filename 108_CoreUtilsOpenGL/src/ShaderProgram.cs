@@ -49,7 +49,7 @@ namespace Core.Utils.OpenGL
         public bool Init()
         {
             // Shaders are attached by id, so each one must have been initialised before this call.
-            _programId = GL.CreateProgram();
+            if (_programId == 0) _programId = GL.CreateProgram();
 
             foreach (Shader attachedShader in _attachedShaders)
             {
@@ -131,6 +131,7 @@ namespace Core.Utils.OpenGL
         public void SetBindFragDataLocation(string frag)
         {
             // Binding takes effect only at the next link, so this must be called before Init.
+            if (_programId == 0) _programId = GL.CreateProgram();
             GL.BindFragDataLocation(_programId, 0, frag);
         }
 
@@ -143,7 +144,7 @@ namespace Core.Utils.OpenGL
                     SetUniformFloat(parameter.Key, (float)parameter.Value);
 
                 else if (parameter.Value.GetType() == typeof(int))
-                    SetUniformFloat(parameter.Key, (int)parameter.Value);
+                    SetUniformInt(parameter.Key, (int)parameter.Value);
 
 
                 else if (parameter.Value.GetType() == typeof(ColorLookUpTexture))
