@@ -159,16 +159,16 @@ namespace Core.Utils.Sessions
             this._sessionToLoad.Completed += this._sessionToLoad_Completed;
 
             // With no recording named, storage initialization is not awaited, so layers and frame
-            // restore never run and completion waits for the layers flag.
+            // restore never run and both flags are set directly.
             if (!string.IsNullOrEmpty(session.CurrentFile))
             {
                 if (File.Exists(session.CurrentFile))
                 {
                     // If the file opens, completion comes later from the storage-initialized
-                    // handler. If it fails, the recording is marked done but layers never are, so
-                    // Completed never fires.
+                    // handler. If it fails, both flags are set here so Completed still fires.
                     if (!this._controller.OpenFile(session.CurrentFile))
                     {
+                        this._sessionToLoad.SetLoadLayersDone();
                         this._sessionToLoad.SetLoadRecordingDone(false);
                         return;
                     }
@@ -180,9 +180,15 @@ namespace Core.Utils.Sessions
                     this._sessionToLoad.Abort();
                     return;
                 }
+                else
+                {
+                    this._sessionToLoad.SetLoadLayersDone();
+                    this._sessionToLoad.SetLoadRecordingDone(false);
+                }
             }
             else
             {
+                this._sessionToLoad.SetLoadLayersDone();
                 this._sessionToLoad.SetLoadRecordingDone(false);
             }
         }

@@ -94,6 +94,20 @@ namespace Tests.Layers
             Assert.True(sessions.Ready);
         }
 
+        [Fact]
+        public void SessionWhoseRecordingFailsToOpenLeavesTheControllerReadyForTheNext()
+        {
+            var controller = new Fake<IAlsaLia>().On("OpenFile", a => false);
+            string recording = Path.Combine(FeatureLayerTests.TempDir(), "recording.hrs");
+            File.WriteAllText(recording, "");
+
+            var sessions = new SessionController(controller.Object, new Fake<ILayerManager>().Object);
+            sessions.ApplySession(new ObneNexSession { CurrentFile = recording });
+            Assert.True(sessions.Ready);
+            sessions.ApplySession(new ObneNexSession { CurrentFile = recording });
+            Assert.Equal(2, controller.Calls.Count(c => c.Key == "OpenFile"));
+        }
+
         private static void Call(SessionController sessions, string method, string path)
         {
             typeof(SessionController).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(string) }, null)
