@@ -59,7 +59,7 @@ namespace Core.Utils.Sessions.XML
             {
                 var returnValue = new SerializableList<SerializablePair<string, string>>();
                 returnValue.Items.AddRange(
-                    this.AtrributeDefinitions.Select(x => new SerializablePair<string, string>(x.Key, x.Value.AssemblyQualifiedName)));
+                    this.AtrributeDefinitions.Where(x => x.Value != null).Select(x => new SerializablePair<string, string>(x.Key, x.Value.AssemblyQualifiedName)));
                 return returnValue;
             }
             set
