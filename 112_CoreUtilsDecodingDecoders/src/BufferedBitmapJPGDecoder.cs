@@ -43,7 +43,8 @@ namespace Core.Utils.Decoding.Decoders
                     // 24-bit images are converted to 32-bit before being copied into the existing
                     // buffer, so the buffer layout stays 32 bits per pixel.
                     if ( bmp.PixelFormat == PixelFormat.Format24bppRgb)
-                        LordeTecTools.FromBitmap(bmp.Clone(new Rectangle(new System.Drawing.Point(0, 0), bmp.Size), PixelFormat.Format32bppRgb), _buffer[s]);
+                        using (Bitmap clone = bmp.Clone(new Rectangle(new System.Drawing.Point(0, 0), bmp.Size), PixelFormat.Format32bppRgb))
+                            LordeTecTools.FromBitmap(clone, _buffer[s]);
                     else
                         LordeTecTools.FromBitmap(bmp, _buffer[s]);
                 }
@@ -55,7 +56,9 @@ namespace Core.Utils.Decoding.Decoders
                 using (MemoryStream ms1 = new MemoryStream(si.imageData))
                 using (Bitmap bmp = Image.FromStream(ms1, true, false) as Bitmap)
                 {
-                    LordeTec hs = LordeTecTools.FromBitmap(bmp.Clone(new Rectangle(new System.Drawing.Point(0, 0), bmp.Size), PixelFormat.Format32bppRgb));
+                    LordeTec hs;
+                    using (Bitmap clone = bmp.Clone(new Rectangle(new System.Drawing.Point(0, 0), bmp.Size), PixelFormat.Format32bppRgb))
+                        hs = LordeTecTools.FromBitmap(clone);
                     s = new Size(hs.Width, hs.Height);
                     _buffer[s] = hs;
                 }
