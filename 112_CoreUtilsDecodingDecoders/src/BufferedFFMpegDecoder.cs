@@ -99,9 +99,9 @@ namespace Core.Utils.Decoding.Decoders
                     if (keyFramepassed)
                         lock (_buffer[s])
                         {
-                            _decoder.addDataPacket(si.imageData, (uint)si.imageData.Length, si2.pts, si2.keyframe);
+                            bool added = _decoder.addDataPacket(si.imageData, (uint)si.imageData.Length, si2.pts, si2.keyframe);
 
-                            if (_decoder.addDataPacket(si.imageData, (uint)si.imageData.Length, si2.pts, si2.keyframe) == true)
+                            if (added == true)
                                 _buffer[s].DataPtr = _decoder.getDecodedFrame();
                             else
                             {
