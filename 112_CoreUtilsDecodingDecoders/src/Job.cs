@@ -33,11 +33,12 @@ namespace Core.Utils.Decoding.Decoders
 
         /// <summary>
         /// Runs every action on the thread pool and blocks until all of them have signalled.
-        /// WaitAll accepts at most 64 handles, and an action that throws never sets its event.
+        /// An exception from any action is passed on to the caller once all actions have finished.
         /// </summary>
         public static void ExecuteParallel(params Action[] action)
         {
             ManualResetEvent[] resetEvents = new ManualResetEvent[action.Length];
+            Exception error = null;
 
             for (int taskNo = 0; taskNo < action.Length; taskNo++)
             {
@@ -46,15 +47,28 @@ namespace Core.Utils.Decoding.Decoders
                 ThreadPool.QueueUserWorkItem(new WaitCallback((index) =>
             {
                 int i = (int)index;
-                action[i].Invoke();
-
-                resetEvents[i].Set();
+                try
+                {
+                    action[i].Invoke();
+                }
+                catch (Exception ex)
+                {
+                    Interlocked.CompareExchange(ref error, ex, null);
+                }
+                finally
+                {
+                    resetEvents[i].Set();
+                }
 
             }), taskNo);
             }
 
             // Wait for all worker threads to return
-            WaitHandle.WaitAll(resetEvents);
+            foreach (ManualResetEvent resetEvent in resetEvents)
+                resetEvent.WaitOne();
+
+            if (error != null)
+                throw new InvalidOperationException("A parallel action failed.", error);
 
         }
     }
