@@ -156,6 +156,9 @@ namespace Core.Utils.Decoding.Decoders
         {
             Job job = e.Argument as Job;
 
+            try
+            {
+
             if (job != null)
             {
 				job._buffDec.Decode(job._size, job._si);
@@ -166,12 +169,16 @@ namespace Core.Utils.Decoding.Decoders
 			if( job._size == Size.Empty && job.LordeTec() != null)
              job._size =  new Size (job.LordeTec().Width, job.LordeTec().Height);               
 
+            }
+            finally
+            {
                 lock (_lock)
                 {
                     // The last worker to finish wakes Decode.
                     if (--_nrJobs == 0)
                         _doneDecoding.Set();
                 }
+            }
         }
 
         public List<Job> Result()
