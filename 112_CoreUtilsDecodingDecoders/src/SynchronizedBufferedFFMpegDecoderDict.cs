@@ -268,8 +268,8 @@ namespace Core.Utils.Decoding.Decoders
                 _workers[i].RunWorkerAsync(_jobs[i]);
             }
             
-            // WaitOne blocks the caller until the last worker signals. If a worker throws before
-            // it decrements, this wait never returns.
+            // WaitOne blocks the caller until the last worker signals. Each worker decrements in a
+            // finally block, so the wait also returns when a worker throws.
             _doneDecoding.WaitOne();
         }
 
@@ -277,6 +277,8 @@ namespace Core.Utils.Decoding.Decoders
         {
             Job job = e.Argument as Job;
             
+            try
+            {
             if (job != null)
             {
                 // Images are decoded in index order, whatever order Prepare received them in,
@@ -289,15 +291,18 @@ namespace Core.Utils.Decoding.Decoders
             
             // Records the real decoded size when no target was given, using the decoder's last
             // frame.
-            if(job._size == Size.Empty)
+            if(job._size == Size.Empty && job.LordeTec() != null)
                 job._size = new Size(job.LordeTec().Width, job.LordeTec().Height);
-            
+            }
+            finally
+            {
             lock (_lock)
             {
                 // The decrement is done under the lock because several workers finish
                 // concurrently. Only the last one sets the event.
                 if (--_nrJobs == 0)
                     _doneDecoding.Set();
+            }
             }
 
         }
