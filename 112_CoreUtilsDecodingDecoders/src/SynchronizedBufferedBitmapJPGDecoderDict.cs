@@ -108,7 +108,11 @@ namespace Core.Utils.Decoding.Decoders
 					// size; until then the level is 1 and the size is empty.
 					SetCompressLevel(key, _defaultCompressLevel);
 					if (_compress.ContainsKey (key) == true)
+					{
 						cl = _compress[key];
+						if (cl.second == Size.Empty)
+							_compress.Remove(key);
+					}
 					else
 						throw new Exception("Error creating ScaleFactor");
 				}

@@ -195,6 +195,8 @@ namespace Core.Utils.Decoding.Decoders
                    if (_compress.ContainsKey(key))
                    {
                        scaleParams = _compress[key];
+                       if (scaleParams.second == Size.Empty)
+                           _compress.Remove(key);
                    }
                    else
                    {

@@ -22,6 +22,7 @@ namespace Core.Utils.Decoding.Decoders
             public bool _compress;
             public int _level;
             public Size _size;
+            public LordeTec _frame;
             
             public Job(SerializebleImage im, bool compress, int level, Size s, BufferedJPGDecoder b)
             {
@@ -39,7 +40,7 @@ namespace Core.Utils.Decoding.Decoders
 
             public LordeTec LordeTec()
             {
-                return _buffDec.Last();
+                return _frame;
             }
             
             public bool Compress()
@@ -144,6 +145,8 @@ namespace Core.Utils.Decoding.Decoders
                     if (_compress.ContainsKey(key))
                     {
                         scaleParams = _compress[key];
+                        if (scaleParams.second == Size.Empty)
+                            _compress.Remove(key);
                     }
                     else
                     {
@@ -203,22 +206,37 @@ namespace Core.Utils.Decoding.Decoders
         {
             Job job = e.Argument as Job;
             
-            // Each job decodes its single image. Jobs that share a key also share one decoder,
-            // while running on separate workers.
-            if (job != null)
-                job._buffDec.Decode(job._size, job._compress, job._level, job._si);
-
-            // The null check covers a decode that produced no frame, in which case _size stays
-            // Size.Empty.
-            if (job._size == Size.Empty && job.LordeTec() != null)
-                job._size = new Size(job.LordeTec().Width, job.LordeTec().Height);
-            
-            lock (_lock)
+            try
             {
+                // Each job decodes its single image. Jobs that share a key also share one decoder,
+                // so the decoder is held while a job decodes and takes its frame.
+                if (job != null)
+                {
+                    lock (job._buffDec)
+                    {
+                        job._buffDec.Decode(job._size, job._compress, job._level, job._si);
+                        job._frame = job._buffDec.Last();
+                        // A frame of the same size lands in the same buffer, so a job that
+                        // shares its decoder keeps a copy of its own frame.
+                        if (job._frame != null && job._frame.Data != null && _jobs.Exists(j => j != job && j._buffDec == job._buffDec))
+                            job._frame = new LordeTec { Width = job._frame.Width, Height = job._frame.Height, Stride = job._frame.Stride, Format = job._frame.Format, BytesPerChannel = job._frame.BytesPerChannel, Data = (byte[])job._frame.Data.Clone() };
+                    }
+                }
 
-                // Only the worker that brings the count to zero releases Decode.
-                if (--_nrJobs == 0)
-                    _doneDecoding.Set();
+                // The null check covers a decode that produced no frame, in which case _size stays
+                // Size.Empty.
+                if (job._size == Size.Empty && job.LordeTec() != null)
+                    job._size = new Size(job.LordeTec().Width, job.LordeTec().Height);
+            }
+            finally
+            {
+                lock (_lock)
+                {
+
+                    // Only the worker that brings the count to zero releases Decode.
+                    if (--_nrJobs == 0)
+                        _doneDecoding.Set();
+                }
             }
 
         }
