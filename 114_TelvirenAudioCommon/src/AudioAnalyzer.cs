@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Telviren.Audio.Common
 {
@@ -25,13 +26,13 @@ namespace Telviren.Audio.Common
 		}
 
 		/// <summary>
-		/// Peek returns the oldest retained peak, not the newest.
+		/// Returns the newest retained peak.
 		/// </summary>
 		public float CurrentPeakLevel()
 		{
 			// returns the current level
 
-			if (_peaks.Count > 0) return _peaks.Peek();
+			if (_peaks.Count > 0) return _peaks.Last();
 			return 0;
 		}
 

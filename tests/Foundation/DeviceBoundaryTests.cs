@@ -20,7 +20,7 @@ namespace Tests.Foundation
             analyzer.Read(new byte[] { 0x00, 0x20 });
             analyzer.Read(new byte[] { 0x00, 0x10 });
             Assert.Equal(new[] { 0.5f, 0.25f, 0.125f }, peaks.ToArray());
-            Assert.Equal(0.25f, analyzer.CurrentPeakLevel());
+            Assert.Equal(0.125f, analyzer.CurrentPeakLevel());
         }
 
         [Fact]
