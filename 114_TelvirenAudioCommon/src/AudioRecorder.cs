@@ -39,8 +39,8 @@ namespace Telviren.Audio.Common
 
         private void Init(WaveFormat format, int deviceNumber, int sampleSize)
         {
-            // Any failure is only written to the console, leaving _waveIn possibly null so that
-            // later calls such as Dispose can throw.
+            // Any failure is written to the console and then rethrown, so no half-built recorder
+            // is returned.
             try
             {
                 // list currently available input audio devices
@@ -66,6 +66,7 @@ namespace Telviren.Audio.Common
             catch (Exception e)
             {
                 Console.WriteLine("Error at AudioRecorder :: " + e);
+                throw;
             }
         }
 
@@ -82,8 +83,9 @@ namespace Telviren.Audio.Common
                 Console.WriteLine("Requested  :: {0} samples ", _sampleSize);
             }
 
-            Buffer.BlockCopy(e.Buffer, 0, _bufferWrite, _offset, e.BytesRecorded);
-            _offset += e.BytesRecorded;
+            int count = Math.Min(e.BytesRecorded, _bufferWrite.Length - _offset);
+            Buffer.BlockCopy(e.Buffer, 0, _bufferWrite, _offset, count);
+            _offset += count;
 
             // Swapping lets callers read the filled buffer while the next one fills, without
             // allocating; a handler keeping the array sees it overwritten two buffers later.
@@ -94,9 +96,9 @@ namespace Telviren.Audio.Common
                 _bufferWrite = _bufferRead;
                 _bufferRead = swpTemp;
 
-                // Any bytes past the buffer end are never copied, because the copy would throw
-                // first; blocks are assumed to divide the buffer evenly.
-                _offset = 0;
+                // Any bytes past the buffer end are carried over to the start of the next buffer.
+                _offset = e.BytesRecorded - count;
+                Buffer.BlockCopy(e.Buffer, count, _bufferWrite, 0, _offset);
 
                 if (NewBuffer != null) NewBuffer(_bufferRead);
             }
