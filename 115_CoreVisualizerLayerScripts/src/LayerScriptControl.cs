@@ -50,12 +50,12 @@ namespace Core.Visualizer.LayerScripts
 
         private void LayerManager_LayerRemovedEvent(ILayerManager layermanager, ILayer layer)
         {
-            FillLayerComboboxes();
+            SetupLayerDropdowns();
         }
 
         private void LayerManager_LayerAddedEvent(ILayerManager layermanager, ILayer layer)
         {
-            FillLayerComboboxes();
+            SetupLayerDropdowns();
         }
 
         private void FillLayerComboboxes()
@@ -63,7 +63,7 @@ namespace Core.Visualizer.LayerScripts
             if (this._mediator != null)
             {
                 // Assigning a new data source resets the selection, which rebuilds the layer rows
-                // and settings on every layer add or remove. An array binds Name on its element
+                // and settings. An array binds Name on its element
                 // type, the interface; Mono binds a list on the type of its first item, which the
                 // other factories do not have.
                 this.comboBoxScript.DataSource = _layerScriptManager.ScriptFactories.ToArray();

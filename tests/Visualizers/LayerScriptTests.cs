@@ -88,5 +88,27 @@ namespace Tests.Visualizers
                 }
             }
         }
+
+        [Fact]
+        public void AddingALayerKeepsTheChosenScriptAndItsSettings()
+        {
+            using (var host = new Host())
+            {
+                host.AddLayer("roads", Road(6));
+                var control = host.Kernel.Get<LayerScriptControl>();
+                using (var form = Ui.Show(control))
+                {
+                    control.Init();
+                    var scripts = Ui.Field<ComboBox>(control, "comboBoxScript");
+                    var last = scripts.Items.Cast<ILayerScriptFactory>().Last();
+                    Choose(control, last.Name);
+                    var settings = control.Settings;
+                    host.AddLayer("rivers", Road(7));
+                    Assert.Same(last, control.SelectedScriptFactory);
+                    Assert.Same(settings, control.Settings);
+                    control.Close();
+                }
+            }
+        }
     }
 }
