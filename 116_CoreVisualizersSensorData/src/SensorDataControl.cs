@@ -180,8 +180,14 @@ namespace Core.Visualizers.SensorData
                 .StartNew(() => GetTimeSeriesFromDirectory(directory, provider))
                 .ContinueWith(x =>
                 {
-                    RenderData(x.Result.Key, x.Result.Value);
-                    progressForm.Close();
+                    try
+                    {
+                        RenderData(x.Result.Key, x.Result.Value);
+                    }
+                    finally
+                    {
+                        progressForm.Close();
+                    }
                 },
               TaskScheduler.FromCurrentSynchronizationContext());
             // Modal, so the user cannot interact with the control while loading runs.
@@ -276,6 +282,11 @@ namespace Core.Visualizers.SensorData
                 {
                     zedGraphControl1.GraphPane.YAxis.Scale.Min = 0;
                     zedGraphControl1.GraphPane.YAxis.Scale.Max = 100;
+                }
+                else
+                {
+                    zedGraphControl1.GraphPane.YAxis.Scale.MinAuto = true;
+                    zedGraphControl1.GraphPane.YAxis.Scale.MaxAuto = true;
                 }
             }
             catch (Exception)
