@@ -107,13 +107,16 @@ namespace Telviren.SystemSignals.Common
                 Console.WriteLine(ex);
             }
             // With a single sample, or when the first pair fails, the interval list is empty and
-            // Min throws InvalidOperationException out of the constructor.
-            _minInterval = _interval.Min();
-            _maxInterval = _interval.Max();
+            // the interval statistics keep their defaults.
+            if (_interval.Count > 0)
+            {
+                _minInterval = _interval.Min();
+                _maxInterval = _interval.Max();
 
-            TimeSpan total = _interval.Aggregate(TimeSpan.Zero, (sum, value) => sum.Add(value));
-            // Integer tick division truncates: intervals of 1 and 2 ticks average to 1 tick.
-            _avgInterval = TimeSpan.FromTicks(total.Ticks / _interval.Count);
+                TimeSpan total = _interval.Aggregate(TimeSpan.Zero, (sum, value) => sum.Add(value));
+                // Integer tick division truncates: intervals of 1 and 2 ticks average to 1 tick.
+                _avgInterval = TimeSpan.FromTicks(total.Ticks / _interval.Count);
+            }
 
             // Frequency divides the sample count, not the interval count, by the span: 11 samples
             // over 10 s give 1.1 Hz rather than 1.0. Equal first and last stamps give infinity.
