@@ -17,7 +17,7 @@ namespace WorkFlow.Workers
         
         public MultiThreadPoolWorker(int numberOfThreads)
         {
-            _numThreads = 5;
+            _numThreads = numberOfThreads;
             _bw         = new BackgroundWorker[_numThreads];
             _wm         =  new WorkerMethods[_numThreads];
             
@@ -32,7 +32,7 @@ namespace WorkFlow.Workers
 
         /// <summary>
         /// Hands t to the first idle worker and starts it; returns false, leaving t unrun, when all
-        /// five are busy.
+        /// workers are busy.
         /// </summary>
         public bool Process(IAbstractTask t) {
             // The lock stops two callers from choosing the same idle worker and starting it twice.
