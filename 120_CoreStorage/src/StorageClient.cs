@@ -307,10 +307,17 @@ namespace Core.Storage
                 //sem is disposed and we will get an exception...
                 Console.WriteLine("Sem closed!!!\n" + e.Message);
             }
-            // Runs outside the lock. Every wait ends by unregistering the type and closing the
+            // Runs under the lock. Every wait ends by unregistering the type and closing the
             // semaphore, so each request needs a fresh AddWaitObject.
-            _waitList.Remove(type);
-            sem.Close();
+            lock (_waitList)
+            {
+                Semaphore current;
+                if (_waitList.TryGetValue(type, out current) && current == sem)
+                {
+                    _waitList.Remove(type);
+                }
+                sem.Close();
+            }
             return success;
         }
 
