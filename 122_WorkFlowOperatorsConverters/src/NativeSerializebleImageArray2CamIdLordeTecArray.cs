@@ -82,22 +82,22 @@ namespace WorkFlow.Operators.Converters
             Pair<int, LordeTec> pair = new Pair<int,LordeTec>();
             pair.first = si.cam;
             pair.second = new LordeTec();
-            if (_dict.ContainsKey(si.cam))
+            LordeTec himg;
+            lock (_dict)
             {
-                _decoder[si.cam].FillLordeTec(_dict[si.cam]);
+                if (!_dict.TryGetValue(si.cam, out himg))
+                {
+                    himg = new LordeTec();
+                    _dict[si.cam] = himg;
+                }
             }
-            else
-            {
-                LordeTec himg = new LordeTec();
-                _decoder[si.cam].FillLordeTec(himg);
-                _dict[si.cam] = himg;
-            }
+            _decoder[si.cam].FillLordeTec(himg);
 
             // The count and the result list are shared by all workers; the last worker to finish
             // wakes the waiting Work call.
             lock (_threadLock)
             {
-                _list.Add(new Pair<int, LordeTec>(si.cam, _dict[si.cam]));
+                _list.Add(new Pair<int, LordeTec>(si.cam, himg));
                 _count--;
                 if (log.IsDebugEnabled)
                 {
