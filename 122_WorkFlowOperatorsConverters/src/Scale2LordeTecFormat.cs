@@ -64,7 +64,7 @@ namespace WorkFlow.Operators.Converters
             hasCorretDimensions = false;
             // When the size already matches, Result hands on the input packet itself instead of a
             // copy.
-            if (_imageIn.Width == _width && _imageIn.Height == _height)
+            if (_imageIn != null && _imageIn.Width == _width && _imageIn.Height == _height)
             {
                 hasCorretDimensions = true;
                 return;
@@ -141,10 +141,10 @@ namespace WorkFlow.Operators.Converters
             _imageOut.Height = (int)_height;
             // Stride is given in pixels and turned into bytes here at 3 bytes per pixel, e.g. 1920
             // becomes 5760 bytes per row.
-            _imageOut.Stride = (int)(_stride) * 3;
+            _imageOut.Stride = Math.Max(_stride, _width) * 3;
             _imageOut.BytesPerChannel = _bytesPerChannel;
             // Buffer size is row bytes times height, e.g. 1920 * 3 * 1080 = 6220800 bytes.
-            _imageOut.Data = new byte[(_stride) * 3 * _height];
+            _imageOut.Data = new byte[Math.Max(_stride, _width) * 3 * _height];
         }
         
         public void Config(IDictionary<string, string> dict)
