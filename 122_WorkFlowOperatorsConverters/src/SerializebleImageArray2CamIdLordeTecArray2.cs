@@ -144,7 +144,10 @@ namespace WorkFlow.Operators.Converters
                         if (_stateChanged)
                         {
                             
-                            AdjustScaleFactor();
+                            lock (this)
+                            {
+                                AdjustScaleFactor();
+                            }
                         }
                         o.compress = true;
                         o.level = _internalScaleFactor;
@@ -155,14 +158,20 @@ namespace WorkFlow.Operators.Converters
                         o.level = 1;
                         // Without scaling every camera goes back to its full size so its full-size
                         // buffer is reused.
-                        if (_initialSize.ContainsKey(si.cam))
+                        lock (this)
                         {
-                            _requestSize[si.cam] = _initialSize[si.cam];
+                            if (_initialSize.ContainsKey(si.cam))
+                            {
+                                _requestSize[si.cam] = _initialSize[si.cam];
+                            }
                         }
                     }
                     if (!_decoders.ContainsKey(si.cam))
                     {
-                        _decoders.Add(si.cam, new JPEG());
+                        lock (this)
+                        {
+                            _decoders.Add(si.cam, new JPEG());
+                        }
                         if (log.IsDebugEnabled)
                         {
                             log.Debug("added jpeg decoder for cam: " + si.cam);
@@ -252,45 +261,73 @@ namespace WorkFlow.Operators.Converters
                 LordeTec tmpImage = null;
                 
                
-                if (_decoders.ContainsKey(si.cam))
+                JPEG decoder;
+                bool known;
+                lock (this)
                 {
-                    // The first image of a camera is always decoded at full size so its initial
-                    // size can be learned.
-                    if (!_bufferCache.ContainsKey(si.cam))
+                    known = _decoders.TryGetValue(si.cam, out decoder);
+                }
+                if (known)
+                {
+                    bool useBuffer;
+                    lock (this)
                     {
-                        lock (_bufferCache)
+                        // The first image of a camera is always decoded at full size so its initial
+                        // size can be learned.
+                        if (!_bufferCache.ContainsKey(si.cam))
                         {
-                            _bufferCache[si.cam] = new Dictionary<Size, LordeTec>();
+                            lock (_bufferCache)
+                            {
+                                _bufferCache[si.cam] = new Dictionary<Size, LordeTec>();
+                            }
+                            cwo.compress = false;
+                            cwo.level = 1;
                         }
-                        cwo.compress = false;
-                        cwo.level = 1;
+                        // A cached buffer of the requested size is filled in place instead of
+                        // allocating a new image.
+                        useBuffer = _requestSize.ContainsKey(si.cam) && _bufferCache[si.cam].ContainsKey(_requestSize[si.cam]);
+                        if (useBuffer)
+                        {
+                            tmpImage = _bufferCache[si.cam][_requestSize[si.cam]] as LordeTec;
+                        }
                     }
-                    // A cached buffer of the requested size is filled in place instead of
-                    // allocating a new image.
-                    if (_requestSize.ContainsKey(si.cam) && _bufferCache[si.cam].ContainsKey(_requestSize[si.cam]))
+                    if (useBuffer)
                     {
-                        tmpImage = _bufferCache[si.cam][_requestSize[si.cam]] as LordeTec;
-                        _decoders[si.cam].DecoderGetLordeTecWithSuppliedBuffer(si.imageData, tmpImage, cwo.compress, cwo.level, !cwo.compress, !cwo.compress);
+                        try
+                        {
+                            decoder.DecoderGetLordeTecWithSuppliedBuffer(si.imageData, tmpImage, cwo.compress, cwo.level, !cwo.compress, !cwo.compress);
+                        }
+                        catch (Exception ex)
+                        {
+                            tmpImage = null;
+                            if (log.IsWarnEnabled)
+                            {
+                                log.Warn("Error decoding image", ex);
+                            }
+                        }
                     }
                     else
                     {
                         try
                         {
-                            tmpImage = _decoders[si.cam].DecoderGetLordeTec(si.imageData, cwo.compress, cwo.level, !cwo.compress, !cwo.compress);
+                            tmpImage = decoder.DecoderGetLordeTec(si.imageData, cwo.compress, cwo.level, !cwo.compress, !cwo.compress);
                             LordeTec cachedImage;
-                            // A new size gets its own buffer; a size already cached drops the
-                            // camera's known sizes so they are learned again.
-                            if (_bufferCache.ContainsKey(si.cam) && _bufferCache[si.cam] != null && !_bufferCache[si.cam].TryGetValue(new Size(tmpImage.Width, tmpImage.Height), out cachedImage))
+                            // A new size gets its own buffer; a full-size decode of a size already
+                            // cached drops the camera's known sizes so they are learned again.
+                            lock (this)
                             {
-                                _bufferCache[si.cam].Add(new Size(tmpImage.Width, tmpImage.Height), tmpImage);
-                            }
-                            else
-                            {
-                                RemoveFromLists(si.cam);
-                            }
-                            if(!_initialSize.ContainsKey(si.cam))
-                            {
-                                AddToLists(si.cam, new Size(tmpImage.Width, tmpImage.Height));
+                                if (_bufferCache.ContainsKey(si.cam) && _bufferCache[si.cam] != null && !_bufferCache[si.cam].TryGetValue(new Size(tmpImage.Width, tmpImage.Height), out cachedImage))
+                                {
+                                    _bufferCache[si.cam].Add(new Size(tmpImage.Width, tmpImage.Height), tmpImage);
+                                }
+                                else if (!cwo.compress)
+                                {
+                                    RemoveFromLists(si.cam);
+                                }
+                                if(!_initialSize.ContainsKey(si.cam))
+                                {
+                                    AddToLists(si.cam, new Size(tmpImage.Width, tmpImage.Height));
+                                }
                             }
                         }
                         catch (Exception ex)
