@@ -104,7 +104,9 @@ namespace Core.Views.RenderStrategies
             {
                 // The setting is parsed with the invariant culture, so it must use '.' as the
                 // decimal separator on any machine locale.
-                float.TryParse(strMinFov, NumberStyles.Any, CultureInfo.InvariantCulture, out MIN_FOV);
+                float minFov;
+                if (float.TryParse(strMinFov, NumberStyles.Any, CultureInfo.InvariantCulture, out minFov))
+                    MIN_FOV = minFov;
             }
         }
 
@@ -606,22 +608,16 @@ namespace Core.Views.RenderStrategies
                 // Reload projection, modelview matrix
                 Matrix4d projection = Projection;
                 Matrix4d modelView = ModelView;
-                Matrix4d cameraMatrix = CameraMatrix;
 
                 // Projection
                 GL.MatrixMode(MatrixMode.Projection);
                 GL.LoadIdentity();
                 GL.LoadMatrix(ref projection);
 
-                // Model view
+                // Model view: the camera is tested under the same matrix that Render draws it with.
                 GL.MatrixMode(MatrixMode.Modelview);
                 GL.LoadIdentity();
                 GL.LoadMatrix(ref modelView);
-
-                RenderCam();
-
-                GL.LoadIdentity();
-                GL.LoadMatrix(ref cameraMatrix);
 
                 // In Feedback mode RenderCamID skips the shader and texture binding and only emits
                 // the display list's geometry.
