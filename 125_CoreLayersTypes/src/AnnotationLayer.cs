@@ -386,9 +386,7 @@ namespace Core.Layers.Types
             //rollback            
             if (cause == EditFeatureCause.Edit)
             {
-                // Restores the attribute table reference captured at edit start; since that is the
-                // same object, attribute changes made in place are not undone, only a replaced
-                // table is.
+                // Restores the copy of the attribute table taken at edit start.
                 _editFeature.Feature.Attributes = _editFeature.OriginalAttributes;
                 _editFeature.Feature.Geometry = _editFeature.OriginalGeometry;
             } else  //if new then remove.

@@ -35,10 +35,19 @@ namespace Core.Layers.Types
         {
             this._layer = layer;
             this._feature = feature;
-            // Kept by reference, not copied, so in-place changes to the table are also seen here.
-            OriginalAttributes = feature.Attributes;
+            // Copied so later in-place changes to the table cannot alter the saved original.
+            OriginalAttributes = CopyAttributes(feature.Attributes);
             // Cloned so later geometry edits cannot alter the saved original.
             OriginalGeometry = feature.Geometry != null ? feature.Geometry.Copy() : null;
+        }
+
+        private static IAttributesTable CopyAttributes(IAttributesTable source)
+        {
+            if (source == null) return null;
+            var copy = new AttributesTable();
+            foreach (var name in source.GetNames())
+                copy.AddAttribute(name, source[name]);
+            return copy;
         }
 
         public EditFeature(IEditLayer layer, Feature feature, EditFeatureCause cause)

@@ -90,6 +90,18 @@ namespace Tests.Layers
         }
 
         [Fact]
+        public void CancellingAnEditRestoresAnAttributeChangedInPlace()
+        {
+            var layer = new AnnotationLayer(new FileInfo(Path.Combine(TempDir(), "recording.pgr")), null);
+            layer.New(new Point(1, 2)).Save();
+            var feature = layer.FeatureCollection.Features[0];
+            var edit = layer.Edit(feature);
+            edit.Attributes[AnnotationLayer.FIELD_TEXT] = "changed";
+            edit.Cancel();
+            Assert.Equal("Feature #0", feature.Attributes[AnnotationLayer.FIELD_TEXT]);
+        }
+
+        [Fact]
         public void TravelPathFindsTheRecordedPositionNearestAPoint()
         {
             var locations = new FramesDataSet.LocationDataTable();
