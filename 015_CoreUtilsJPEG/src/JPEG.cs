@@ -120,9 +120,11 @@ namespace Core.Utils.JPEG
             BitmapData bitmapData =
                 bmp.LockBits(rect, ImageLockMode.ReadWrite, bmp.PixelFormat);
             IntPtr bitmapBuffer = bitmapData.Scan0;
-            // Copies Width * Height * 3 contiguous bytes, so the source must hold at least that
-            // many, e.g. 640 x 480 needs 921600 bytes.
-            Marshal.Copy(JPEGByteArray, 0, bitmapBuffer, Width * Height * 3);
+            // Copies Width * 3 bytes a row from the packed source, so the source must hold at
+            // least Width * Height * 3 bytes, e.g. 640 x 480 needs 921600 bytes; each row starts at
+            // the bitmap's stride.
+            for (int row = 0; row < Height; row++)
+                Marshal.Copy(JPEGByteArray, row * Width * 3, IntPtr.Add(bitmapBuffer, row * bitmapData.Stride), Width * 3);
             bmp.UnlockBits(bitmapData);
             return bmp;
         }

@@ -606,19 +606,25 @@ namespace Core.Utils.GenericHelpForms
                     BindDeformationControls(selectedCameras[0]);
                 }
 
+                cbEnabled.CheckedChanged -= cbEnabled_CheckedChanged;
+                cbRenderExternal.CheckedChanged -= cbRenderExternal_CheckedChanged;
+                chkHorizontalFlip.CheckedChanged -= chkHorizontalFlip_CheckedChanged;
+                chkVerticalFlip.CheckedChanged -= chkVerticalFlip_CheckedChanged;
+                cbCameraLensConfiguration.SelectedIndexChanged -= cbCameraLensConfiguration_SelectedIndexChanged;
+
                 // select all cameras found
                 foreach (CameraWindow cw in selectedCameras)
                 {
                     cw.Selected = true;
 
-                    // Setting Checked here runs the CheckedChanged handlers, which write the shown
-                    // value back to every camera from GetCamerasToUpdate.
+                    // The CheckedChanged handlers are detached here, so setting Checked only shows
+                    // the value and does not write it back to the cameras.
                     cbEnabled.Checked = cw.Enable;
                     cbRenderExternal.Checked = cw.RenderOnExternalWindow;
                     chkHorizontalFlip.Checked = cw.HorizontalFlip;
                     chkVerticalFlip.Checked = cw.VerticalFlip;
 
-                    if (cw.CameraLensInfo != null)
+                    if (cw.CameraLensInfo != null && _repository != null)
                     {
                         var cameraLensInfo = _repository.CameraLensInfos.FirstOrDefault(cli => cli.Name == cw.CameraLensInfo?.Name);
 
@@ -628,6 +634,12 @@ namespace Core.Utils.GenericHelpForms
                         }
                     }
                 }
+
+                cbEnabled.CheckedChanged += cbEnabled_CheckedChanged;
+                cbRenderExternal.CheckedChanged += cbRenderExternal_CheckedChanged;
+                chkHorizontalFlip.CheckedChanged += chkHorizontalFlip_CheckedChanged;
+                chkVerticalFlip.CheckedChanged += chkVerticalFlip_CheckedChanged;
+                cbCameraLensConfiguration.SelectedIndexChanged += cbCameraLensConfiguration_SelectedIndexChanged;
             }
         }
 
@@ -1244,10 +1256,10 @@ namespace Core.Utils.GenericHelpForms
                 // keeping its child camera nodes.
                 if (_selectedNode.Nodes.Count > 0)
                 {
-                    foreach (TreeNode tn in _selectedNode.Nodes)
+                    foreach (TreeNode tn in _selectedNode.Nodes.Cast<TreeNode>().ToList())
                     {
                         tvCameraServer.BeginUpdate();
-                        tvSensor.Nodes.Remove(tn);
+                        tn.Remove();
                         tvCameraServer.Nodes.Add(tn);
                         tvCameraServer.EndUpdate();
                     }
@@ -1271,6 +1283,10 @@ namespace Core.Utils.GenericHelpForms
                 return;
             }
 
+            var draggedNode = _selectedNode == null ? (TreeNode)e.Data.GetData(typeof(TreeNode)) : null;
+            if (_selectedNode == null && (draggedNode == null || draggedNode.TreeView != tvCameraServer || draggedNode.Level != 0))
+                return;
+
             tvSensor.BeginUpdate();
             if (targetNode == null)
             {
@@ -1278,7 +1294,7 @@ namespace Core.Utils.GenericHelpForms
             }
 
             // A null _selectedNode means the drag came from the camera server tree. The node is
-            // copied, and the original is removed from the selected node of that tree.
+            // copied, and the original is removed from that tree.
             if (_selectedNode == null)
             {
                 var node = (TreeNode)e.Data.GetData(typeof(TreeNode));
@@ -1286,7 +1302,7 @@ namespace Core.Utils.GenericHelpForms
                 targetNode.Expand();
                 tvSensor.SelectedNode = targetNode;
                 EditSensorLabel();
-                tvCameraServer.SelectedNode.Remove();
+                node.Remove();
             }
             else
             {
@@ -1391,7 +1407,7 @@ namespace Core.Utils.GenericHelpForms
             TreeNode targetNode = tvCameraServer.GetNodeAt(targetPoint);
 
             tvCameraServer.BeginUpdate();
-            if (targetNode == null)
+            if (targetNode == null && _selectedNode != null && _selectedNode.Parent != null)
             {
                 // A drop onto empty space returns the dragged server from its sensor. This
                 // requires tvSensor_MouseDown to have set _selectedNode.
@@ -1507,10 +1523,9 @@ namespace Core.Utils.GenericHelpForms
                 Rectangle rect = new Rectangle(new Point(0, 0), new Size(width, heighth));
                 System.Drawing.Imaging.BitmapData bitmapData = bmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, bmp.PixelFormat);
                 IntPtr ptr = bitmapData.Scan0;
-                // The copy ignores the bitmap stride. Rows line up only when width * 3 is a
-                // multiple of 4; for width 5, 15 bytes are copied per row but each row is 16 bytes
-                // long.
-                System.Runtime.InteropServices.Marshal.Copy(buffer, 0, ptr, width * heighth * 3);
+                // Each row is copied on its own, so the bitmap stride padding is respected.
+                for (int row = 0; row < heighth; row++)
+                    System.Runtime.InteropServices.Marshal.Copy(buffer, row * width * 3, IntPtr.Add(ptr, row * bitmapData.Stride), width * 3);
                 bmp.UnlockBits(bitmapData);
                 // The previous preview bitmap is replaced without being disposed.
                 this.pbJPEGResult.Image = bmp;
@@ -1599,8 +1614,7 @@ namespace Core.Utils.GenericHelpForms
                 for (int j = 0; j < tvSensor.Nodes[i].Nodes.Count; j++)
                 {
                     var serverName = tvSensor.Nodes[i].Nodes[j].Text;
-                    // Servers and cameras are matched by substring, not by equality. A node named
-                    // "Cam1" also links "Cam10".
+                    // Servers are matched by substring, cameras by their exact ID.
                     var configs = _cameraServerConfig.CameraServers.FindAll(cs => cs.Type.Contains(serverName));
                     foreach (CameraServer cs in configs)
                     {
@@ -1608,7 +1622,7 @@ namespace Core.Utils.GenericHelpForms
                         {
                             for (int k = 0; k < tvSensor.Nodes[i].Nodes[j].Nodes.Count; k++)
                             {
-                                if (camWin.ID.Contains(tvSensor.Nodes[i].Nodes[j].Nodes[k].Text))
+                                if (camWin.ID == tvSensor.Nodes[i].Nodes[j].Nodes[k].Text)
                                 {
                                     camWin.sensorLink = true;
                                     camWin.sensorName = newSensorName;
