@@ -24,9 +24,9 @@ namespace Telviren.DataHandling.CodeGeneration
 			{
 				if (toType == typeof(int) || toType == typeof(Int32)) { generator.Emit(OpCodes.Conv_I4); return; }
 				if (toType == typeof(short) || toType == typeof(Int16)) { generator.Emit(OpCodes.Conv_I2); return; }
-				// byte is reached here through Conv_I1, which truncates to a signed 8-bit value; a
+				// byte is reached here through Conv_U1, which truncates to an unsigned 8-bit value; a
 				// long 200 is kept as 200 but a long 300 wraps to 44.
-				if (toType == typeof(byte)) { generator.Emit(OpCodes.Conv_I1); return; }
+				if (toType == typeof(byte)) { generator.Emit(OpCodes.Conv_U1); return; }
 			}
 			else if (IsUnsignedIntegerType(fromType))
 			{
