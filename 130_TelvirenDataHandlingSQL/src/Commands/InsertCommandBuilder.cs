@@ -102,7 +102,7 @@ namespace Telviren.DataHandling.SQL.Commands
             if (!memberDescriptor.IsSpatialType)
             {
                 IDbDataParameter parameter = cmd.CreateParameter();
-                parameter.ParameterName = "@" + column.ColumnName;
+                parameter.ParameterName = "@" + memberDescriptor.Name;
                 parameter.DbType = (System.Data.DbType)column.Type;
 
                 Func<object, byte[]> serializer;
@@ -144,8 +144,8 @@ namespace Telviren.DataHandling.SQL.Commands
                                             valueObject.GetType().Name);
             }
 
-            // The placeholder is built from the member name, while the parameter is named after
-            // the column, so the two names have to be equal.
+            // The placeholder is built from the member name, and so is the parameter name, so the
+            // two always match.
             return string.Format(CultureInfo.InvariantCulture, "@{0}", memberDescriptor.Name);
         }
 
