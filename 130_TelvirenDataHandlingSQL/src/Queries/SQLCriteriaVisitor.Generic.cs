@@ -19,8 +19,8 @@ namespace Telviren.DataHandling.SQL.Queries
 
 		/// <summary>
 		/// Each child gets a fresh visitor sharing the command, so parameter names stay unique
-		/// across the whole tree. An empty junction leaves an empty clause, and children are joined
-		/// without parentheses.
+		/// across the whole tree. An empty junction leaves an empty clause, and each child is wrapped
+		/// in parentheses before joining.
 		/// </summary>
 		private void VisitJunction(IJunction junction, string junctionOperator)
 		{
@@ -29,7 +29,7 @@ namespace Telviren.DataHandling.SQL.Queries
 			{
 				var visitor = CreateVisitor();
 				visitor.Visit(criterion);
-				clauses.Add(visitor.SqlClause);
+				clauses.Add("(" + visitor.SqlClause + ")");
 			}
 			SqlClause = string.Join(junctionOperator, clauses.ToArray());
 		}
