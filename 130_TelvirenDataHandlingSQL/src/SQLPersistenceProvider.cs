@@ -65,8 +65,10 @@ namespace Telviren.DataHandling.SQL
 			using (var command = Connection.CreateCommand())
 			{
 				command.CommandText = cmd;
-				var reader = command.ExecuteReader();
-				fun(reader);
+				using (var reader = command.ExecuteReader())
+				{
+					fun(reader);
+				}
 			}
 		}
 
