@@ -657,9 +657,9 @@ namespace Core.Utils.OpenGL
             public override IRenderResult ScreenShot()
             {
                 IRenderResult result = null;
-                this.CoreContext.LockContext();
-
+                // Made before the lock is taken, so a size the bitmap refuses leaves no lock held.
                 var b = new Bitmap(this.RenderSize.Width, this.RenderSize.Height, PixelFormat.Format24bppRgb);
+                this.CoreContext.LockContext();
 
                 // color attachment in current framebuffer shall be read
                 var data = b.LockBits(new Rectangle(0, 0, b.Width, b.Height), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);

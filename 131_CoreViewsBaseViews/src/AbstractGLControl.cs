@@ -565,20 +565,26 @@ namespace Core.Views.BaseViews
         public System.Drawing.Bitmap GrabScreenshot()
         {
             _coreContext.LockProducer();
-            Bitmap bmp = new Bitmap(ClientSize.Width, ClientSize.Height);
-            System.Drawing.Imaging.BitmapData data =
-                bmp.LockBits(ClientRectangle,
-                             System.Drawing.Imaging.ImageLockMode.WriteOnly,
-                             System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-            // Strides agree with GL's default pack alignment of 4: width 101 gives 303 bytes per
-            // row, padded to 304 by both GL and GDI+.
-            GL.ReadPixels(0, 0, ClientSize.Width, ClientSize.Height, OpenTK.Graphics.OpenGL.PixelFormat.Bgr, PixelType.UnsignedByte,
-                          data.Scan0);
-            bmp.UnlockBits(data);
-            // GL rows start at the bottom, so this flips the image vertically.
-            bmp.RotateFlip(RotateFlipType.Rotate180FlipX);
-            _coreContext.ReleaseProducer();
-            return bmp;
+            try
+            {
+                Bitmap bmp = new Bitmap(ClientSize.Width, ClientSize.Height);
+                System.Drawing.Imaging.BitmapData data =
+                    bmp.LockBits(ClientRectangle,
+                                 System.Drawing.Imaging.ImageLockMode.WriteOnly,
+                                 System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                // Strides agree with GL's default pack alignment of 4: width 101 gives 303 bytes per
+                // row, padded to 304 by both GL and GDI+.
+                GL.ReadPixels(0, 0, ClientSize.Width, ClientSize.Height, OpenTK.Graphics.OpenGL.PixelFormat.Bgr, PixelType.UnsignedByte,
+                              data.Scan0);
+                bmp.UnlockBits(data);
+                // GL rows start at the bottom, so this flips the image vertically.
+                bmp.RotateFlip(RotateFlipType.Rotate180FlipX);
+                return bmp;
+            }
+            finally
+            {
+                _coreContext.ReleaseProducer();
+            }
         }
 
         #region IDisposable Members
