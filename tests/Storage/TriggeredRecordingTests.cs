@@ -49,8 +49,11 @@ namespace Tests.Storage
             return new KeyValuePair<string, TelvirenObject>(device, value);
         }
 
-        [Fact]
-        public void TriggeredFramesAreRebuiltInTimeOrderWithTheFixNearestEachEvent()
+        /// <summary>
+        /// Six GPS fixes half a second apart and three events, one a second, each triggering the
+        /// camera, whose image arrives 20 ms later.
+        /// </summary>
+        private static string WriteTriggeredRecording()
         {
             var dir = StorageFiles.NewFolder();
             var objects = new List<KeyValuePair<string, TelvirenObject>>();
@@ -60,11 +63,17 @@ namespace Tests.Storage
             }
             for (int k = 0; k < 3; k++)
             {
-                // The camera is triggered by each event and its image arrives 20 ms later.
                 objects.Add(Item("RawGPS", new SerializebleRawGPS { stamp = T0.AddSeconds(k), NMEA = "$EVT,1".ToCharArray() }));
                 objects.Add(Item("cam1", new SerializebleImage { stamp = T0.AddSeconds(k).AddMilliseconds(20), cam = 1, imageData = new[] { (byte)k } }));
             }
             WriteRecording(dir, objects);
+            return dir;
+        }
+
+        [Fact]
+        public void TriggeredFramesAreRebuiltInTimeOrderWithTheFixNearestEachEvent()
+        {
+            var dir = WriteTriggeredRecording();
             CameraServerConfiguration.Save(new CameraServerConfiguration(), dir, "setup.hsf");
 
             using (var ladybug = new TestLadybugContextProvider())
@@ -92,18 +101,7 @@ namespace Tests.Storage
         [Fact]
         public void AddingARecordingWhenNoneIsOpenStartsIt()
         {
-            var dir = StorageFiles.NewFolder();
-            var objects = new List<KeyValuePair<string, TelvirenObject>>();
-            for (int k = 0; k < 6; k++)
-            {
-                objects.Add(Item("GPS", new SerializebleGPSInfo { stamp = T0.AddSeconds(k * 0.5), lattitude = 52.0 + 0.001 * k, longtitude = 6.0, NMEA = "$GPGGA,080000.00,5200.000,N,00600.000,E,1,08,1.0,0.0,M,0.0,M,,*00" }));
-            }
-            for (int k = 0; k < 3; k++)
-            {
-                objects.Add(Item("RawGPS", new SerializebleRawGPS { stamp = T0.AddSeconds(k), NMEA = "$EVT,1".ToCharArray() }));
-                objects.Add(Item("cam1", new SerializebleImage { stamp = T0.AddSeconds(k).AddMilliseconds(20), cam = 1, imageData = new[] { (byte)k } }));
-            }
-            WriteRecording(dir, objects);
+            var dir = WriteTriggeredRecording();
 
             using (var ladybug = new TestLadybugContextProvider())
             using (var ready = new ManualResetEventSlim())

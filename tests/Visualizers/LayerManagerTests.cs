@@ -11,13 +11,20 @@ namespace Tests.Visualizers
     [Collection("Visualizers")]
     public class LayerManagerTests : VisualizerTest
     {
-        [Fact]
-        public void LayerManagerCreatesHidesAndDeletesALayer()
+        /// <summary>
+        /// The grid restores saved layer settings by name; each test starts from none.
+        /// </summary>
+        private static void ClearSavedLayerSettings()
         {
-            // The grid restores saved layer settings by name; start from none.
             var settings = typeof(LayerManagerControl).Assembly.GetType("Core.Visualizers.LayerManager.Properties.Settings");
             var stored = settings.GetProperty("Default").GetValue(null);
             settings.GetProperty("LayerManager").SetValue(stored, "");
+        }
+
+        [Fact]
+        public void LayerManagerCreatesHidesAndDeletesALayer()
+        {
+            ClearSavedLayerSettings();
 
             using (var host = new Host(new LayerManagerModule()))
             {
@@ -70,9 +77,7 @@ namespace Tests.Visualizers
         [Fact]
         public void LayerPropertiesWithoutASelectedLayerDoNothing()
         {
-            var settings = typeof(LayerManagerControl).Assembly.GetType("Core.Visualizers.LayerManager.Properties.Settings");
-            var stored = settings.GetProperty("Default").GetValue(null);
-            settings.GetProperty("LayerManager").SetValue(stored, "");
+            ClearSavedLayerSettings();
 
             using (var host = new Host(new LayerManagerModule()))
             {
