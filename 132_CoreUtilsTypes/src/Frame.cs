@@ -219,11 +219,11 @@ namespace Core.Utils.Types
             if (frame == null) return false;
 
             return
-                frame.Altitude == this.Altitude &&
+                frame.Altitude.Equals(this.Altitude) &&
                 frame.FrameNr == this.FrameNr &&
-                frame.Latitude == this.Latitude &&
-                frame.Longitude == this.Longitude &&
-                frame.Heading == this.Heading;
+                frame.Latitude.Equals(this.Latitude) &&
+                frame.Longitude.Equals(this.Longitude) &&
+                frame.Heading.Equals(this.Heading);
         }
 
         public override int GetHashCode()
