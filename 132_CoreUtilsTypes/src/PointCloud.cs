@@ -62,6 +62,7 @@ namespace Core.Utils.Types
             byte r = 0, g = 0, b = 0;
 
              val = (val-min)/(max-min);
+             val = System.Math.Max(0.0, System.Math.Min(1.0, val));
 
              if(val <= 0.2)      b = (byte)((val / 0.2) * 255);
              else if(val <= 0.7) b = (byte)((1.0 - (val-0.2)/0.5) * 255);
