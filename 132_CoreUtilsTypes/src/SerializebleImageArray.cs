@@ -26,6 +26,10 @@ namespace Core.Utils.Types
 
         #region [-- Constructor --]
 
+        private SerializebleImageArray()
+        {
+        }
+
         public SerializebleImageArray(int totalFrames, int activeFrame, SerializebleImage[] i)
         {
             nrOfIndexedFrames = totalFrames;
