@@ -160,7 +160,7 @@ namespace Core.Utils.UserControls
 			this.Controls.Clear();
 			var verticalMargin = EntityDescription.Layout != null ? EntityDescription.Layout.LayoutVerticalMargin : 4;
 
-			this.Width = EntityDescription.Layout != null ? EntityDescription.Layout.LayoutVerticalMargin : 300;
+			this.Width = EntityDescription.Layout != null ? EntityDescription.Layout.FormWidth : 300;
 
 
 			var grouped = EntityDescription.Attributes.GroupBy(x => x.Category).ToList();
