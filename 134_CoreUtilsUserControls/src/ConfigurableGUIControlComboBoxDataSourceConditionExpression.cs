@@ -39,7 +39,14 @@ internal class ConfigurableGUIControlComboBoxDataSourceConditionExpression
 					return null; // Can't have an operator with no left-operand.
 
 				// The right operand is the next queued entry, parsed on its own.
-				result = new ConjunctionExpressionNode(result, ParseExpression(subExpressions.Dequeue()));
+				ExpressionNode right = ParseExpression(subExpressions.Dequeue());
+				if (right == null)
+					return null; // Nor an operator with a missing or unparsable right-operand.
+
+				if (subExpression.Trim().Equals("or", StringComparison.OrdinalIgnoreCase))
+					result = new DisjunctionExpressionNode(result, right);
+				else
+					result = new ConjunctionExpressionNode(result, right);
 			}
 			else
 			{
@@ -100,6 +107,23 @@ internal class ConfigurableGUIControlComboBoxDataSourceConditionExpression
 		public override object Evaluate(EvaluationContext context)
 		{
 			return (bool) _left.Evaluate(context) && (bool) _right.Evaluate(context);
+		}
+	}
+
+	private class DisjunctionExpressionNode : ExpressionNode
+	{
+		private readonly ExpressionNode _left;
+		private readonly ExpressionNode _right;
+
+		public DisjunctionExpressionNode(ExpressionNode left, ExpressionNode right)
+		{
+			_left = left;
+			_right = right;
+		}
+
+		public override object Evaluate(EvaluationContext context)
+		{
+			return (bool) _left.Evaluate(context) || (bool) _right.Evaluate(context);
 		}
 	}
 

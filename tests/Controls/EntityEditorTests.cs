@@ -86,18 +86,19 @@ namespace Tests.Controls
         public void ChoiceWhoseConditionFailsIsNotOffered()
         {
             var road = new AttributeDescription { DisplayName = "Type", Type = AttributeType.String, Value = "road" };
-            var sign = new AttributeDescription { DisplayName = "Sign", Type = AttributeType.Enum, EnumValues = "Stop|Yield[Type='road']|Buoy[Type='water']" };
+            var sign = new AttributeDescription { DisplayName = "Sign", Type = AttributeType.Enum, EnumValues = "Stop|Yield[Type='road']|Buoy[Type='water']|Bridge[Type='road' or Type='water']" };
             var ed = new EntityDescription { Layout = new EntityLayout() };
             ed.Attributes.Add(road);
             ed.Attributes.Add(sign);
             using (ConfigurableGUIForm form = Show(ed))
             {
                 ComboBox combo = ControlOf<ComboBox>(form, sign);
-                Assert.Equal(new[] { "Stop", "Yield" }, combo.Items.Cast<string>().ToArray());
+                Assert.Equal(new[] { "Stop", "Yield", "Bridge" }, combo.Items.Cast<string>().ToArray());
 
                 ControlOf<TextBox>(form, road).Text = "water";
 
-                Assert.Equal(new[] { "Stop", "Buoy" }, combo.Items.Cast<string>().ToArray());
+                // A choice shown again goes to the end of the list.
+                Assert.Equal(new[] { "Stop", "Bridge", "Buoy" }, combo.Items.Cast<string>().ToArray());
             }
         }
     }
