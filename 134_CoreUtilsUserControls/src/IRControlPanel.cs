@@ -45,6 +45,12 @@ namespace Core.Utils.UserControls
             {
                 // The file exists, but a failed read still returns a fresh settings object.
                 Settings = Settings.ReadFromFile(SETTINGSFILENAME);
+                if (Settings == null || Settings.ColorRanges == null)
+                {
+                    Settings = new IRControlPanelCustomRangeSettings();
+                    Settings.ColorRanges = new List<List<int>>();
+                    SetDefaultRanges();
+                }
                 MapRangesToButtons();
             }
             else

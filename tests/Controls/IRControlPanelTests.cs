@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -158,10 +159,17 @@ namespace Tests.Controls
         [Fact]
         public void TypedFittedAndCustomRangesRecolourTheImageWhileAWrongRangeChangesNothing()
         {
+            // A saved custom range file that cannot be read gives the default bands.
+            string saved;
+            using (var probe = new IRControlPanel())
+                saved = Ui.Field<string>(probe, "SETTINGSFILENAME");
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            File.WriteAllText(saved, "not a range file");
             using (var program = new RunningProgram())
             {
                 ObneNexDisplay display;
                 var panel = ShowColourMap(program, out display);
+                File.Delete(saved);
                 var bar = Ui.Field<RangeControlBar>(panel, "rangeControlBar");
 
                 // Double-clicking the range offers it in Celsius; 20 to 40 °C is 293 to 313 K.
