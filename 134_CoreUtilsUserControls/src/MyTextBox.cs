@@ -59,6 +59,8 @@ namespace Core.Utils.UserControls
         private void CreateAutoSuggestForm()
         {
             Form parent = this.FindForm();
+            parent.LocationChanged -= new EventHandler(parentForm_LocationChanged);
+            parent.LocationChanged += new EventHandler(parentForm_LocationChanged);
             _dropList = new ListBox();
             _dropList.Height = 130;
             _dropList.Width = 350;
