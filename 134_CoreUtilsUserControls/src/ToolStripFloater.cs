@@ -115,8 +115,11 @@ namespace Core.Utils.UserControls
         {
             ToolStrip strip = (ToolStrip)sender;
 
-            // bail if we aren't talking about a ToolStripPanel
-            if (!(strip.Parent is ToolStripPanel)) return;
+            // bail if this strip's CanFloat value is false
+            if (!GetCanFloat(strip)) return;
+
+            // bail if we aren't talking about a ToolStripPanel inside a ToolStripContainer
+            if (!(strip.Parent is ToolStripPanel) || !(strip.Parent.Parent is ToolStripContainer)) return;
 
             // determine if we need to float this strip.
             Point cursorClientPoint = strip.Parent.PointToClient(Cursor.Position);
