@@ -80,8 +80,8 @@ public class TravelPointRenderer : AbstractVectorLayerRenderer
             if (ll == null)
                 throw new InvalidCastException("Layer is not of type VectorLayer");
 
-            var xx = new TelvirenBoundingBox(box);
-            var gs = FindClosest(ll, mapping, box, xx.CenterPoint);
+            var boundingBox = new TelvirenBoundingBox(box);
+            var gs = FindClosest(ll, mapping, box, boundingBox.CenterPoint);
             if (gs != null)
             {
                 var ff = new LayerFeature(gs, Layer);
@@ -108,8 +108,8 @@ public class TravelPointRenderer : AbstractVectorLayerRenderer
         {
             var fd = new FeatureDataSet();
 
-            var xx = new TelvirenBoundingBox(box);
-            layer.DataSource.ExecuteIntersectionQuery(xx.Envelope(), fd);
+            var boundingBox = new TelvirenBoundingBox(box);
+            layer.DataSource.ExecuteIntersectionQuery(boundingBox.Envelope(), fd);
             
             foreach (FeatureDataRow row in fd.Tables[0].Rows)
             {

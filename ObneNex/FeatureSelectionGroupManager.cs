@@ -73,8 +73,8 @@ namespace ObneNex
         /// <summary>
         /// The copy.
         /// </summary>
-        /// <param name="target">
-        /// The target.
+        /// <param name="source">
+        /// The source.
         /// </param>
         /// <param name="destination">
         /// The destination.
@@ -82,17 +82,17 @@ namespace ObneNex
         /// <returns>
         /// The <see cref="bool"/>.
         /// </returns>
-        public bool Copy(IFeatureSelectionManager target, IFeatureSelectionManager destination)
+        public bool Copy(IFeatureSelectionManager source, IFeatureSelectionManager destination)
         {
             // Copy adds to the destination without clearing it, so existing selections stay.
-            if (target == null || destination == null)
+            if (source == null || destination == null)
             {
                 return false;
             }
 
             try
             {
-                foreach (var feature in target.SelectedFeatures)
+                foreach (var feature in source.SelectedFeatures)
                 {
                     // AddToSelection skips layer and feature pairs already present, so duplicates
                     // are not added.

@@ -33,8 +33,8 @@ namespace ObneNex
         /// </summary>
         private void blendingControls_ValueChanged(object sender, string label)
         {
-            var lkc = Display.View as ISupportBlending;
-            if (_cameraServerConfiguration != null && lkc != null)
+            var blendingView = Display.View as ISupportBlending;
+            if (_cameraServerConfiguration != null && blendingView != null)
             {
                 _cachedCameraServerConfiguration.Add(_cameraServerConfiguration);
 
@@ -61,7 +61,7 @@ namespace ObneNex
                     UpdateMask(cw, this._cameraServerConfiguration);
                     // The view receives the raw mask buffer with the window's own Width and
                     // Height, not the 256x256 mask size.
-                    lkc.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Width, cw.Height);
+                    blendingView.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Width, cw.Height);
 
                     // The display is re-rendered once per selected window, inside the loop.
                     Display.View.RenderDisplay();
@@ -73,8 +73,8 @@ namespace ObneNex
         /// </summary>
         private void croppingControls_ValueChanged(object sender, string label)
         {
-            var lkc = Display.View as ISupportBlending;
-            if (_cameraServerConfiguration != null && lkc != null)
+            var blendingView = Display.View as ISupportBlending;
+            if (_cameraServerConfiguration != null && blendingView != null)
             {
                 _cachedCameraServerConfiguration.Add(_cameraServerConfiguration);
 
@@ -97,7 +97,7 @@ namespace ObneNex
                             break;
                     }
                     UpdateMask(cw, this._cameraServerConfiguration);
-                    lkc.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Width, cw.Height);
+                    blendingView.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Width, cw.Height);
 
                     Display.View.RenderDisplay();
                 }
@@ -109,8 +109,8 @@ namespace ObneNex
         /// </summary>
         private void maskIntensityControls_ValueChanged(object sender, string label)
         {
-            var lkc = Display.View as ISupportBlending;
-            if (_cameraServerConfiguration != null && lkc != null)
+            var blendingView = Display.View as ISupportBlending;
+            if (_cameraServerConfiguration != null && blendingView != null)
             {
                 _cachedCameraServerConfiguration.Add(_cameraServerConfiguration);
 
@@ -124,7 +124,7 @@ namespace ObneNex
                             break;
                     }
                     UpdateMask(cw, this._cameraServerConfiguration);
-                    lkc.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Width, cw.Height);
+                    blendingView.SetMask(cw.StreamIndex, cw.Mask.MIplImage.imageData, cw.Width, cw.Height);
 
                     Display.View.RenderDisplay();
                 }
@@ -435,8 +435,8 @@ namespace ObneNex
         /// </summary>
         private void colorRGBControls_ValueChanged(object sender, string label)
         {
-            var lkc = Display.View as ISupportRenderModes;
-            if (_cameraServerConfiguration != null && lkc != null)
+            var blendingView = Display.View as ISupportRenderModes;
+            if (_cameraServerConfiguration != null && blendingView != null)
             {
                 _cachedCameraServerConfiguration.Add(_cameraServerConfiguration);
 
@@ -447,15 +447,15 @@ namespace ObneNex
                     {
                         case "red":
                             cw.Red = (double)_colorRGBControls.Values[label];
-                            lkc.SetRenderParameters(cw.StreamIndex, label, (float)cw.Red.Value);
+                            blendingView.SetRenderParameters(cw.StreamIndex, label, (float)cw.Red.Value);
                             break;
                         case "green":
                             cw.Green = (double)_colorRGBControls.Values[label];
-                            lkc.SetRenderParameters(cw.StreamIndex, label, (float)cw.Green.Value);
+                            blendingView.SetRenderParameters(cw.StreamIndex, label, (float)cw.Green.Value);
                             break;
                         case "blue":
                             cw.Blue = (double)_colorRGBControls.Values[label];
-                            lkc.SetRenderParameters(cw.StreamIndex, label, (float)cw.Blue.Value);
+                            blendingView.SetRenderParameters(cw.StreamIndex, label, (float)cw.Blue.Value);
                             break;
                     }
                     Display.View.RenderDisplay();
@@ -464,8 +464,8 @@ namespace ObneNex
         }
         private void colorHSVControls_ValueChanged(object sender, string label)
         {
-            var lkc = Display.View as ISupportRenderModes;
-            if (_cameraServerConfiguration != null && lkc != null)
+            var blendingView = Display.View as ISupportRenderModes;
+            if (_cameraServerConfiguration != null && blendingView != null)
             {
                 _cachedCameraServerConfiguration.Add(_cameraServerConfiguration);
 
@@ -476,15 +476,15 @@ namespace ObneNex
                     {
                         case "hue":
                             cw.Hue = (double)_colorHSVControls.Values[label];
-                            lkc.SetRenderParameters(cw.StreamIndex, label, (float)cw.Hue.Value);
+                            blendingView.SetRenderParameters(cw.StreamIndex, label, (float)cw.Hue.Value);
                             break;
                         case "saturation":
                             cw.Saturation = (double)_colorHSVControls.Values[label];
-                            lkc.SetRenderParameters(cw.StreamIndex, label, (float)cw.Saturation.Value);
+                            blendingView.SetRenderParameters(cw.StreamIndex, label, (float)cw.Saturation.Value);
                             break;
                         case "value":
                             cw.Value = (double)_colorHSVControls.Values[label];
-                            lkc.SetRenderParameters(cw.StreamIndex, label, (float)cw.Value.Value);
+                            blendingView.SetRenderParameters(cw.StreamIndex, label, (float)cw.Value.Value);
                             break;
                     }
                     Display.View.RenderDisplay();
@@ -498,8 +498,8 @@ namespace ObneNex
         /// </summary>
         private void RangeChanged(object sender, EventArgs e)
         {
-            var lkc = Display.View as ISupportRenderModes;
-            if (_cameraServerConfiguration != null && lkc != null)
+            var blendingView = Display.View as ISupportRenderModes;
+            if (_cameraServerConfiguration != null && blendingView != null)
             {
                 _cachedCameraServerConfiguration.Add(_cameraServerConfiguration);
 
@@ -508,8 +508,8 @@ namespace ObneNex
                 {
                     cw.ColorMin = (double)(_rangeControlBar.RangeMinimum - _rangeControlBar.TotalMinimum) / (double)(_rangeControlBar.TotalMaximum - _rangeControlBar.TotalMinimum);
                     cw.ColorMax = (double)(_rangeControlBar.RangeMaximum - _rangeControlBar.TotalMinimum) / (double)(_rangeControlBar.TotalMaximum - _rangeControlBar.TotalMinimum);
-                    lkc.SetRenderParameters(cw.StreamIndex, "generalMin", (float)cw.ColorMin.Value);
-                    lkc.SetRenderParameters(cw.StreamIndex, "generalMax", (float)cw.ColorMax.Value);
+                    blendingView.SetRenderParameters(cw.StreamIndex, "generalMin", (float)cw.ColorMin.Value);
+                    blendingView.SetRenderParameters(cw.StreamIndex, "generalMax", (float)cw.ColorMax.Value);
                 }
                 Display.View.RenderDisplay();
             }

@@ -336,7 +336,7 @@ namespace ObneNex
             _tooltip = new ToolTip();
 
             _layerVisibilities = new List<bool>();
-            _rendereProvider = (Display as ICanRenderLayers).RendererProvider;
+            _rendererProvider = (Display as ICanRenderLayers).RendererProvider;
 
             // Update with default values.
             updateColorValues(true);

@@ -801,7 +801,7 @@ namespace ObneNex
             (_display.View as ISupportCameraServerConfiguration).SetCameraServerConfiguration(_cameraServerConfiguration);
             ThumbnailDisplay.ReRender(_cameraServerConfiguration);
 
-            Refactor1();
+            SetUpCameraWindows();
 
             CreateAndSetQuads(_cameraServerConfiguration);
             LoadModel();

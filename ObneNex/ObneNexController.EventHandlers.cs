@@ -442,7 +442,7 @@ namespace ObneNex
     /// <summary>
     /// Carries only the mode being switched to.
     /// </summary>
-    public class MyMeasurementMode : IMeasurementModeChangedEventArgs
+    public class MeasurementModeChangedEventArgs : IMeasurementModeChangedEventArgs
     {
         public MeasurementMode Mode { get; set; }
     }

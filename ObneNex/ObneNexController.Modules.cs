@@ -210,7 +210,7 @@ namespace ObneNex
                 _snapShot = renderResult.ScreenShot;
             if (updateHistogram && IsNotPlaying)
             {
-                using (var renderers = _mediator.LayerRendererManager.Get(_rendereProvider))
+                using (var renderers = _mediator.LayerRendererManager.Get(_rendererProvider))
                 {
                     _display.View3D.SetShader(_colorMapToolBar.GetSelectedIndex() == _colorTables.Count - 2 ? "RawValues" : "IrValues");
                     // Every layer renderer is hidden for this render, so the screenshot holds only
@@ -248,8 +248,8 @@ namespace ObneNex
                     var rgbValues = new byte[bytes];
                     // Stride is at least Width * 3, so bytes / 3 always leaves room for Width *
                     // Height packed samples.
-                    var greenValues = new byte[bytes / 3];
-                    var redValues = new byte[bytes / 3];
+                    var lowBytes = new byte[bytes / 3];
+                    var highBytes = new byte[bytes / 3];
                     Marshal.Copy(ptr, rgbValues, 0, bytes);     //asume that thre is no data value on first channel
 
                     _bmp.UnlockBits(bmpData);
@@ -263,8 +263,8 @@ namespace ObneNex
                     {
                         for (int col = 0; col < bmpData.Width; col++)
                         {
-                            redValues[j] = rgbValues[row * stride + col * 3 + 1];
-                            greenValues[j++] = rgbValues[row * stride + col * 3 + 2];
+                            highBytes[j] = rgbValues[row * stride + col * 3 + 1];
+                            lowBytes[j++] = rgbValues[row * stride + col * 3 + 2];
                         }
                     }
 
@@ -278,7 +278,7 @@ namespace ObneNex
                         // high byte: bytes 0x12 and 0x34 give 0x1234 = 4660. The bounds are the
                         // toolbar totals times 100, so samples are in hundredths of the toolbar's
                         // unit.
-                        var value = Convert.ToUInt16(redValues[i] * 256 + greenValues[i]);
+                        var value = Convert.ToUInt16(highBytes[i] * 256 + lowBytes[i]);
                         if (value > _colorMapToolBar.GetTotalMinimum() * 100 && value < _colorMapToolBar.GetTotalMaximum() * 100)
                         {
                             // The first occurrence of a value only sets its bin to 1. Later
@@ -325,10 +325,10 @@ namespace ObneNex
                             {
                                 // The packed arrays use Width as the row step, so row r, column c
                                 // is at r * Width + c.
-                                value = Convert.ToUInt16(redValues[i + (_bmp.Height / 2) * _bmp.Width] * 256 + greenValues[i + (_bmp.Height / 2) * _bmp.Width]);
+                                value = Convert.ToUInt16(highBytes[i + (_bmp.Height / 2) * _bmp.Width] * 256 + lowBytes[i + (_bmp.Height / 2) * _bmp.Width]);
                             }
                             else
-                                value = Convert.ToUInt16(redValues[i * _bmp.Width + (_bmp.Width / 2)] * 256 + greenValues[i * _bmp.Width + (_bmp.Width / 2)]);
+                                value = Convert.ToUInt16(highBytes[i * _bmp.Width + (_bmp.Width / 2)] * 256 + lowBytes[i * _bmp.Width + (_bmp.Width / 2)]);
 
                             // Samples of 0 and 65534 or more are left at 0 in the profile and do
                             // not affect its axis limits.

@@ -163,11 +163,11 @@ namespace ObneNex {
 
         #endregion
 
-        private MeasurementModeChangedHandler bj;
+        private MeasurementModeChangedHandler _measurementModeChanged;
 
         public event MeasurementModeChangedHandler MeasurementModeChanged {
             add {
-                MeasurementModeChangedHandler handler = bj;
+                MeasurementModeChangedHandler handler = _measurementModeChanged;
                 MeasurementModeChangedHandler initialHandler;
                 // Lock-free add. The handler is combined into a new delegate and swapped in only
                 // if the field still holds the value read; otherwise the loop retries with the
@@ -175,17 +175,17 @@ namespace ObneNex {
                 do {
                     initialHandler = handler;
                     MeasurementModeChangedHandler newHandler = (MeasurementModeChangedHandler)System.Delegate.Combine(initialHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref bj, newHandler, initialHandler);
+                    handler = System.Threading.Interlocked.CompareExchange(ref _measurementModeChanged, newHandler, initialHandler);
                 } while (handler != initialHandler);
             }
             remove {
-                MeasurementModeChangedHandler handler = bj;
+                MeasurementModeChangedHandler handler = _measurementModeChanged;
                 MeasurementModeChangedHandler initialHandler;
                 // Lock-free remove, using the same compare-and-swap retry as add.
                 do {
                     initialHandler = handler;
                     MeasurementModeChangedHandler newHandler = (MeasurementModeChangedHandler)System.Delegate.Remove(initialHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref bj, newHandler, initialHandler);
+                    handler = System.Threading.Interlocked.CompareExchange(ref _measurementModeChanged, newHandler, initialHandler);
                 } while (handler != initialHandler);
             }
         }
@@ -451,8 +451,8 @@ namespace ObneNex {
 
         private void OnMeasurementModeChanged(MeasurementMode mode) {
             // Checks for null first, so raising with no subscribers does nothing.
-            if (bj != null) {
-                bj(this, new MyMeasurementMode { Mode = mode });
+            if (_measurementModeChanged != null) {
+                _measurementModeChanged(this, new MeasurementModeChangedEventArgs { Mode = mode });
             }
         }
 

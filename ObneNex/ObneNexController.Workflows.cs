@@ -211,7 +211,7 @@ namespace ObneNex
         #endregion
 
 
-        public void Refactor1()
+        public void SetUpCameraWindows()
         {
             var cameraWindows = _cameraServerConfiguration.CameraServers.SelectMany(cs => cs.CameraWindowConfiguration.CameraWindows).ToList();
             if (cameraWindows.Count == 0) return; // Nothing to do
@@ -605,7 +605,7 @@ namespace ObneNex
             decimal cropDownValue = 0;
             decimal cropUpValue = 0;
 
-            decimal maskInstenstiy = 0;
+            decimal maskIntensity = 0;
 
             if (_cameraServerConfiguration != null)
             {
@@ -635,7 +635,7 @@ namespace ObneNex
                         // Opacity is clamped to the knob's 0 to 1 range: 1.4 becomes 1 and -0.2
                         // becomes 0. Blend and crop values are passed through without clamping,
                         // even though their knobs only go from 0 to 50.
-                        maskInstenstiy = Math.Max(Math.Min((decimal)cameraWindows[0].MaskIntensity.Value, 1.0m), 0.0m);
+                        maskIntensity = Math.Max(Math.Min((decimal)cameraWindows[0].MaskIntensity.Value, 1.0m), 0.0m);
                     }
                 }
             }
@@ -722,7 +722,7 @@ namespace ObneNex
             knobControlsMask.Add(new LabelledKnobControlSettings
             {
                 Label = "opacity",
-                InitialValue = maskInstenstiy,
+                InitialValue = maskIntensity,
                 MinValue = 0.0m,
                 MaxValue = 1.0m,
                 MouseResolution = 0.05m,

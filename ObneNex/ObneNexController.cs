@@ -326,7 +326,7 @@ namespace ObneNex
         private string _shaderId;
         #endregion
 
-        private ILayerRendererProvider _rendereProvider;
+        private ILayerRendererProvider _rendererProvider;
 
         private List<bool> _layerVisibilities;
 

@@ -7,11 +7,11 @@ namespace WorkFlow.DataStructures
 {
 	public class Vertex : IVertex , IHasOrderedEdge
 	{
-		private class VertexOrderSortDesc : IComparer<Pair<int, IVertex>>
+		private class VertexOrderSortAsc : IComparer<Pair<int, IVertex>>
 		{
 			/// <summary>
-			/// The sort is ascending by index even though the name suggests otherwise. List.Sort is
-			/// unstable, so edges with equal indexes can end up in any order.
+			/// The sort is ascending by index. List.Sort is unstable, so edges with equal indexes can
+			/// end up in any order.
 			/// </summary>
 			public int Compare(Pair<int, IVertex> c1, Pair<int, IVertex> c2)
 			{
@@ -72,7 +72,7 @@ namespace WorkFlow.DataStructures
 
 		private void Sort()
 		{			
-			_collection.Sort(new VertexOrderSortDesc());
+			_collection.Sort(new VertexOrderSortAsc());
 			// _edges is rebuilt on each sort.
 			_edges = _collection.Select(x => x.Second).ToList();
 		}

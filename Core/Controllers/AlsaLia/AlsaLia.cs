@@ -959,9 +959,9 @@ namespace Core.Controllers.AlsaLia
             if (index < 0) return;
             PlayDirection = PlayDirection.PlayStopped;
 
-            FramesDataSet.LocationRow lblock = _locationTable.Rows[index] as FramesDataSet.LocationRow;
+            FramesDataSet.LocationRow locationRow = _locationTable.Rows[index] as FramesDataSet.LocationRow;
             AckAllCamerasInConfiguration();
-            _storageClient.GotoFrame(lblock.GUID);
+            _storageClient.GotoFrame(locationRow.GUID);
         }
 
         private void HandleLiveImage(SerializebleImage liveImg)
@@ -2415,25 +2415,25 @@ namespace Core.Controllers.AlsaLia
         {
             if (log.IsDebugEnabled) log.Debug("GotoFrame stamp:" + stamp.ToLongTimeString());
             string selected = "Lattitude = '" + point.Y + "' AND Longtitude = '" + point.X + "'";
-            var lblock = (FramesDataSet.LocationRow[])_locationTable.Select(selected);
+            var locationRows = (FramesDataSet.LocationRow[])_locationTable.Select(selected);
             FramesDataSet.LocationRow match = null;
-            if (lblock.Length == 0) {
+            if (locationRows.Length == 0) {
                 match = _locationTable.FirstOrDefault(lr => lr.Stamp.Equals(stamp));
                 if (match != null) {
                     if (log.IsInfoEnabled) log.Info("Found Location, only using Stamp");
                 } else {
                     if (log.IsInfoEnabled) log.Info("GotoFrame; Could not find Location, using lon, lat");
                 }
-            } else if (lblock.Length == 1) {
-                match = lblock[0];
+            } else if (locationRows.Length == 1) {
+                match = locationRows[0];
                 if (log.IsInfoEnabled) log.Info("Found Location, only using lon lat");
             } else {
-                var stamped = lblock.FirstOrDefault(lr => lr.Stamp.Equals(stamp));
+                var stamped = locationRows.FirstOrDefault(lr => lr.Stamp.Equals(stamp));
                 if (stamped != null) {
                     if (log.IsInfoEnabled) log.Info("Found Location, only using lon, lat and Stamp");
                     match = stamped;
                 } else {
-                    match = lblock[0];
+                    match = locationRows[0];
                 }
             }
             if (match != null) {

@@ -38,7 +38,7 @@ namespace Core.Displays.PlayerCtrl
         private delegate void SetVideoSliderDelegate(int index);
         private delegate void UpdateStatusStripDelegate(double latitude, double longitude, double altitude, DateTime travelDate, int frameNr, string nmea, double pitch, double roll, double yaw, Dictionary <int, string> errors);
         private delegate void SetPlayerControlButtonsDelegate(bool enabled);
-        private delegate void SetButtonStatus4LiveStreamModeDelegate(bool enbaled);
+        private delegate void SetButtonStatus4LiveStreamModeDelegate(bool enabled);
         
         #endregion
 

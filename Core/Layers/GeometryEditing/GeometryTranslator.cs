@@ -37,7 +37,7 @@ namespace Core.Layers.GeometryEditing
         List<Coordinate> _coorsOrig;
         Feature _feature;
         IEditLayer _editLayer;
-        IScreenToWorldTransformation _screemToWorld;
+        IScreenToWorldTransformation _screenToWorld;
         private IPosition _position;
         private Pair<double, double> _yawPitch;
 
@@ -63,7 +63,7 @@ namespace Core.Layers.GeometryEditing
             _coorStart = feature.Geometry.Coordinate.Copy();
             _yawPitchProvider = provider;
 			_feature = feature;
-			_screemToWorld = screenToWorld;
+			_screenToWorld = screenToWorld;
 		}
 
 		public void ObservePlane(TranslationPlane plane)
@@ -154,7 +154,7 @@ namespace Core.Layers.GeometryEditing
 
         Calculations.GisPoint GetLatLon(double yaw, double pitch, double height)
 		{
-			var coordinate = _screemToWorld.YawPitchToWorld(_position, yaw, pitch, height);
+			var coordinate = _screenToWorld.YawPitchToWorld(_position, yaw, pitch, height);
             return ToGisPoint(coordinate);
 		}
 

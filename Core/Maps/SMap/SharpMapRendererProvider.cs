@@ -146,39 +146,39 @@ namespace Core.Maps.SMap
             {
                 case LayerType.RASTERLAYER:
                 {
-                    var connections = RasterRenderer.Renderers(layer);
-                    foreach (var connection in connections)
+                    var rasterRenderers = RasterRenderer.Renderers(layer);
+                    foreach (var renderer in rasterRenderers)
                      {
-                        renderers.Add(connection);
+                        renderers.Add(renderer);
                     }
                     break;
                 }
 
                 case LayerType.ANNOTATIONLAYER:
                     {
-                        var connection = new AnnotationRenderer(layer, _selectionManager);
-                        renderers.Add(connection);
+                        var renderer = new AnnotationRenderer(layer, _selectionManager);
+                        renderers.Add(renderer);
                         break;
                     }
 
                 case LayerType.CURSORLAYER:
                     {
-                        var connection = new CursorRenderer(layer, _positionProvider);
+                        var renderer = new CursorRenderer(layer, _positionProvider);
                         // Each cursor renderer made here subscribes to MapCursorPositionChanged,
                         // so every NewLonLat call reaches all cursor layers created so far.
                         // Destroy does not unsubscribe them.
-                        MapCursorPositionChanged += connection.CursorMoved;
-                        connection.CursorPositionChanged+=OnCursorPositionChanged;
-                        connection.Layer.LayerChangedEvent += OnCursorLayerChanged;
-                        renderers.Add(connection);
+                        MapCursorPositionChanged += renderer.CursorMoved;
+                        renderer.CursorPositionChanged+=OnCursorPositionChanged;
+                        renderer.Layer.LayerChangedEvent += OnCursorLayerChanged;
+                        renderers.Add(renderer);
                         break;
                     }
 
                 case LayerType.HORUSPROJECT:
                     {
-                        var connection = new TelvirenProjectRenderer(layer);
-                        connection.GeoFeatureClicked += OnRendererTelvirenProjectClicked;
-                        renderers.Add(connection);
+                        var renderer = new TelvirenProjectRenderer(layer);
+                        renderer.GeoFeatureClicked += OnRendererTelvirenProjectClicked;
+                        renderers.Add(renderer);
                         break;
                     }
                 case LayerType.MODEL3DLAYER:
@@ -190,8 +190,8 @@ namespace Core.Maps.SMap
                     {
                         // The vector and travel-point cases each add two renderers for one layer,
                         // a feature renderer followed by a label renderer.
-                        var connection = new ProviderLayerRenderer(layer as IProviderLayer, _selectionManager);
-                        renderers.Add(connection);
+                        var renderer = new ProviderLayerRenderer(layer as IProviderLayer, _selectionManager);
+                        renderers.Add(renderer);
                        
                         renderers.Add(new ProviderLayerLabelRenderer(layer as IProviderLayer));
                         break;
@@ -203,8 +203,8 @@ namespace Core.Maps.SMap
                     }
                 case LayerType.TRAVELPATH:
                     {
-                        var connection = new TravelPointRenderer(layer);
-                        renderers.Add(connection);
+                        var renderer = new TravelPointRenderer(layer);
+                        renderers.Add(renderer);
                        
                         renderers.Add(new TravelLabelRenderer(layer));
                         break;

@@ -38,7 +38,7 @@ namespace Core.Utils.Frame
 
         private ManagerService upload;
         private String url = "http://localhost:8004/geoviewer/";
-        private Quality exportformat = Quality.BEST_QUALITY;
+        private Quality exportquality = Quality.BEST_QUALITY;
         private double exportdistance = 5.0; //5 meters
         private TypeOfRecording recordingtype = TypeOfRecording.PANORAMIC;
         private int waittime = 10000; //10 seconds
@@ -70,8 +70,8 @@ namespace Core.Utils.Frame
 
         public Quality ExportQuality
         {
-            get { return exportformat; }
-            set { exportformat = value; }
+            get { return exportquality; }
+            set { exportquality = value; }
         }
 
         public Double ExportDistance
@@ -314,7 +314,7 @@ namespace Core.Utils.Frame
                     {
                         using (System.Drawing.Bitmap bitmap = capture.CaptureScreen())
                         using (Image<Bgr, byte> image = new Image<Bgr, byte>(bitmap))
-                            fileInformation = Upload(fileInformation, projectionInformation, frame, image, (long)exportformat, nr);
+                            fileInformation = Upload(fileInformation, projectionInformation, frame, image, (long)exportquality, nr);
                         last = frame;
                         sent++;
                     }

@@ -104,8 +104,8 @@ namespace Core.Utils.Gis
                 return null;
             }
 
-            double lat = ((aa_c * seite1) - (aa_b * seite2)) / d;
-            double lon = ((aa_a * seite2) - (aa_b * seite1)) / d;
+            double solvedX = ((aa_c * seite1) - (aa_b * seite2)) / d;
+            double solvedY = ((aa_a * seite2) - (aa_b * seite1)) / d;
 
 
             double var_result = 0;
@@ -117,8 +117,8 @@ namespace Core.Utils.Gis
                 double viewangleRadians = System.Math.PI / 2.0 - toRadians(point.Azimuth);
                 double vya = System.Math.Sin(viewangleRadians);
                 double vxa = System.Math.Cos(viewangleRadians);
-                double deltax = lat - x;
-                double deltay = lon - y;
+                double deltax = solvedX - x;
+                double deltay = solvedY - y;
                 double var_len = (vxa * deltax) + (vya * deltay);
                 var_result = var_result + ((deltax - var_len * vxa) * (deltax - var_len * vxa)) + ((deltay - var_len * vya) * (deltay - var_len * vya));
                 index++;
@@ -131,8 +131,8 @@ namespace Core.Utils.Gis
             result.Variance = variance;
 
             // The solved values are mapped back to degrees, longitude undoing the x factor.
-            result.Lon = toDegrees(lat / _xfactor);
-            result.Lat = toDegrees(lon);
+            result.Lon = toDegrees(solvedX / _xfactor);
+            result.Lat = toDegrees(solvedY);
 
             result.PointsUsed = points;    
             return result;

@@ -15,11 +15,11 @@ namespace Core.Utils.Gis
         {
             Definition = definition;
             // Without a transform, coordinates are passed through unchanged.
-            TransformationMethod = UnitFransform;
+            TransformationMethod = UnitTransform;
             SRID = srid;
         }
 
-        private void UnitFransform(double x, double y, double z, ref double xOut, ref double yOut, ref double zOut)
+        private void UnitTransform(double x, double y, double z, ref double xOut, ref double yOut, ref double zOut)
         {
             xOut = x;
             yOut = y;

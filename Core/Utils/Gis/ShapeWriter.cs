@@ -297,10 +297,10 @@ namespace Core.Utils.Gis
         /// Export without a schema. Attributes are first unified across all features, then the
         /// features are split by geometry type as in WriteWithSchema.
         /// </summary>
-        public static void Write(IEnumerable<Feature> features, string path, ProjectionInfo projection, List<string> freatureNamesToSkip)
+        public static void Write(IEnumerable<Feature> features, string path, ProjectionInfo projection, List<string> featureNamesToSkip)
         {
 
-            var extendedFeatures = ExtendFields(features, freatureNamesToSkip);
+            var extendedFeatures = ExtendFields(features, featureNamesToSkip);
 
             //write multiple shapefiles
             var geometryTypes = extendedFeatures.GroupBy(x => x.Geometry.GeometryType).ToList();
@@ -453,7 +453,7 @@ namespace Core.Utils.Gis
 
                 if (maxLength > 10)
                 {
-                    var names = AttribbsNameMap(features.First());
+                    var names = AttributeNameMap(features.First());
 
                     foreach (var f in features)
                     {
@@ -497,7 +497,7 @@ namespace Core.Utils.Gis
         /// their last characters. For example, "description_a", "description_b" and "description_c"
         /// give "descriptio", "descripti1" and "descripti2".
         /// </summary>
-        string[] AttribbsNameMap(Feature feature)
+        string[] AttributeNameMap(Feature feature)
         {
             var names = feature.Attributes.GetNames();
 

@@ -362,8 +362,8 @@ namespace Core.Utils.OpenGL
                     invalid = true;
                     break;
                 }
-                Point asd = new Point((int)win_pos.X, viewport[3] - (int)win_pos.Y);
-                res.Add(asd);
+                Point screenPoint = new Point((int)win_pos.X, viewport[3] - (int)win_pos.Y);
+                res.Add(screenPoint);
             }
 
             if (invalid)
@@ -399,10 +399,10 @@ namespace Core.Utils.OpenGL
             // still give coordinates.
             int r1 = Glu.Project(cur, model_matrix, projection_matrix, viewport, out win_pos1);
             int r2 = Glu.Project(cur2, model_matrix, projection_matrix, viewport, out win_pos2);
-            Point xxx = new Point((int)win_pos1.X, viewport[3] - (int)win_pos1.Y);
-            Point yyy = new Point((int)win_pos2.X, viewport[3] - (int)win_pos2.Y);
-            res.Add(xxx);
-            res.Add(yyy);
+            Point startScreenPoint = new Point((int)win_pos1.X, viewport[3] - (int)win_pos1.Y);
+            Point endScreenPoint = new Point((int)win_pos2.X, viewport[3] - (int)win_pos2.Y);
+            res.Add(startScreenPoint);
+            res.Add(endScreenPoint);
             return res;
 
         }

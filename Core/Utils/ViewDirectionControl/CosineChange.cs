@@ -14,7 +14,7 @@ namespace Core.Utils.ViewDirectionControl
   {
     Thread _myThread;
     bool _active;
-    List<ICanSetViewDirection> _myList;
+    List<ICanSetViewDirection> _views;
 
     int _tick;
     double _stepY;
@@ -38,7 +38,7 @@ namespace Core.Utils.ViewDirectionControl
       _pitch = 0;
       _stepY = 0.001;
       _stepP = 0.01;
-      _myList = new List<ICanSetViewDirection>();
+      _views = new List<ICanSetViewDirection>();
     }
 
     ~CosineChange()
@@ -86,9 +86,9 @@ namespace Core.Utils.ViewDirectionControl
       while (_active) {
         Update();
         // do the change(s)
-        lock (_myList) {
-          foreach (var ccvd in _myList) {
-            ccvd.SetViewDirection(_yaw, _pitch);
+        lock (_views) {
+          foreach (var view in _views) {
+            view.SetViewDirection(_yaw, _pitch);
           }
         }
         Thread.Sleep(SleepTimeMiliSeconds);
@@ -96,17 +96,17 @@ namespace Core.Utils.ViewDirectionControl
     }
     #endregion
 
-    public void Add(ICanSetViewDirection iccvw)
+    public void Add(ICanSetViewDirection view)
     {
-      lock (_myList) {
-        _myList.Add(iccvw);
+      lock (_views) {
+        _views.Add(view);
       }
     }
 
-    public void Remove(ICanSetViewDirection iccvw)
+    public void Remove(ICanSetViewDirection view)
     {
-      lock (_myList) {
-        _myList.Remove(iccvw);
+      lock (_views) {
+        _views.Remove(view);
       }
     }
   }

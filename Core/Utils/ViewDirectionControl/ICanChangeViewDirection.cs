@@ -7,7 +7,7 @@ namespace Core.Utils.ViewDirectionControl
   /// </summary>
   public interface ICanChangeViewDirection
   {
-    void Add(ICanSetViewDirection iccvw);
-    void Remove(ICanSetViewDirection iccvw);
+    void Add(ICanSetViewDirection view);
+    void Remove(ICanSetViewDirection view);
   }
 }

@@ -1184,17 +1184,17 @@ namespace Core.Views.OpenGL
         public void SetRenderParameters(string name, object value)
         {
             // Parameters go to every strategy, so they stay in effect when the mode changes.
-            foreach (RenderStrategy stragegy in _renderStrategies.Values)
+            foreach (RenderStrategy strategy in _renderStrategies.Values)
             {
-                stragegy.SetRenderParameters(name, value);
+                strategy.SetRenderParameters(name, value);
             }
         }
 
         public void SetRenderParameters(int camId, string name, object value)
         {
-            foreach (RenderStrategy stragegy in _renderStrategies.Values)
+            foreach (RenderStrategy strategy in _renderStrategies.Values)
             {
-                stragegy.SetRenderParameters(camId, name, value);
+                strategy.SetRenderParameters(camId, name, value);
             }
         }
 
@@ -1373,9 +1373,9 @@ namespace Core.Views.OpenGL
 
         public double GetViewDirection()
         {
-            IHaveViewDirection canDetermineFOV = _renderStrategy as IHaveViewDirection;
-            if (canDetermineFOV != null)
-                return canDetermineFOV.GetViewDirection();
+            IHaveViewDirection hasViewDirection = _renderStrategy as IHaveViewDirection;
+            if (hasViewDirection != null)
+                return hasViewDirection.GetViewDirection();
             // 10.0 is reported when the active strategy has no view direction.
             return 10.0;
         }
@@ -1447,10 +1447,10 @@ namespace Core.Views.OpenGL
         public void SetViewDirection(double yaw, double pitch)
         {
             // Strategies that cannot set a direction ignore the call and no redraw happens.
-            ICanSetViewDirection canDetermineFOV = _renderStrategy as ICanSetViewDirection;
-            if (canDetermineFOV == null) return;
+            ICanSetViewDirection canSetViewDirection = _renderStrategy as ICanSetViewDirection;
+            if (canSetViewDirection == null) return;
            
-            canDetermineFOV.SetViewDirection( yaw, pitch );
+            canSetViewDirection.SetViewDirection( yaw, pitch );
             Render();
         }
         #endregion

@@ -652,15 +652,15 @@ namespace Core.Views.RenderStrategies
                 // X axis after that axis is carried through the opposite yaw. Roll turns about the
                 // Z axis carried through the inverse of the yaw and pitch already applied.
                 // Changing this order changes the resulting orientation.
-                Matrix4d temp1 = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * Math.PI / 180.0);
-                Matrix4d temp2 = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * -Math.PI / 180.0);
-                Matrix4d globalYaw = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitX, temp2), -(double)(GlobalRollPitchYaw.Y * Math.PI / 180.0));
-                Matrix4d globalPitch = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitZ, Matrix4d.Invert(Matrix4d.Mult(globalYaw, temp1))), -(double)(GlobalRollPitchYaw.X * Math.PI / 180.0));
+                Matrix4d yawRotation = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * Math.PI / 180.0);
+                Matrix4d inverseYawRotation = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * -Math.PI / 180.0);
+                Matrix4d pitchRotation = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitX, inverseYawRotation), -(double)(GlobalRollPitchYaw.Y * Math.PI / 180.0));
+                Matrix4d rollRotation = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitZ, Matrix4d.Invert(Matrix4d.Mult(pitchRotation, yawRotation))), -(double)(GlobalRollPitchYaw.X * Math.PI / 180.0));
 
                 // The pose correction goes rightmost, so it applies to the sphere geometry before
                 // the global rotation. ModelView must be rebuilt here because Render and the
                 // visibility test read it rather than RotationMatrix.
-                RotationMatrix = Matrix4d.Mult(Matrix4d.Mult(globalPitch, Matrix4d.Mult(globalYaw, temp1)), Matrix4d.Rotate(_poseCorrection));
+                RotationMatrix = Matrix4d.Mult(Matrix4d.Mult(rollRotation, Matrix4d.Mult(pitchRotation, yawRotation)), Matrix4d.Rotate(_poseCorrection));
                 ModelView = RotationMatrix * CameraMatrix;
             }
         }
@@ -811,12 +811,12 @@ namespace Core.Views.RenderStrategies
             // This repeats the composition in ReloadCameraServerConfigurationGlobalParameters, so
             // a new pose is combined with the current global roll, pitch and yaw. Keep both copies
             // in step.
-            Matrix4d temp1 = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * Math.PI / 180.0);
-            Matrix4d temp2 = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * -Math.PI / 180.0);
-            Matrix4d globalYaw = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitX, temp2), -(double)(GlobalRollPitchYaw.Y * Math.PI / 180.0));
-            Matrix4d globalPitch = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitZ, Matrix4d.Invert(Matrix4d.Mult(globalYaw, temp1))), -(double)(GlobalRollPitchYaw.X * Math.PI / 180.0));
+            Matrix4d yawRotation = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * Math.PI / 180.0);
+            Matrix4d inverseYawRotation = Matrix4d.CreateRotationY((double)GlobalRollPitchYaw.Z * -Math.PI / 180.0);
+            Matrix4d pitchRotation = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitX, inverseYawRotation), -(double)(GlobalRollPitchYaw.Y * Math.PI / 180.0));
+            Matrix4d rollRotation = Matrix4d.CreateFromAxisAngle(Vector3d.Transform(Vector3d.UnitZ, Matrix4d.Invert(Matrix4d.Mult(pitchRotation, yawRotation))), -(double)(GlobalRollPitchYaw.X * Math.PI / 180.0));
 
-            RotationMatrix = Matrix4d.Mult(Matrix4d.Mult(globalPitch, Matrix4d.Mult(globalYaw, temp1)), Matrix4d.Rotate(_poseCorrection));
+            RotationMatrix = Matrix4d.Mult(Matrix4d.Mult(rollRotation, Matrix4d.Mult(pitchRotation, yawRotation)), Matrix4d.Rotate(_poseCorrection));
             ModelView = RotationMatrix * CameraMatrix;
         }
     }

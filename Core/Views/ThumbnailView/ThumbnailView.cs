@@ -116,24 +116,24 @@ namespace Core.Views.ThumbnailView
             if (nCams > 1)
             {
                 // Spreads cameras 45 degrees apart, centred on the middle index. With 5 cameras,
-                // left is 2 and leftb is -90, so positions 0..2 get -90, -45 and 0, and positions
+                // left is 2 and leftmostAzimuth is -90, so positions 0..2 get -90, -45 and 0, and positions
                 // 3..4 get 45 and 90.
                 var streamIndices = cameraWindows.Select(cw => cw.StreamIndex).ToList();
                 var left = nCams / 2;
-                var leftb = left * -45;
+                var leftmostAzimuth = left * -45;
 
                 for (var i = 0; i <= left; i++)
                 {
                     // Positions are mapped to the StreamIndex of the camera at that position.
-                    _camAzimuth[streamIndices[i]] = (leftb - i * (-45));
+                    _camAzimuth[streamIndices[i]] = (leftmostAzimuth - i * (-45));
                 }
 
                 var right = left + 1;
-                var rigtb = 1;
+                var rightStep = 1;
                 for (int i = right; i < nCams; i++)
                 {
-                    _camAzimuth[streamIndices[i]] = (rigtb * 45);
-                    rigtb++;
+                    _camAzimuth[streamIndices[i]] = (rightStep * 45);
+                    rightStep++;
                 }
             }
         }

@@ -108,14 +108,14 @@ namespace Telviren.Vision.FeatureMatching
             {
                 if (!_ifeaturesDict.ContainsKey(lhsFrameKey))
                 {
-                    List<IFeature> lhsConverted = IFeaturePerstistableSurfFeatures.ConvertTo(lhs);
+                    List<IFeature> lhsConverted = IFeaturePersistableSurfFeatures.ConvertTo(lhs);
                     _ifeaturesDict.Add(lhsFrameKey, lhsConverted);
                     CreateRelation(lhsFrameKey, lhsConverted, lhs);
                 }
 
                 if (!_ifeaturesDict.ContainsKey(rhsFrameKey))
                 {
-                    List<IFeature> rhsConverted = IFeaturePerstistableSurfFeatures.ConvertTo(rhs);
+                    List<IFeature> rhsConverted = IFeaturePersistableSurfFeatures.ConvertTo(rhs);
                     _ifeaturesDict.Add(rhsFrameKey, rhsConverted);
                     CreateRelation(rhsFrameKey, rhsConverted, rhs);
                 }
@@ -196,7 +196,7 @@ namespace Telviren.Vision.FeatureMatching
             criteria.Add(Restrictions<PersistableSurfFeature>.Eq(x => x.FrameId, frameKey));
             List<PersistableSurfFeature> features = criteria.List().ToList();
 
-            List<IFeature> converted = IFeaturePerstistableSurfFeatures.ConvertTo(features);
+            List<IFeature> converted = IFeaturePersistableSurfFeatures.ConvertTo(features);
             CreateRelation(frameKey, converted, features);
             return converted;
         }

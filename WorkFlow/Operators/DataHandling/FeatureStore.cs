@@ -98,7 +98,7 @@ namespace WorkFlow.Operators.DataHandling
                         try
                         {
                             
-                            var pf = IFeaturePerstistableSurfFeatures.ConvertTo(f, item.first, index);
+                            var pf = IFeaturePersistableSurfFeatures.ConvertTo(f, item.first, index);
                             if (!_storeDescriptor)
                             {
                                 // Storing an empty array keeps descriptor vectors out of the

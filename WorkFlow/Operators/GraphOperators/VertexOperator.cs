@@ -31,12 +31,12 @@ namespace WorkFlow.Operators.GraphOperators
             _object = builder.Build(operatorName as string);
             
             // time to resubscribe to asynch ops listenere
-            var ihaveAsync = _object as IHaveReInit;
-            if (ihaveAsync != null)
+            var reInitOperator = _object as IHaveReInit;
+            if (reInitOperator != null)
             {
                 // Lets the operator push packets back into this node; they go through the same
                 // synchronized Init path as packets from upstream.
-                ihaveAsync.SendPacketToMyselfEvent += Init;
+                reInitOperator.SendPacketToMyselfEvent += Init;
             }
             _object.Id = id;
         }

@@ -42,10 +42,10 @@ namespace WorkFlow.Operators.GraphOperators
             }
 
             // time to resubscribe to asynch ops listenere
-            var ihaveAsync = _operator as IHaveReInit;
-            if (ihaveAsync != null)
+            var reInitOperator = _operator as IHaveReInit;
+            if (reInitOperator != null)
             {
-                ihaveAsync.SendPacketToMyselfEvent += Init;
+                reInitOperator.SendPacketToMyselfEvent += Init;
             }
             _operator.Id = id;
         }

@@ -398,15 +398,13 @@ namespace Core.Layers.DataProviders.Fdo
                 {
                     var fdoGeom = geom as OSGeo.FDO.Geometry.ILineString;
                     var coords = ConvertFdoPositions(fdoGeom.Positions);
-                    LineString routePath = new NetTopologySuite.Geometries.LineString(coords);
-                    return routePath;
+                    return new NetTopologySuite.Geometries.LineString(coords);
                 }
                 else if(geom is OSGeo.FDO.Geometry.IPoint)
                 {
                     var fdoGeom = geom as OSGeo.FDO.Geometry.IPoint;
                     var coord = ConvertFdoPosition(fdoGeom.Position);
-                    IPoint routePath = new NetTopologySuite.Geometries.Point(coord);
-                    return routePath;
+                    return new NetTopologySuite.Geometries.Point(coord);
                 }
                 else if(geom is OSGeo.FDO.Geometry.IPolygon)
                 {

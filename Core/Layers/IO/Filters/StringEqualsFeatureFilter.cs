@@ -14,7 +14,7 @@ namespace Core.Layers.IO.Filters
             get { return _attribute; }
         }
 
-        public string Fitler {
+        public string FilterText {
             get { return _filter; }
         }
 

@@ -14,7 +14,7 @@ namespace Core.Views.OpenGL.LayerRenderers
     public class CameraPoseLayerRenderer : ILayerRenderer
     {
         private ILayer _layer;
-        private List<ICanSetViewDirection> _myList;
+        private List<ICanSetViewDirection> _views;
         private object _lock = new Object();
         private bool _disconnected;
         private Action _disconnect;
@@ -22,7 +22,7 @@ namespace Core.Views.OpenGL.LayerRenderers
         public CameraPoseLayerRenderer(ILayer l)
         {
             _layer = l;
-            _myList = new List<ICanSetViewDirection>();
+            _views = new List<ICanSetViewDirection>();
             Options = new Dictionary<String, Object>();
         }
 
@@ -79,28 +79,28 @@ namespace Core.Views.OpenGL.LayerRenderers
         {
             // Views are called while the lock is held, so Add or Remove from another thread waits
             // until every view has been updated.
-            lock (_myList)
+            lock (_views)
             {
-                foreach (var c in _myList)
+                foreach (var c in _views)
                 {
                     c.SetViewDirection(yaw, pitch);
                 }
             }
         }
 
-        public void Add(ICanSetViewDirection iccvw)
+        public void Add(ICanSetViewDirection view)
         {
-            lock (_myList)
+            lock (_views)
             {
-                _myList.Add(iccvw);
+                _views.Add(view);
             }
         }
 
-        public void Remove(ICanSetViewDirection iccvw)
+        public void Remove(ICanSetViewDirection view)
         {
-            lock (_myList)
+            lock (_views)
             {
-                _myList.Remove(iccvw);
+                _views.Remove(view);
             }
         }
 

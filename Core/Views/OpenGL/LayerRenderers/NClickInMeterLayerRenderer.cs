@@ -608,7 +608,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                     float avgY = 0;
                     float distr = 0;
 
-                    opticalFlowGroup[camera].Median = new PointF(Single.MaxValue, Single.MaxValue);
+                    opticalFlowGroup[camera].Mean = new PointF(Single.MaxValue, Single.MaxValue);
                     opticalFlowGroup[camera].VarXY = Single.MaxValue;
 
                     List<ObjectTrackerResult> toRemoveList = new List<ObjectTrackerResult>();
@@ -663,12 +663,12 @@ namespace Core.Views.OpenGL.LayerRenderers
                     // below divides by zero.
                     if (counter >= (opticalFlowGroup[camera].InitialNumberOfTrackers / 2))
                     {
-                        // This is the mean of the surviving points, despite the name.
-                        opticalFlowGroup[camera].Median = new PointF(avgX / counter, avgY / counter);
+                        // This is the mean of the surviving points.
+                        opticalFlowGroup[camera].Mean = new PointF(avgX / counter, avgY / counter);
 
                         foreach (PointF point in points)
                         {
-                            distr += (float)Math.Sqrt(Math.Pow(opticalFlowGroup[camera].Median.X - point.X, 2) + Math.Pow(opticalFlowGroup[camera].Median.Y - point.Y, 2));
+                            distr += (float)Math.Sqrt(Math.Pow(opticalFlowGroup[camera].Mean.X - point.X, 2) + Math.Pow(opticalFlowGroup[camera].Mean.Y - point.Y, 2));
                         }
 
                         // The mean Euclidean distance of the points from their centre, in pixels.
@@ -679,7 +679,7 @@ namespace Core.Views.OpenGL.LayerRenderers
                             // The tracked centre is unprojected to a view-space direction, then
                             // converted back into yaw and pitch. Pitch comes from Y, and yaw comes
                             // from atan2(X, Z) with its sign inverted.
-                            Vector4d unprojected = OpenGLUtils.UnProject(renderResult.Projection, renderResult.ModelView, viewport, new Vector2d(opticalFlowGroup[camera].Median.X, opticalFlowGroup[camera].Median.Y));
+                            Vector4d unprojected = OpenGLUtils.UnProject(renderResult.Projection, renderResult.ModelView, viewport, new Vector2d(opticalFlowGroup[camera].Mean.X, opticalFlowGroup[camera].Mean.Y));
                             OpenTK.Vector3d unprojectedPoint = unprojected.Xyz;
                             unprojectedPoint.Normalize();
 

@@ -278,11 +278,11 @@ namespace Core.Views.OpenGL.LayerRenderers
                     break;
 
                 case LayerType.ORTHONORMALIZATIONLAYER:
-                    var rnmeateter = renderer.Layer as OrthoNormalizationLayer;
+                    var orthoLayer = renderer.Layer as OrthoNormalizationLayer;
 
-                    rnmeateter.FeatureNewEvent -= OnFeatureNewEvent;
-                    rnmeateter.FeatureSaveEvent -= OnFeatureSaveEvent;
-                    rnmeateter.FeatureCancelEvent -= OnFeatureCancelEvent;
+                    orthoLayer.FeatureNewEvent -= OnFeatureNewEvent;
+                    orthoLayer.FeatureSaveEvent -= OnFeatureSaveEvent;
+                    orthoLayer.FeatureCancelEvent -= OnFeatureCancelEvent;
                     break;
             }
         }

@@ -57,7 +57,7 @@ namespace Core.Views.OpenGL.LayerRenderers
 
         public int InitialNumberOfTrackers { get; set; }
 
-        public PointF Median { get; set; }
+        public PointF Mean { get; set; }
         public float VarXY { get; set; }
         public float stdError { get; set; }
         public double InitialYaw { get; set; }

@@ -33,7 +33,7 @@ namespace Core.Visualizers.OrthoProjection.entities
         {
         }
 
-        private void IsConfigured()
+        private void UpdateIsConfigured()
         {
             lock (_lock)
             {
@@ -44,26 +44,26 @@ namespace Core.Visualizers.OrthoProjection.entities
         public void SetSupportOffScreenRendering(ISupportOffScreenRendering renderer)
         {
             _offscreenRenderer = renderer;
-            IsConfigured();
+            UpdateIsConfigured();
         }
 
         public void SetOrthoRenderer(OrthoNormalizationRenderer orthoRenderer)
         {
             _orthoRenderer = orthoRenderer;
-            IsConfigured();
+            UpdateIsConfigured();
         }
 
         public void SetOutput(DirectoryInfo dir)
         {
             _output = dir;
-            IsConfigured();
+            UpdateIsConfigured();
         }
 
         public void SetSize(System.Drawing.Size size)
         {
             _size = size;
             _requestedSize = size;
-            IsConfigured();
+            UpdateIsConfigured();
         }
 
         /// <summary>

@@ -26,15 +26,15 @@ namespace Core.Visualizers.OrthoProjection.model
             Calculations.GisPoint pnew_up = Calculations.GetLocation(pup.Lat, pup.Lon, heading, distanceRectangle);
             Calculations.GisPoint pnew_down = Calculations.GetLocation(pdown.Lat, pdown.Lon, heading, distanceRectangle);
 
-            Coordinate[] cooords = new Coordinate[5];
-            cooords[0] = new CoordinateZ(pup.Lon, pup.Lat, height);
-            cooords[1] = new CoordinateZ(pnew_up.Lon, pnew_up.Lat, height);
+            Coordinate[] coords = new Coordinate[5];
+            coords[0] = new CoordinateZ(pup.Lon, pup.Lat, height);
+            coords[1] = new CoordinateZ(pnew_up.Lon, pnew_up.Lat, height);
 
-            cooords[2] = new CoordinateZ(pnew_down.Lon, pnew_down.Lat, height);
-            cooords[3] = new CoordinateZ(pdown.Lon, pdown.Lat, height);
-            cooords[4] = new CoordinateZ(cooords[0].X, cooords[0].Y, cooords[0].Z);
+            coords[2] = new CoordinateZ(pnew_down.Lon, pnew_down.Lat, height);
+            coords[3] = new CoordinateZ(pdown.Lon, pdown.Lat, height);
+            coords[4] = new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z);
 
-            return cooords;
+            return coords;
         }
 
         /// <summary>

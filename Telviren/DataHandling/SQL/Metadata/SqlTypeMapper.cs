@@ -12,9 +12,9 @@ namespace Telviren.DataHandling.SQL.Metadata
 
         /// <summary>
         /// True only for types with no binary serializer, no spatial handling and no entry in the
-        /// type map, so despite the name it flags types that cannot be mapped.
+        /// type map: types that cannot be mapped.
         /// </summary>
-        public static bool IsSqlType(Type type, IBinarySerializerCollection binarySerializers)
+        public static bool IsUnmappedType(Type type, IBinarySerializerCollection binarySerializers)
         {
             return !binarySerializers.HasSerializerFor(type) && !TypeHelper.IsSpatialType(type) && !TypeMap.ContainsKey(type);
         }

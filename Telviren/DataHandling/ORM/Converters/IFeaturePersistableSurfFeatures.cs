@@ -11,7 +11,7 @@ namespace Telviren.DataHandling.ORM.Converters
 	/// Maps between stored keypoint records and tracking features; the two ConvertTo overloads are
 	/// inverses except that CamId and FrameId are dropped when loading.
 	/// </summary>
-	public static class IFeaturePerstistableSurfFeatures
+	public static class IFeaturePersistableSurfFeatures
 	{
 		public static List<IFeature> ConvertTo(this List<PersistableSurfFeature> input)
 		{
