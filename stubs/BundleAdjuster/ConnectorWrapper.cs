@@ -1,6 +1,6 @@
 // Stand-in for the native bundle adjuster's connector (sparse reconstruction of cameras from matched
 // features), which no registry serves: the input is taken and dropped, and StartBundler reconstructs
-// no camera. Compiled into Core (not as an assembly of its own) because it returns part 145's
+// no camera. Compiled into Core (not as an assembly of its own) because it returns Telviren.Vision.SFM's
 // SFMDataSet.
 namespace Telviren.Vision.SFM.SparseReconstruction
 {

@@ -1,4 +1,4 @@
-// Stand-in for the Win32 PIXELFORMATDESCRIPTOR that the Ladybug OpenGL helper (part 051) hands to gdi32.
+// Stand-in for the Win32 PIXELFORMATDESCRIPTOR that the Ladybug OpenGL helper (Core.Utils.LadyBug) hands to gdi32.
 using System.Runtime.InteropServices;
 
 namespace Core.Utils.LadyBug

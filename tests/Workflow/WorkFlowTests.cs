@@ -16,7 +16,7 @@ namespace Tests.Workflow
 {
     public class WorkFlowTests
     {
-        /// <summary>The workflow configuration that ships beside part 002 (config/ in the output).</summary>
+        /// <summary>The workflow configuration that ships beside WorkFlow.DataStructures (config/ in the output).</summary>
         static readonly string BasicConfig = Path.Combine(Path.GetDirectoryName(typeof(WorkFlowTests).Assembly.Location), "config", "BasicWorkFlow.xml");
         const string Nop = "WorkFlow.Operators.Basic.NOP";
 

@@ -2,7 +2,7 @@
 // creating and destroying them succeeds, every call that needs the SDK's calibration, stream reading,
 // image processing or OpenGL output returns LADYBUG_FAILED and leaves its out values empty.
 // Compiled into Core (not into the LadybugAPI stand-in) because it names LadybugError, LadybugImage
-// and the other SDK types that part 051 declares.
+// and the other SDK types that Core.Utils.LadyBug declares.
 using System;
 using System.Threading;
 
