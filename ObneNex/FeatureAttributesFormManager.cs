@@ -1331,7 +1331,7 @@ namespace ObneNex
                             }
                             else
                             {
-                                UpdateNonAnnotationFeature(form, selectedFeature.Feature, (ILayer)layer, new HashSet<string>());
+                                UpdateNonAnnotationFeature(form, selectedFeature.Feature, layer, new HashSet<string>());
                             }
 
                             editFeature.Save();

@@ -124,8 +124,7 @@ namespace ObneNex
                 // configured start number, whichever is larger, e.g. files up to snapshot-7 and
                 // start 3 give snapshot-8.
                 int id = GetCurrentHighestSnapshotNumber(snapshotPath);
-                var snapshotFilename = String.Format(CultureInfo.InvariantCulture, @".\snapshot-{0}.png", id + 1);
-                return snapshotFilename;
+                return String.Format(CultureInfo.InvariantCulture, @".\snapshot-{0}.png", id + 1);
             }
             else
 			{
@@ -211,8 +210,7 @@ namespace ObneNex
             {
                 string snapshotPath = GetSnapShotPath(layer);
                 int id = GetCurrentHighestSnapshotNumber(snapshotPath);
-                string snapshotFilename = String.Format(CultureInfo.InvariantCulture, "snapshot-{0}.png", id + 1);
-                return snapshotFilename;
+                return String.Format(CultureInfo.InvariantCulture, "snapshot-{0}.png", id + 1);
             }
         }
 

@@ -272,8 +272,7 @@ namespace ObneNex
         /// </summary>
         private Emgu.CV.Image<Gray, byte> CreateDefaultMask()
         {
-            Emgu.CV.Image<Gray, byte> retVal = new Emgu.CV.Image<Gray, byte>(256, 256, new Gray(255));
-            return retVal;
+            return new Emgu.CV.Image<Gray, byte>(256, 256, new Gray(255));
         }
 
         /// <summary>

@@ -708,9 +708,7 @@ namespace ObneNex
         {
             if (_cbSelectAllCameras.Checked)
             {
-                var listtemp =
-                    _cameraServerConfiguration.CameraServers.SelectMany(cs => cs.CameraWindowConfiguration.CameraWindows).ToList();
-                return listtemp;
+                return _cameraServerConfiguration.CameraServers.SelectMany(cs => cs.CameraWindowConfiguration.CameraWindows).ToList();
             }
             var camerawindows =
                 _cameraServerConfiguration.CameraServers.SelectMany(cs => cs.CameraWindowConfiguration.CameraWindows)

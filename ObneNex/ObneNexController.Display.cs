@@ -288,8 +288,7 @@ namespace ObneNex
 
         protected override List<ILayerRenderer> GetLayerRenderer(ICanRenderLayers viewer, ILayer layer)
         {
-            var layerrenderer = base.GetLayerRenderer(viewer, layer);
-            return layerrenderer;
+            return base.GetLayerRenderer(viewer, layer);
         }
 
         protected override void OnFileOpened(string file)

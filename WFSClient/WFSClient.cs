@@ -59,8 +59,7 @@ namespace WFSClient
                 
                 // _baseUrl already ends in "?service=WFS&", so parameters append directly, and the
                 // trailing "&" lets more follow.
-                var createdUri = new Uri(uri + "version=" + _wfsVersion + "&request=DescribeFeatureType&");
-                return createdUri;
+                return new Uri(uri + "version=" + _wfsVersion + "&request=DescribeFeatureType&");
             }
         }
 
@@ -74,8 +73,7 @@ namespace WFSClient
             {
                 var uri = _baseUrl.AbsoluteUri;
                 
-                var createdUri = new Uri(uri + "version=" + _wfsVersion + "&request=GetCapabilities&");
-                return createdUri;
+                return new Uri(uri + "version=" + _wfsVersion + "&request=GetCapabilities&");
 
             }
         }

@@ -103,7 +103,7 @@ namespace Core.Storage
                         
                         // Handing off keeps this thread free for the next read, so messages may be
                         // processed concurrently and out of order.
-                        ThreadPool.QueueUserWorkItem(this.parent.HandleMessage, new Message(this, (object)msg));
+                        ThreadPool.QueueUserWorkItem(this.parent.HandleMessage, new Message(this, msg));
                         sw.Reset();
 
 

@@ -283,8 +283,8 @@ namespace Core.Storage
             // GPS and pose rows are read with the frame offset from SetGPSOffsetInFrames, so they
             // can lead or lag the images. HandleGPS and HandlePose clamp the shifted index into
             // the table.
-            HandleGPS(index + (int)_frameOffset);
-            HandlePose(index + (int)_frameOffset);
+            HandleGPS(index + _frameOffset);
+            HandlePose(index + _frameOffset);
 
             Parent.HandleFrameDone();
         }

@@ -22,8 +22,7 @@ namespace WorkFlow.WorkFlows
             // Uses threadless vertex types so operators run inline when a packet is inserted.
             var builder = new GraphBuilder<VertexThreadlessOperator, Edge<VertexThreadlessOperator>>(_serviceProvider);
             var graph = builder.Build(xmlFile);
-            IWorkFlow wf = new ThreadlessWorkFlow<VertexThreadlessOperator, Edge<VertexThreadlessOperator>>(graph, _serviceProvider);
-            return wf; 
+            return new ThreadlessWorkFlow<VertexThreadlessOperator, Edge<VertexThreadlessOperator>>(graph, _serviceProvider);
         }
 
     }

@@ -375,7 +375,7 @@ namespace Tests.Operators
         {
             var target = Data.NewFolder();
             var table = new FramesDataSet.LocationDataTable();
-            var rows = (System.Data.DataTable)(object)table;
+            var rows = (System.Data.DataTable)table;
             var guids = new List<Guid>();
             // About 3 metres north each: the kept frames are the first and the third.
             for (int i = 0; i < 4; i++)

@@ -2290,8 +2290,7 @@ namespace Core.Controllers.AlsaLia
         public IPacket GetWorkFlowResult()
         {
             if (log.IsDebugEnabled) log.Debug("GetWorkFlowResult");
-            var packet = new Packet(GetAckList(), Packet.DISPOSE_TYPE.DISPOSABLE, "List<int>");
-            return packet;
+            return new Packet(GetAckList(), Packet.DISPOSE_TYPE.DISPOSABLE, "List<int>");
         }
 
         #endregion

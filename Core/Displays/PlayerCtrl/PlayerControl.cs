@@ -1105,8 +1105,7 @@ namespace Core.Displays.PlayerCtrl
         virtual public ClickInfo CalculatePixelIndex(Vector3 worldPosition)
         {
             //Construct a new ClickInfo-object to return.
-            ClickInfo point = new ClickInfo();
-            return point;
+            return new ClickInfo();
         }
         #endregion
 

@@ -472,8 +472,7 @@ namespace Core.Layers.DataProviders
             {
                 lines.Add(new LineString(coordinates.Skip(i).Take(2).ToArray()));
             }
-            MultiLineString collection = new MultiLineString(lines.ToArray());
-            return collection;
+            return new MultiLineString(lines.ToArray());
         }
 
         public bool Rollback(IProviderLayer layer)

@@ -42,7 +42,7 @@ namespace Core.Layers.GenericOverlay
         /// <summary>
         /// 153 is 0.6 * 255, matching the default opacity of 0.6.
         /// </summary>
-        private Color _textColor = Color.FromArgb((int)(153), Color.White);
+        private Color _textColor = Color.FromArgb(153, Color.White);
         private TextPrinter _textPrinter = new TextPrinter(TextQuality.High);
         public bool Enabled { get; set; } 
 

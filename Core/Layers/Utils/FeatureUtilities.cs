@@ -106,8 +106,7 @@ namespace Core.Layers.Utils
             var attr = CloneAttributes(feature.Attributes);
             // Unlike the edit layer overload, a null geometry is allowed here and kept as null.
             var g = feature.Geometry != null ? feature.Geometry.Copy() : null;
-            var f = new Feature(g, attr);
-            return f;
+            return new Feature(g, attr);
         }
 
         public static IAttributesTable CloneAttributes(IAttributesTable attributes)

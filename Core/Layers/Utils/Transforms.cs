@@ -30,8 +30,7 @@ namespace Core.Layers.Utils
             // Turns the azimuth relative to the frame heading into a yaw; a point straight ahead
             // gives 90 degrees.
             var yawRadPostion = ToRad(90 - f.Heading + gisAzimuth);
-            var glCalculatedPoint = CalculatePointFromAngles(yawRadPostion, pitchRadPostion);
-            return glCalculatedPoint;
+            return CalculatePointFromAngles(yawRadPostion, pitchRadPostion);
         }
 
 
@@ -48,8 +47,7 @@ namespace Core.Layers.Utils
 
         public static Calculations.GisPoint GetLatLon(int x, int y, IPlayerControl playerCtrl, double cameraHeight)
         {
-            Calculations.GisPoint gPos = null;
-            return gPos;
+            return null;
         }
 
         public static double GetHeight(int x, int y, IPlayerControl playerCtrl, Coordinate baseLocation, double cameraHeight)

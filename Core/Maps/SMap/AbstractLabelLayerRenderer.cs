@@ -155,8 +155,7 @@ namespace Core.Maps.SMap
 
         public override List<ILayerFeature> CheckGeometryClicked(Envelope box)
         {
-            var features = new List<ILayerFeature>();
-            return features;
+            return new List<ILayerFeature>();
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace Core.Models.Types
                 double imageWidth = this.CameraInfo.SensorInfo.SensorSizeInfo.Width;
 
                 // cg to horizontal fov 
-                return (double)(180 / Math.PI * 2 * Math.Atan(imageWidth / (2 * focalLength)));
+                return 180 / Math.PI * 2 * Math.Atan(imageWidth / (2 * focalLength));
             }
 
             return -1;
@@ -99,7 +99,7 @@ namespace Core.Models.Types
                 double imageHeight = this.CameraInfo.SensorInfo.SensorSizeInfo.Height;
 
                 // cg to vertical fov 
-                return (double)(180 / Math.PI * 2 * Math.Atan(imageHeight / (2 * focalLength)));
+                return 180 / Math.PI * 2 * Math.Atan(imageHeight / (2 * focalLength));
             }
 
             return -1;

@@ -226,7 +226,7 @@ namespace Core.Utils.Frame
 				// Frames that share one TravelDate are spread evenly across that second. For
 				// example, with 3 frames the integer step is 1000 / 3 = 333, giving offsets of 0,
 				// 333 and 666 ms.
-				int frameCount = (int)dict[frame.TravelDate].Count();
+				int frameCount = dict[frame.TravelDate].Count();
 				int frameIndex = dict[frame.TravelDate].IndexOf(frame);
 				
 				DateTime start = frame.TravelDate;

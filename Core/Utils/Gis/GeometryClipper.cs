@@ -27,7 +27,7 @@ namespace Core.Utils.Gis
                 }
                 // These shortcuts avoid the costlier intersection when the answer is already
                 // known.
-                if (clipPolygon.Contains((IGeometry)source))
+                if (clipPolygon.Contains(source))
                 {
                     return source;
                 }

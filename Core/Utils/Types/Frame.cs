@@ -205,8 +205,7 @@ namespace Core.Utils.Types
 
         public override object Clone()
         {
-            Display3DFrame cloned = new Display3DFrame(this, this.FrameNr);
-            return cloned;
+            return new Display3DFrame(this, this.FrameNr);
         }
 
         /// <summary>

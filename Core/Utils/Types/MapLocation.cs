@@ -40,8 +40,7 @@ namespace Core.Utils.Types
                 Point nPoint = new Point(longtitude, lattitude, altitude);
                 nPoint.SRID = 4326;
                 
-                Feature ret = new Feature(nPoint, ANNO_HEADING_ATTRIBS);
-                return ret;
+                return new Feature(nPoint, ANNO_HEADING_ATTRIBS);
                 
             }
         }

@@ -63,7 +63,7 @@ namespace Core.Utils.UserControls
         {
             // Keyed by DisplayName, so two other attributes with the same display name make
             // ToDictionary throw.
-            var values = _otherAttributes.ToDictionary(x => x.DisplayName, x => (object)x.TypedValue);
+            var values = _otherAttributes.ToDictionary(x => x.DisplayName, x => x.TypedValue);
 
             foreach (var item in _items)
             {

@@ -133,7 +133,7 @@ namespace Core.Utils.VirtualCameras
             }
             // The preset index is set first, and then the exact width and height are also set as a
             // custom size.
-            _vcam.ChangeDefaultVideoSize((byte)(resolution.VCamVideoSize));
+            _vcam.ChangeDefaultVideoSize(resolution.VCamVideoSize);
             _vcam.SetCustomSize(true, resolution.Width, resolution.Height);
 
             // The frame rate is fixed at 10 per second for every camera built here.
@@ -159,7 +159,7 @@ namespace Core.Utils.VirtualCameras
                 _vcam.SetLicenseCode(Properties.Settings.Default.VCAM_REGISTRATIONCODE);
             }
             _vcam.SetVCamDeviceName(name);
-            _vcam.ChangeDefaultVideoSize((byte)(resolution.VCamVideoSize));
+            _vcam.ChangeDefaultVideoSize(resolution.VCamVideoSize);
             _vcam.SetCustomSize(true, resolution.Width, resolution.Height);
 
             _vcam.ChangeDefaultFPS(10);

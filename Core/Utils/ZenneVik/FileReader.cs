@@ -421,8 +421,7 @@ namespace Core.Utils.ZenneVik
 
         public List<string> GetDevices(List<SerializebleIndexEntry> entryList)
         {
-            List<string> devices = (from e in entryList orderby e.device select e.device).Distinct().ToList();
-            return devices;
+            return (from e in entryList orderby e.device select e.device).Distinct().ToList();
         }
 
         public IDictionary<string,List<SerializebleIndexEntry>> GroupRawGPSBySentence(List<SerializebleIndexEntry> entries)
@@ -772,7 +771,7 @@ namespace Core.Utils.ZenneVik
                 foreach (var dev in fpss.Keys)
                 {
                     var offset = new Fraction(offsetPerDevice[dev], 1000) / fpss[dev] * new Fraction(fpsMult, fpss[dev].Denominator);
-                    fpsDivisor.Add(dev, (long)(double)(fpss[dev] * new Fraction(fpsMult, 1).ToDouble()));
+                    fpsDivisor.Add(dev, (long)(fpss[dev] * new Fraction(fpsMult, 1).ToDouble()));
                     framesOffset.Add(dev, (long)offset.ToDouble());
                 }
 
@@ -1091,8 +1090,7 @@ namespace Core.Utils.ZenneVik
             else
                 throw new InvalidOperationException("No GPS present");
 
-            SerializebleGPS gps = GetNextGPSFromStream(IE);
-            return gps;
+            return GetNextGPSFromStream(IE);
         }
 
         private int GetFirstGPSFrame(Dictionary<int, List<SerializebleIndexEntry>> frames)

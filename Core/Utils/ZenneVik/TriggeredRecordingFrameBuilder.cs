@@ -161,8 +161,7 @@ namespace Core.Utils.ZenneVik
                 index++;
             }
             
-            var list = signal.Skip(index);
-            return list;
+            return signal.Skip(index);
         }
 
         private ITelvirenSignal<SerializebleIndexEntry> GetLeadingSignal()

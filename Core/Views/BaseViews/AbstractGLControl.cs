@@ -542,8 +542,7 @@ namespace Core.Views.BaseViews
 
                 public override string ToString()
                 {
-                    string s = "Point {" + X + ", " + Y + ")";
-                    return s;
+                    return "Point {" + X + ", " + Y + ")";
                 }
             }
         }

@@ -544,8 +544,7 @@ namespace Core.Views.OpenGL
 			var gpThis = new GisPoint {Lat = CurrentLat, Lon = CurrentLon};
 			var gp = new GisPoint {Lat = p.Y, Lon = p.X};
 
-			double d = Calculations.GetDistance(gpThis, gp);
-			return d;
+			return Calculations.GetDistance(gpThis, gp);
 		}
 
 		internal Pair<double, double> CalculateYawPitch(IPoint iPoint)
@@ -734,8 +733,7 @@ namespace Core.Views.OpenGL
                 return null;
             }
             
-            var p = GetLatLon(angles.first, angles.second, height);
-            return p;
+            return GetLatLon(angles.first, angles.second, height);
         }
 
 

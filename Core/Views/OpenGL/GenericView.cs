@@ -1328,8 +1328,7 @@ namespace Core.Views.OpenGL
         /// </summary>
         public List<int> GetVisibleCamIDs()
         {
-            List<int> camIds = _renderStrategy.GetVisibleCamIDs();
-            return camIds;
+            return _renderStrategy.GetVisibleCamIDs();
         }
 
         public event VisbleCamIDsChangedDelegate VisibleCamIDsChanged;

@@ -20,8 +20,7 @@ namespace Telviren.DataHandling.Queries
 		{
 			var member = ExpressionsHelper.GetMemberInfo(propertySelector);
 			// Only the member name is kept, so nested selectors like p => p.A.B give just B.
-			var property = Projections.Property(member.Name);
-			return property;
+			return Projections.Property(member.Name);
 		}
 
 		public static IProjection Count(Expression<Func<T, object>> propertySelector)
@@ -57,8 +56,7 @@ namespace Telviren.DataHandling.Queries
 		public static IProjection Property<T>(Expression<Func<T, object>> propertySelector)
 		{
 			var member = ExpressionsHelper.GetMemberInfo(propertySelector);
-			var property = Property(member.Name);
-			return property;
+			return Property(member.Name);
 		}
 
 		public static IProjection Property(string name)

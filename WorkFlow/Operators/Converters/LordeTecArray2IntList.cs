@@ -50,8 +50,7 @@ namespace WorkFlow.Operators.Converters
 
         public override IPacket Result()
         {
-            Packet p = new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<int>");
-            return p;
+            return new Packet(_list, Packet.DISPOSE_TYPE.DISPOSABLE, "List<int>");
         }
     }
 

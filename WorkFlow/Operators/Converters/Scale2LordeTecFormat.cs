@@ -137,8 +137,8 @@ namespace WorkFlow.Operators.Converters
                 _imageOut.Data = null;
             }
             _imageOut = new LordeTec();
-            _imageOut.Width = (int)_width;
-            _imageOut.Height = (int)_height;
+            _imageOut.Width = _width;
+            _imageOut.Height = _height;
             // Stride is given in pixels and turned into bytes here at 3 bytes per pixel, e.g. 1920
             // becomes 5760 bytes per row.
             _imageOut.Stride = Math.Max(_stride, _width) * 3;

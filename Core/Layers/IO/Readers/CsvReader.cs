@@ -46,7 +46,7 @@ namespace Core.Layers.IO.Readers
             _csvReader = new CsvHelper.CsvReader(_reader);
             _csvReader.Configuration.HasHeaderRecord = true;
             // An empty file gives a null header and keeps CsvHelper's default delimiter.
-            if (header != null) _csvReader.Configuration.Delimiter = GuessDelimiter((string)header );
+            if (header != null) _csvReader.Configuration.Delimiter = GuessDelimiter(header);
 
             //Let the Builder extract the attribute defintion
             ParseHeader();

@@ -166,9 +166,9 @@ namespace Core.Layers.IO.Writers
             JArray positions = new JArray();
             foreach (Coordinate c in coordinates)
             {
-                JArray position = new JArray() { ((double)c.X), ((double)c.Y) };
+                JArray position = new JArray() { c.X, c.Y };
                 if (!double.IsNaN(c.Z))
-                    position.Add((double)c.Z);
+                    position.Add(c.Z);
                 positions.Add(position);
             }
             return positions;
