@@ -42,7 +42,7 @@ namespace BaseApplication
 
   public delegate bool SetStreamEquirerectangularToDiskDelegate(bool enable);
 
-  public delegate void SetUpdateTumbnailviewDelegate(bool enable);
+  public delegate void SetUpdateTumbnailviewDelegate(bool disable);
 
   public delegate void SetVideoExportDelegate(bool enable);
 

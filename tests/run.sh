@@ -1,5 +1,5 @@
 #!/bin/bash
-# The tests, after `dotnet build All.slnx`: the parts' tests in one run, then the program's tests
+# The tests, after `dotnet build All.slnx`: the library's tests in one run, then the program's tests
 # (trait Program=ObneNex) one class a run. Each of those starts the whole program; runs that started
 # some forty programs in one Mono process died at times of a native crash (SIGSEGV in malloc), and
 # Mono can deadlock while it unloads the tests' domain at the end of a run (its timer thread, aborted
