@@ -51,10 +51,10 @@ namespace BaseApplication
         cmbSkip.Text = "5 meter";
       }
 
-      // set information when we have a controller with a display open
-      if (_controller.Display != null)
+      // set information when we have a controller with a display and a file open
+      if (_controller.Display != null && _controller.CurrentFile != null)
       {
-        // The name suggestions only run when a display is open, since they are based on the
+        // The name suggestions only run when a file is open, since they are based on the
         // controller's current file.
         txtProjectName.Text = Manager.SuggestProjectName(_controller.CurrentFile);
         txtFilename.Text = Manager.SuggestFileName(_controller.CurrentFile, txtProjectName.Text);
@@ -107,48 +107,48 @@ namespace BaseApplication
       Enabled = false;
       txtLog.Text = "";
 
-      Manager uploader = new Manager();
-      if (cmbSkip.SelectedIndex != 0) // 0 skip means 0 meter, save all
-      {
-        // Takes the number before the first space, so "2,5 meter" gives "2,5", which becomes 2.5
-        // once the comma is replaced.
-        string distanceStr = cmbSkip.Text.Split(' ')[0];
-        uploader.ExportDistance = double.Parse(distanceStr.Replace(',', '.'), CultureInfo.InvariantCulture);
-      }
-      else
-        uploader.ExportDistance = 0;
-
-      if (cmbExportFormat.Text == "Low quality")
-        uploader.ExportQuality = Manager.Quality.LOW_QUALITY;
-      else if (cmbExportFormat.Text == "Good quality")
-        uploader.ExportQuality = Manager.Quality.GOOD_QUALITY;
-      else
-        uploader.ExportQuality = Manager.Quality.BEST_QUALITY;
-
-      uploader.TimeOut = Settings.Default.UPLOAD_TIMEOUT;
-      uploader.Webserver = new Uri(cmbWebserverUrl.Text);
-      uploader.RecordingType = Manager.TypeOfRecording.GetByDescription(cmbRecordingType.Text);
-
-      // override recording type
-      if (uploader.RecordingType == Manager.TypeOfRecording.INFRARED)
-      {
-        uploader.ExportQuality = Manager.Quality.GOOD_QUALITY;
-        cmbExportFormat.Text = "Good quality";
-        uploader.ExportDistance = 1;
-        cmbSkip.Text = "1 meter";
-      }
-      else if (uploader.RecordingType == Manager.TypeOfRecording.DVS)
-      {
-        uploader.ExportQuality = Manager.Quality.BEST_QUALITY;
-        cmbExportFormat.Text = "Best quality";
-        uploader.ExportDistance = 1;
-        cmbSkip.Text = "1 meter";
-      }
-
-      uploader.LogMessage += new LogMessageDelegate(LogMessage);
-      uploader.ProgressChanged += new ProgressChangedDelegate(ProgressChanged);
       try
       {
+        Manager uploader = new Manager();
+        if (cmbSkip.SelectedIndex != 0) // 0 skip means 0 meter, save all
+        {
+          // Takes the number before the first space, so "2,5 meter" gives "2,5", which becomes 2.5
+          // once the comma is replaced.
+          string distanceStr = cmbSkip.Text.Split(' ')[0];
+          uploader.ExportDistance = double.Parse(distanceStr.Replace(',', '.'), CultureInfo.InvariantCulture);
+        }
+        else
+          uploader.ExportDistance = 0;
+
+        if (cmbExportFormat.Text == "Low quality")
+          uploader.ExportQuality = Manager.Quality.LOW_QUALITY;
+        else if (cmbExportFormat.Text == "Good quality")
+          uploader.ExportQuality = Manager.Quality.GOOD_QUALITY;
+        else
+          uploader.ExportQuality = Manager.Quality.BEST_QUALITY;
+
+        uploader.TimeOut = Settings.Default.UPLOAD_TIMEOUT;
+        uploader.Webserver = new Uri(cmbWebserverUrl.Text);
+        uploader.RecordingType = Manager.TypeOfRecording.GetByDescription(cmbRecordingType.Text);
+
+        // override recording type
+        if (uploader.RecordingType == Manager.TypeOfRecording.INFRARED)
+        {
+          uploader.ExportQuality = Manager.Quality.GOOD_QUALITY;
+          cmbExportFormat.Text = "Good quality";
+          uploader.ExportDistance = 1;
+          cmbSkip.Text = "1 meter";
+        }
+        else if (uploader.RecordingType == Manager.TypeOfRecording.DVS)
+        {
+          uploader.ExportQuality = Manager.Quality.BEST_QUALITY;
+          cmbExportFormat.Text = "Best quality";
+          uploader.ExportDistance = 1;
+          cmbSkip.Text = "1 meter";
+        }
+
+        uploader.LogMessage += new LogMessageDelegate(LogMessage);
+        uploader.ProgressChanged += new ProgressChangedDelegate(ProgressChanged);
         uploader.Upload(txtProjectName.Text, txtFilename.Text, display);
       }
       catch (Exception ex)
@@ -157,7 +157,8 @@ namespace BaseApplication
         MessageBox.Show(ex.ToString(), ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
       }
 
-      // Runs on success and on failure alike because the exception is caught above.
+      // Runs on success and on failure alike because the exception is caught above, a wrong
+      // server address or skip distance included.
       Enabled = true;
       progressBar.Value = 0;
 

@@ -1411,8 +1411,7 @@ namespace ObneNex
                             if (!string.IsNullOrEmpty(ad.Value))
                             {
                                 // Integers are stored as long whatever the source column type.
-                                // Parsing uses the invariant culture, so "1.234" fails and ends up
-                                // stored as null.
+                                // Parsing uses the invariant culture, so "1.234" fails.
                                 newValue = long.Parse(ad.Value, CultureInfo.InvariantCulture);
                             }
                             else
@@ -1462,11 +1461,11 @@ namespace ObneNex
                     errorMessage += "with value [" + ad.Value + "] of native type " + (ad.Value == null ? "NULL" : ad.Value.GetType().ToString()) + "\n";
                     errorMessage += "Stacktrace [" + ex.ToString() + "]";
                     MessageBox.Show(errorMessage, "Error occured while saving Feature Data.");
+                    continue;
                 }
 
-                // A new attribute is added only if the layer defines it. An existing attribute is
-                // overwritten even when conversion failed, so a parse error stores null after the
-                // message box.
+                // A new attribute is added only if the layer defines it. A value that failed to
+                // convert is reported above and leaves the stored one as it is.
                 if (!f.Attributes.Exists(ad.DisplayName) && layer != null)
                 {
                     if (layer.AttributeDefinitions.Any(x => x.Key == ad.DisplayName))

@@ -388,6 +388,10 @@ namespace ObneNex
             string[] splitText = button.Text.Split('\n');
 
             var range = GetTemperatureRange(Convert.ToInt32(splitText[0]), Convert.ToInt32(splitText[1]));
+            if (range == null)
+            {
+                return;
+            }
             button.Text = range.Item1 + "\n" + range.Item2;
 
             // Equal bounds clear the button to 0/0 and black, which makes that band empty for the
@@ -701,7 +705,7 @@ namespace ObneNex
         {
             var range = GetTemperatureRange(_colorMapToolBar.ConvertUnits(_colorMapToolBar.GetRangeMinimum()), _colorMapToolBar.ConvertUnits(_colorMapToolBar.GetRangeMaximum()));
             
-            if (range.Item1 == range.Item2) 
+            if (range == null || range.Item1 == range.Item2) 
             {
                 return;
             }
@@ -727,9 +731,8 @@ namespace ObneNex
             string input = Microsoft.VisualBasic.Interaction.InputBox("Enter temperature range.\n", "IR Temperature", min + "-" + max);
             if (string.IsNullOrEmpty(input))
             {
-                // A cancelled or empty prompt gives (0,0), and callers treat equal values as no
-                // change.
-                return new Tuple<int, int>(0, 0);
+                // A cancelled or empty prompt gives null, and callers leave everything unchanged.
+                return null;
             }
 
             string[] splitText = input.Split('-');

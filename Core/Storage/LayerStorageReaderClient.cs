@@ -137,8 +137,8 @@ namespace Core.Storage
 
         public override void GotoFrame(GotoFrameModes gfm, int index)
         {
-            this.GotoFrame(GotoFrameModes.LastFrame);
             _index = index;
+            this.GotoFrame(GotoFrameModes.LastFrame);
         }
 
         public override void GotoFrame(Guid guid)

@@ -120,14 +120,9 @@ namespace WorkFlow.Schedulers
 
         public IAbstractTask Extract()
         {
-            // calls the FIFO based Extract Method in priority queue
-            lock (_lock)
-            {
-                // This holds _lock while Extract blocks with no timeout, so Insert and Next wait
-                // on the same lock until a task arrives.
-                return _queue.Extract();
-            }
-  
+            // calls the FIFO based Extract Method in priority queue, which locks on its own; it
+            // blocks until a task arrives, so it must not hold _lock that Insert and Next need.
+            return _queue.Extract();
         }
 
         // looks at next element in priority queue

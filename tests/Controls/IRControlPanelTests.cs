@@ -199,6 +199,15 @@ namespace Tests.Controls
                 colours = Colours(display);
                 Assert.Equal(Color.Yellow.ToArgb(), colours[0].ToArgb());
                 Assert.Equal(Color.Orange.ToArgb(), colours[1].ToArgb());
+
+                // A band's prompt cancelled leaves the band as it was.
+                var band = Ui.Field<Button>(panel, "button1");
+                string text = band.Text;
+                Color colour = band.BackColor;
+                AnswerRange(() => band.PerformClick(), null);
+                Assert.Equal(text, band.Text);
+                Assert.Equal(colour, band.BackColor);
+                Assert.Equal(colours, Colours(display));
             }
         }
     }

@@ -41,5 +41,17 @@ namespace Tests.Foundation
         {
             Assert.Throws<FileNotFoundException>(() => GrabberFileReader.ReadGpsReading(new FileInfo("/nonexistent/grabber.bin")));
         }
+
+        [Fact]
+        public void GrabberFileOfAnotherTypeIsNotRead()
+        {
+            var file = new FileInfo(Path.Combine(Path.GetTempPath(), "grabber-other-test.bin"));
+            using (var stream = file.Create())
+            {
+                new BinaryFormatter().Serialize(stream, new System.Collections.ArrayList { "$GPRMC" });
+            }
+
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => GrabberFileReader.Read<SerializebleNMEA>(file));
+        }
     }
 }

@@ -7,6 +7,7 @@ using Core.Layers.IO.Export;
 using Core.Layers.IO.Readers;
 using Core.Layers.IO.Writers;
 using Core.Utils.Gis.Projections;
+using Kml = Core.Utils.NetTopologySuite.IO.KML;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using OfficeOpenXml;
@@ -123,6 +124,29 @@ namespace Tests.GisData
             Assert.Equal(2, placemarks.Count);
             Assert.Contains("4.6,52.2", placemarks[1].Descendants().First(x => x.Name.LocalName == "coordinates").Value);
             Assert.Contains("Molen", placemarks[1].ToString());
+        }
+
+        [Fact]
+        public void KmlDocumentTypesWithANetworkLinkOrAChangeAreWrittenAndReadBack()
+        {
+            var link = new Kml.NetworkLinkType { Item1ElementName = Kml.Item1ChoiceType.Url };
+            var kml = new System.Xml.Serialization.XmlSerializer(typeof(Kml.KmlType));
+            var written = new StringWriter();
+            kml.Serialize(written, new Kml.KmlType { Item = link });
+            var read = (Kml.KmlType)kml.Deserialize(new StringReader(written.ToString()));
+            Assert.Equal(Kml.Item1ChoiceType.Url, ((Kml.NetworkLinkType)read.Item).Item1ElementName);
+
+            var change = new Kml.ChangeType
+            {
+                Items = new Kml.ObjectType[] { new Kml.PlacemarkType() },
+                ItemsElementName = new[] { Kml.ItemsChoiceType.Placemark }
+            };
+            var changes = new System.Xml.Serialization.XmlSerializer(typeof(Kml.ChangeType));
+            written = new StringWriter();
+            changes.Serialize(written, change);
+            Assert.Contains("<Placemark>", written.ToString());
+            var readChange = (Kml.ChangeType)changes.Deserialize(new StringReader(written.ToString()));
+            Assert.IsType<Kml.PlacemarkType>(Assert.Single(readChange.Items));
         }
 
         [Fact]

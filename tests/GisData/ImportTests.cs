@@ -161,6 +161,19 @@ namespace Tests.GisData
         }
 
         [Fact]
+        public void GeoTiffLayerTakesTheNoDataColourOfItsSettingsAndRefusesSettingsWithoutIt()
+        {
+            var file = _data.PathOf("area.tif");
+            File.WriteAllText(file, "");
+            var provider = Core.Layers.DataProviders.LayerDataProviderFactory.Get(null, GisTestData.Settings(file, "GEOTIFF", "no data color", "#FFFFFF", "include all files", "no"));
+            var layer = new Core.Layers.DataProviders.ProviderLayer(provider);
+            layer.Refresh();
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), ((System.Drawing.Color)layer.FeatureCollection.Features.Single().Attributes["NoData"]).ToArgb());
+
+            Assert.Throws<ArgumentException>(() => Core.Layers.DataProviders.LayerDataProviderFactory.Get(null, GisTestData.Settings(file, "GEOTIFF")));
+        }
+
+        [Fact]
         public void UnreadableFileIsReportedByTheImportJob()
         {
             var file = _data.PathOf("broken.dxf");

@@ -141,6 +141,13 @@ namespace Tests.Imaging
             var defaults = new CameraWindow();
             defaults.ResetMesh(0);
             Assert.Equal(39 * 30 * 4, defaults.Mesh.Count);
+
+            // The spherical factory's translation moves the mesh it builds.
+            var still = CameraWindow.CreateSpherical(10, 10, 4, 4, 60, 0, 0, 90, 90, 0, 0, false, false, 0, 0, 0, 0);
+            var moved = CameraWindow.CreateSpherical(10, 10, 4, 4, 60, 0, 0, 90, 90, 0, 0, false, false, 0, 1, 2, 3);
+            Assert.Equal(still.Mesh[0].X + 1, moved.Mesh[0].X, 4);
+            Assert.Equal(still.Mesh[0].Y + 2, moved.Mesh[0].Y, 4);
+            Assert.Equal(still.Mesh[0].Z + 3, moved.Mesh[0].Z, 4);
         }
 
         [Fact]

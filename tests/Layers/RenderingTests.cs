@@ -100,7 +100,10 @@ namespace Tests.Layers
                 // A recording's travel path gives the renderer that turns the view along the
                 // recorded poses; its simplified copy the compass and the axes, both hidden.
                 var path = new TravelPath(null);
-                Assert.IsType<CameraPoseLayerRenderer>(Assert.Single(provider.Create(path)));
+                var pose = Assert.IsType<CameraPoseLayerRenderer>(Assert.Single(provider.Create(path)));
+                // Destroyed, it no longer takes the positions.
+                provider.Destroy(pose);
+                Assert.Null(typeof(OpenGlRendererProvider).GetField("GPSInfoEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(provider));
                 var overlays = provider.Create(new SimplyfiedTravelPath(path)).ToList();
                 Assert.Equal(new[] { typeof(CompassLayerRenderer), typeof(AxisLayerRenderer) }, overlays.Select(r => r.GetType()));
                 Assert.All(overlays, r => Assert.False(r.Visible));

@@ -87,24 +87,28 @@ namespace Tests.MainProgram
                 Application.ThreadException += handler;
                 try
                 {
-                    // File > Upload file... with no recording open: the dialog tells the exception; Ignore goes on.
+                    // File > Upload file... with no recording open is no mistake: it offers the upload.
+                    Assert.Equal(new[] { "UploadFile: " }, RunningProgram.AnswerMessageBoxes(() => Menu(program.Form, "File", "Upload file...").PerformClick()));
+
+                    // Summary Builder > Open... clicked with the mouse on a file that is no summary:
+                    // the message told, the dialog tells the exception; Ignore goes on.
+                    var wrong = Path.GetTempFileName();
+                    File.WriteAllText(wrong, "no summary");
                     string shown = null;
-                    RunningProgram.AnswerMessageBoxes(() =>
-                    {
-                        // Clicked with the mouse, through the window messages.
-                        Menu(program.Form, "File").ShowDropDown();
-                        var item = Menu(program.Form, "File", "Upload file...");
-                        var at = (IntPtr)(item.Bounds.Y + 5 << 16 | item.Bounds.X + 5);
-                        RunningProgram.Post(item.Owner, 0x200, IntPtr.Zero, at);
-                        RunningProgram.Post(item.Owner, 0x201, (IntPtr)1, at);
-                        RunningProgram.Post(item.Owner, 0x202, IntPtr.Zero, at);
-                        Assert.True(RunningProgram.WaitFor(() => shown != null), "no exception dialog");
-                    }, DialogResult.None, f =>
-                    {
-                        shown = f.GetType().Name;
-                        f.DialogResult = DialogResult.Ignore;
-                        return true;
-                    });
+                    RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Summary Builder"), DialogResult.None,
+                        f =>
+                        {
+                            var open = f.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Open...");
+                            RunningProgram.Post(open, 0x201, (IntPtr)1, (IntPtr)(5 << 16 | 5));
+                            RunningProgram.Post(open, 0x202, IntPtr.Zero, (IntPtr)(5 << 16 | 5));
+                            return true;
+                        },
+                        RunningProgram.Choose(wrong), Answer(DialogResult.OK), f =>
+                        {
+                            shown = f.GetType().Name;
+                            f.DialogResult = DialogResult.Ignore;
+                            return true;
+                        });
                     Assert.Equal("ThreadExceptionDialog", shown);
                     Assert.Equal(new[] { "License: " }, RunningProgram.AnswerMessageBoxes(() => Menu(program.Form, "Help", "License information").PerformClick()));
                 }
@@ -161,6 +165,21 @@ namespace Tests.MainProgram
                 f.DialogResult = answer;
                 return true;
             };
+        }
+
+        [Fact]
+        public void NmeaPointsTakeTheSelectionColourOnlyWhenSelected()
+        {
+            var table = new SharpMap.Data.FeatureDataTable();
+            foreach (var column in new[] { "GUID", "SELECTED", "COLOR_A", "COLOR_R", "COLOR_G", "COLOR_B", "SELECTED_COLOR_A", "SELECTED_COLOR_R", "SELECTED_COLOR_G", "SELECTED_COLOR_B" })
+                table.Columns.Add(column, typeof(string));
+            var row = table.NewRow();
+            row.ItemArray = new object[] { "point", "True", "255", "0", "0", "255", "255", "255", "255", "0" };
+            var renderer = new ObneNex.Renderer.Sharpmap.NMEAPointRenderer(new Tests.Layers.Fake<Core.Layers.Interfaces.ILayer>().Object, "NMEA");
+
+            Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), ((System.Drawing.SolidBrush)renderer.PointStyle(row).Fill).Color.ToArgb());
+            row["SELECTED"] = "False";
+            Assert.Equal(System.Drawing.Color.Blue.ToArgb(), ((System.Drawing.SolidBrush)renderer.PointStyle(row).Fill).Color.ToArgb());
         }
 
         [Fact]

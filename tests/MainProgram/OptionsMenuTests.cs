@@ -235,11 +235,17 @@ namespace Tests.MainProgram
             using (var service = new UploadWebService.UploadWebService("http://127.0.0.1:8084/geoviewer/", folder))
             {
                 string offered = null, log = null;
+                bool enabledAgain = false;
                 Func<Form, bool> upload = form =>
                 {
                     var all = Tests.Visualizers.Ui.All(form).ToList();
                     var server = all.OfType<ComboBox>().Single(c => c.Name == "cmbWebserverUrl");
                     offered = string.Join(" ", server.Items.Cast<object>()) + " | " + server.Text;
+                    // A server address that is none is told, and the form takes input again.
+                    server.Text = "no server";
+                    all.OfType<Button>().Single(b => b.Text == "Upload").PerformClick();
+                    enabledAgain = form.Enabled;
+                    server.Text = offered.Split(' ').Last();
                     all.OfType<TextBox>().Single(t => t.Name == "txtProjectName").Text = "H-1-2";
                     all.OfType<TextBox>().Single(t => t.Name == "txtFilename").Text = "drive";
                     all.OfType<Button>().Single(b => b.Text == "Upload").PerformClick();
@@ -249,7 +255,10 @@ namespace Tests.MainProgram
                 };
                 var shown = RunningProgram.AnswerMessageBoxes(() => MainWindowTests.Menu(program.Form, "File", "Upload file...").PerformClick(), DialogResult.None, upload);
                 Assert.Equal("http://127.0.0.1:8084/geoviewer | http://127.0.0.1:8084/geoviewer", offered);
-                Assert.Equal(new[] { "UploadFile: " }, shown);
+                Assert.Equal(2, shown.Length);
+                Assert.Equal("UploadFile: ", shown[0]);
+                Assert.StartsWith("Invalid URI", shown[1]);
+                Assert.True(enabledAgain);
 
                 // The three frames (111 m apart, more than the 5 m chosen) reach the service as
                 // pictures of the red recording.
@@ -324,6 +333,17 @@ namespace Tests.MainProgram
                 double stopped = pitch();
                 RunningProgram.WaitFor(() => false, 500);
                 Assert.Equal(stopped, pitch());
+
+                // Switched off right after it is switched on, it stops as well.
+                var onAndOff = System.Threading.Tasks.Task.Run(() =>
+                {
+                    for (int i = 0; i < 10; i++)
+                    {
+                        program.Form.EnableViewControl("cosinechange", true);
+                        program.Form.EnableViewControl("cosinechange", false);
+                    }
+                });
+                Assert.True(onAndOff.Wait(10000), "switching off did not end");
             }
         }
     }

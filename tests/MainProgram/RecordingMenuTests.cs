@@ -244,6 +244,10 @@ namespace Tests.MainProgram
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 1), "no step to the second feature");
                 forward.PerformClick();
                 Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 2), "no step to the third feature");
+
+                // A frame asked for by its number, as the start of a recording asks for the first.
+                controller.StorageClient.GotoFrame(GotoFrameModes.FirstFrame, 0);
+                Assert.True(RunningProgram.WaitFor(() => controller.CurrentFrameIndex == 0), "no jump to the first feature");
             }
         }
 

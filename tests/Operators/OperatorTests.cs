@@ -391,8 +391,8 @@ namespace Tests.Operators
                 guids.Add((Guid)row["GUID"]);
             }
             var wf = new ThreadlessWorkFlowFactory(new Services()).CreateWorkFlow(Data.Flow(
-                new[,] { { "Begin", "WorkFlow.Operators.BasicStates.BeginState" }, { "Pop", "WorkFlow.Operators.Queues.GuidPop" }, { "End", "WorkFlow.Operators.Basic.NOP" } },
-                new[,] { { "Begin", "Pop" }, { "Pop", "End" } }));
+                new[,] { { "Begin", "WorkFlow.Operators.BasicStates.BeginState" }, { "Pop", "WorkFlow.Operators.Queues.GuidPop" }, { "End", "WorkFlow.Operators.Basic.NOP" }, { "Log", "WorkFlow.Operators.IO.SaveGuidToLatLon" } },
+                new[,] { { "Begin", "Pop" }, { "Pop", "End" }, { "Pop", "Log" } }));
             wf.SetOperatorBy<IHasDictionary, IDictionary<string, string>>(new Dictionary<string, string> { { "TargetPath", target } });
             wf.SetOperatorBy<IHasFramesDataSetLocationDataTable, FramesDataSet.LocationDataTable>(table);
 
@@ -406,6 +406,11 @@ namespace Tests.Operators
 
             var exported = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(Path.Combine(target, "export.shp"));
             Assert.Equal(new[] { guids[0] + ".jpg", guids[2] + ".jpg" }, exported.Select(f => (string)f.Attributes["filename"]));
+
+            // The log lists each kept frame's latitude and longitude under its header.
+            var logged = File.ReadAllLines(Path.Combine(target, "export.log")).Select(l => l.Split(' ')).ToList();
+            Assert.Equal(new[] { "lat", "lon" }, logged[0].Take(2));
+            Assert.Equal(new[] { "6", "6" }, logged.Skip(1).Select(l => l[1]));
         }
 
         [Fact]

@@ -103,5 +103,34 @@ namespace Tests.Visualizers
                 Assert.Equal("Pothole, repaired", Assert.Single(layer.Annotations).Title);
             }
         }
+
+        [Fact]
+        public void SavingAFeatureValueThatIsNoNumberTellsItAndKeepsTheStoredValue()
+        {
+            var name = new Core.Utils.Types.AttributeDescription { DisplayName = "Name", Type = Core.Utils.Types.AttributeType.String, Value = "Oak" };
+            var height = new Core.Utils.Types.AttributeDescription { DisplayName = "Height", Type = Core.Utils.Types.AttributeType.Int, Value = "12" };
+            var tree = new Core.Utils.Types.EntityDescription { DisplayName = "Tree", Layout = new Core.Utils.Types.EntityLayout() };
+            tree.Attributes.Add(name);
+            tree.Attributes.Add(height);
+            using (var form = new ConfigurableGUIForm())
+            {
+                form.Init(null, null, tree);
+                name.Value = "Elm";
+                height.Value = "twelve";
+                var feature = new NetTopologySuite.Features.Feature(new NetTopologySuite.Geometries.Point(0, 0),
+                    new NetTopologySuite.Features.AttributesTable { { "Name", "Oak" }, { "Height", 12L } });
+                var messages = new System.Collections.Generic.List<string>();
+                Ui.AnswerMessageBox(DialogResult.OK, messages);
+
+                // What the attribute form's Save does for a feature of a layer that is no annotation layer.
+                typeof(ObneNex.FeatureAttributesFormManager).GetMethod("UpdateNonAnnotationFeature", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static,
+                    null, new[] { typeof(ConfigurableGUIForm), typeof(NetTopologySuite.Features.Feature), typeof(Core.Layers.Interfaces.ILayer) }, null)
+                    .Invoke(null, new object[] { form, feature, null });
+
+                Assert.Single(messages);
+                Assert.Equal("Elm", feature.Attributes["Name"]);
+                Assert.Equal(12L, feature.Attributes["Height"]);
+            }
+        }
     }
 }

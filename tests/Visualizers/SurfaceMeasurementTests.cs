@@ -43,6 +43,8 @@ namespace Tests.Visualizers
                     Assert.True(Ui.WaitFor(() => committed), "the walls were not copied");
                     Assert.Single(host.Mediator.Progress);
                     Assert.Single(surfaces.QueryAll());
+                    // A map's envelope around the wall finds it too.
+                    Assert.Single(surfaces.Query(new Envelope(5.9, 6.1, 51.9, 52.1), EPSG.WGS84));
 
                     // The surface tool bar switches measuring to the surfaces.
                     var button = host.Kernel.Get<ObneNex.Interfaces.IToolBarsManager>().SurfaceModuleToolBar.Items.OfType<ToolStripButton>().Single();

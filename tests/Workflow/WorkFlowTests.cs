@@ -227,5 +227,24 @@ namespace Tests.Workflow
             scheduler.Interrupt();
             Assert.Null(scheduler.Extract());
         }
+
+        [Fact]
+        public void NodeDepthSchedulerHandsAWaitingConsumerTheVertexReleasedAtItsDepth()
+        {
+            var scheduler = new NodeDepthScheduler<WorkFlow.Operators.GraphOperators.VertexOperator, SimpleTask>();
+            var vertex = new WorkFlow.Operators.GraphOperators.VertexOperator();
+            vertex.BroadCast(0, "depth");
+            IAbstractTask task = null;
+            var consumer = new Thread(() => task = scheduler.Extract()) { IsBackground = true };
+            consumer.Start();
+            Thread.Sleep(100);
+
+            // The consumer waits while the vertex is put in and released.
+            var released = System.Threading.Tasks.Task.Run(() => { scheduler.Insert(vertex); return scheduler.Next(); });
+            Assert.True(released.Wait(5000), "putting the vertex in waited for the consumer");
+            Assert.True(released.Result);
+            Assert.True(consumer.Join(5000), "the consumer got no task");
+            Assert.NotNull(task);
+        }
     }
 }

@@ -75,13 +75,12 @@ namespace Core.Layers.DataProviders
 
         public RasterDataProvider(ILayerIOSettings settings)
         {
-            // Any failure while reading the options or listing files leaves the provider with
-            // whatever features were added so far, and the exception is swallowed.
+            // A missing option, an unreadable no-data color or a failure listing the files reaches
+            // the caller, rather than an empty layer.
             try
             {
                 Name = "GEOTIFF";
                 var path = settings.Options[Constants.ConnectionString];
-                // Parsed but not used below; every file gets black as its no-data color.
                 var noData = System.Drawing.ColorTranslator.FromHtml(settings.Options["no data color"]);
                 var all = (settings.Options["include all files"] == "yes");
 
@@ -98,18 +97,20 @@ namespace Core.Layers.DataProviders
                         var files = Directory.GetFiles(fi.Directory.FullName, "*" + fi.Extension);
                         foreach (var f in files)
                         {
-                            Add(new FileInfo(f), Color.Black);
+                            Add(new FileInfo(f), noData);
                         }
                     }
                     else
                     {
                         Name = "GEOTIFF::" + fi.FullName;
-                        Add(fi, Color.Black);
+                        Add(fi, noData);
                     }
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                throw new ArgumentException("GEOTIFF layer settings: " + ex.Message, ex);
+            }
         }
 
         /// <summary>

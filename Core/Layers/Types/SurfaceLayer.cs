@@ -123,9 +123,10 @@ namespace Core.Layers.Types
         }
 
         /// <summary>
-        /// Spherical Mercator is the system that Query converts search envelopes into.
+        /// ECEF, the system of the envelopes in the tree, is the one Query converts search
+        /// envelopes into.
         /// </summary>
-        private Core.Layers.Interfaces.EPSG _localEpsg = Core.Layers.Interfaces.EPSG.SPHERICAL_MERCATOR;
+        private Core.Layers.Interfaces.EPSG _localEpsg = Core.Layers.Interfaces.EPSG.ECEF;
         private List<KeyValuePair<string, string>> _schema = new List<KeyValuePair<string, string>>();
         Quadtree<NetTopologySuite.Features.Feature> _tree = new Quadtree<NetTopologySuite.Features.Feature>();
 

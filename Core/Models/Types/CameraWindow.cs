@@ -183,8 +183,8 @@ namespace Core.Models.Types
         #region Constructors
 
         /// <summary>
-        /// Calls ResetMesh before the Transform values are set, so the generated mesh uses zero
-        /// translation even when tX, tY and tZ are given.
+        /// Calls ResetMesh after the Transform values are set, so the generated mesh is moved by
+        /// tX, tY and tZ.
         /// </summary>
         public static CameraWindow CreateSpherical(double sphereRadius,
                                                     double sphereDistance,
@@ -218,10 +218,10 @@ namespace Core.Models.Types
             cameraWindow.DeformParamater_K2 = k2;
             cameraWindow.HorizontalFlip = horizontalFlip;
             cameraWindow.VerticalFlip = verticalFlip;
-            cameraWindow.ResetMesh(globalYaw);
             cameraWindow.TransformX = tX;
             cameraWindow.TransformY = tY;
             cameraWindow.TransformZ = tZ;
+            cameraWindow.ResetMesh(globalYaw);
 
             return cameraWindow;
         }

@@ -55,6 +55,7 @@ namespace Core.Utils.ViewDirectionControl
       if (_active) {
         return;
       }
+      _active = true;
       _myThread = new Thread(Run);
       _myThread.Start();
     }
@@ -81,8 +82,7 @@ namespace Core.Utils.ViewDirectionControl
 
     void Run()
     {
-      // The flag is set on the new thread, so a Start right after Start can still see it false.
-      _active = true;
+      // The flag is set by Start before this thread runs, so a Stop right after Start ends it.
       while (_active) {
         Update();
         // do the change(s)

@@ -103,8 +103,9 @@ namespace Core.Utils.WICJpegDecoder
                 him.Width = _pixelWidth;
                 him.Height = _pixelHeight;
                 him.Stride = _stride;
-                him.BytesPerChannel = _bytesPerPixel / 3;
-                him.Format = LordeTecFormat.Rgb;
+                // A greyscale JPEG decodes to one byte per pixel.
+                him.BytesPerChannel = _bytesPerPixel == 1 ? 1 : _bytesPerPixel / 3;
+                him.Format = _bytesPerPixel == 1 ? LordeTecFormat.Gray : LordeTecFormat.Rgb;
 
                 try
                 {

@@ -18,7 +18,7 @@ namespace Core.Utils.ZenneVik
 
     public static class GenericDeserializer<T>
     {
-        private sealed class RestrictedBinder : SerializationBinder
+        internal sealed class RestrictedBinder : SerializationBinder
         {
             private readonly HashSet<Type> allowed = new HashSet<Type>();
 

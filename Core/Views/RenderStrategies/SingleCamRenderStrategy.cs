@@ -331,14 +331,14 @@ namespace Core.Views.RenderStrategies
 
         public void ZoomIn()
         {
-            // Negative delta zooms in by shrinking the visible extent by 10 percent; each step is
+            // Positive delta zooms in by shrinking the visible extent by 10 percent; each step is
             // multiplicative.
-            Zoom(-100);
+            Zoom(100);
         }
 
         public void ZoomOut()
         {
-            Zoom(100);
+            Zoom(-100);
         }
 
         public void Zoom(int delta)

@@ -20,7 +20,7 @@ namespace Core.Visualizers.MasterMind
             _metaDataStuff = DemFileImporter.ProcessFolder(_selectedPath);
         }
 
-        private void ResampleAndCombineDemFileData()
+        private float[,] ResampleAndCombineDemFileData()
         {
             // Target grid of 3 by 1 blocks of 256 cells, that is 768 columns by 256 rows.
             int NVOXEL = 256;
@@ -52,6 +52,7 @@ namespace Core.Visualizers.MasterMind
                     h[j, i] = _demFileDataPerFileName[_metaDataStuff.FindMetaData(curLat, curLon).FileName].GetHeight(curLat, curLon);
                 }
             }
+            return h;
         }
 
         /// <summary>

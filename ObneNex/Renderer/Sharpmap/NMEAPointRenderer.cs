@@ -133,15 +133,15 @@ namespace ObneNex.Renderer.Sharpmap
             {
                 selected = (row["SELECTED"].ToString().Equals("True"));
             }
-            // A selected row returns First, which was built from COLOR, and an unselected row
-            // returns Second, built from SELECTED_COLOR.
+            // A selected row returns Second, which was built from SELECTED_COLOR, and an
+            // unselected row returns First, built from COLOR.
             if (selected)
             {
-                return styles.First;
+                return styles.Second;
             }
             else
             {
-                return styles.Second;
+                return styles.First;
             }
         }
 

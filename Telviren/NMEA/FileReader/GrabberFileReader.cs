@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Core.Utils.Types;
+using Core.Utils.ZenneVik;
 using Sicily.Gps;
 
 namespace Telviren.NMEA.FileReader
@@ -20,7 +21,8 @@ namespace Telviren.NMEA.FileReader
                 throw new FileNotFoundException("GrabberFileReader::" + file.FullName);
             }
 
-            var rdr = new BinaryFormatter();
+            // Only T and the types its fields hold are read back from the file.
+            var rdr = new BinaryFormatter { Binder = new GenericDeserializer<T>.RestrictedBinder() };
 
             FileStream fs = new FileStream(file.FullName, FileMode.Open);
             

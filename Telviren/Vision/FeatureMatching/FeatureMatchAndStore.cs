@@ -104,6 +104,7 @@ namespace Telviren.Vision.FeatureMatching
             int lhsFrameKey = (int)lhs.First().FrameId;
             int rhsFrameKey = (int)rhs.First().FrameId;
 
+            List<IFeature> lhsFeatures, rhsFeatures;
             lock (_persitTofeatLock)
             {
                 if (!_ifeaturesDict.ContainsKey(lhsFrameKey))
@@ -119,10 +120,10 @@ namespace Telviren.Vision.FeatureMatching
                     _ifeaturesDict.Add(rhsFrameKey, rhsConverted);
                     CreateRelation(rhsFrameKey, rhsConverted, rhs);
                 }
-            }
 
-            List<IFeature> lhsFeatures = _ifeaturesDict[lhsFrameKey];
-            List<IFeature> rhsFeatures = _ifeaturesDict[rhsFrameKey];
+                lhsFeatures = _ifeaturesDict[lhsFrameKey];
+                rhsFeatures = _ifeaturesDict[rhsFrameKey];
+            }
             List<IFeatureMatch> matches = MatchFeatures(lhsFeatures, rhsFeatures);
 
             // Store takes the left frame from CurrentFrame, not from lhsFrameKey, so CurrentFrame

@@ -96,11 +96,10 @@ namespace WorkFlow.Operators.IO
 
             using (StreamWriter sw = File.AppendText(Path.Combine(this._path.FullName, "export.log")))
             {
-                // The second value comes from Lattitude as well, under the header column "lon".
                 sw.WriteLine(
                     "{0} {1} {2} {3} {4} {5} {6} {7}",
                     loc.Lattitude,
-                    loc.Lattitude,
+                    loc.Longtitude,
                     loc.Stamp,
                     loc.Roll,
                     loc.Pitch,

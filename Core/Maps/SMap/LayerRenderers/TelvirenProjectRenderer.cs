@@ -139,8 +139,8 @@ namespace Core.Maps.SMap.LayerRenderers
 
         /// <summary>
         /// Returns Default unless all four channels parse. A channel that is DBNull, non-string or
-        /// unparsable stays -1 or becomes 0, and an out-of-range value makes FromArgb throw, which
-        /// the catch turns into Default.
+        /// unparsable stays -1, and an out-of-range value makes FromArgb throw, which the catch
+        /// turns into Default.
         /// </summary>
         private Color GetColor(string pre, SharpMap.Data.FeatureDataRow row)
         {

@@ -208,7 +208,8 @@ namespace Core.Views.OpenGL.LayerRenderers
                 case LayerType.TRAVELPATH:
                     var camerapose = new CameraPoseLayerRenderer(layer);
                     // The camera-pose renderer is not a GLFeatureLayerRenderer and so is skipped
-                    // by the refresh in SetGPSInfo; it only gets GPS through this event.
+                    // by the refresh in SetGPSInfo; it only gets GPS through this event, until
+                    // Destroy detaches it.
                     GPSInfoEvent += camerapose.SetGPSInfo;
                     camerapose.Add(_setViewDirection);
                     camerapose.Interactive = false;
@@ -283,6 +284,10 @@ namespace Core.Views.OpenGL.LayerRenderers
                     orthoLayer.FeatureNewEvent -= OnFeatureNewEvent;
                     orthoLayer.FeatureSaveEvent -= OnFeatureSaveEvent;
                     orthoLayer.FeatureCancelEvent -= OnFeatureCancelEvent;
+                    break;
+
+                case LayerType.TRAVELPATH:
+                    GPSInfoEvent -= ((CameraPoseLayerRenderer)renderer).SetGPSInfo;
                     break;
             }
         }

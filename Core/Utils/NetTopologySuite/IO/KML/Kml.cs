@@ -294,6 +294,8 @@ namespace Core.Utils.NetTopologySuite.IO.KML
 		/// <summary>
 		/// The element name written for Item1 comes from Item1ElementName, so set both together.
 		/// </summary>
+		[XmlElement( "Link", typeof( LinkType ) )]
+		[XmlElement( "Url", typeof( LinkType ) )]
 		[XmlChoiceIdentifier( "Item1ElementName" )]
 		public LinkType Item1
 		{
@@ -431,28 +433,38 @@ namespace Core.Utils.NetTopologySuite.IO.KML
 
 	/// <summary>
 	/// ItemsElementName runs parallel to Items: entry i names the element for Items[i], so both
-	/// lists need the same count and order.
+	/// arrays need the same count and order.
 	/// </summary>
 	public class ChangeType
 	{
-		private List<ObjectType> itemsField;
-		private List<ItemsChoiceType> itemsElementNameField;
+		private ObjectType[] itemsField;
+		private ItemsChoiceType[] itemsElementNameField;
 
 		public ChangeType()
 		{
-			this.itemsElementNameField = new List<ItemsChoiceType>();
-			this.itemsField = new List<ObjectType>();
+			this.itemsElementNameField = new ItemsChoiceType[0];
+			this.itemsField = new ObjectType[0];
 		}
 
+		[XmlElement( "Document", typeof( DocumentType ) )]
+		[XmlElement( "Folder", typeof( FolderType ) )]
+		[XmlElement( "GroundOverlay", typeof( GroundOverlayType ) )]
+		[XmlElement( "LatLonBox", typeof( LatLonBoxType ) )]
+		[XmlElement( "Link", typeof( LinkType ) )]
+		[XmlElement( "LookAt", typeof( LookAtType ) )]
+		[XmlElement( "NetworkLink", typeof( NetworkLinkType ) )]
+		[XmlElement( "Placemark", typeof( PlacemarkType ) )]
+		[XmlElement( "Region", typeof( RegionType ) )]
+		[XmlElement( "ScreenOverlay", typeof( ScreenOverlayType ) )]
 		[XmlChoiceIdentifier( "ItemsElementName" )]
-		public List<ObjectType> Items
+		public ObjectType[] Items
 		{
 			get { return this.itemsField; }
 			set { this.itemsField = value; }
 		}
 
 		[XmlIgnore]
-		public List<ItemsChoiceType> ItemsElementName
+		public ItemsChoiceType[] ItemsElementName
 		{
 			get { return this.itemsElementNameField; }
 			set { this.itemsElementNameField = value; }

@@ -17,6 +17,46 @@ namespace Core.Utils.NetTopologySuite.IO.KML
         color,
     }
 
+    public enum ItemsChoiceType
+    {
+        BalloonStyle,
+        Document,
+        Feature,
+        Folder,
+        Geometry,
+        GroundOverlay,
+        Icon,
+        IconStyle,
+        LabelStyle,
+        LatLonBox,
+        LineString,
+        LineStyle,
+        LinearRing,
+        Link,
+        ListStyle,
+        Location,
+        Lod,
+        LookAt,
+        Model,
+        MultiGeometry,
+        NetworkLink,
+        Object,
+        Orientation,
+        Placemark,
+        Point,
+        PolyStyle,
+        Polygon,
+        Region,
+        Scale,
+        ScreenOverlay,
+        Style,
+        StyleMap,
+        StyleSelector,
+        TimePrimitive,
+        TimeSpan,
+        TimeStamp,
+    }
+
     public enum altitudeModeEnum
     {
         clampToGround,
