@@ -96,14 +96,7 @@ namespace Tests.MainProgram
                     File.WriteAllText(wrong, "no summary");
                     string shown = null;
                     RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Summary Builder"), DialogResult.None,
-                        f =>
-                        {
-                            var open = f.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Open...");
-                            RunningProgram.Post(open, 0x201, (IntPtr)1, (IntPtr)(5 << 16 | 5));
-                            RunningProgram.Post(open, 0x202, IntPtr.Zero, (IntPtr)(5 << 16 | 5));
-                            return true;
-                        },
-                        RunningProgram.Choose(wrong), Answer(DialogResult.OK), f =>
+                        ClickOpen, RunningProgram.Choose(wrong), Answer(DialogResult.OK), f =>
                         {
                             shown = f.GetType().Name;
                             f.DialogResult = DialogResult.Ignore;
@@ -147,15 +140,17 @@ namespace Tests.MainProgram
                 // Summary Builder > Open... clicked with the mouse on a file that is no summary, the
                 // message told, then Abort in the exception dialog.
                 RunningProgram.AnswerMessageBoxes(() => RecordingMenuTests.Click(program, "File", "Summary Builder"), DialogResult.None,
-                    f =>
-                    {
-                        var open = f.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Open...");
-                        RunningProgram.Post(open, 0x201, (IntPtr)1, (IntPtr)(5 << 16 | 5));
-                        RunningProgram.Post(open, 0x202, IntPtr.Zero, (IntPtr)(5 << 16 | 5));
-                        return true;
-                    },
-                    RunningProgram.Choose(wrong), Answer(DialogResult.OK), Answer(DialogResult.Abort));
+                    ClickOpen, RunningProgram.Choose(wrong), Answer(DialogResult.OK), Answer(DialogResult.Abort));
             }
+        }
+
+        /// <summary>Clicks the summary builder's Open... button with the mouse.</summary>
+        private static bool ClickOpen(Form builder)
+        {
+            var open = builder.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Open...");
+            RunningProgram.Post(open, 0x201, (IntPtr)1, (IntPtr)(5 << 16 | 5));
+            RunningProgram.Post(open, 0x202, IntPtr.Zero, (IntPtr)(5 << 16 | 5));
+            return true;
         }
 
         private static Func<Form, bool> Answer(DialogResult answer)
