@@ -45,6 +45,17 @@ namespace Tests.Visualizers
             form.Controls.Add(control);
             form.Show();
             Application.DoEvents();
+            // Mono posts every SynchronizationContext callback, a BackgroundWorker's completion
+            // among them, through one control made on the thread that first used Windows Forms.
+            // The runner may move later tests to another thread: the window's thread takes that
+            // control over, as the program's one UI thread holds it.
+            var invoker = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            if (((Control)invoker.GetValue(null)).InvokeRequired)
+            {
+                var owner = new Control();
+                owner.CreateControl();
+                invoker.SetValue(null, owner);
+            }
             return form;
         }
 
