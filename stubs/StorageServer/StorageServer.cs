@@ -125,7 +125,10 @@ namespace StorageServer
                 else if (data is SerializebleCompressedCameraServerConfig)
                     _cameraSetup = (SerializebleCompressedCameraServerConfig)data;
                 else if (data is SerializebleCompressedSensorServerConfig)
+                {
                     _sensorSetup = (SerializebleCompressedSensorServerConfig)data;
+                    Tell("sensor setup kept");
+                }
                 else if (data is GetCameraServerConfiguration && _cameraSetup != null)
                     from.SendData(_cameraSetup);
                 else if (data is GetSensorServerConfiguration && _sensorSetup != null)

@@ -78,6 +78,8 @@ namespace Tests.Storage
                 gps.Sensors.Add(new SensorConfiguration { Name = "GPS device", Port = "COM3", Data = "4800" });
                 setup.SensorServers.Add(gps);
                 client.SetSensorServerConfig(setup);
+                // The server handles each message on a pool thread, so the request waits for the setup.
+                Assert.True(Told("sensor setup kept"));
 
                 var sensor = Assert.Single(Assert.Single(client.GetSensorServerConfig().SensorServers, s => s.Type == "Gps").Sensors);
                 Assert.Equal("COM3", sensor.Port);
