@@ -68,7 +68,8 @@ namespace Core.Views.RenderStrategies
             if (_config != null && !_configProcessed)
                 ProcessCameraServerConfig();
 
-            if (!_configProcessed)
+            // A selected camera that the configuration has no mesh for draws nothing.
+            if (!_configProcessed || !_camIdMesh.ContainsKey(_selectedCamId))
                 return;
 
             GL.MatrixMode(MatrixMode.Modelview);

@@ -147,8 +147,8 @@ namespace Telviren.Audio.Common
         }
 
         /// <summary>
-        /// Start and Stop swallow every exception, so a failed start raises no events and reports
-        /// nothing.
+        /// A failed start is written to the console and rethrown, as in Init; Stop swallows every
+        /// exception.
         /// </summary>
         public void Start() 
         {
@@ -156,7 +156,11 @@ namespace Telviren.Audio.Common
             {
                 _waveIn.StartRecording();
             }
-            catch (Exception ) {}
+            catch (Exception e)
+            {
+                Console.WriteLine("Error at AudioRecorder :: " + e);
+                throw;
+            }
         }
 
         public void Stop()

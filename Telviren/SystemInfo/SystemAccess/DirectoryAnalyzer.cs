@@ -83,16 +83,25 @@ namespace Telviren.SystemInfo.SystemAccess
         }
 
         /// <summary>
-        /// Currently not working as expected.
         /// Checks if a file has full access and returns true if it has
         /// </summary>
         /// <param name="fi">Is a FileInfo object that should be checked</param>
         /// <returns>Whether the file has full access</returns>
         public static bool HasFullAccess(FileInfo fi)
         {
-            // A null fi throws here. An ill-formed path throws from the constructor, and otherwise
-            // the result is true.
+            // A null fi throws here. An ill-formed path throws from the constructor; otherwise the
+            // file is opened for reading and writing, as the directory checks above try theirs.
             new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.AllAccess, fi.FullName);
+            try
+            {
+                using (fi.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                {
+                }
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
             return true;
         }
     }
