@@ -120,5 +120,24 @@ namespace Tests.Visualizers
             Assert.Equal(merged.Location[0].Lattitude, merged.Location[1].Lattitude);
             Assert.NotEqual(merged.Location[0].Lattitude, merged.Location[2].Lattitude);
         }
+
+        [Fact]
+        public void APreviousPositionIsCopiedBetweenTheRightRowsAfterAFrameWithoutNmea()
+        {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "merge-" + Guid.NewGuid().ToString("N"))).FullName;
+            var master = Recording(root, "master", "front", null, "$GPGGA,1", "$GPGGA,2");
+            var slave = Recording(root, "slave", "back", "$GPGGA,1");
+            var destination = new DirectoryInfo(Path.Combine(root, "out"));
+
+            new FramesDatasetMerger(destination, master, slave, FramesDatasetMerger.MergeStyle.USE_PREVIOUS_SLAVE_POSITION_ON_NO_SLAVE_DATA).Merge();
+
+            var merged = Read(Path.Combine(destination.FullName, "frames.xml"));
+            // The third frame lacks the slave's images, so it takes the second frame's position;
+            // the frame without NMEA and the matched frame keep their own.
+            Assert.True(merged.Location[0].IsNMEANull());
+            Assert.Equal(new[] { "$GPGGA,1", "$GPGGA,1" }, merged.Location.Skip(1).Select(l => l.NMEA));
+            Assert.Equal(52.001, merged.Location[1].Lattitude, 6);
+            Assert.Equal(52.001, merged.Location[2].Lattitude, 6);
+        }
     }
 }

@@ -45,8 +45,8 @@ namespace Core.Visualizers.RecordingMerger
         private MergeStyle _style;
 
         /// <summary>
-        /// Counts master frames that have an NMEA value. CopyFrameInfo uses it as a position in the
-        /// Location table.
+        /// Position of the current master frame in the Location table, counting frames with and
+        /// without an NMEA value. CopyFrameInfo uses it as a position in that table.
         /// </summary>
         private int _masterIdx = 0;
 
@@ -136,10 +136,9 @@ namespace Core.Visualizers.RecordingMerger
                     }
                     //update Location
                     UpdateLocation(frame, mFrame,hasUpdate);
-                    
-                    // update Master Index
-                    _masterIdx++;
                 }
+                // update Master Index
+                _masterIdx++;
             }
            
         }
@@ -152,7 +151,7 @@ namespace Core.Visualizers.RecordingMerger
            switch(_style)
             {
                 case MergeStyle.USE_PREVIOUS_SLAVE_POSITION_ON_NO_SLAVE_DATA:
-                    // The first counted frame has no predecessor and is skipped.
+                    // The first frame of the table has no predecessor and is skipped.
                     if (!hasUpdate && _masterIdx >0)
                     {
                         CopyFrameInfo(_masterIdx - 1, _masterIdx, _master);
