@@ -741,7 +741,7 @@ namespace Core.Utils.ZenneVik
             }
             foreach (var dev in fpss.Keys)
             {
-                offsetPerDevice.Add(dev, ((long)(perDevice[dev].ElementAt(0).stamp - firstEntryAll).Milliseconds));
+                offsetPerDevice.Add(dev, ((long)(perDevice[dev].ElementAt(0).stamp - firstEntryAll).TotalMilliseconds));
             }
 
             //determine fps multi for entire set
@@ -1263,7 +1263,7 @@ namespace Core.Utils.ZenneVik
                     // (3) if it is more than .8 of the estimated framerate more recent than the last entry. 
                     if (entryList[j].device == firstCam ||
                         (GenericFunctions.DeviceIsCamera(entryList[j].device) && currentEntryForFrame.Count > 0 && currentEntryForFrame.Contains(entryList[j].device)) ||
-                        (frameList[frame].Count > 0 && (entryList[j].stamp.Subtract(frameList[frame].ElementAt(0).stamp).Milliseconds > (fps * 0.8))))
+                        (frameList[frame].Count > 0 && (entryList[j].stamp.Subtract(frameList[frame].ElementAt(0).stamp).TotalMilliseconds > (fps * 0.8))))
                     {
 
                         if (frameList.Count > 0)
