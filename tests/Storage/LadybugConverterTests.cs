@@ -20,5 +20,16 @@ namespace Tests.Storage
                 Assert.Empty(converter.ConvertToImages(null, false));
             }
         }
+
+        [Fact]
+        public void AConverterWithoutStorageCanBeStopped()
+        {
+            using (var ladybug = new TestLadybugContextProvider())
+            {
+                // As StorageReaderClient makes it: no storage server client.
+                var converter = new LadybugConverter(false, ladybug, null);
+                converter.Stop();
+            }
+        }
     }
 }

@@ -107,7 +107,8 @@ namespace Core.Convertors.LadybugConvertor
 
 		public void Stop()
 		{
-			storageClient.Close();
+			if (storageClient != null)
+				storageClient.Close();
 		}
 
 		private void init(string address, ILadybugContextProvider contextProvider)
