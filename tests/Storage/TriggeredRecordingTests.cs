@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -9,6 +10,7 @@ using System.Threading;
 using Core.Models.Types;
 using Core.Storage;
 using Core.Utils.Types;
+using Core.Utils.ZenneVik;
 using Xunit;
 
 namespace Tests.Storage
@@ -114,6 +116,46 @@ namespace Tests.Storage
                 Assert.Equal(3, client.GetGPSPositions().Rows.Count);
                 client.Close();
             }
+        }
+
+        [Fact]
+        public void ACameraStartingMoreThanASecondLaterJoinsTheFramesOfItsOwnTime()
+        {
+            // Two cameras at ten frames a second; cam2 starts 1.2 s after cam1.
+            var entries = Enumerable.Range(0, 20).Select(k => new SerializebleIndexEntry { device = "cam1", stamp = T0.AddMilliseconds(100 * k), index = k })
+                .Concat(Enumerable.Range(12, 8).Select(k => new SerializebleIndexEntry { device = "cam2", stamp = T0.AddMilliseconds(100 * k), index = 20 + k })).ToList();
+
+            Dictionary<int, List<SerializebleIndexEntry>> frames;
+            new FileReader().CreateFrameListNew(entries, out frames);
+
+            Assert.Equal(20, frames.Count);
+            Assert.Equal(new[] { "cam1", "cam2" }, frames[12].Select(e => e.device).OrderBy(d => d));
+            Assert.All(frames[12], e => Assert.Equal(T0.AddMilliseconds(1200), e.stamp));
+        }
+
+        [Fact]
+        public void TheSignalSummaryHoldsDateAndTimeInOneFormatWhateverTheCulture()
+        {
+            var dir = StorageFiles.NewFolder();
+            var entries = Enumerable.Range(0, 5).Select(k => new SerializebleIndexEntry { device = "cam1", stamp = T0.AddHours(5).AddMilliseconds(45 + 100 * k), index = k }).ToList();
+            var reader = new FileReader();
+            reader.SetFilePath(dir);
+
+            var culture = Thread.CurrentThread.CurrentCulture;
+            // A culture with a 12-hour clock: 13:00 is "1:00:00 PM".
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                reader.CreateFrameList(entries);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            // The start and stop time of the camera's first row.
+            var row = File.ReadAllLines(Path.Combine(dir, "Signals.csv"))[1].Split(',');
+            Assert.Equal(new[] { "2019-03-02 13:00:00.045", "2019-03-02 13:00:00.445" }, row.Skip(1).Take(2));
         }
     }
 }

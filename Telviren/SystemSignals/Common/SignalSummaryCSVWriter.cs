@@ -97,10 +97,9 @@ namespace Telviren.SystemSignals.Common
         /// <returns></returns>
         private static string FormatTime(DateTime time)
         {
-            // ToLongTimeString follows the current culture, so only the appended milliseconds are
-            // culture-independent; 12:03:07 with 45 ms gives "12:03:07.045" under a 24-hour
-            // culture. The date is dropped.
-            return string.Format(CultureInfo.InvariantCulture, "{0}.{1:000}", time.ToLongTimeString(), time.Millisecond);
+            // The date and the 24-hour time with milliseconds, independent of the culture; 2 March
+            // 2019 12:03:07 with 45 ms gives "2019-03-02 12:03:07.045".
+            return time.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
         }
 
     }
