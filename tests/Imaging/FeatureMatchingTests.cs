@@ -154,5 +154,14 @@ namespace Tests.Imaging
             Assert.Empty(matcher.MatchFeatures(new List<IFeature>(), some));
             Assert.True(matcher.Stop);
         }
+
+        [Fact]
+        public void AComparisonFrameWithoutFeaturesYieldsNoMatches()
+        {
+            var matcher = new FeatureMatchAndStore { NrOfComparisons = 1 };
+            var frame = new List<PersistableSurfFeature> { new SURFFeature { Descriptor = new float[] { 1 } }.ConvertTo(0, 1) };
+
+            Assert.Null(Record.Exception(() => matcher.Process(frame, new List<List<PersistableSurfFeature>> { new List<PersistableSurfFeature>() })));
+        }
     }
 }

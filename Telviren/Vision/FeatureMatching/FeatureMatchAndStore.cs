@@ -101,6 +101,9 @@ namespace Telviren.Vision.FeatureMatching
         {
             List<PersistableSurfFeature> lhs = pair.first;
             List<PersistableSurfFeature> rhs = pair.second;
+            // A comparison frame without features yields no matches.
+            if (rhs.Count == 0)
+                return;
             int lhsFrameKey = (int)lhs.First().FrameId;
             int rhsFrameKey = (int)rhs.First().FrameId;
 
@@ -251,8 +254,13 @@ namespace Telviren.Vision.FeatureMatching
 
                 ITransaction transaction = DataHandler.BeginTransaction();
                 int lhsFrameKey = CurrentFrame;
-                IDictionary<IFeature, PersistableSurfFeature> lhs_runner_relationship = _relations[lhsFrameKey];
-                IDictionary<IFeature, PersistableSurfFeature> rhs_runner_relationship = _relations[rhsKey];
+                IDictionary<IFeature, PersistableSurfFeature> lhs_runner_relationship, rhs_runner_relationship;
+                // _relations is written by CreateRelation under _persitTofeatLock.
+                lock (_persitTofeatLock)
+                {
+                    lhs_runner_relationship = _relations[lhsFrameKey];
+                    rhs_runner_relationship = _relations[rhsKey];
+                }
 
                 DataHandler.PrepareForType<PersistableFeatureMatch>();
 
