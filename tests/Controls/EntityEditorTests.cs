@@ -101,5 +101,18 @@ namespace Tests.Controls
                 Assert.Equal(new[] { "Stop", "Bridge", "Buoy" }, combo.Items.Cast<string>().ToArray());
             }
         }
+
+        [Fact]
+        public void EntityWithoutLayoutIsLaidOutWithTheDefaultLayout()
+        {
+            AttributeDescription name, height;
+            EntityDescription ed = Tree(out name, out height);
+            ed.Layout = null;
+            using (ConfigurableGUIForm form = Show(ed))
+            {
+                Assert.Equal("Oak", ControlOf<TextBox>(form, name).Text);
+                Assert.Equal(115, All(form).OfType<Label>().Single(l => l.Text == "Name").Width);
+            }
+        }
     }
 }

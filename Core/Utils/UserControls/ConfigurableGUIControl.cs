@@ -161,6 +161,7 @@ namespace Core.Utils.UserControls
 			var verticalMargin = EntityDescription.Layout != null ? EntityDescription.Layout.LayoutVerticalMargin : 4;
 
 			this.Width = EntityDescription.Layout != null ? EntityDescription.Layout.FormWidth : 300;
+			var layout = EntityDescription.Layout ?? new EntityLayout();
 
 
 			var grouped = EntityDescription.Attributes.GroupBy(x => x.Category).ToList();
@@ -215,9 +216,9 @@ namespace Core.Utils.UserControls
 					cb.CheckedChanged += ad.CancelUpdateEvent;
 
 					cb.Checked = true;
-					AdjustControlLayout(ctrl, EntityDescription.Layout, currentY);
-					AdjustLabelLayout(label, EntityDescription.Layout, currentY);
-					AdjustCheckBoxLayout(cb, EntityDescription.Layout, currentY);
+					AdjustControlLayout(ctrl, layout, currentY);
+					AdjustLabelLayout(label, layout, currentY);
+					AdjustCheckBoxLayout(cb, layout, currentY);
 
 					// Handlers of AttributeControlCreated may swap the label, control or checkbox
 					// in the args, and the ones left in the args are the ones added to the form.
