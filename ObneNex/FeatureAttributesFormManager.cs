@@ -1305,7 +1305,7 @@ namespace ObneNex
         }
 
         /// <summary>
-        /// Applies the shared form values to every feature currently in the selection manager, not
+        /// Applies the edited form values to every feature currently in the selection manager, not
         /// only the features the form was opened with. Each feature is edited, saved and committed
         /// on its own layer. Features on non-editable layers are skipped silently.
         /// </summary>
@@ -1327,7 +1327,9 @@ namespace ObneNex
                             {
                                 // The source feature is updated in place after Edit, and
                                 // editFeature.Save and Commit then persist it. Keep this order.
-                                UpdateAnnotationFeatureWithEntity(selectedFeature.Feature, form.EntityDescription, new HashSet<string>());
+                                // Attributes not edited, or unchecked, keep each feature's value.
+                                UpdateAnnotationFeatureWithEntity(selectedFeature.Feature, form.EntityDescription,
+                                    new HashSet<string>(form.EntityDescription.Attributes.Where(x => !x.Dirty || x.CancelUpdate).Select(x => x.DisplayName)));
                             }
                             else
                             {

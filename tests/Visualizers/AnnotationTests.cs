@@ -132,5 +132,41 @@ namespace Tests.Visualizers
                 Assert.Equal(12L, feature.Attributes["Height"]);
             }
         }
+
+        [Fact]
+        public void EditingSeveralAnnotationsAtOnceSavesOnlyTheEditedAttribute()
+        {
+            // Signs whose attributes come from the entity definition beside the recording.
+            string recording = PanoramaTests.WriteRecordingWithCamera();
+            var sign = new Core.Utils.Types.EntityDescription { DisplayName = "Sign" };
+            sign.Attributes.Add(new Core.Utils.Types.AttributeDescription { DisplayName = "kind", Type = Core.Utils.Types.AttributeType.String });
+            sign.Attributes.Add(new Core.Utils.Types.AttributeDescription { DisplayName = "note", Type = Core.Utils.Types.AttributeType.String });
+            using (var writer = new StreamWriter(Path.Combine(Path.GetDirectoryName(recording), "entity.xml")))
+                new System.Xml.Serialization.XmlSerializer(typeof(Core.Utils.Types.EntityDescription)).Serialize(writer, sign);
+            using (var program = PanoramaTests.Open(recording))
+            {
+                var layer = (AnnotationLayer)program.Controller.LayerManager.LayerByName(AnnotationLayer.LAYERNAME);
+                var signs = new[] { "stop", "yield" }.Select(kind =>
+                {
+                    var feature = layer.New(new NetTopologySuite.Geometries.Point(6, 52)).Feature;
+                    feature.Attributes.Add("kind", kind);
+                    feature.Attributes.Add("note", "old");
+                    return feature;
+                }).ToList();
+                layer.Commit();
+                // Several features are edited at once only with an entity for their layer.
+                Ninject.ResolutionExtensions.Get<ObneNex.Interfaces.ILayerEntitiesManager>(program.Kernel).Put(new Core.Utils.Types.EntityDescription { ID = layer.Name, DisplayName = "Sign" });
+                program.Controller.Mediator.SelectionManager.SetSelection(layer, signs);
+                program.Controller.AttributesFormManager.ShowForm(signs.Select(f => (ObneNex.Interfaces.ILayerFeature)new ObneNex.Interfaces.LayerFeature(f, layer)).ToList(), true);
+                var form = Application.OpenForms.OfType<ConfigurableGUIForm>().Single();
+
+                // The note is edited; the kinds, which differ, are not.
+                Ui.All(form).OfType<TextBox>().Single(t => ((Core.Utils.Types.AttributeDescription)t.Tag).DisplayName == "note").Text = "faded";
+                Ui.All(form).OfType<Button>().Single(b => b.Text.Trim() == "Save").PerformClick();
+
+                Assert.Equal(new[] { "faded", "faded" }, signs.Select(f => f.Attributes["note"]));
+                Assert.Equal(new[] { "stop", "yield" }, signs.Select(f => f.Attributes["kind"]));
+            }
+        }
     }
 }
