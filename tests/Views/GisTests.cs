@@ -64,6 +64,37 @@ namespace Tests.Views
             Assert.Equal(400000, rd[1].Geometry.Coordinate.Y, 0);
         }
 
+        [Fact]
+        public void AFeatureWithoutGeometryGoesToWgs84AndBackWithoutGeometry()
+        {
+            var provider = new ProjectionTransformProvider();
+            var wgs = provider.Get(EPSG.RD, EPSG.WGS84).Transform(new[] { RdPoint(100000.123, 500000.456), new Feature(null, new AttributesTable()) }).ToList();
+            Assert.Null(wgs[1].Geometry);
+            wgs[0].Attributes.Add(ProjectionConstants.GEOM_DIRTY_ATTRIBUTE, false);
+            wgs[1].Attributes.Add(ProjectionConstants.GEOM_DIRTY_ATTRIBUTE, false);
+
+            var rd = provider.Get(EPSG.WGS84, EPSG.RD).Transform(wgs).ToList();
+
+            Assert.Equal(100000.123, rd[0].Geometry.Coordinate.X);
+            Assert.Null(rd[1].Geometry);
+        }
+
+        [Fact]
+        public void ASecondConversionToWgs84RenewsTheRdShadow()
+        {
+            var provider = new ProjectionTransformProvider();
+            var wgs = provider.Get(EPSG.RD, EPSG.WGS84).Transform(new[] { RdPoint(100000.123, 500000.456) }).ToList();
+            var rd = provider.Get(EPSG.WGS84, EPSG.RD).Transform(wgs).ToList();
+            rd[0].Geometry = RdPoint(90000.123, 400000.456).Geometry;
+
+            wgs = provider.Get(EPSG.RD, EPSG.WGS84).Transform(rd).ToList();
+            wgs[0].Attributes.Add(ProjectionConstants.GEOM_DIRTY_ATTRIBUTE, false);
+            rd = provider.Get(EPSG.WGS84, EPSG.RD).Transform(wgs).ToList();
+
+            Assert.Equal(90000.123, rd[0].Geometry.Coordinate.X);
+            Assert.Equal(400000.456, rd[0].Geometry.Coordinate.Y);
+        }
+
         private class Settings : ILayerIOSettings
         {
             public List<KeyValuePair<string, Type>> AtrributeDefinitions { get; set; }

@@ -27,7 +27,7 @@ namespace Core.Utils.Gis.Projections
             List<Feature> clones = new List<Feature>();
             foreach (Feature feature in features)
             {
-                IGeometry geom = (IGeometry)feature.Geometry.Copy();
+                IGeometry geom = (IGeometry)feature.Geometry?.Copy();
                 IAttributesTable table = CloneAttributes(feature.Attributes);
                 clones.Add(new Feature(geom, table));
             }

@@ -14,8 +14,9 @@ namespace Core.Utils.Gis.Projections
 			foreach (Feature feature in features)
 			{
                 // The transformation argument is ignored, and the coordinates are converted in
-                // place to WGS84.
-                feature.Geometry = Transformations.Transform(feature.Geometry, null);
+                // place to WGS84; a feature without geometry is left as it is.
+                if (feature.Geometry != null)
+                    feature.Geometry = Transformations.Transform(feature.Geometry, null);
 			}
 		    return features;
 		}

@@ -46,7 +46,14 @@ namespace Core.Utils.Gis.Projections
 
             foreach (Feature f in list)
             {
-                f.Attributes.AddAttribute(ProjectionConstants.SHADOW_ATTRIBUTE, f.Geometry.Copy());
+                // A feature without geometry has no shadow.
+                if (f.Geometry == null)
+                    continue;
+                // A shadow left by an earlier conversion is replaced by the current geometry.
+                if (f.Attributes.Exists(ProjectionConstants.SHADOW_ATTRIBUTE))
+                    f.Attributes[ProjectionConstants.SHADOW_ATTRIBUTE] = f.Geometry.Copy();
+                else
+                    f.Attributes.AddAttribute(ProjectionConstants.SHADOW_ATTRIBUTE, f.Geometry.Copy());
             }
 
             return list;

@@ -10,8 +10,9 @@ namespace Core.Utils.Gis.Projections
 
         public override IEnumerable<global::NetTopologySuite.Features.Feature> Transform(IEnumerable<global::NetTopologySuite.Features.Feature> features)
         {
-            // Features already in RD are skipped, including those restored by ShadowProjection.
-            foreach (var f in features.Where(x=> !(x.Geometry.SRID == _srid)))
+            // Features already in RD are skipped, including those restored by ShadowProjection,
+            // and so are features without geometry.
+            foreach (var f in features.Where(x=> x.Geometry != null && !(x.Geometry.SRID == _srid)))
             {
                 f.Geometry = Transform(f.Geometry);
             }
