@@ -483,5 +483,26 @@ namespace Tests.Operators
                 Assert.True(second.GetPixel(8, 4).B > 200 && second.GetPixel(8, 4).G < 60);
             }
         }
+
+        [Fact]
+        public void AnnotationFromFileNameAndGpsAttachesTheFile()
+        {
+            var recording = Data.NewFolder();
+            File.WriteAllText(Path.Combine(recording, "Index.hrs"), "");
+            var layer = new AnnotationLayer(new FileInfo(Path.Combine(recording, "Index.hrs")), null);
+            var note = Path.Combine(Data.NewFolder(), "note.txt");
+            File.WriteAllText(note, "seen");
+            var wf = new ThreadlessWorkFlowFactory(new Services()).CreateWorkFlow(Data.Flow(
+                new[,] { { "Begin", "WorkFlow.Operators.BasicStates.BeginState" }, { "Note", "WorkFlow.Operators.Annotations.AnnotationFromFilenameAndGPS" } },
+                new[,] { { "Begin", "Note" } }));
+            wf.SetOperatorBy<IHasDictionary, IDictionary<string, object>>(new Dictionary<string, object> { { "editlayer", layer }, { "title", "note" } });
+
+            wf.Insert(new Packet(note, Packet.DISPOSE_TYPE.DISPOSABLE, "string"));
+            wf.Insert(new Packet(new SerializebleGPSInfo { longtitude = 6.5, lattitude = 52.25 }, Packet.DISPOSE_TYPE.DISPOSABLE, "SerializebleGPSInfo"));
+
+            var feature = layer.FeatureCollection.Features.Single();
+            Assert.Equal("note.txt", feature.Attributes[AnnotationLayer.FIELD_ATTACHMENTS]);
+            Assert.Equal("seen", File.ReadAllText(Path.Combine(layer.Path, (string)feature.Attributes[AnnotationLayer.FIELD_DIRECTORY], "note.txt")));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using WorkFlow.Interfaces;
 using Core.Layers.Interfaces;
 using Core.Layers.Types;
@@ -76,8 +77,11 @@ namespace WorkFlow.Operators.Annotations
             IEditFeature f = editLayer.New(gps);
             if (f != null)
             {
-                AnnotationLayer.Convert(f.Feature);
-                var url = (string)_fileUrl.Data();
+                var annotation = AnnotationLayer.Convert(f.Feature);
+                var url = new FileInfo((string)_fileUrl.Data());
+                // The file is copied into the annotation's folder and named in its attachments.
+                editLayer.CopyAttachment(annotation, url);
+                f.Feature.Attributes[AnnotationLayer.FIELD_ATTACHMENTS] = url.Name;
                 f.Save();
                 editLayer.Commit();
             }
