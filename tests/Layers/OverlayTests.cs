@@ -54,5 +54,20 @@ namespace Tests.Layers
                 Assert.Same(icon, ((VectorStyle)renderer.CreateFeatureStyle(table[0])).Symbol);
             }
         }
+
+        [Fact]
+        public void GeometryOverlayRegistersACopyOfItsLayerWithTheLayerManager()
+        {
+            var layer = new GeometryLayer("route", new List<Feature> { new Feature(new Point(5, 52), new AttributesTable()) });
+            var added = new List<ILayer>();
+            var manager = new Fake<ILayerManager>().On("Add", a => { added.Add((ILayer)a[0]); return null; });
+            var renderer = new GeometryLayerMapRenderer { Layer = layer };
+            renderer.SetOptions("layermanager", manager.Object);
+            renderer.Init();
+
+            var copy = Assert.Single(added);
+            Assert.Equal("route", copy.Name);
+            Assert.Equal(layer.FeatureCollection.Features, copy.FeatureCollection.Features);
+        }
     }
 }

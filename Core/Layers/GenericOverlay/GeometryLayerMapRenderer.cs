@@ -58,9 +58,17 @@ namespace Core.Layers.GenericOverlay
             
         }
 
+        public void SetOptions(string name, object value)
+        {
+            if (name == "layermanager")
+            {
+                _layers = value as ILayerManager;
+            }
+        }
+
         /// <summary>
-        /// Does nothing unless both Layer and the layer manager are present; _layers is not set
-        /// anywhere in this class.
+        /// Does nothing unless both Layer and the layer manager (given through
+        /// SetOptions("layermanager", ...)) are present.
         /// </summary>
         public void Init()
         {
