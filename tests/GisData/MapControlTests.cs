@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
 using Core.Layers.DataProviders;
 using Core.Layers.Interfaces;
 using Core.Layers.Types;
@@ -102,6 +103,129 @@ namespace Tests.GisData
                     folder.Dispose();
                 }
             }
+        }
+
+        [Fact]
+        public void MapLayerOfAFeatureLayerFollowsTheLayerWhenItChanges()
+        {
+            using (var control = new SharpMapControl(new Selection(), new Tools(), new Positions(), new CursorManager()) { Width = 400, Height = 300 })
+            {
+                var provider = (SharpMapRendererProvider)control.RendererProvider;
+                provider.Resolver = new LayerResolver();
+                var layer = FeatureLayer();
+                var renderer = (ICanProvideSharpLayer)provider.Create(layer).First();
+                Assert.Equal(2, ((VectorLayer)renderer.GetSharpMapLayer(control)).DataSource.GetFeatureCount());
+
+                layer.Clear();
+
+                Assert.Equal(0, ((VectorLayer)renderer.GetSharpMapLayer(control)).DataSource.GetFeatureCount());
+            }
+        }
+
+        [Fact]
+        public void SldPointSymbolWithoutSizeStillStylesTheLinesAndTheSelection()
+        {
+            var sld = new XmlDocument();
+            sld.LoadXml("<StyledLayerDescriptor xmlns='http://www.opengis.net/sld'><NamedLayer><UserStyle><FeatureTypeStyle><Rule>" +
+                "<LineSymbolizer><Stroke><CssParameter name='stroke'>#0000FF</CssParameter></Stroke></LineSymbolizer>" +
+                "<PointSymbolizer><Graphic><Mark><WellKnownName>square</WellKnownName><Fill><CssParameter name='fill'>#FF0000</CssParameter></Fill></Mark></Graphic></PointSymbolizer>" +
+                "</Rule></FeatureTypeStyle></UserStyle></NamedLayer></StyledLayerDescriptor>");
+            var data = new Tests.Layers.Fake<ILayerDataProvider>().On("get_Name", a => "points").On("get_StyledLayerDescriptor", a => sld);
+            var layer = new ProviderLayer(data.Object);
+            layer.ReplaceFeatures(GisTestData.Features());
+            using (var control = new SharpMapControl(new Selection(), new Tools(), new Positions(), new CursorManager()) { Width = 400, Height = 300 })
+            {
+                var provider = (SharpMapRendererProvider)control.RendererProvider;
+                provider.Resolver = new LayerResolver();
+                var pointLayer = (VectorLayer)((ICanProvideSharpLayer)provider.Create(layer).First()).GetSharpMapLayer(control);
+
+                Assert.Equal(System.Drawing.Color.Blue.ToArgb(), pointLayer.Style.Line.Color.ToArgb());
+                Assert.NotNull(pointLayer.Theme);
+            }
+        }
+
+        [Fact]
+        public void RasterLayerGivesEveryFeatureWithFileAndNoDataColourItsRenderer()
+        {
+            var features = new List<Feature>();
+            foreach (var file in new[] { "a.tif", "b.tif", "c.tif" })
+            {
+                var attributes = new AttributesTable();
+                attributes.Add("GeoTiff", file);
+                if (file != "b.tif")
+                {
+                    attributes.Add("NoData", System.Drawing.Color.White);
+                }
+                features.Add(new Feature(new Point(4.5, 52.1), attributes));
+            }
+
+            var renderers = RasterRenderer.Renderers(new Core.Layers.GenericOverlay.GeometryLayer("GEOTIFF::area", features));
+
+            Assert.Equal(new[] { "a.tif", "c.tif" }, renderers.Select(x => x.LayerName));
+        }
+
+        [Fact]
+        public void TifLayerOverTheBaseLayerIsRebuiltInItsPlace()
+        {
+            using (var control = new SharpMapControl(new Selection(), new Tools(), new Positions(), new CursorManager()) { Width = 400, Height = 300 })
+            {
+                var provider = (SharpMapRendererProvider)control.RendererProvider;
+                provider.Resolver = new LayerResolver();
+                var layer = new ProviderLayer(new StaticLayerDataProvider("ortho.tif", EPSG.WGS84.ToString(), GisTestData.Features()));
+                layer.Refresh();
+                var renderers = provider.Create(layer).ToList();
+                var entry = new Tests.Layers.Fake<ILayerRenderProviderEntry>().Object;
+                provider.Manager = new Tests.Layers.Fake<ILayerRendererManager>().On("Get", a =>
+                {
+                    var collection = new LockedLayerRendererCollection();
+                    collection.Add(entry, renderers);
+                    return collection;
+                }).Object;
+                control.BaseLayer = "Openstreet Map";
+
+                // The map holds the base layer, the tif layer and its labels, named after the tif.
+                layer.Clear();
+
+                Assert.Equal(new[] { "Openstreet Map", "ortho.tif", "provider-label-ortho.tif" }, control.Map.Layers.Select(x => x.LayerName));
+                Assert.Equal(0, ((VectorLayer)control.Map.Layers[1]).DataSource.GetFeatureCount());
+            }
+        }
+
+        [Fact]
+        public void TileCacheFolderAddedToTheBaseLayerIsRemovedAgain()
+        {
+            using (var control = new SharpMapControl(new Selection(), new Tools(), new Positions(), new CursorManager()) { Width = 400, Height = 300 })
+            {
+                control.BaseLayer = "Openstreet Map";
+                var folder = new GisTestData();
+                try
+                {
+                    control.AddPathToCache(folder.Folder);
+                    Assert.Equal(2, TileCaches(control).Count());
+
+                    control.RemovePathFromCache(folder.Folder);
+
+                    Assert.Single(TileCaches(control));
+                }
+                finally
+                {
+                    folder.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The tile caches of the base layer; the map's tile types are its own, so they are read
+        /// by name.
+        /// </summary>
+        private static IEnumerable<object> TileCaches(SharpMapControl control)
+        {
+            object value = control.Map.Layers[control.BaseLayer];
+            foreach (var property in new[] { "TileSource", "TelvirenWebTileProvider", "Cache", "Caches" })
+            {
+                value = value.GetType().GetProperty(property).GetValue(value);
+            }
+            return (IEnumerable<object>)value;
         }
 
         private class Selection : IFeatureSelectionManager

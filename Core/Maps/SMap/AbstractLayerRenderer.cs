@@ -47,7 +47,7 @@ namespace Core.Maps.SMap
             Options = new Dictionary<string, object>();
         }
 
-        public void layer_LayerChanged(ILayer layer)
+        public virtual void layer_LayerChanged(ILayer layer)
         {
             // With no subscriber the change is dropped; nothing is rebuilt here.
             if (RebuildLayer != null)

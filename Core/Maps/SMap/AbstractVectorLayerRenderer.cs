@@ -81,6 +81,13 @@ namespace Core.Maps.SMap
 
         #region Ilayer Event Functions
 
+        public override void layer_LayerChanged(Core.Layers.Interfaces.ILayer layer)
+        {
+            // The cached layer holds the old features, so the map's rebuild must build it anew.
+            _rebuildLayer = true;
+            base.layer_LayerChanged(layer);
+        }
+
         private void IEditlayer_FeatureEvent(IEditLayer layer, IEditFeature feature)
         {
             RequestRebuildLayer();
@@ -95,8 +102,8 @@ namespace Core.Maps.SMap
 
         public override SharpMap.Layers.ILayer GetSharpMapLayer(SharpMapControl control)
         {
-            // The cached layer is reused until an edit, a visibility change or RequestRebuildLayer
-            // sets the flag again.
+            // The cached layer is reused until an edit, a layer change, a visibility change or
+            // RequestRebuildLayer sets the flag again.
             if (!_rebuildLayer)
             {
                 return _vlayer;

@@ -838,14 +838,15 @@ namespace Core.Maps.SMap
                         }
                         // A tif layer is moved down to the first slot that holds neither a tif nor
                         // the base layer, so it draws under the other overlays. If no match was
-                        // found, pos is -1 and no swap happens.
+                        // found, pos is -1 and no swap happens; if no such slot exists, the layer
+                        // keeps its place.
                         if (realLayer.LayerName.EndsWith("tif", StringComparison.InvariantCultureIgnoreCase))
                         {
                             //la puse independediente del tipo de la baselayer, porque sino cuando la
                             //baselayer es osm, el tif se dibuja bien. pero el resto de capas no
                             var pos1 = Map.Layers.Select((item, index) => new { Item = item, Index = index })
-                                .First(i => !i.Item.LayerName.EndsWith("tif")
-                                    && i.Item.LayerName != _baselayer).Index;
+                                .FirstOrDefault(i => !i.Item.LayerName.EndsWith("tif")
+                                    && i.Item.LayerName != _baselayer)?.Index ?? pos;
                             if (pos1 < pos)
                             {
                                 SwapLayers(Map.Layers[pos1], Map.Layers[pos]);
@@ -960,9 +961,10 @@ namespace Core.Maps.SMap
             var tile = Map.Layers[BaseLayer] as TelvirenTileLayer;
             if (tile != null)
             {
-                // Caches are matched on their directory, ignoring case. The list is copied first
-                // because caches are removed while iterating.
-                foreach (var cache in tile.TileSource.TelvirenWebTileProvider.Cache.Caches.OfType<TelvirenFileCache>().Where(x => x.Directory != null && x.Directory.Equals(path,StringComparison.OrdinalIgnoreCase)).ToList())
+                // Caches are matched on the <path>/<layer name> directory that AddPathToCache gave
+                // them, ignoring case. The list is copied first because caches are removed while
+                // iterating.
+                foreach (var cache in tile.TileSource.TelvirenWebTileProvider.Cache.Caches.OfType<TelvirenFileCache>().Where(x => x.Directory != null && x.Directory.Equals(Path.Combine(path, tile.LayerName),StringComparison.OrdinalIgnoreCase)).ToList())
                 {
                     tile.TileSource.TelvirenWebTileProvider.Cache.RemoveCache(cache);
                 }

@@ -121,10 +121,10 @@ namespace ObneNex.Renderer.Sharpmap
                         XmlNode fillnode =
                             pointstyle.SelectSingleNode("sld:Mark/sld:Fill/sld:CssParameter[@name='fill']",
                                                         mNamespaceMan);
-                        // A missing fill, size or WellKnownName returns early, so vlayer.Style is
-                        // left unchanged and the line and polygon parts are skipped too.
+                        // A missing fill, size or WellKnownName skips only the point symbol; the
+                        // line and polygon parts and vlayer.Style are still set.
                         if (fillnode == null)
-                            return;
+                            goto linestyle;
 
                         System.Drawing.Color fillcolor = layerHasFillColor
                                                             ? (Color) (Options["fill-color"])
@@ -138,7 +138,7 @@ namespace ObneNex.Renderer.Sharpmap
 
                         XmlNode mysize = pointstyle.SelectSingleNode("sld:Size", mNamespaceMan);
                         if (mysize == null)
-                            return;
+                            goto linestyle;
 
                         // A non-numeric Size throws; the catch then gives the layer an empty
                         // default style.
@@ -148,7 +148,7 @@ namespace ObneNex.Renderer.Sharpmap
 
                         XmlNode iconname = pointstyle.SelectSingleNode("sld:Mark/sld:WellKnownName", mNamespaceMan);
                         if (iconname == null)
-                            return;
+                            goto linestyle;
 
                         // The rectangle is one pixel smaller so the outline drawn at size-1 stays
                         // inside the bitmap.
@@ -170,6 +170,7 @@ namespace ObneNex.Renderer.Sharpmap
                         targetVectorStyle.Symbol = mybitmap;
                     }
                     //get the line style
+                    linestyle:
                     XmlNode linecolornode = _styledlayerdescriptor.SelectSingleNode("//sld:LineSymbolizer/sld:Stroke/sld:CssParameter[@name='stroke']", mNamespaceMan);
                     if (linecolornode != null)
                     {

@@ -245,12 +245,11 @@ namespace Core.Maps.SMap.LayerRenderers
                             symbolizerNode.SelectSingleNode(
                                 "sld:Mark/sld:Fill/sld:CssParameter[@name='fill']",
                                 nsmgr);
-                        // These early returns leave the layer without the custom theme, so
-                        // selection highlighting is also lost when the SLD's point symbol lacks
-                        // fill, size or shape.
+                        // A point symbol that lacks fill, size or shape is skipped; the stroke,
+                        // fill, style and theme below are still set.
                         if (fillNode1 == null)
                         {
-                            return;
+                            goto strokeHandling;
                         }
 
                         // colors
@@ -273,7 +272,7 @@ namespace Core.Maps.SMap.LayerRenderers
                         var sizeNode = symbolizerNode.SelectSingleNode("sld:Size", nsmgr);
                         if (sizeNode == null)
                         {
-                            return;
+                            goto strokeHandling;
                         }
                         int size = int.Parse(sizeNode.InnerText);
 
@@ -285,7 +284,7 @@ namespace Core.Maps.SMap.LayerRenderers
                         var typeNode = symbolizerNode.SelectSingleNode("sld:Mark/sld:WellKnownName", nsmgr);
                         if (typeNode == null)
                         {
-                            return;
+                            goto strokeHandling;
                         }
                         string symbolType = typeNode.InnerText;
                         // Width and height of size-1 keep the outline inside the bitmap, since the
@@ -306,6 +305,7 @@ namespace Core.Maps.SMap.LayerRenderers
                     }
 
                     // stroke handling
+                    strokeHandling:
                     var strokeNode = _styledlayerdescriptor.SelectSingleNode(
                         "//sld:LineSymbolizer/sld:Stroke/sld:CssParameter[@name='stroke']",
                         nsmgr);

@@ -56,16 +56,16 @@ namespace Core.Maps.SMap.LayerRenderers
         }
 
         /// <summary>
-        /// Creates one renderer per feature from its "GeoTiff" path and "NoData" colour. Any
-        /// failure ends the loop silently, returning only the renderers built up to that point.
+        /// Creates one renderer per feature from its "GeoTiff" path and "NoData" colour. A feature
+        /// whose renderer fails is skipped silently; the other features still get theirs.
         /// </summary>
         public static List<RasterRenderer> Renderers(Core.Layers.Interfaces.ILayer layer)
         {
             List<RasterRenderer> renderers = new List<RasterRenderer>();
-            try
+            // Create renderers for each feature 
+            foreach (IFeature feature in layer.FeatureCollection.Features)
             {
-                // Create renderers for each feature 
-                foreach (IFeature feature in layer.FeatureCollection.Features)
+                try
                 {
                     string uri = (String)feature.Attributes["GeoTiff"];
                     var color = (Color)feature.Attributes["NoData"];
@@ -74,9 +74,9 @@ namespace Core.Maps.SMap.LayerRenderers
                     renderer.Layer = layer;
                     renderers.Add(renderer);
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
             return renderers;
         }
