@@ -9,9 +9,11 @@
 set -e
 cd "$(dirname "$0")/.."
 # Mono keeps user settings under XDG_DATA_HOME; a run that died while it wrote them left an empty
-# user.config that failed every later run, so each run starts with settings of its own.
-export XDG_DATA_HOME=$(mktemp -d)
+# user.config that failed every later run, so each run starts with settings of its own. So it does
+# with a home of its own: Mono's file dialog opens in the last folder kept in ~/.mono/mwf_config, and
+# once that folder was gone its Save showed a message box that no test answers, and the run hung.
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+export XDG_DATA_HOME=$(mktemp -d) HOME=$(mktemp -d)
 log=$(mktemp)
 xvfb-run -a mono $runner tests/bin/Debug/Tests.dll -parallel none -noappdomain -notrait Program=ObneNex 2>&1 | tee "$log"; status=${PIPESTATUS[0]}
 if [ $status -ne 0 ] && grep -q "Could not open display" "$log"; then
