@@ -27,6 +27,9 @@ namespace WorkFlow.Workers
                 // Each worker is paired with the WorkerMethods at the same index, so Process can
                 // give that worker its task.
                 _bw[i].DoWork += new DoWorkEventHandler(_wm[i].DoWork);
+                // The worker keeps a task's exception for its completion; it is written to the
+                // console, as the threadless workflow does.
+                _bw[i].RunWorkerCompleted += (sender, e) => { if (e.Error != null) Console.WriteLine(e.Error); };
             }
         }
 

@@ -9,6 +9,7 @@ using WorkFlow.Operators.Interfaces;
 using WorkFlow.Schedulers;
 using WorkFlow.Tasks;
 using WorkFlow.Utils.WorkFlowModifier;
+using WorkFlow.Workers;
 using WorkFlow.WorkFlows;
 using Xunit;
 
@@ -245,6 +246,29 @@ namespace Tests.Workflow
             Assert.True(released.Result);
             Assert.True(consumer.Join(5000), "the consumer got no task");
             Assert.NotNull(task);
+        }
+
+        [Fact]
+        public void ATaskThatFailsOnAPoolWorkerIsWrittenToTheConsole()
+        {
+            var worker = new MultiThreadPoolWorker(1);
+            var task = new SimpleTask();
+            // A recorder without a log fails in its work.
+            task.Add(new Recorder());
+            var console = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(written));
+            try
+            {
+                Assert.True(worker.Process(task));
+                for (int i = 0; i < 500 && !written.ToString().Contains("NullReferenceException"); i++)
+                    Thread.Sleep(10);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("NullReferenceException", written.ToString());
         }
     }
 }

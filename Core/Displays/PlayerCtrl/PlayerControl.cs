@@ -923,6 +923,9 @@ namespace Core.Displays.PlayerCtrl
             {
                 PauseEvent();
             }
+            // The play direction is kept, so space goes on in it after the pause button.
+            if (_displayStatus != DisplayStatus.Pause)
+                _oldDisplayStatus = _displayStatus;
             _displayStatus = DisplayStatus.Pause;
         }
 

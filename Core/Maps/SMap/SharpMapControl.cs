@@ -881,14 +881,15 @@ namespace Core.Maps.SMap
         private void RebuildMap()
         {
             // _buildMapLock serializes full rebuilds. Per-layer rebuilds take only the Map.Layers
-            // lock.
+            // lock, which each add here takes too.
             lock (_buildMapLock)
             {
                 RemoveAllLayers();
                 var baselayer = GetBaseLayer();
                 // The base layer is added first so it draws under every overlay.
                 if (baselayer != null)
-                    Map.Layers.Add(baselayer);
+                    lock (Map.Layers)
+                        Map.Layers.Add(baselayer);
 
                 using (var renderers = _rendererProvider.Get())
                 {
@@ -904,7 +905,9 @@ namespace Core.Maps.SMap
                     {
                         try
                         {
-                            Map.Layers.Add(layer.GetSharpMapLayer(this));
+                            var sharpLayer = layer.GetSharpMapLayer(this);
+                            lock (Map.Layers)
+                                Map.Layers.Add(sharpLayer);
                         }
                         catch (Exception ex)
                         {
@@ -979,13 +982,13 @@ namespace Core.Maps.SMap
         public void SetMapControlActiveTool(MapBox.Tools setting, bool delay)
         {
             // A switch back to Pan can be delayed 2 seconds on a background thread, after which it
-            // applies the tool without delay. Other tools apply at once.
+            // applies the tool without delay on the UI thread. Other tools apply at once.
             if (delay && setting == MapBox.Tools.Pan)
             {
                 new Thread(() =>
                 {
                     Thread.Sleep(2000);
-                    SetMapControlActiveTool(setting, false);
+                    BeginInvoke((MethodInvoker)delegate { SetMapControlActiveTool(setting, false); });
                 }) { Name = "SetMapControlActiveTool-Thread" }.Start();
                 return;
             }
