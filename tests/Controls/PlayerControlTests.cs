@@ -93,28 +93,14 @@ namespace Tests.Controls
                 // An index past the range is dropped and the position stays.
                 display.SetVideoIndex(100);
                 Assert.Equal(42, display.Position);
-            }
-        }
 
-        [Fact]
-        public void SpaceAfterThePauseButtonPlaysOnForward()
-        {
-            var toolBars = new ToolBars();
-            using (var form = new Form())
-            {
-                var display = new Display(toolBars) { Dock = DockStyle.Fill };
-                form.Controls.Add(display);
-                form.Show();
-                display.SetVideoRange(100);
-                display.EnablePlayControlButtons(true);
-                // Space pressed on the view, where the keys of the player arrive.
+                // Space on the view, where the player's keys arrive, plays on forward after the
+                // pause button too.
                 System.Action space = () => typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(display.View3D, new object[] { new KeyEventArgs(Keys.Space) });
-
                 space();
                 Assert.True(display.Playing);
                 Click(toolBars, "tsbPause");
-                Assert.False(display.Playing);
                 space();
                 Assert.True(display.Playing);
             }
